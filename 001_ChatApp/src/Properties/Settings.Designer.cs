@@ -1,0 +1,21 @@
+namespace ChatApp.Properties {
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://api.members-portal.example/MembersAPI/Service/MembersSearch.ap" +
+            "x")]
+        public string ChatApp_WS_Tordavel_MembersSearch {
+            get {
+                return ((string)(this["ChatApp_WS_Tordavel_MembersSearch"]));
+            }
+        }
+    }
+}

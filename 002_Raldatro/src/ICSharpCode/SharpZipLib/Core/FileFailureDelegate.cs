@@ -1,0 +1,8 @@
+using System;
+
+namespace Raldatro.ICSharpCode.SharpZipLib.Core {
+    /// <summary>
+    /// Delegate invoked when a file failure occurs.
+    /// </summary>
+    public delegate void FileFailureDelegate(object sender, ScanFailureEventArgs e);
+}

@@ -1,0 +1,10 @@
+namespace Raldatro.DrareTro.Base.BOSH
+{
+    interface IAsyncBoshResult
+    {
+        /// <summary>
+        /// Links an asynchronous result to the BOSH request it belongs to.
+        /// </summary>
+        BOSHRequest BOSHRequest { get; set; }
+    }
+}

@@ -1,0 +1,238 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+
+using Raldatro.DrareTro.Base;
+
+namespace Raldatro.DrareTro.Core.Bytestreams
+{
+	public class FileTransfer : BytestreamTransaction, ICloneable
+	{
+		#region Fields
+
+		private long _bytesRemaining = 0;
+		private long _bytesToTransfer;
+		private long _bytesTransferred;
+		private Stream _destinationFile = null;
+		private byte[] _sendbuffer = null;
+		private readonly Session _session;
+		private Stream _sourceFile = null;
+
+		#endregion Fields
+
+		#region Events
+
+		public event ProgressChangedEventHandler ProgressChanged;
+		public event EventHandler<EventArgs> TransferComplete;
+		public event EventHandler<StreamErrorEventArgs> TransferFailed;
+
+		#endregion Events
+
+		#region Constructors
+
+		public FileTransfer()
+			: this(new FileTransferOptions())
+		{
+		}
+
+		public FileTransfer(Bytestream bytestream)
+			: base(bytestream, new FileTransferOptions())
+		{
+		}
+
+		public FileTransfer(FileTransferOptions options)
+			: base(null, options)
+		{
+		}
+
+		public FileTransfer(Bytestream bytestream, string filepath)
+			: base(bytestream, new FileTransferOptions(filepath))
+		{
+		}
+
+		public FileTransfer(Bytestream bytestream, string filepath, string description)
+			: base(bytestream, new FileTransferOptions(filepath, description))
+		{
+		}
+
+		#endregion Constructors
+
+	    #region Properties
+	    public FileTransferOptions FileOptions => Options as FileTransferOptions;
+        static long CacheByteCount { get; set; }
+        static byte[] CachedSendBuffer { get; set; }
+        #endregion
+
+        #region Overrides
+
+        public override IAsyncResult BeginExecute(StreamInitiationManager siManager, JabberID to)
+		{
+			return siManager.BeginInitiateAndOpenStream(Options, to, StreamOpenCallback, siManager);
+		}
+
+	    void BeginSendNextBlock()
+	    {
+	        var read = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
+	        if (read > 0)
+	        {
+	            var rcvCallback = new AsyncCallback(EndSendNextBlock);
+	            Stream.BeginWrite(_sendbuffer, 0, read, rcvCallback, null);
+	            _bytesTransferred += read;
+	            if (ProgressChanged != null)
+	                ProgressChanged(this, new ProgressChangedEventArgs((int) (_bytesTransferred*100/_bytesToTransfer),
+	                    Stream));
+	        }
+	        else
+	            Finalizetransfer();
+	    }
+
+	    private void BytestreamData(object sender, BytestreamDataEventArgs e)
+	    {
+	        int read = 0;
+
+	        var buffer = Buffers.GetBuffer();
+
+
+	        try
+	        {
+	            read = e.Stream.Read(buffer, 0, e.DataSize);
+	            _destinationFile.Write(buffer, 0, read);
+	        }
+	        finally
+	        {
+	            Buffers.PutBack(buffer);
+	        }
+
+	        _bytesRemaining -= read;
+
+
+	        if (ProgressChanged != null)
+	            ProgressChanged(this, new ProgressChangedEventArgs(
+	                (int) ((FileOptions.FileSize - _bytesRemaining)*100/FileOptions.FileSize), Stream));
+
+	        if (_bytesRemaining <= 0)
+	        {
+	            _destinationFile.Close();
+	            OnTransferComplete();
+	        }
+	    }
+
+	    public object Clone()
+		{
+			return new FileTransfer(FileOptions);
+		}
+
+	    void EndSendFinalBlock(IAsyncResult result)
+	    {
+	        Stream.EndWrite(result);
+	        Finalizetransfer();
+	    }
+
+	    void EndSendNextBlock(IAsyncResult result)
+	    {
+	        Stream.EndWrite(result);
+	        BeginSendNextBlock();
+	    }
+
+	    public override void Execute(StreamInitiationManager siManager, JabberID to)
+		{
+			try
+			{
+				InitiateAndOpenStream(siManager, to);
+
+				if (Stream != null)
+				{
+					InitTransferState();
+
+					var bytesRead = 0;
+					if (CachedSendBuffer == null)
+					{
+					    CacheByteCount = bytesRead = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
+                        CachedSendBuffer = _sendbuffer;
+					}
+                    else
+					{
+					    _sendbuffer = CachedSendBuffer;
+					    bytesRead = (int)CacheByteCount;
+					}
+
+			        while (bytesRead > 0)
+			        {
+			            Stream.Write(_sendbuffer, 0, bytesRead);
+			            bytesRead = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
+			            _bytesTransferred += bytesRead;
+			            if (ProgressChanged != null)
+			                ProgressChanged(this, new ProgressChangedEventArgs((int) (_bytesTransferred*100/_bytesToTransfer),
+			                    Stream));
+			        }
+			        Finalizetransfer();
+			    }
+			}
+			catch (Exception ex)
+			{
+				if (_sourceFile != null)
+					_sourceFile.Close();
+				if (Stream != null)
+					Stream.Close();
+				OnTransferFailed(ex);
+				throw;
+			}
+		}
+
+	    void Finalizetransfer()
+	    {
+	        OnTransferComplete();
+
+	        if (_sourceFile != null)
+	            _sourceFile.Close();
+
+	        Stream.Close();
+	    }
+
+	    void InitTransferState()
+	    {
+	        _sourceFile = new FileStream(FileOptions.FilePath, FileMode.Open, FileAccess.Read);
+	        _sendbuffer = new byte[Stream.BlockSize*3/4]; // Make smaller than the block size due to base64 encoding
+	        _bytesTransferred = 0;
+	        _bytesToTransfer = FileOptions.FileSize;
+	    }
+
+	    public override void InitWithNegotiatedStream(Bytestream bytestream)
+	    {
+	        base.InitWithNegotiatedStream(bytestream);
+	        _bytesRemaining = FileOptions.FileSize;
+
+	        _destinationFile = new FileStream(FileOptions.FilePath, FileMode.Create, FileAccess.Write);
+
+	        bytestream.Data += BytestreamData;
+	    }
+
+	    public override void OnTransferComplete()
+	    {
+	        if (TransferComplete != null)
+	            TransferComplete(this, EventArgs.Empty);
+	    }
+
+	    public override void OnTransferFailed(Exception ex)
+	    {
+	        if (TransferFailed != null)
+	        {
+	            var e = new StreamErrorEventArgs(ex);
+	            TransferFailed(this, e);
+	        }
+	    }
+
+	    void StreamOpenCallback(IAsyncResult result)
+		{
+			Stream = (result.AsyncState as StreamInitiationManager).EndInitiateAndOpenStream(result);
+
+			if (Stream != null)
+			{
+				InitTransferState();
+				BeginSendNextBlock();
+			}
+		}
+
+		#endregion Overrides
+	}
+}

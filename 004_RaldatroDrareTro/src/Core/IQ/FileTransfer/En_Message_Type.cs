@@ -1,0 +1,24 @@
+namespace Raldatro.DrareTro.Core.IQ.FileTransfer
+{
+	/// <summary>
+	/// Indicator of the type of message, used on server side.
+	/// </summary>
+	public enum En_Message_Type
+	{
+		/// <summary>
+		/// Numeric values follow declaration order, and both ends use this type, so reordering
+		/// would change what each side reads.
+		/// </summary>
+		TRANSFER_REQUEST,
+		ACKNOWLEDGE_TRANSFER,
+		DATA,
+		ACKNOWLEDGE_DATA,
+		TRANSFERING,
+		COMPLETED,
+		TERMINATE,
+		RESEND,
+		CANCELLED,
+		DUMMY,
+		NOT_ACCEPTING
+	}
+}

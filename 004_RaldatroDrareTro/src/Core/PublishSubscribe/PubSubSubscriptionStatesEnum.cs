@@ -1,0 +1,13 @@
+ namespace Raldatro.DrareTro.Core.PublishSubscribe
+{
+    public enum PubSubSubscriptionStatesEnum
+    {
+        /// <summary>
+        /// None is 100, so the zero default does not equal None.
+        /// </summary>
+        None=100,
+        Pending=101,
+        Unconfigured=102,
+        Subscribed=103
+    }
+}

@@ -1,0 +1,208 @@
+using System.Xml;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Message;
+using System.Data;
+
+namespace Raldatro.DrareTro.Administration.AdminTrace
+{
+    /// <summary>
+    /// This message packet is sent by a subordinate server or a server component to subscribe to traceable class information
+    /// </summary>
+    [AsynchronousPacketAttribute(typeof(HeadlineMessagePacket))]
+    public class NewTraceableClassMessagePacket : HeadlineMessagePacket
+    {
+        private const string ROOT_ELE = "NewTraceableClass";
+        private DataSet _ds;
+        
+        #region Constructors
+        /// <summary>
+        /// Create a new NewTraceableClassMessagePacket instance
+        /// </summary>
+        public NewTraceableClassMessagePacket() : this(null, null, null)
+        { }
+
+        /// <summary>
+        /// Create a new NewTraceableClassMessagePacket for toJID
+        /// </summary>
+        /// <param name="toJID"></param>
+        public NewTraceableClassMessagePacket(JabberID toJID) : this(toJID, null, null)
+        { }
+        
+        /// <summary>
+        /// Create a new NewTraceableClassMessagePacket instance
+        /// </summary>
+        /// <param name="toJID"></param>
+        /// <param name="fromJID"></param>
+        public NewTraceableClassMessagePacket(JabberID toJID, JabberID fromJID) : this(toJID, fromJID, null)
+        { 
+        }
+
+        /// <summary>
+        /// Create a new NewTraceableClassMessagePacket instance
+        /// </summary>
+        /// <param name="toJID"></param>
+        /// <param name="fromJID"></param>
+        /// <param name="ds">A dataset containing the information about the new traceable class. 
+        /// On a per table basis each column name must be <strong>Name</strong> and must contain an <strong>arguments</strong> element containing 
+        /// the argument names in order of occurrence in the traceable member.
+        /// </param>
+        public NewTraceableClassMessagePacket(JabberID toJID, JabberID fromJID, DataSet ds)
+        : base (toJID, fromJID)
+        {
+            _ds = ds;
+        }
+        #endregion
+
+        #region Accessors
+        public DataSet Dataset
+        {
+            get
+            {
+                return _ds;
+            }
+            set
+            {
+                _ds = value;
+            }
+        }
+        #endregion
+
+        #region Overrided methods
+        /// <summary>
+        /// Each row becomes one element; every column writes a Name element holding the cell value,
+        /// and a non-empty value also adds an arguments element naming the column.
+        /// </summary>
+        public override void GetProperties(XmlNode properties)
+        {
+            XmlDocument doc;
+            
+            if (_ds != null)
+            {
+                doc = properties.OwnerDocument;
+                foreach (DataTable table in _ds.Tables)
+                {
+                    foreach (DataRow r in table.Rows)
+                    {
+                        XmlElement element;
+
+                        element = (XmlElement)properties.AppendChild(doc.CreateElement(ROOT_ELE));
+                        foreach (DataColumn col in table.Columns)
+                        {
+                            XmlElement arg;
+
+                            arg = (XmlElement)element.AppendChild(doc.CreateElement("Name"));
+                            // The cast assumes string cells; a DBNull cell throws here rather than
+                            // reaching the empty check.
+                            arg.InnerText = (string)r[col];
+                            if ((string)r[col] != null && (string)r[col] != "")
+                            {
+                                XmlElement args = (XmlElement)element.AppendChild(doc.CreateElement("arguments"));
+
+                                XmlElement argtest = (XmlElement)args.AppendChild(doc.CreateElement("argument"));
+                                argtest.InnerText = col.ColumnName;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        public override void SetProperties(XmlNode properties)
+        {
+            XmlNodeList elements;
+
+            // Any previous dataset is replaced even if no matching elements are present, leaving
+            // an empty dataset.
+            _ds = new DataSet();
+            foreach (XmlElement element in properties.SelectNodes(ROOT_ELE))
+            {
+                foreach (XmlElement arg in element.ChildNodes)
+                {
+                    if (arg.LocalName == "Name")
+                    {
+                        // The path is taken from the parent element, so every Name child of the
+                        // same element gets all of its arguments.
+                        elements = element.SelectNodes("arguments/argument");
+                        if (elements.Count != 0)
+                        {
+                            DataTable dt;
+
+                            // Each Name becomes a table whose columns are the argument names in
+                            // document order; a Name with no arguments yields no table, and a
+                            // repeated name makes the table add throw.
+                            dt = new DataTable((string)arg.InnerText);
+                            foreach (XmlElement el in elements)
+                            {
+                                DataColumn col;
+
+                                col = new DataColumn(el.InnerText);
+                                dt.Columns.Add(col);
+                            }
+                            _ds.Tables.Add(dt);
+                        }
+                    }
+                }
+            }
+        }
+
+        public override bool MatchesXML(XmlDocument XML)
+        {
+            XmlNode node;
+
+            // Matches only headline messages that carry a NewTraceableClass child element.
+            node = XML.SelectSingleNode("message[@type='headline' and " + ROOT_ELE + "]");
+            return (node != null);
+        }
+
+        public override Packet CreateInstance()
+        {
+            NewTraceableClassMessagePacket tmp;
+
+            tmp = new NewTraceableClassMessagePacket();
+            if (_ds != null)
+            {
+                // This replaces the current instance's dataset before it is iterated, so the loop
+                // below walks the new, empty dataset.
+                this._ds = new DataSet();
+                foreach (DataTable table in _ds.Tables)
+                {
+                    foreach (DataRow r in table.Rows)
+                    {
+                        DataTable temp;
+
+                        temp = new DataTable();
+                        foreach (DataColumn col in table.Columns)
+                        {
+                            if (r[col] == null)
+                            {
+                                col.DataType = typeof(string);
+                                col.DefaultValue = (string)r[col];
+                            }
+                            else
+                            {
+                                if (col.DataType == typeof(bool))
+                                {
+                                    col.DefaultValue = bool.Parse((string)r[col]);
+                                }
+                                else if (col.DataType == typeof(int))
+                                {
+                                    col.DefaultValue = int.Parse((string)r[col]);
+                                }
+                                else
+                                {
+                                    col.DefaultValue = (string)r[col];
+                                }
+                                temp.Columns.Add(col);
+                            }
+                        }
+                        tmp._ds.Tables.Add(temp);
+                    }
+                }
+                tmp.Dataset = _ds;
+            }
+            return tmp;
+        }
+        #endregion
+    }
+}

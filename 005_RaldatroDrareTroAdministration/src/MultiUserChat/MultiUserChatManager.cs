@@ -1,0 +1,72 @@
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Info;
+using Raldatro.DrareTro.Core.Extensions.Data.Forms;
+using Raldatro.DrareTro.Base;
+
+namespace Raldatro.DrareTro.Administration.MultiUserChat
+{
+	/// <summary>
+	/// Gives access to group-chat components and their configuration commands over the given
+	/// session.
+	/// </summary>
+	public class MultiUserChatManager : ConnectedAdminBase
+	{
+		#region Constructors
+
+		public MultiUserChatManager(Session connection) : base(connection as Session)
+		{
+		}
+
+		#endregion
+
+		#region Public Methods
+
+		public MultiUserChatRoomDictionary GetMultiUserChatRooms(JabberID mucComponent)
+		{
+			return null;
+		}
+
+		#endregion
+		
+		#region Public Properties
+		
+		/// <summary>
+		/// Returns the stored address collection as is; nothing shown here fills it.
+		/// </summary>
+		public JabberIDCollection MUCComponents
+		{
+			get
+			{
+				return _mucAddresses;
+			}
+		}
+
+		#endregion
+
+		#region ADML Datafrom calls
+
+		/// <summary>
+		/// These are command node names sent to the server. They must match the server's names
+		/// exactly, or the calls will not be recognised.
+		/// </summary>
+		public const string GetGlobalOwnerConfigurationCommand = "administration.configuration.getglobalowner";
+		
+		public const string SetGlobalOwnerConfigurationCommand = "administration.configuration.setglobalowner";
+		
+		public const string GetRoomOwnerConfigurationCommand = "administration.configuration.getroomowner";
+		
+		public const string SetRoomOwnerConfigurationCommand = "administration.configuration.setroomowner";
+		
+		public const string GetComponentSettingsCommand = "administration.configuration.getcomponent";
+		
+		public const string SetComponentSettingsCommand = "administration.configuration.setcomponent";
+		#endregion
+
+		#region Private Fields
+
+		private JabberIDCollection _mucAddresses;
+		private bool _haveDiscod;
+
+		#endregion
+	}
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Raldatro.DrareTro.Administration.Policies
+{
+    /// <summary>
+    /// Represents the Type 
+    /// </summary>
+    public enum PolicyTypes
+    {
+        /// <summary>
+        /// Grants what the policy describes.
+        /// </summary>
+        Allow,
+        Deny
+    }
+}

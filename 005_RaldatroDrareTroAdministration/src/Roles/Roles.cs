@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+using Raldatro.DrareTro.Core;
+
+namespace Raldatro.DrareTro.Administration.Roles
+{
+    /// <summary>
+    /// Role list that raises events on add and remove. Add does not check for duplicate names.
+    /// </summary>
+    public class Roles : CollectionBase
+    {
+
+        public delegate void RoleAddedEventHandler(Role r);
+        public event RoleAddedEventHandler RoleAdded;
+
+        public delegate void RoleRemovedEventHandler(Role r);
+        public event RoleRemovedEventHandler RoleRemoved;
+
+
+        public void Add(Role r)
+        {
+            this.Add(r, false);
+        }
+        /// <summary>
+        /// Lets this assembly add a role without raising RoleAdded.
+        /// </summary>
+        internal void Add(Role r, Boolean dontRaiseEvent)
+        {
+            base.InnerList.Add(r);
+            if(!dontRaiseEvent && this.RoleAdded != null) this.RoleAdded(r);
+
+        }
+
+        public void Remove(Role r)
+        {
+            base.InnerList.Remove(r);
+            // Raised even when the role was not in the list.
+            if (this.RoleRemoved != null) this.RoleRemoved(r);
+        }
+
+
+        /// <summary>
+        /// Linear search by exact, case-sensitive name. When names repeat, the first match is
+        /// returned.
+        /// </summary>
+        public Role Item(String roleName)
+        {
+            IEnumerator enu = base.InnerList.GetEnumerator();
+            while (enu.MoveNext())
+			{
+                Role r = (Role)enu.Current;
+                if (r.Name==roleName)
+                {
+                    return r;
+                }
+            }
+            return null;
+        }
+
+        public Boolean Contains(String roleName)
+        {
+            return (this.Item(roleName) != null);
+        }
+
+        public Boolean Contains(Role role)
+        {
+            // Matches by name, not by reference. A null role throws.
+            return (this.Item(role.Name) != null);
+        }
+    }
+}

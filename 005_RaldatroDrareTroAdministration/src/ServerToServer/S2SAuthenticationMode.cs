@@ -1,0 +1,25 @@
+namespace Raldatro.DrareTro.Administration.ServerToServer
+{
+    /// <summary>
+    /// Defines the authentication mode used in a connection between two domains
+    /// </summary>
+    public enum S2SAuthenticationMode
+    {
+        /// <summary>
+        /// Server Dialback
+        /// </summary>
+        Dialback,
+        /// <summary>
+        /// SASL Authentication
+        /// </summary>
+        SASL,
+        /// <summary>
+        /// Unknown mechanism
+        /// </summary>
+        Unknown,
+        /// <summary>
+        /// Default. Outgoing Dialback, but SASL
+        /// </summary>
+        Mixed
+    };
+}

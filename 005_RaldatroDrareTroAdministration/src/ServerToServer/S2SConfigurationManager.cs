@@ -1,0 +1,186 @@
+using System;
+using System.Globalization;
+using System.Xml;
+
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Extensions.Data;
+using Raldatro.DrareTro.Core.Extensions.Data.Fields;
+using Raldatro.DrareTro.Core.Extensions.Data.Forms;
+using Raldatro.DrareTro.Core.Message;
+using Raldatro.DrareTro.Core.SharedHelpers;
+
+using Raldatro.Net.Security;
+
+namespace Raldatro.DrareTro.Administration.ServerToServer
+{
+	/// <summary>
+	/// <strong>S2SConfigurationManager</strong> provides a 
+	/// manager for editing server to server configuration
+	/// 'within' a xmpp stream.
+	/// </summary>
+	public class S2SConfigurationManager : SecureConnectedAdminBase
+	{
+		public const string Command_EnumerateFilters = "administration.s2s.filters.enumerate";
+		public const string Command_ModifyFilters = "administration.s2s.filters.modify";
+		public const string Command_ResetConnection = "administration.s2s.connection.reset";
+
+
+		private bool _canEnumerateConnections;
+		private bool _canEnumerateFilters;
+		private bool _canEditFilters;
+		private bool _canResetConnections;
+
+
+		/// <summary>
+		/// Class constructor
+		/// </summary>
+		/// <param name="connection">An instance of <strong>Session</strong>
+		/// that represents a session.</param>
+		public S2SConfigurationManager(Session connection) : 
+			base(connection, 
+					new JabberID(AdministrativeDrareTroNamespaces.S2SGateway),
+					AdministrativeDrareTroNamespaces.EnumerateRoles,
+					new object[] { },
+					Command_EnumerateFilters)
+		{
+			// Permissions are read once, at construction; the Can... flags do not change until
+			// CheckPermissions is called again.
+			CheckPermissions();
+		}
+
+
+		
+		public bool CanEnumerateConnections
+		{
+			get { return _canEnumerateConnections; }
+		}
+
+		public bool CanEnumerateFilters
+		{
+			get { return _canEnumerateFilters; }
+		}
+
+		public bool CanEditFilters
+		{
+			get { return _canEditFilters; }
+		}
+
+		public bool CanResetConnections
+		{
+			get { return _canResetConnections; }
+		}
+
+
+
+		/// <summary>
+		/// Takes one flag from each S2S command namespace in the policy permissions; the cast
+		/// assumes the base class returns administrative policy permissions.
+		/// </summary>
+		public override void CheckPermissions()
+		{
+			base.CheckPermissions();
+			
+			AdministrativePolicyPermissions permissions;
+			
+			permissions = (AdministrativePolicyPermissions) base.Permissions;
+
+			_canEnumerateConnections = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SEnumerateConnections);
+			_canEnumerateFilters = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SEnumerateFilters);
+			_canEditFilters = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SModifyFilters);
+			_canResetConnections = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SResetCommand);
+		}
+
+
+
+
+		/// <summary>
+		/// Returns the filter entries in the order the server sent them. The default action comes
+		/// out through the out parameter and is Reject when the server does not send it.
+		/// </summary>
+		public FilterCollection GetFilters(out FilterAction action)
+		{
+			if(!_canEnumerateFilters)
+				throw new InvalidOperationException("Cannot enumerate s2s filters");
+
+			Packet result = Connection.PacketAs(
+				AdministrativeDrareTroNamespaces.S2SEnumerateFilters,
+				null,
+				base.ServerJID,
+				base.Arguments);
+
+			QueryPacket getPacket = result.LocateFirstProperty("query") as QueryPacket;
+			if(getPacket == null)
+				throw new InvalidOperationException("No filter information in response");
+			
+			XmlNode queryNode = XmlHelper.Create(getPacket.GetProperties());
+			XmlNode filterNode = queryNode.SelectSingleNode("/query/filter");
+			if(filterNode == null)
+				throw new InvalidOperationException("No filter information in response");
+
+			action = ConvertHelper.StateToEnum<FilterAction>(
+				filterNode.SelectSingleNode("@defaultaction"),
+				FilterAction.Reject);
+
+			FilterCollection filters = new FilterCollection();
+			// Only text directly inside each "add" element is read; an empty "add" element gives
+			// no entry.
+			foreach (XmlNode tnode in filterNode.SelectNodes("add/text()"))			
+				filters.Add(tnode.Value);
+			
+			return filters;
+		}
+
+		/// <summary>
+		/// Sends the whole filter list as one form submission, so entries left out of the list are
+		/// not sent.
+		/// </summary>
+		public void SaveFilters(FilterCollection filters, FilterAction action)
+		{
+			if(!_canEditFilters)
+				throw new InvalidOperationException("Cannot edit s2s filters");
+
+			XmlDocument doc = new XmlDocument();
+			
+			XmlElement fnode = doc.CreateElement("filter");
+			// The action is written in lower case with the invariant culture, so the value does
+			// not depend on the machine's culture; for example Reject is sent as "reject".
+			fnode.SetAttribute("defaultaction", action.ToString().ToLower(CultureInfo.InvariantCulture));
+
+			for(int i = 0; i < filters.Count; i++)
+			{
+				XmlElement tnode = doc.CreateElement("add");
+				tnode.AppendChild(doc.CreateTextNode(filters[i].ToString()));
+				fnode.AppendChild(tnode);
+			}
+
+			QueryPacket setPacket = new QueryPacket();
+			setPacket.SetProperties(fnode);
+			setPacket.CommandState = StateInfoCommands.FormSubmit;
+
+			Packet result = Connection.PacketAs(
+				AdministrativeDrareTroNamespaces.S2SModifyFilters,
+				null,
+				base.ServerJID,
+				base.Arguments,
+				setPacket);
+		}
+
+		/// <summary>
+		/// Sends the reset command for the group's discovery node; the reply is not checked.
+		/// </summary>
+		public void ResetConnection(S2SDomainPairConnectionGroup connectionToReset)
+		{
+			Packet cpacket = Connection.PacketAs(
+				AdministrativeDrareTroNamespaces.S2SResetCommand,
+				null,
+				base.ServerJID,
+				new object[] { connectionToReset.DiscoNode },
+				Command_ResetConnection);
+		}
+
+
+
+	}
+
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using d = Raldatro.DrareTro.Extensions.Core;
+using Raldatro.DrareTro.Base;
+
+namespace Raldatro.DrareTro.Administration.ServerToServer
+{
+    /// <summary>
+    /// A local/remote domain pair for server links. Equality and hashing use only the two domains,
+    /// and the JIDs are ignored.
+    /// </summary>
+    public class S2SDomainPair : IEquatable<S2SDomainPair>, IEqualityComparer<S2SDomainPair>
+    {
+        JabberID _localDomainJID;
+        JabberID _remoteDomainJID;
+
+        JabberIDDomain _localDomain;
+        JabberIDDomain _remoteDomain;
+
+        int _hashcode;
+
+        public S2SDomainPair(JabberID localDomain, JabberID remoteDomain)
+        {
+            this._localDomainJID = localDomain;
+            this._remoteDomainJID = remoteDomain;
+
+            this._localDomain = localDomain.Domain;
+            this._remoteDomain = remoteDomain.Domain;
+        }
+
+        public S2SDomainPair(string localDomain, string remoteDomain)
+        {
+            this._localDomain = new JabberIDDomain(localDomain);
+            this._remoteDomain = new JabberIDDomain(remoteDomain);
+
+            // The domain JIDs have a null user and hold only the domain.
+            this._localDomainJID = new JabberID(null, localDomain);
+            this._remoteDomainJID = new JabberID(null, remoteDomain);
+        }
+
+        public S2SDomainPair(JabberIDDomain localDomain, JabberIDDomain remoteDomain)
+        {
+            this._localDomain = localDomain;
+            this._remoteDomain = remoteDomain;
+
+            this._localDomainJID = new JabberID(null, localDomain);
+            this._remoteDomainJID = new JabberID(null, remoteDomain);
+        }
+
+        public JabberIDDomain LocalDomain { get { return this._localDomain; } }
+        public JabberIDDomain RemoteDomain { get { return this._remoteDomain; } }
+
+        public string LocalDomainName { get { return this._localDomain == null ? null : this._localDomain.ToString(); } }
+        public string RemoteDomainName { get { return this._remoteDomain == null ? null : this._remoteDomain.ToString(); } }
+
+        public JabberID LocalDomainJID { get { return this._localDomainJID; } }
+        public JabberID RemoteDomainJID { get { return this._remoteDomainJID; } }
+
+        #region IEquatable implementation
+        public bool Equals(S2SDomainPair other)
+        {
+
+            return (Equals(other, this));
+        }
+        #endregion
+
+        #region IEqualityComparer implementation
+        /// <summary>
+        /// Null on either side is false. A pair with a null domain never matches here, not even
+        /// itself, while Equals(object) treats two null domains as equal.
+        /// </summary>
+        public bool Equals(S2SDomainPair x, S2SDomainPair y)
+        {
+            return (x == null || y == null) ?
+                false :
+                ((x.LocalDomain == null ? false : x.LocalDomain.Equals(y.LocalDomain)) &&
+                    (x.RemoteDomain == null ? false : x.RemoteDomain.Equals(y.RemoteDomain)));
+        }
+
+        /// <summary>
+        /// Delegates to the pair's own hash, so a null argument throws.
+        /// </summary>
+        public int GetHashCode(S2SDomainPair obj)
+        {
+            return obj.GetHashCode();
+        }
+        #endregion
+
+
+
+        public override int GetHashCode()
+        {
+            int tmpHash;
+            // The hash is cached, and 0 means not yet computed, so a hash that works out to 0 is
+            // recomputed on every call. The domains are only assigned in constructors, so the
+            // cached value stays current.
+            if (this._hashcode != 0)
+                return this._hashcode;
+            else
+            {
+                // Starts from 23 and mixes in only the domains that are present.
+                tmpHash = 23;
+
+                if (this._localDomain != null)
+                    tmpHash = d.Hasher.Add(this._localDomain, tmpHash);
+
+                if (this._remoteDomain != null)
+                    tmpHash = d.Hasher.Add(this._remoteDomain, tmpHash);
+
+                return this._hashcode = tmpHash;
+            }
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj is S2SDomainPair)
+            {
+                S2SDomainPair tmpPair = (S2SDomainPair)obj;
+
+                return (this.LocalDomain == null ?
+                    (tmpPair.LocalDomain == null ? true : false) :
+                    (this.LocalDomain.Equals(tmpPair.LocalDomain) ? true : false)) &&
+                    ((this.RemoteDomain == null) ?
+                    (tmpPair.RemoteDomain == null ? true : false) :
+                    (this.RemoteDomain.Equals(tmpPair.RemoteDomain)) ? true : false);
+            }
+            // Non-pairs fall back to reference equality.
+            return base.Equals(obj);
+        }
+
+        public override string ToString()
+        {
+            return "Local=" + this._localDomain.ToString() + " Remote=" + this._remoteDomain.ToString();
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Administration.Roles;
+
+
+
+
+namespace Raldatro.DrareTro.Administration.Users
+{
+	/// <summary>
+	/// This class represents a user within the administration system for DrareTro
+	/// </summary>
+	public class User
+	{
+		/// <summary>
+		/// Each constructor fills only the fields it is given; the others keep their defaults
+		/// (logging off, no real name).
+		/// </summary>
+		internal User(UserFactory uf, JabberID jid)
+		{
+			_userFactory = uf;
+			
+			_jid = jid;
+		}
+
+		internal User(UserFactory uf, JabberID jid, bool logging)
+		{
+			_userFactory = uf;
+			
+			_jid = jid;
+			_loggingEnabled = logging;
+		}
+
+		internal User(UserFactory uf, JabberID jid, bool logging, string realName)
+		{
+			_userFactory = uf;
+			
+			_jid = jid;
+			_loggingEnabled = logging;
+			_realName = realName;
+		}
+
+		public bool Logging
+		{
+			get
+			{
+				return _loggingEnabled;
+			}
+
+			set
+			{
+				_loggingEnabled = value;
+			}
+		}
+
+		public string FriendlyName
+		{
+			get
+			{
+				return _realName;
+			}
+		}
+
+		public JabberID JabberID
+		{
+			get
+			{
+				return _jid;
+			}
+		}
+
+		/// <summary>
+		/// Holds whatever GetRolesForUser last built, and is null until that has run.
+		/// </summary>
+		public Roles.Roles Roles
+		{
+			get
+			{
+				return _roles;
+			}
+		}
+
+		private void GetRolesForUser()
+		{
+			_roles = new Roles.Roles(this, _userFactory);
+		}
+
+		private void _roles_RoleAdded(Role r)
+		{
+		}
+		
+		private void _roles_RoleRemoved(Role r)
+		{
+		}
+
+		/// <summary>
+		/// Shows the Jabber ID, so two users with the same ID look the same in lists.
+		/// </summary>
+		public override string ToString()
+		{
+			return _jid.ToString();
+		}
+
+		private JabberID _jid;
+		private bool _loggingEnabled;
+		private string _realName;
+		private UserFactory _userFactory;
+		private Roles.Roles _roles;
+	}
+}

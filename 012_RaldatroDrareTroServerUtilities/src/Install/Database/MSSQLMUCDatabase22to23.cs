@@ -1,0 +1,18 @@
+using System;
+using System.IO;
+
+namespace Raldatro.DrareTro.Server.Utilities.Install.Database
+{
+	/// <summary>
+	/// MUC database upgrade from SQL Server 2.2 to 2.3
+	/// </summary>
+	internal class MSSQLMUCDatabase22to23 : DatabaseUpdateStep
+	{
+		/// <summary>
+		/// Easy constructor
+		/// </summary>
+		public MSSQLMUCDatabase22to23() : base( new Version(22,0,0,0), new Version(23,0,0,0), new string[]{ Path.Combine(MSSQLDatabaseInstaller.ChangeScriptDirectory, "MUC Draretro Server MSSQL 2000 Database Upgrade 2.2 to 2.3.sql") } )
+		{
+		}
+	}
+}
