@@ -252,6 +252,7 @@ namespace NordeTia
 
         private System.Windows.Forms.GroupBox grpAccountSummary;
         private System.Windows.Forms.ListView m_accSummaryFields;
+        private QUAREVIARefEdit.QUAREVIARefEdit m_currencyRefEdit;
         private System.Windows.Forms.ColumnHeader Field;
         private System.Windows.Forms.Label lbAccountID;
         private System.Windows.Forms.CheckBox m_isInsertLabel;

@@ -431,5 +431,6 @@ namespace NordeTia
         private GroupBox m_outputGroup;
         private System.ComponentModel.IContainer components;
         protected Panel m_contractPanel;
+        protected QUAREVIARefEdit.QUAREVIARefEdit m_contractName;
     }
 }

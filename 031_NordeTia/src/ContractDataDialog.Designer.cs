@@ -8,6 +8,7 @@ namespace NordeTia
     {
         private CheckBox m_isInsertLabel;
         private SearchListView m_fields;
+        private QUAREVIARefEdit.QUAREVIARefEdit m_contractName;
         private NumericUpDown m_session;
         private ComboBox m_typeFormat;
         private Label label1;

@@ -23,6 +23,7 @@ namespace NordeTia
         private Label m_strikesGreaterLabel;
         private Label m_strikesLessLabel;
         private GroupBox m_optionsGroupBox;
+        private QUAREVIARefEdit.QUAREVIARefEdit m_commodityRefEdit;
         private GroupBox m_contractSettingsGroup;
 
         /// <summary>

@@ -389,6 +389,7 @@ namespace NordeTia
         private System.Windows.Forms.Label m_exchangeLabel;
         private System.Windows.Forms.Label m_countryLabel;
         private System.Windows.Forms.ComboBox m_exchangeName;
+        private QUAREVIARefEdit.QUAREVIARefEdit m_countryCode;
         private System.Windows.Forms.Button m_selectNoneBtn;
         private System.Windows.Forms.Button m_selectAllBtn;
         private System.Windows.Forms.Label m_marketTypeLabel;

@@ -443,5 +443,6 @@ namespace NordeTia
         private System.Windows.Forms.CheckBox _chkInsertColumns;
         private System.Windows.Forms.ComboBox _cbAccountName;
         private System.Windows.Forms.ComboBox _cbFcmAccountId;
+        private QUAREVIARefEdit.QUAREVIARefEdit _edtContract;
     }
 }

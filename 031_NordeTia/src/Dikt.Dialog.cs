@@ -123,7 +123,7 @@ namespace NordeTia
             this.refEditSingleQuote_Validating(this._edtContract, i_arg);
             // Only one of account name or FCM account ID has to be filled in.
             ValidatingUtils.ValidateEmptyOneOfRefs(this._cbAccountName, this._cbFcmAccountId, i_arg, m_errorProvider, "Please enter correct account name or FCM account ID");
-            ValidatingUtils.ValidateRangeIntersection(this._edtContract, this.m_outRefEdit, i_arg, this.m_errorProvider);
+            this.rangesIntersection_Validating(this._edtContract, this.m_outRefEdit, i_arg);
 
             this.listViewChecked_Validating(this._listFields, i_arg);
         }

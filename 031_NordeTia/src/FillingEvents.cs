@@ -1,6 +1,4 @@
 using Microsoft.Office.Core;
-using Microsoft.Office.Tools.Excel;
-using Microsoft.VisualStudio.Tools.Applications.Runtime;
 using System;
 using System.Collections.Generic;
 using System.Data;

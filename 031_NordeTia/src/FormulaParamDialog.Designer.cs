@@ -7,6 +7,7 @@ namespace NordeTia
         /// </summary>
         private System.ComponentModel.IContainer components = null;
         protected System.Windows.Forms.Panel panelOutput;
+        protected QUAREVIARefEdit.QUAREVIARefEdit m_outRefEdit;
         protected System.Windows.Forms.Label outLabel;
         protected System.Windows.Forms.Panel panelTop;
         protected System.Windows.Forms.Label m_description;

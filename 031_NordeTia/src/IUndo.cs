@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+
+namespace NordeTia
+{
+    public delegate void UndoAction();
+
+    [ComVisible(true)]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IUndo
+    {
+        void OnUndo();
+    }
+}

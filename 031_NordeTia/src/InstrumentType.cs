@@ -1,0 +1,13 @@
+namespace NordeTia
+{
+    public enum InstrumentType
+    {
+        Futures,
+        Stocks,
+        FixedIncome,
+        Indices,
+        Cash,
+        Currencies,
+        Reports
+    }
+}
