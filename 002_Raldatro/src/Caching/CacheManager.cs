@@ -124,7 +124,7 @@ namespace Raldatro.Caching
         }
 
         /// <summary>
-        /// Sleep interval for the maintenance thread; the most recent non-zero frequency passed to
+        /// Sleep interval for the maintenance thread; the smallest non-zero frequency passed to
         /// registration replaces it.
         /// </summary>
         private static TimeSpan _fastestMaintenanceFrequency = TimeSpan.Zero;
@@ -142,9 +142,10 @@ namespace Raldatro.Caching
         {
             // The thread is started only for a non-zero frequency, so a zero-frequency
             // registration alone never starts it.
-            if (_fastestMaintenanceFrequency > maintenanceFrequency || maintenanceFrequency != TimeSpan.Zero)
+            if (maintenanceFrequency != TimeSpan.Zero)
             {
-                _fastestMaintenanceFrequency = maintenanceFrequency;
+                if (_fastestMaintenanceFrequency == TimeSpan.Zero || _fastestMaintenanceFrequency > maintenanceFrequency)
+                    _fastestMaintenanceFrequency = maintenanceFrequency;
 
                 // A new thread is created only when none exists or the previous one has finished,
                 // so repeated registration reuses a running thread.

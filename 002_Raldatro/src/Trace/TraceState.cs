@@ -34,6 +34,11 @@ namespace Raldatro.Trace
 		/// <summary>
 		/// Not used currently.
 		/// </summary>
-		Other
+		Other,
+
+		Paused,
+		Created = Stopped,
+		Enabled = Started,
+		Running = Started
 	}
 }

@@ -18,6 +18,12 @@ namespace Raldatro.Net.Security
 		/// <summary>
 		/// If filter matches, connection is dropped.
 		/// </summary>
-		Deny		= 2
+		Deny		= 2,
+
+		Off			= None,
+
+		AllowList	= Allow,
+
+		Reject		= Deny
 	}
 }

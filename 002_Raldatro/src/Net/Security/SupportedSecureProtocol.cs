@@ -18,6 +18,12 @@ namespace Raldatro.Net.Security
 		/// <summary>
 		/// Use Transport Layer Security protocol version 1.
 		/// </summary>
-		Tls1	= 2
+		Tls1	= 2,
+
+		TLSv1	= Tls1,
+
+		TLS		= Tls1,
+
+		Default	= 3
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using ICSharpCode.SharpZipLib.Core;
 
 namespace Raldatro.ICSharpCode.SharpZipLib.Core {
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using Raldatro.ICSharpCode.SharpZipLib.Tar;
+using ICSharpCode.SharpZipLib.Tar;
 
 namespace Raldatro.ICSharpCode.SharpZipLib.Tar {
     /// <summary>

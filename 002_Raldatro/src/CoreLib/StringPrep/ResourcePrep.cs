@@ -1,0 +1,16 @@
+namespace Raldatro.CoreLib.StringPrep
+{
+	/// <summary>
+	/// The Resourceprep profile (RFC 3920, appendix B) for the resource of a JID: no case folding.
+	/// </summary>
+	public static class ResourcePrep
+	{
+		private const string Prohibited = "\u0000\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u000A\u000B\u000C\u000D\u000E\u000F"
+			+ "\u0010\u0011\u0012\u0013\u0014\u0015\u0016\u0017\u0018\u0019\u001A\u001B\u001C\u001D\u001E\u001F\u007F";
+
+		public static string Prepare(string resource)
+		{
+			return StringPrep.Prepare(resource, false, Prohibited);
+		}
+	}
+}
