@@ -1,11 +1,8 @@
 using System.Security.Authentication;
-using Raldatro.IO.Compression;
 using Raldatro.Trace;
 using Raldatro.Net;
-using Raldatro.DrareTro.Base.XPath;
 using System.Security.Principal;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Connectors;
 using Raldatro.DrareTro.Base.BOSH;
 
 namespace Raldatro.DrareTro

@@ -16,7 +16,7 @@ namespace Raldatro.DrareTro.Base
 	/// files used to open up potential access to applications served
 	/// over one of the DrareTro for Suns.
 	/// </summary>
-	[TraceableAttribute(TraceLevel.AllInformation)]
+	[TraceableAttribute(Raldatro.Trace.TraceLevel.AllInformation)]
 	public class AdobePolicyReceiver: StreamParser
 	{
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Xml;
 
-using Raldatro.Reflection;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Base

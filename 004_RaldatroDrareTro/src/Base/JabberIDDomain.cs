@@ -1,6 +1,5 @@
 using System;
 using Raldatro.Trace;
-using Microsoft.ApplicationBlocks.ConfigurationManagement.Interfaces;
 
 namespace Raldatro.DrareTro.Base
 {

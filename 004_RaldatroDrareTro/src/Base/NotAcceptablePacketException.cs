@@ -3,7 +3,6 @@ using System;
 using System.Runtime.Serialization;
 using System.Xml;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Config.Logging;
 #endregion
 namespace Raldatro.DrareTro.Base
 {

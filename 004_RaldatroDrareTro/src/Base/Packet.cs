@@ -88,6 +88,20 @@ namespace Raldatro.DrareTro.Base
 		/// The namespace of the xml:lang attribute
 		/// </summary>
 		protected const string XMLLANGNS = "http://www.w3.org/XML/1998/namespace";
+		public const string IQ_PACKET_NODE_NAME = "iq";
+		public const string IQ_PACKET_QUERY_NODE_NAME = "query";
+		public const string IQ_PACKET_TYPE_ATTRIBUTE = "type";
+		public const string IQ_PACKET_TYPE_GET = "get";
+		public const string MESSAGE_PACKET_NODE_NAME = "message";
+		public const string MESSAGE_TYPE_ATTRIBUTE = "type";
+		public const string NODE_ATTRIBUTE_NAME = "node";
+		public const string AUTHENTICATION_NAMESPACE = "jabber:iq:auth";
+		public const string DISCO_INFO_NS = "http://jabber.org/protocol/disco#info";
+		public const string DISCO_ITEMS_NAMESPACE = "http://jabber.org/protocol/disco#items";
+		public const string JABBER_IQ_REGISTER_NS = "jabber:iq:register";
+		public const string JABBER_IQ_ROSTER_NS = "jabber:iq:roster";
+		public const string JABBER_PUBSUB_NS = "http://jabber.org/protocol/pubsub";
+		public const string SASL_NAMESPACE_URN = "urn:ietf:params:xml:ns:xmpp-sasl";
 
 		private string _complianceFailureMessage;
 

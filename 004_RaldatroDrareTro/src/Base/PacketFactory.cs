@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 
 using Raldatro.Caching;
-using Raldatro.DrareTro.Configuration;
 using Raldatro.Trace;
 using Raldatro.Threading;
 using Raldatro.PerformanceCounters;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Config.Logging;
 
 namespace Raldatro.DrareTro.Base
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Raldatro.Exceptions;
 using Raldatro.Threading;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base.BOSH;

@@ -13,7 +13,7 @@ namespace Raldatro.DrareTro.Base
 	/// used for the DrareTro 5. Its constructor will attempt to create all the
 	/// counters necessary to do the job. 
 	/// </summary>
-	[TraceableAttribute(TraceLevel.Info)]
+	[TraceableAttribute(Raldatro.Trace.TraceLevel.Info)]
 	public sealed class PerformanceMonitors
 	{
 		/// <summary>
@@ -334,7 +334,7 @@ namespace Raldatro.DrareTro.Base
 		{
 			// Stays 0 if the native call fails.
 			long l_PerfCounter = 0;
-			QueryPerformanceCounter( ref l_PerfCounter );
+			l_PerfCounter = Stopwatch.GetTimestamp();
 			return l_PerfCounter;
 		}
 		//------------------------------------------------------------------------------------------

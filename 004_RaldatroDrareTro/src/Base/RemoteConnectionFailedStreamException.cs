@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Runtime.Serialization;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Config.Logging;
 
 namespace Raldatro.DrareTro.Base
 {

@@ -2,8 +2,6 @@ using System;
 using System.Xml;
 using System.Runtime.Serialization;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
-using Microsoft.ApplicationBlocks.ConfigurationManagement.Interfaces;
-using Raldatro.DrareTro.Core.Config;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Base

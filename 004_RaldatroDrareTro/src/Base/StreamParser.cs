@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using System.Threading;
-using Raldatro.Win32.Plumbing;
-using Raldatro.DrareTro.XMPP;
 using System.Security.Cryptography.X509Certificates;
 
 namespace Raldatro.DrareTro.Base

@@ -5,7 +5,6 @@ using System.Threading;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.Trace;
-using Raldatro.Trace.Helpers;
 
 namespace Raldatro.DrareTro.Base
 {

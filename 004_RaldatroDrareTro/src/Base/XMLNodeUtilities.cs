@@ -8,7 +8,7 @@ namespace Raldatro.DrareTro.Base
     /// and for slicing raw XML stream text into single packets by string search rather than by a
     /// full parser.
     /// </summary>
-    public class XMLNodeUtilities
+    public static class XMLNodeUtilities
     {
         /// <summary>
         /// The four characters the XML specification counts as whitespace; IsXMLWhiteSpace tests
@@ -61,7 +61,7 @@ namespace Raldatro.DrareTro.Base
         /// <summary>
         /// Clears both children and attributes, or neither, depending on the single flag.
         /// </summary>
-        public static XmlElement GetCreateElement(XmlElement parent, string elementName, string namespaceURI, bool clearChildrenAndAttributes)
+        public static XmlElement GetCreateElement(this XmlElement parent, string elementName, string namespaceURI, bool clearChildrenAndAttributes)
         {
             return GetCreateElement(parent, elementName, namespaceURI, clearChildrenAndAttributes, clearChildrenAndAttributes);
         }
@@ -71,7 +71,7 @@ namespace Raldatro.DrareTro.Base
         /// existing element, it can empty the children and attributes first, then sets xmlns again
         /// so the namespace declaration is kept after the attributes are removed.
         /// </summary>
-        public static XmlElement GetCreateElement(XmlElement parent, string elementName, string namespaceURI, bool clearChildren, bool clearAttributes)
+        public static XmlElement GetCreateElement(this XmlElement parent, string elementName, string namespaceURI, bool clearChildren, bool clearAttributes)
         {
             XmlElement element = GetElement(parent, elementName, namespaceURI);
             if (element == null)
@@ -110,7 +110,7 @@ namespace Raldatro.DrareTro.Base
             return element;
         }
 
-        public static double GetDoubleAttribute(XmlElement parent, string attribName)
+        public static double GetDoubleAttribute(this XmlElement parent, string attribName)
         {
             double num;
             if (TryParseDouble(parent.GetAttribute(attribName), out num))
@@ -120,7 +120,7 @@ namespace Raldatro.DrareTro.Base
             return 0.0;
         }
 
-        public static XmlElement GetElement(XmlElement parent, string elementName, string namespaceURI)
+        public static XmlElement GetElement(this XmlElement parent, string elementName, string namespaceURI)
         {
             foreach (XmlNode node in parent.ChildNodes)
             {
@@ -144,7 +144,7 @@ namespace Raldatro.DrareTro.Base
             return 0f;
         }
 
-        public static int GetIntegerAttribute(XmlElement parent, string attribName)
+        public static int GetIntegerAttribute(this XmlElement parent, string attribName)
         {
             int num;
             if (TryParseInt(parent.GetAttribute(attribName), out num))
@@ -154,7 +154,7 @@ namespace Raldatro.DrareTro.Base
             return 0;
         }
 
-        public static int GetIntegerAttribute(XmlElement parent, string attribName, int defaultValue)
+        public static int GetIntegerAttribute(this XmlElement parent, string attribName, int defaultValue)
         {
             int num;
             if (TryParseInt(parent.GetAttribute(attribName), out num))
@@ -212,7 +212,7 @@ namespace Raldatro.DrareTro.Base
             return GetNodeText(node, string.Empty);
         }
 
-        public static string GetNodeText(XmlNode node)
+        public static string GetNodeText(this XmlNode node)
         {
             return GetNodeText(node, string.Empty);
         }
@@ -243,7 +243,7 @@ namespace Raldatro.DrareTro.Base
             return DataToParse.IndexOf("<");
         }
 
-        public static string GetStringAttribute(XmlElement parent, string attribName)
+        public static string GetStringAttribute(this XmlElement parent, string attribName)
         {
             return parent.GetAttribute(attribName);
         }
@@ -505,7 +505,7 @@ namespace Raldatro.DrareTro.Base
             }
         }
 
-        public static void SetElementTextDontRemove(XmlElement element, string elementValue)
+        public static void SetElementTextDontRemove(this XmlElement element, string elementValue)
         {
             if (element != null)
             {
@@ -521,7 +521,7 @@ namespace Raldatro.DrareTro.Base
         /// Always ensures the element exists. An empty value leaves any existing text unchanged and
         /// does not clear it.
         /// </summary>
-        public static void SetElementTextDontRemove(XmlElement parent, string elementName, string elementValue)
+        public static void SetElementTextDontRemove(this XmlElement parent, string elementName, string elementValue)
         {
             XmlElement element = parent[elementName];
             if (element == null)
@@ -535,7 +535,7 @@ namespace Raldatro.DrareTro.Base
             }
         }
 
-        public static void SetElementTextDontRemove(XmlElement parent, string elementName, string elementValue, string namespaceURI)
+        public static void SetElementTextDontRemove(this XmlElement parent, string elementName, string elementValue, string namespaceURI)
         {
             XmlElement element = parent[elementName];
             if (element == null)
@@ -553,6 +553,48 @@ namespace Raldatro.DrareTro.Base
         /// These wrappers use the current culture, so decimal separators in doubles and floats
         /// depend on the machine settings.
         /// </summary>
+        public static void GetCreateAndSetElement(this XmlElement parent, string elementName, string namespaceURI, string elementValue)
+        {
+            SetElementText(parent, elementName, elementValue, namespaceURI);
+        }
+
+        public static void GetCreateAndSetElement(this XmlElement parent, string elementName, string namespaceURI, double elementValue)
+        {
+            SetElementText(parent, elementName, double.IsNaN(elementValue) ? null : elementValue.ToString(System.Globalization.CultureInfo.InvariantCulture), namespaceURI);
+        }
+
+        public static void GetCreateAndSetElement(this XmlElement parent, string elementName, string namespaceURI, int elementValue)
+        {
+            SetElementText(parent, elementName, elementValue.ToString(System.Globalization.CultureInfo.InvariantCulture), namespaceURI);
+        }
+
+        public static string TryGetElementValueAsString(this XmlElement parent, string elementName, string namespaceURI, string defaultValue)
+        {
+            XmlElement element = parent[elementName, namespaceURI];
+            return element == null ? defaultValue : element.InnerText;
+        }
+
+        public static double TryGetElementValueAsDouble(this XmlElement parent, string elementName, string namespaceURI, double defaultValue)
+        {
+            double value;
+            return double.TryParse(TryGetElementValueAsString(parent, elementName, namespaceURI, null), System.Globalization.NumberStyles.Float,
+                System.Globalization.CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        public static int TryGetElementValueAsInt(this XmlElement parent, string elementName, string namespaceURI, int defaultValue)
+        {
+            int value;
+            return int.TryParse(TryGetElementValueAsString(parent, elementName, namespaceURI, null), System.Globalization.NumberStyles.Integer,
+                System.Globalization.CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+        }
+
+        public static DateTime TryGetElementValueAsDateTime(this XmlElement parent, string elementName, string namespaceURI, DateTime defaultValue)
+        {
+            DateTime value;
+            return DateTime.TryParse(TryGetElementValueAsString(parent, elementName, namespaceURI, null), System.Globalization.CultureInfo.InvariantCulture,
+                System.Globalization.DateTimeStyles.AdjustToUniversal, out value) ? value : defaultValue;
+        }
+
         public static bool TryParseBool(string stringVal, out bool boolVal)
         {
             return bool.TryParse(stringVal, out boolVal);

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Raldatro.Attributes;
-using Raldatro.Solutions.Exceptions;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Base

@@ -9,7 +9,6 @@ using Raldatro.Compression;
 using Raldatro.Net.Security;
 using Raldatro.Proxy.Client;
 using Raldatro.Threading;
-using Raldatro.Threading.Monitoring;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Base {

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
-using Raldatro.BufferPool;
 using Raldatro.DrareTro.Base.Configuration;
 using Raldatro.DrareTro.Core;
 using Raldatro.Trace;
@@ -26,7 +25,7 @@ namespace Raldatro.DrareTro.Base
 		public const long ListenerIDNotAssignedValue = -1;
 		private string _adobePolicyFilename = string.Empty;
 		private int _boshSessionInactivityLimit = 10;
-		private BufferPool.BufferPool _bufferPool;
+		private BufferPool _bufferPool;
 		private X509Certificate2 _certificate;
 		private bool _disposed;
 
@@ -546,7 +545,7 @@ namespace Raldatro.DrareTro.Base
 			_adobePolicyFilename = listenerConfig.AdobePolicyFilename;
 			// Every call builds a new pool, and Start creates a default pool only when none
 			// exists.
-			_bufferPool = new BufferPool.BufferPool(listenerConfig.BufferPoolConfig);
+			_bufferPool = new BufferPool(listenerConfig.BufferPoolConfig);
 			if (WTrace.TraceEnabled)
 			{
 				WTrace.TraceInfo(_packetProc.TraceCategory, _myType, "XMPP Socket Listener configuration update complete.");
@@ -655,7 +654,7 @@ namespace Raldatro.DrareTro.Base
 					throw;
 				}
 				if (_bufferPool == null)
-					_bufferPool = new BufferPool.BufferPool();
+					_bufferPool = new BufferPool();
 				_state = ManageableState.Started;
 			}
 		}

@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using Raldatro.DrareTro.Base;
 using Raldatro.Threading;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Core.IQ.Stream;
+using Raldatro.DrareTro.Core.Stream;
 
 namespace Raldatro.DrareTro.Core
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.Trace;
-using Raldatro.Trace.Helpers;
 
 namespace Raldatro.DrareTro.Core
 {

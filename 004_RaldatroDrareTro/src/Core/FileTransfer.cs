@@ -211,7 +211,7 @@ namespace Raldatro.DrareTro.Core
 			request.FileDate				= info.LastWriteTime.ToString();
 
 			HashAlgorithm hasher = new MD5CryptoServiceProvider();
-			Stream newFileStream = File.OpenRead(FileName);
+			System.IO.Stream newFileStream = File.OpenRead(FileName);
 			try
 			{
 				byte[] hash = hasher.ComputeHash(newFileStream);
@@ -229,7 +229,7 @@ namespace Raldatro.DrareTro.Core
 			// Any reply that is not a FileTransferResponse, including null, is reported as a
 			// timeout.
 			if(!(response is FileTransferResponse))
-				throw new TimeoutException("No Response to file transfer request");
+				throw new Base.TimeoutException("No Response to file transfer request");
 			return new OutboundFileTransfer(this.InternalPacketProcessor, FileName, WConvert.ToFileTransferResponse(response));
 		}
 

@@ -1,6 +1,5 @@
 using System;
 using Raldatro.DrareTro.Base;
-using Raldatro.Win32;
 using Raldatro.DrareTro.Core.Bytestreams;
 
 namespace Raldatro.DrareTro.Core

@@ -216,7 +216,7 @@ namespace Raldatro.DrareTro.Core
             // timeout.
             if (!(rspPkt is LegacyFileTransferResponse))
             {
-                throw new TimeoutException("No Response to file transfer request");
+                throw new Base.TimeoutException("No Response to file transfer request");
             }
 
             return new OutboundFileTransfer(InternalPacketProcessor, FileName, WConvert.ToFileTransferResponse(rspPkt));

@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Core
 		/// <summary>
 		/// Default constructor which creates an XMPP Server.
 		/// </summary>
-		public ServerSession() : base()
+		public ServerSession() : base(new string[0])
 		{
 			_factories = new PacketFactoryCollection();
 			_state = ManageableState.Stopped;

@@ -1,13 +1,11 @@
 using System;
 using System.Text;
 
-using Raldatro.DrareTro.Core.Session;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Stream;
 using Raldatro.DrareTro.Core;
 using Raldatro.Trace;
 
-using Raldatro.Sockets;
 
 namespace Raldatro.DrareTro.Base.BOSH
 {
@@ -53,7 +51,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 
 		public virtual void ParseBoshPacket(BOSHPacket bp, long socketID)
 		{
-			Sockets.Sockets socketList = PacketProcessor.SocketManager.Sockets;
+			XMPPSockets socketList = PacketProcessor.SocketManager.Sockets;
 			
 			socketList[socketID].StopReading();
 			
@@ -61,7 +59,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 			BOSHSocket boshSocket = null;
 			
 			//SESSION INITIALIZATION REQUEST
-			if (bp.BoshPacketType == BOSHPacketType.SessionInitializationRequest)
+			if (bp.BoshPacketType == BOSHPacketType.SessionCreationRequest)
 			{
 				//Create new bosh session and related socket
 				boshSocket = new BOSHSocket(PacketProcessor, XMPPSocketManager.NextSocketID, SocketCategoryEnum.Client, SocketDirectionEnum.BiDirectional, SocketStreamTypeEnum.XMPP);
@@ -125,7 +123,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 			string XMPPRequest = String.Empty;
 
 			//SESSION INITIALIZATION REQUEST
-			if (bp.BoshPacketType == BOSHPacketType.SessionInitializationRequest)
+			if (bp.BoshPacketType == BOSHPacketType.SessionCreationRequest)
 			{
 				XMPPRequest = new OpenStreamRequest(boshSocket.SocketID, 
 					JabberID.Parse(bp.To), 

@@ -7,6 +7,7 @@ namespace Raldatro.DrareTro.Base.BOSH
     /// </summary>
     public enum BOSHPacketType
     {
+        None,
         SessionCreationRequest,
         SessionCreationResponse,
         SessionPacket,

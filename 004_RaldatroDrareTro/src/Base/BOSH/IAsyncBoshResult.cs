@@ -5,6 +5,6 @@ namespace Raldatro.DrareTro.Base.BOSH
         /// <summary>
         /// Links an asynchronous result to the BOSH request it belongs to.
         /// </summary>
-        BOSHRequest BOSHRequest { get; set; }
+        BOSHPacket BOSHRequest { get; set; }
     }
 }

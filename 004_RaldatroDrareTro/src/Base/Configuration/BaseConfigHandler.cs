@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Configuration;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
-using Raldatro.DrareTro.Core.Host;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Base.Configuration

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using Raldatro.Security.SASL;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Configuration;
 using Raldatro.DrareTro.Base;
 
 namespace Raldatro.DrareTro.Core.Bytestreams
@@ -10,7 +8,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
     /// <summary>
     /// 
     /// </summary>
-    public abstract class Bytestream : Stream
+    public abstract class Bytestream : System.IO.Stream
     {
 
         private BytestreamStatus _currentStatus = BytestreamStatus.Closed;

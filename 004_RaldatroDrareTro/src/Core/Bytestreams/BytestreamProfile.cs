@@ -106,6 +106,21 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 			BytestreamFactory.Instance.Providers[response.ChosenMethod].InitiateBytestreamAsync(internalAr,response);
 		}
 
+		public virtual BytestreamTransaction CreateAppInstance(StreamInitiationOptions options)
+		{
+			throw new NotSupportedException("This profile has no application transaction.");
+		}
+
+		public virtual StreamInitiationRequest CreateRequest(string streamID, StreamInitiationOptions options, JabberID to)
+		{
+			return this.CreateRequest(streamID, options.StreamMethods, to);
+		}
+
+		public virtual StreamInitiationResponse CreateResponse(StreamInitiationRequest request, StreamInitiationOptions options)
+		{
+			return this.CreateResponse(request);
+		}
+
 		public BytestreamDirection InitiatorDirection
 		{
 			get { return this._initiatorDirection; }

@@ -1,4 +1,5 @@
 using System;
+using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
@@ -23,6 +24,24 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 
     // Called to receive a Bytestream asynchronously.
     public abstract void ReceiveBytestreamAsync(OpenBytestreamAsyncResult internalAr, StreamInitiationRequest request);
+
+    /// <summary>
+    /// Opens the bytestream to the given peer once it accepted this method.
+    /// </summary>
+    public abstract void InitiateBytestreamAsync(JabberID to, OpenBytestreamAsyncResult internalAr);
+
+    /// <summary>
+    /// Prepares the provider to accept streams opened by peers on the session.
+    /// </summary>
+    public abstract bool Initialize(Session session);
+
+    public abstract Bytestream OpenStream(string streamId, Session session, JabberID to);
+
+    public virtual void EndOpenStream(IAsyncResult result)
+    {
+      if (!result.IsCompleted)
+        result.AsyncWaitHandle.WaitOne();
+    }
 
     /// <summary>
     /// Namespace has a protected setter, so only the constructor or a derived class sets it.

@@ -13,10 +13,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 		private long _bytesRemaining = 0;
 		private long _bytesToTransfer;
 		private long _bytesTransferred;
-		private Stream _destinationFile = null;
+		private System.IO.Stream _destinationFile = null;
 		private byte[] _sendbuffer = null;
 		private readonly Session _session;
-		private Stream _sourceFile = null;
+		private System.IO.Stream _sourceFile = null;
 
 		#endregion Fields
 
@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 	    {
 	        int read = 0;
 
-	        var buffer = Buffers.GetBuffer();
+	        var buffer = Buffers.CheckOut();
 
 
 	        try
@@ -100,7 +100,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 	        }
 	        finally
 	        {
-	            Buffers.PutBack(buffer);
+	            Buffers.CheckIn(buffer);
 	        }
 
 	        _bytesRemaining -= read;
@@ -192,7 +192,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 	    void InitTransferState()
 	    {
 	        _sourceFile = new FileStream(FileOptions.FilePath, FileMode.Open, FileAccess.Read);
-	        _sendbuffer = new byte[Stream.BlockSize*3/4]; // Make smaller than the block size due to base64 encoding
+	        _sendbuffer = new byte[((InbandBytestream)Stream).BlockSize*3/4]; // Make smaller than the block size due to base64 encoding
 	        _bytesTransferred = 0;
 	        _bytesToTransfer = FileOptions.FileSize;
 	    }

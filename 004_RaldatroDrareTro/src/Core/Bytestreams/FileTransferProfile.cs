@@ -93,8 +93,8 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                 result =
                     new FileTransferResponse(ftrequest, "http://jabber.org/protocol/ibb")
                         {
-                            RangeOffset = Math.Max(ftopts.RangeOffset, 0L),
-                            RangeLength = Math.Max(ftopts.RangeLength, -1L)
+                            Offset = Math.Max(ftopts.RangeOffset, 0L),
+                            Length = Math.Max(ftopts.RangeLength, -1L)
                         };
             }
             else

@@ -23,6 +23,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 		/// pending receive and removed when the count reaches zero.
 		/// </summary>
 		private Dictionary<PacketFactory, int> _pendingCountPerFactory; //cointains the number of async operations per packet factory
+		private Action<Bytestream> _incomingStream;
 
 		/// <summary>
 		/// Constructor.
@@ -209,6 +210,44 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 				this._pendingAwaitingRequests.Add(request.StreamID, internalAr);
 			}
 			this.IncrementAddHandler(internalAr.SendingFactory);
+		}
+
+		/// <summary>
+		/// The handler receives each stream a peer opens on an initialized session.
+		/// </summary>
+		public InbandBytestreamProvider(Action<Bytestream> incomingStream) : this()
+		{
+			this._incomingStream = incomingStream;
+		}
+
+		public override bool Initialize(Session session)
+		{
+			session.AddHandler(typeof(OpenInbandBytestreamRequest), delegate(Packet p)
+			{
+				OpenInbandBytestreamRequest request = (OpenInbandBytestreamRequest)p;
+				InbandBytestream ibb = new InbandBytestream(request.BlockSize, session, request.StreamID,
+					BytestreamStatus.Open, BytestreamDirection.Incoming, request.From);
+				session.SendAndForget(new Raldatro.DrareTro.Core.IQ.IQResultResponse(request));
+				if (this._incomingStream != null)
+					this._incomingStream(ibb);
+			});
+			return true;
+		}
+
+		public override void InitiateBytestreamAsync(JabberID to, OpenBytestreamAsyncResult internalAr)
+		{
+			internalAr.SendingFactory.BeginSend(new OpenInbandBytestreamRequest(internalAr.StreamID, this.BlockSize, to),
+				internalAr.TimeoutMs, this.OpenBytestreamCallback, internalAr);
+		}
+
+		public override Bytestream OpenStream(string streamId, Session session, JabberID to)
+		{
+			Packet response = session.Send(new OpenInbandBytestreamRequest(streamId, this.BlockSize, to));
+			if (response == null)
+				throw new Raldatro.DrareTro.Base.TimeoutException("No response to the in-band bytestream open.");
+			if (response.IsErrorPacket)
+				throw PacketException.GetPacketErrorExceptionFromErrorPacket(response.Payload);
+			return new InbandBytestream(this.BlockSize, session, streamId, BytestreamStatus.Open, BytestreamDirection.Outgoing, to);
 		}
 
 		/// <summary>

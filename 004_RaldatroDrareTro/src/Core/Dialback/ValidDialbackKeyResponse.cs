@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Features;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Dialback;
 

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 
 using Raldatro.DrareTro;
+using Raldatro.DrareTro.Base;
 
 namespace Raldatro.DrareTro.Core.IQ
 {

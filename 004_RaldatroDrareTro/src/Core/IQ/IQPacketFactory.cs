@@ -346,7 +346,7 @@ namespace Raldatro.DrareTro.Core.IQ
 				{
                     // File transfer prototypes are registered only in client mode, so a
                     // server-mode factory does not recognize these packets by these types.
-                    PrototypePackets.AddRelationship(IQGetPacket, new Raldatro.DrareTro.Core.IQ.FileTransfer.FileTransferRequest());
+                    PrototypePackets.AddRelationship(IQSetPacket, new Raldatro.DrareTro.Core.IQ.FileTransfer.FileTransferRequest());
                     PrototypePackets.AddRelationship(IQResultResponse, new Raldatro.DrareTro.Core.IQ.FileTransfer.FileTransferResponse());
 				}
 

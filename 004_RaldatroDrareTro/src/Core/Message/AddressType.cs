@@ -7,6 +7,8 @@ namespace Raldatro.DrareTro.Core.Message
 		/// </summary>
 		TO,
 		CC,
-		BCC
+		BCC,
+		To = TO,
+		Cc = CC
 	}
 }

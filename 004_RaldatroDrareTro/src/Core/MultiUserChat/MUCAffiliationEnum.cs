@@ -14,6 +14,22 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 		admin=102,
 		member=103,
 		outcast=104,
-		none=105
+		none=105,
+		Owner=owner,
+		Admin=admin,
+		Member=member,
+		Outcast=outcast,
+		None=none,
+		affiliation_Owner=owner,
+		affiliation_Admin=admin,
+		affiliation_Member=member,
+		affiliation_Outcast=outcast,
+		affiliation_None=none,
+		affiliation_Unknown=NoValue,
+		NoAffiliation=none,
+		Banned=outcast,
+		Delete=none,
+		Undefined=NoValue,
+		NONE=NoValue
 	}
 }

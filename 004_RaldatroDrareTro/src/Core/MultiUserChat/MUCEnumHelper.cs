@@ -5,13 +5,8 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 	/// <summary>
 	/// Helper functions for the multi-user chat enumerations.
 	/// </summary>
-	public class MUCEnumHelper
+	public static class MUCEnumHelper
 	{
-		private MUCEnumHelper()
-		{
-
-		}
-
 		#region Helper Functions
         /// <summary>
         /// Maps each affiliation to its lowercase wire name. NoValue gives an empty string, and an
@@ -85,7 +80,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
         /// every named affiliation. Requiring none accepts everything except outcast. NoValue or an
         /// unknown requirement returns false.
         /// </summary>
-        public static bool HasRequiredAffiliation( MUCAffiliationEnum affiliationInQuestion, MUCAffiliationEnum requiredAffiliation )
+        public static bool HasRequiredAffiliation( this MUCAffiliationEnum affiliationInQuestion, MUCAffiliationEnum requiredAffiliation )
         {
             // if the return AffEnum level is > the parameter AffEnum level
             // Hierarchy: member < admin < owner

@@ -9,6 +9,14 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 		moderator=101,
 		participant=102,
 		visitor=103,
-		none=104
+		none=104,
+		Moderator=moderator,
+		Participant=participant,
+		Visitor=visitor,
+		None=none,
+		Banned=none,
+		Undefined=NoValue,
+		Invalid=NoValue,
+		NONE=NoValue
 	}
 }

@@ -25,6 +25,17 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 		OccupantRemovedAffiliationChange=321,
 		OccupantRemovedMembersOnlyRoom=322,
 		OccupantRemovedSystemShutdown=332,
-		AffiliateAffiliationChanged=101
+		AffiliateAffiliationChanged=101,
+		None=NoValue,
+		NoStatusCode=NoValue,
+		Unknown=NoValue,
+		RoomNotAnonymous=RoomIsNonAnonymous,
+		OccupantsMadeRoomNonAnonymous=RoomIsNonAnonymous,
+		Status_104=RoomConfigurationChanged,
+		Room_created_to_Create_instant_room=RoomCreated,
+		OccupantIsNoLongerAllowedToEnterThisRoom=AffiliateBannedFromRoom,
+		NickNameChanged=OccupantNewNickName,
+		OccupantHasBeenKickedFromTheRoom=OccupantKickedFromRoom,
+		RoomNoLongerMemberOnly=OccupantRemovedMembersOnlyRoom
 	}
 }

@@ -49,7 +49,12 @@ namespace Raldatro.DrareTro.Core.Presence {
             /// <summary>
             /// This value is not supported for this packet.
             /// </summary>
-            Unavailable
+            Unavailable,
+            Available = Normal,
+            Online = Normal,
+            DnD = DoNotDisturb,
+            DND = DoNotDisturb,
+            XA = ExtendedAway
         }
         #endregion
 

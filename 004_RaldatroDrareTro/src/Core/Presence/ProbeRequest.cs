@@ -1,6 +1,5 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.Core;
 using DictionaryEntry = System.Collections.DictionaryEntry;
 
 namespace Raldatro.DrareTro.Core.Presence

@@ -9,6 +9,12 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe
         None=102,
         Owner=100,
         OutCast=103,
-        Publisher=101
+        Publisher=101,
+        owner=Owner,
+        publisher=Publisher,
+        Publish=Publisher,
+        Member=None,
+        Outcast=OutCast,
+        outcast=OutCast
     }
 }

@@ -7,6 +7,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe
         /// </summary>
         Publishers=100,
         Subscribers=101,
-        Open=102
+        Open=102,
+        OpenPublishing=Open
     }
 }

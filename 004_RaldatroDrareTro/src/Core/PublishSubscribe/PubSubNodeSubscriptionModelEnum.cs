@@ -7,6 +7,8 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe
         /// </summary>
         WhiteList=100,
         Authorize=101,
-        Open=102
+        Open=102,
+        WhiteListed=WhiteList,
+        Private=Authorize
     }
 }

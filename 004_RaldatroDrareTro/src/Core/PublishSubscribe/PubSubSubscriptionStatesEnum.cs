@@ -8,6 +8,10 @@
         None=100,
         Pending=101,
         Unconfigured=102,
-        Subscribed=103
+        Subscribed=103,
+        none=None,
+        pending=Pending,
+        unconfigured=Unconfigured,
+        subscribed=Subscribed
     }
 }

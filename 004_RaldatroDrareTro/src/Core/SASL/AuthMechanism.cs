@@ -97,6 +97,16 @@ namespace Raldatro.DrareTro.Core.SASL
 		/// </summary>
 		/// <param name="challengePacket"></param>
 		/// <returns></returns>
+		public virtual bool ProcessSuccess(SASLSuccessResponse successPacket)
+		{
+			return true;
+		}
+
+		public virtual bool SupportsChannelBinding
+		{
+			get { return false; }
+		}
+
 		public virtual SASLPacket GenerateResponse(SASLChallengeResponse challengePacket)
 		{
 			throw new System.ApplicationException(

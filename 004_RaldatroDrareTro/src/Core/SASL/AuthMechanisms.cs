@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using Raldatro.DrareTro.Core.Stream;
-using Raldatro.Core;
 
 namespace Raldatro.DrareTro.Core.SASL
 {

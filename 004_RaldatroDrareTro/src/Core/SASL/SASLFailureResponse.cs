@@ -9,7 +9,7 @@ namespace Raldatro.DrareTro.Core.SASL
 	/// <summary>
 	/// <para>Used by the server to indicate that the SASL negotiation failed and should be retried.</para>
 	/// </summary>
-	[Traceable(TraceLevel.High)]
+	[Traceable(Raldatro.Trace.TraceLevel.High)]
 	public sealed class SASLFailureResponse  : SASLPacket
 	{
 		/// <summary>

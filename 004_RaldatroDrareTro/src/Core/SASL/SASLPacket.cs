@@ -6,6 +6,8 @@ namespace Raldatro.DrareTro.Core.SASL
 {
 	public abstract class SASLPacket : Packet
 	{
+		public const string SASL_NAMESPACE_URN = RegisteredXMPPNamespaces.SASL;
+
 		public SASLPacket()
 		{
 			// SASL elements are sent without culture information.

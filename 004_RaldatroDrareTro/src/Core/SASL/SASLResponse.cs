@@ -1,12 +1,9 @@
 using System;
 using System.Xml;
-using Raldatro.Collections;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.TLS;
-using Raldatro.Win32.Plumbing;
-using Raldatro.DrareTro.XMPP;
 using System.Security.Cryptography.X509Certificates;
 using Raldatro.Trace;
 using Raldatro.Attributes;

@@ -41,6 +41,7 @@ namespace Raldatro.DrareTro.Core.SASL
         public override void GetProperties(XmlNode properties)
         {
             base.GetProperties(properties);
+            XMLNodeUtilities.SetElementTextDontRemove(properties["success"], SuccessData);
         }
 
         public override bool MatchesXML(XmlDocument XML)
@@ -54,10 +55,13 @@ namespace Raldatro.DrareTro.Core.SASL
         public override void SetProperties(XmlNode properties)
         {
             base.SetProperties(properties);
+            SuccessData = XMLNodeUtilities.GetNodeText(properties["success"]);
         }
         #endregion
 
         #region Public Properties
+
+        public string SuccessData { get; set; } = String.Empty;
 
         public override XmlDocument XMLSkeleton
         {

@@ -257,6 +257,14 @@ namespace Raldatro.DrareTro.Core.SASL
 		/// <returns>ArrayList of names and keys</returns>
 		public static ArrayList ParseKeyValues(string decodedText)
 		{
+			return ParseKeyValues(decodedText, true);
+		}
+
+		/// <summary>
+		/// Parses key=value pairs; quotedValues false takes a leading quote as part of the value.
+		/// </summary>
+		public static ArrayList ParseKeyValues(string decodedText, bool quotedValues)
+		{
 			ArrayList ret = new ArrayList();
 			
 			// Walks the text as key=value pairs split by commas; quoted values may hold commas.
@@ -279,7 +287,7 @@ namespace Raldatro.DrareTro.Core.SASL
 				{
 					i = length;
 				}
-				else if (decodedText.Substring(quoteCheckIdx, 1).Equals("\"") )
+				else if (quotedValues && decodedText.Substring(quoteCheckIdx, 1).Equals("\"") )
 				{
 					quoteCheckIdx++;
 					// The value runs to the next quote; escaped quotes inside a value are not

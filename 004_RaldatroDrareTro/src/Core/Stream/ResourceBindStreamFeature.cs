@@ -1,6 +1,7 @@
 using System.Xml;
 
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.SASL;
 
 namespace Raldatro.DrareTro.Core.Stream
 {
@@ -18,6 +19,17 @@ namespace Raldatro.DrareTro.Core.Stream
         /// This field is not set anywhere here, so it remains null unless other code assigns it.
         /// </summary>
         private string _requestedResource = null;
+
+        public ResourceBindStreamFeature()
+            : base(false, NODE_NAME, FRIENDLY_NAME, new string[] { AuthMechanismsStreamFeature.Name })
+        {
+        }
+
+        public ResourceBindStreamFeature(string requestedResource)
+            : this()
+        {
+            _requestedResource = requestedResource;
+        }
 
         /// <remarks>
         /// Override inherited from <see cref="StreamFeature"/>.

@@ -1,6 +1,7 @@
 using System.Xml;
 
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.SASL;
 
 namespace Raldatro.DrareTro.Core.Stream
 {
@@ -12,6 +13,10 @@ namespace Raldatro.DrareTro.Core.Stream
 	{
 		private const string FRIENDLY_NAME = "IM Session Initiation Feature";
 		private const string NODE_NAME = "session";
+
+		public SessionStreamFeature() : base(false, NODE_NAME, FRIENDLY_NAME, new string[] { AuthMechanismsStreamFeature.Name })
+		{
+		}
 
 		#region StreamFeature Members
 

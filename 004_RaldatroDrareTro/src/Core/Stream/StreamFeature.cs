@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml;
-using Microsoft.ApplicationBlocks.ConfigurationManagement.Interfaces;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Reflection;

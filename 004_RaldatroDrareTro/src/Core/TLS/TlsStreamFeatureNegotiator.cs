@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Core.TLS
 					WTrace.TraceVerbose(GetType(), "Changing client security");
 
 				// Switch the NetworkStream to  Secure
-				this.Connection.ClientConnection.NetworkStream.ChangeSecurityAsClient(SupportedSecureProtocol.TLS, this.Connection.ServerInformation.XMPPDomain);
+				this.Connection.ClientConnection.NetworkStream.ChangeSecurityAsClient(SupportedSecureProtocol.Tls1, this.Connection.ServerInformation.XMPPDomain);
 
 				// Reaching this point means the stream has been switched, so every later read and
 				// write on this connection goes over TLS.

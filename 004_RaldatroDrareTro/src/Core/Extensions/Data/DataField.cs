@@ -2,8 +2,6 @@ using System;
 using System.Xml;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Main;
-using Raldatro.DrareTro.Core.Features;
 using Raldatro.DrareTro.Core;
 
 

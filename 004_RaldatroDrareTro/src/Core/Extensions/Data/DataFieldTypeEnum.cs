@@ -23,6 +23,15 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
 		ListMulti,
 		UnTyped,
         DateTime,
-        Int32Single
+        Int32Single,
+		Text = TextSingle,
+		textSingle = TextSingle,
+		FieldType_Text_Single = TextSingle,
+		Jid = JIDSingle,
+		jid = JIDSingle,
+		JidSingle = JIDSingle,
+		FieldType_JNI = JIDSingle,
+		boolean = Boolean,
+		@fixed = Fixed
 	}
 }

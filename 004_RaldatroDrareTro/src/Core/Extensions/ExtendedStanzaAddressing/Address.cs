@@ -245,7 +245,7 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 				{
 					// The string form is the enum name as it is spelled in code, so its casing
 					// follows AddressTypeEnum.
-					this._type = this._addressType.ToString();
+					this._type = this._addressType == AddressTypeEnum.bcc ? "bcc" : this._addressType.ToString().ToLowerInvariant();
 					this._typeRequiresRefresh = false;
 				} // if
 

@@ -12,6 +12,9 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 		replyto=8,
 		replyroom=50,
 		noreply=22,
-		none=0
+		none=0,
+		To=to,
+		Cc=cc,
+		BccAddress=bcc
 	}
 }

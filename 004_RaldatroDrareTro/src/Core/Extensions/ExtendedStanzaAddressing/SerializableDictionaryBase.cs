@@ -7,8 +7,6 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Presence;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.Extensions.AttentionType;
-using Raldatro.DrareTro.Core.Extensions.Geolocation;
 using Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing;
 
 

@@ -87,6 +87,17 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 			}
 		}
 
+		public virtual object Clone()
+		{
+			SerializableList<T> copy = (SerializableList<T>)System.Activator.CreateInstance(this.GetType());
+			copy.ChildElementName = this.ChildElementName;
+			copy.ElementName = this.ElementName;
+			copy.XmlNamespace = this.XmlNamespace;
+			foreach (T t in this)
+				copy.Add((T)t.Clone());
+			return copy;
+		}
+
 		public string ChildElementName
 		{
 			get { return _childElementName; }

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
-using Raldatro.Security.Cryptography.TwoWayEncryption;
 
 namespace Raldatro.DrareTro.Core.IQ.Auth
 {

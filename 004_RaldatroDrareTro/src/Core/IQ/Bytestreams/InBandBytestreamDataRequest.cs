@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config.Logging;
 
 namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 {

@@ -23,6 +23,12 @@ namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 			this.SubmitForm = new StreamMethodDataSubmit();
 		}
 
+		protected StreamInitiationResponse(string namespaceURI, string childElement)
+			: base(namespaceURI, childElement)
+		{
+			this.SubmitForm = new StreamMethodDataSubmit();
+		}
+
 		/// <summary>
 		/// Constructs a new instance of StreamInitiationResponse based off of the request.
 		/// </summary>

@@ -30,14 +30,14 @@ namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 
         public ListSingleField MethodList
         {
-            // This returns null if the field is missing or has a different type. In that case
-            // ChosenMethod throws.
+            // This returns null if the field is missing or has a different type, as in a parsed
+            // submit, where the field is untyped.
             get { return this.Fields["stream-method"] as ListSingleField; }
         }
 
         public string ChosenMethod
         {
-            get { return this.MethodList.StringValue; }
+            get { return (string)this.Fields["stream-method"].Value; }
             // This goes through Value, so assigning null throws ArgumentNullException.
             set { this.MethodList.StringValue= value; }
         }

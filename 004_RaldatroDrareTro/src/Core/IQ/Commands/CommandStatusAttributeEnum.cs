@@ -7,6 +7,14 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
 		/// </summary>
 		Executing,
 		Completed,
-		Canceled
+		Canceled,
+		executing=Executing,
+		execute=Executing,
+		Pending=Executing,
+		completed=Completed,
+		COMPLETED=Completed,
+		executed=Completed,
+		Result=Completed,
+		Error=Canceled
 	}
 }

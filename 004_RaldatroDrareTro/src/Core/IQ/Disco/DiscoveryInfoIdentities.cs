@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Reflection;
 using System.Xml;
-using Raldatro.Exceptions;
 
 namespace Raldatro.DrareTro.Core.IQ.Disco
 {

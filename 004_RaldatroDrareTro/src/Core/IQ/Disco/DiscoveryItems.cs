@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Xml;
 
-using Raldatro.Exceptions;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Disco;
 

@@ -1,7 +1,6 @@
 using System.Xml;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config.Logging;
 
 namespace Raldatro.DrareTro.Core.IQ.Disco
 {

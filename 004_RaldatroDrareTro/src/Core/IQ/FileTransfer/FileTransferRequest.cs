@@ -2,12 +2,13 @@ using System;
 using System.Xml;
 using System.Globalization;
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.IQ.Bytestreams;
 
 namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
     /// <summary>
     /// Request teh establishment of a file transfer container session around a given file.  This packet contains all the information needed to start the transfer.
     /// </summary>
-    public class FileTransferRequest: IQGetPacket {
+    public class FileTransferRequest: StreamInitiationRequest {
         /// <summary>
         /// Every field has a default, so GetProperties can write every attribute before any value
         /// is set. Port is -1 until assigned.
@@ -20,22 +21,32 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
         long _fileSize;
         int _port = -1;
         Guid _sessionId = Guid.Empty;
+        string _description = string.Empty;
+        bool _rangeSupported;
 
         /// <summary>
         /// Requests are sent as an 'si' query, and FileTransferResponse is the type expected back.
         /// </summary>
-        public FileTransferRequest() : base("http://jabber.org/protocol/si", "si", typeof(FileTransferResponse)) {}
+        public FileTransferRequest() : base(typeof(FileTransferResponse)) {
+            Profile = FileTransferCommon.IQFileProfileNamespace;
+        }
 
-        public FileTransferRequest(string to) : base("http://jabber.org/protocol/si", "si", typeof(FileTransferResponse)) {
+        public FileTransferRequest(string streamId, string[] streamMethods, JabberID to) : this() {
+            StreamID = streamId;
+            StreamMethods = streamMethods;
+            To = to;
+        }
+
+        public FileTransferRequest(string to) : this() {
             To = new JabberID(to);
         }
 
-        public FileTransferRequest(JabberID to, JabberID From) : base("http://jabber.org/protocol/si", "si", typeof(FileTransferResponse)) {
+        public FileTransferRequest(JabberID to, JabberID From) : this() {
             To = to;
             this.From = From;
         }
 
-        public FileTransferRequest(string to, string From) : base("http://jabber.org/protocol/si", "si", typeof(FileTransferResponse)) {
+        public FileTransferRequest(string to, string From) : this() {
             To = new JabberID(to);
             this.From = new JabberID(From);
         }
@@ -56,6 +67,9 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
             XMLNodeUtilities.SetAttribute(file, "port", _port);
             XMLNodeUtilities.SetAttribute(file, "totalChunks", _totalChunks.ToString());
 			XMLNodeUtilities.SetAttribute(file, "sessionId", _sessionId.ToString());
+            XMLNodeUtilities.SetElementText(file, "desc", _description, FileTransferCommon.IQFileProfileNamespace);
+            if (_rangeSupported)
+                XMLNodeUtilities.GetCreateElement(file, "range", FileTransferCommon.IQFileProfileNamespace, false);
 
             // An empty date is written as is. Any other value is normalised to the sortable "s"
             // format with the invariant culture, for example "2001-02-03T04:05:06".
@@ -82,6 +96,18 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 				this._sessionId = new Guid(file.GetAttribute("sessionId"));
             this._hash = file.GetAttribute("hash");
             this._date = file.GetAttribute("date");
+            this._description = XMLNodeUtilities.GetNodeText(file["desc"], string.Empty);
+            this._rangeSupported = file["range"] != null;
+        }
+
+        public string Description {
+            get { return _description; }
+            set { _description = value; }
+        }
+
+        public bool RangeSUpported {
+            get { return _rangeSupported; }
+            set { _rangeSupported = value; }
         }
 
         public string FileDate {

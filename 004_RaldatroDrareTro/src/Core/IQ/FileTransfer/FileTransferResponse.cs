@@ -2,13 +2,14 @@ using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ;
+using Raldatro.DrareTro.Core.IQ.Bytestreams;
 
 namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 	//// <summary>
 	//// This IQ response packet replies to a file transfer request, carrying the session,
 	//// the byte range and the address to connect to for the transfer.
 	//// </summary>
-	public class FileTransferResponse : IQResultPacket {
+	public class FileTransferResponse : StreamInitiationResponse {
 
 		private string _ipaddress;
 		private long _length;
@@ -109,6 +110,16 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 		//// Retrieves the address we need to connect to via a TCP connection
 		//// in order to be able to download the file specified here.
 		//// </summary>
+		public FileTransferResponse(StreamInitiationRequest request, string chosenMethod) :
+			base(request, chosenMethod) {
+			_offset = -1;
+			_length = -1;
+			_ipaddress = string.Empty;
+			_portNumber = -1;
+			_sessionId = Guid.Empty;
+			messageType = En_Message_Type.ACKNOWLEDGE_TRANSFER;
+		}
+
 		public string IPAddress {
 			get {
 				return _ipaddress;

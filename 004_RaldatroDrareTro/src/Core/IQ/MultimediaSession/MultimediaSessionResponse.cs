@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Xml;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Interfaces;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Core.IQ.MultimediaSession

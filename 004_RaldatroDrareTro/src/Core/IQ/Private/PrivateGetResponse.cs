@@ -69,7 +69,7 @@ namespace Raldatro.DrareTro.Core.IQ.Private
     {
       get
       {
-        XmlNode nodePayload = Payload;
+        XmlElement nodePayload = Payload;
         // Passing false means the query element is not created here, so this can return null; the
         // two properties below check for that.
         return XMLNodeUtilities.GetCreateElement(nodePayload, "query", "jabber:iq:private", false);

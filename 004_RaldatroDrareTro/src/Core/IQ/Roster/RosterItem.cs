@@ -35,7 +35,11 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 			/// <summary>
 			/// indicates that the client wishes to remove the item from his/her roster
 			/// </summary>
-			remove = 4
+			remove = 4,
+			None = none,
+			From = from,
+			Both = both,
+			To = to
 		}
 
 		/// <summary>
@@ -79,7 +83,7 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 			_name = name;
 			// With no subscription given, "none" is used, matching what SetProperties assumes when
 			// the attribute is missing.
-			_subscription = SubscriptionTypes.none.ToString();
+			_subscription = SubscriptionTypes.none.ToString().ToLowerInvariant();
 		}
 
 		/// <summary>
@@ -91,7 +95,7 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 		public RosterItem(JabberID JID, string name, RosterItem.SubscriptionTypes subscription)
 			: this(JID, name)
 		{
-			_subscription = subscription.ToString();
+			_subscription = subscription.ToString().ToLowerInvariant();
 		}
 
 		/// <summary>
@@ -308,7 +312,7 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 			}
             else
             {
-				_subscription = SubscriptionTypes.none.ToString();
+				_subscription = SubscriptionTypes.none.ToString().ToLowerInvariant();
 			}
 			_ask = ((XmlElement)properties).GetAttribute("ask");
 			

@@ -1,4 +1,5 @@
 using Raldatro.Trace;
+using Raldatro.DrareTro.Base;
 
 namespace Raldatro.DrareTro.Core.IQ.Search
 {

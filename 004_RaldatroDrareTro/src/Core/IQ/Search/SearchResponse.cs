@@ -1,7 +1,6 @@
 using System;
 
 using Raldatro.Trace;
-using Raldatro.Exceptions;
 using Raldatro.DrareTro.Base;
 
 namespace Raldatro.DrareTro.Core.IQ.Search

@@ -2,7 +2,6 @@ using System;
 using Raldatro.Trace;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Messaging.Delegates;
 
 namespace Raldatro.DrareTro.Core.IQ.Version
 {

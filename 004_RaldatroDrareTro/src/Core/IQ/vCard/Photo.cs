@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Config.Logging;
 using Raldatro.DrareTro.Core.IQ.Avatar;
 
 namespace Raldatro.DrareTro.Core.IQ.vCard

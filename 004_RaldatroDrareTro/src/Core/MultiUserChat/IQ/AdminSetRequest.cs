@@ -13,18 +13,18 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 				
 		private AdminItemCollection _items;
 	
-		public AdminSetRequest() : base(Raldatro.DrareTro.Jabber.Namespaces.IQMUCADMIN,typeof(IQResultResponse))
+		public AdminSetRequest() : base(RegisteredJabberNamespaces.MultiUserChatAdmin,typeof(IQResultResponse))
 		{
 			// Every constructor creates the collection, so Items is never null.
 			_items = new AdminItemCollection();
 		}
 
-		public AdminSetRequest(JabberID toJID) : base(Raldatro.DrareTro.Jabber.Namespaces.IQMUCADMIN, typeof(IQResultResponse), toJID) 
+		public AdminSetRequest(JabberID toJID) : base(RegisteredJabberNamespaces.MultiUserChatAdmin, typeof(IQResultResponse), toJID) 
 		{
 			_items = new AdminItemCollection();
 		}
 
-		public AdminSetRequest(JabberID toJID, JabberID fromJID) : base(Raldatro.DrareTro.Jabber.Namespaces.IQMUCADMIN, typeof(IQResultResponse), toJID, fromJID) 
+		public AdminSetRequest(JabberID toJID, JabberID fromJID) : base(RegisteredJabberNamespaces.MultiUserChatAdmin, typeof(IQResultResponse), toJID, fromJID) 
 		{
 			_items = new AdminItemCollection();
 		}
@@ -38,7 +38,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 			XmlElement pElement = properties["iq"];
 			XmlElement qElement = pElement["query"];
 
-			_items.GetProperties(qElement, Raldatro.DrareTro.Jabber.Namespaces.IQMUCADMIN);
+			_items.GetProperties(qElement, RegisteredJabberNamespaces.MultiUserChatAdmin);
 		}
 
 		public override void SetProperties(XmlNode properties)
@@ -50,7 +50,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 			XmlElement pElement	= properties["iq"];
 			XmlElement qElement	= pElement["query"];
 
-			_items.SetProperties(qElement, Raldatro.DrareTro.Jabber.Namespaces.IQMUCADMIN);
+			_items.SetProperties(qElement, RegisteredJabberNamespaces.MultiUserChatAdmin);
 		}
 
 		

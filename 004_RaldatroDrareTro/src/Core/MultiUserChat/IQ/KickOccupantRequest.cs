@@ -1,7 +1,6 @@
 namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 {
 	using Raldatro.DrareTro.Base;
-	using Raldatro.DrareTro.Core.PresenceProtocol;
 
 	/// <summary>
 	/// Use this class to kick a temporary occupant(s) out of the room.

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Globalization;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Extensions.Support;
 
 namespace Raldatro.DrareTro.Core.MultiUserChat.Message
 {

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config.Logging;
 using Raldatro.DrareTro.Core.Message;
 
 namespace Raldatro.DrareTro.Core.MultiUserChat.Message

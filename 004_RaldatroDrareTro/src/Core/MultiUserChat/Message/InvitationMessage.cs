@@ -56,6 +56,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
     	/// <summary> Gets or sets the JID of the inviter.</summary>
     	/// <returns> the JID of the inviter
     	/// </returns>
+    	public bool Directed { get; set; }
     	public JabberID InvitationFrom
     	{
     		get

@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config;
 using Raldatro.DrareTro.Core.IQ;
 
 namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ

@@ -1,6 +1,5 @@
 using System.Xml;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 

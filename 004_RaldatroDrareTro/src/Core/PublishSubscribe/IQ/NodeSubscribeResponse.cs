@@ -1,7 +1,6 @@
 using System.Xml;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.IQ.Registration;
 
 using Raldatro.Trace;
 

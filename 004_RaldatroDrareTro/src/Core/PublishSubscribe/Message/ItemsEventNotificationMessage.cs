@@ -1,9 +1,6 @@
 using System.Xml;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.IO;
-using Raldatro.DrareTro.Data;
-using Raldatro.DrareTro.Util;
 
 namespace Raldatro.DrareTro.Core.PublishSubscribe.Message
 {

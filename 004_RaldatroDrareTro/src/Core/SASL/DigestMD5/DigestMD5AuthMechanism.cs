@@ -11,7 +11,6 @@ using System.Web;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
 using Microsoft.Win32;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Config;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.PublishSubscribe.IQ;

@@ -112,7 +112,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 				{
 					if (kv.Key == "r")
 					{
-						if (kv.Value.StartsWith(_nonce))
+						if (kv.Value.StartsWith(_nonce, StringComparison.Ordinal))
 							_nonce = kv.Value;
 					}
 					else if (kv.Key == "s")

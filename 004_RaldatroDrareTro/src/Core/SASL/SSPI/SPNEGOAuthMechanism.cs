@@ -1,8 +1,6 @@
 using Raldatro.DrareTro.Base;
-using Raldatro.Core;
 using Hashtable = System.Collections.Hashtable;
 using Raldatro.Trace;
-using Raldatro.Win32.Security;
 
 namespace Raldatro.DrareTro.Core.SASL.SSPI
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Security.Principal;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.SASL;
-using Raldatro.Win32.SSPI;
 
 namespace Raldatro.DrareTro.Core.SASL.SSPI
 {
@@ -55,7 +54,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 
 		private SSPIAuthState					_authState;
 
-		private ManagedSecurity					_managedSecurityHelpers;
+		private SspiHelper					_managedSecurityHelpers;
 
 		private CreatePrincipalFromAuthenticatedUserDelegate _principalGenerator;
 
@@ -69,7 +68,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 		public SSPIAuthMechanism()
 		{
 			//Only perform client-side security!
-			_managedSecurityHelpers		= new ManagedSecurity(InternalMechanismName);
+			_managedSecurityHelpers		= new SspiHelper(InternalMechanismName);
 		}
 
 		/// <summary>
@@ -81,7 +80,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 			Priority					= mechanismPriority;
 			// InternalMechanismName is virtual and called from this constructor, so a subclass
 			// override runs before the subclass constructor body and must not rely on its fields.
-			_managedSecurityHelpers		= new ManagedSecurity(InternalMechanismName);
+			_managedSecurityHelpers		= new SspiHelper(InternalMechanismName);
 			
 		}
 
@@ -91,7 +90,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 		public SSPIAuthMechanism(string xmppDomain, CreatePrincipalFromAuthenticatedUserDelegate principalGenerator)
 		{
 			//Only server-side security
-			_managedSecurityHelpers		= new ManagedSecurity(InternalMechanismName);
+			_managedSecurityHelpers		= new SspiHelper(InternalMechanismName);
 			_xmppDomainName				= xmppDomain;
 			_principalGenerator			= principalGenerator;
 		}
@@ -281,12 +280,9 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 			{
 				Trace.WTrace.TraceVerbose("SSPI", MyType, "Generating Client SSPI Challenge");
 			}
-			ArrayList outgoingMessage = new ArrayList();
 			bool done = false;
-			_managedSecurityHelpers.GenerateClientContext( dataFromServer.ByteDataArrayList, outgoingMessage, ref done );
-			// ToArray(typeof(byte)) requires every element of the list to be a boxed byte,
-			// otherwise it throws InvalidCastException.
-			byte[] temp = (byte[])outgoingMessage.ToArray( typeof(byte) );
+			byte[] temp;
+			_managedSecurityHelpers.GenerateClientContext( Convert.FromBase64String(dataFromServer.Base64EncodedData), out temp, ref done );
 			return new SSPIResponse() { IsDone = done, Base64EncodedData = Convert.ToBase64String(temp) };
 		}
 
@@ -346,12 +342,12 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 			{
 				Trace.WTrace.TraceVerbose("SSPI", MyType, "Generating SSPI challenge");
 			}
-			ArrayList outgoingMessage	= new ArrayList();
+			byte[] temp;
 			bool done					= false;
 			SSPIChallenge Results		= new SSPIChallenge();
 			
 			bool loggedOn = _managedSecurityHelpers.GenerateServerContext(
-				dataFromClient.ByteDataArrayList, outgoingMessage, ref done );
+				Convert.FromBase64String(dataFromClient.Base64EncodedData), out temp, ref done );
 			// On failure no data is produced; only LoginDenied is set.
 			if(!loggedOn)
 			{
@@ -359,7 +355,6 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 				return Results;
 			}
 			
-			byte[] temp					= (byte[])outgoingMessage.ToArray( typeof(byte) );
 			Results.IsDone				= done;
 			Results.Base64EncodedData	= Convert.ToBase64String(temp);
 			return Results;

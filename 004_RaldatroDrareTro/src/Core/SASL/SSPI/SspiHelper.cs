@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Raldatro.DrareTro.Common;
 namespace Raldatro.DrareTro.Core.SASL.SSPI
 {
     /// <summary>

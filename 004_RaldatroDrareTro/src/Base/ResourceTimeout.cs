@@ -1,0 +1,17 @@
+using System;
+using System.ComponentModel;
+
+namespace Raldatro.DrareTro.Base
+{
+	/// <summary>
+	/// The expiry check of this build of the library. Its time is carried by a licence, and none ships
+	/// with the library, so the build counts as timed out.
+	/// </summary>
+	internal static class ResourceTimeout
+	{
+		public static void AssertNotTimedOut()
+		{
+			throw new LicenseException(typeof(PacketFactory), null, "This build of the DrareTro library has timed out.");
+		}
+	}
+}

@@ -1,0 +1,30 @@
+using Raldatro.DrareTro.Base;
+using Xunit;
+
+namespace DrareTro.Tests
+{
+    public class JabberIDTests
+    {
+        [Fact]
+        public void JidIsParsedWithStringPrep()
+        {
+            JabberID.EnableStringPrep = true;
+            try
+            {
+                JabberID jid = JabberID.Parse("Juliet@Example.COM/Balcony");
+                Assert.Equal("juliet", jid.UserName);
+                Assert.Equal("example.com", jid.Server);
+                Assert.Equal("Balcony", jid.Resource);
+                Assert.Equal("juliet@example.com", jid.BareJID.ToString());
+
+                Assert.Throws<InvalidUserIDException>(() => JabberID.Parse("romeo&juliet@example.com"));
+                JabberID bad;
+                Assert.False(JabberID.TryParse("romeo&juliet@example.com", out bad));
+            }
+            finally
+            {
+                JabberID.EnableStringPrep = false;
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Text;
+using System.Xml;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ;
+using Raldatro.DrareTro.Core.IQ.Version;
+using Raldatro.DrareTro.Core.Message;
+using Raldatro.DrareTro.Core.Presence;
+using Xunit;
+
+namespace DrareTro.Tests
+{
+    public class PacketStreamTests
+    {
+        private class RecordingServer : ServerSession
+        {
+        }
+
+        [Fact]
+        public void SessionIsRefusedWhileTheLibrarysBuildHasTimedOut()
+        {
+            // Every packet factory asserts the library's expiry first; no licence ships, so none is made.
+            var e = Assert.Throws<System.ComponentModel.LicenseException>(() => new RecordingServer());
+            Assert.Contains("timed out", e.Message);
+        }
+
+        [Fact]
+        public void BufferRefusesMoreThanItsMaximum()
+        {
+            var buffer = new XMPPBuffer(4, 8, XMPPBufferType.UTF8String);
+            byte[] data = Encoding.UTF8.GetBytes("<presence/>");
+            Assert.Throws<XMPPBufferTooMuchDataException>(() => buffer.Append(data, 0, data.Length));
+        }
+    }
+}
