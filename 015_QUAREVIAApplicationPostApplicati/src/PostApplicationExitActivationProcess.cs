@@ -51,7 +51,7 @@ namespace QUAREVIA.Application.PostApplicationExitActivationProcess
                     // Any failure here, such as the parent having already exited, is swallowed so
                     // the updates are still resumed.
                     parentProcess = Process.GetProcessById(processId);
-                    parentProcess.WaitForExit();
+                    while (!parentProcess.WaitForExit(1000)) { }
                 }
                 catch (Exception)
                 {

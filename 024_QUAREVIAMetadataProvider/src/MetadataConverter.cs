@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Market.Domain.Metadata.Instrument;
-using QUAREVIA.Market.Domain.Metadata.Instrument.Enums;
 using QUAREVIA.Market.Domain.Metadata.Instrument.Interfaces;
 using QUAREVIA.Market.Domain.Metadata.Protocol;
 using TickerPlantCommodityType = QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums.TickerPlantCommodityType;

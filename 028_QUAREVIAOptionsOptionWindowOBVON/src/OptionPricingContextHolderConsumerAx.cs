@@ -1,5 +1,3 @@
-using QUAREVIA.Framework.Domain.Data.Contract;
-using QUAREVIA.Options.Domain.Data.Contract;
 using QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapperContract;
 using QUAREVIA.Options.OptionWindow.Controller.Contract;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using QUAREVIA.Framework.Core.MetricsContract;
 using QUAREVIA.Framework.Core.ComponentsContract;
-using QUAREVIA.Framework.Core.PreferencesContract;
 using Components = QUAREVIA.Framework.Core.Components;
 using System.Diagnostics.CodeAnalysis;
 

@@ -20,7 +20,7 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
     /// </summary>
     private readonly DataAccessMockImpl _dataAccess = new DataAccessMockImpl();
 
-    [TestFixtureSetUp]
+    [OneTimeSetUp]
     public void TestFixtureSetUp()
     {
       _dataAccess.LoadSchemas(GetType().Assembly);
@@ -41,9 +41,9 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
     }
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadInvalidSchema()
     {
+      Assert.Throws<ApplicationException>(() => {
       MemoryStream memoryStream = new MemoryStream();
       // The writer is never flushed, so the stream stays empty and positioned at zero; either way
       // the load must fail with ApplicationException.
@@ -51,42 +51,47 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
 
       DataAccessMockImpl dataAccess = new DataAccessMockImpl();
       dataAccess.LoadSchemas(memoryStream);
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadInvalidDataSet()
     {
+      Assert.Throws<ApplicationException>(() => {
       MemoryStream memoryStream = new MemoryStream();
       new StreamWriter(memoryStream).WriteLine("<something/>");
 
       DataAccessMockImpl dataAccess = new DataAccessMockImpl();
       dataAccess.LoadDataSets(memoryStream);
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadDataSetNotFound()
     {
+      Assert.Throws<ApplicationException>(() => {
       _dataAccess.GetReaderFromXml("InvalidName");
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadSchemaNotFound()
     {
+      Assert.Throws<ApplicationException>(() => {
       _dataAccess.GetReaderFromXml("InvalidSchemaDataset");
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadFieldNotFound()
     {
+      Assert.Throws<ApplicationException>(() => {
       _dataAccess.GetReaderFromXml("DatasetWithUnknownField");
+      });
     }
 
 
@@ -126,20 +131,22 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadReaderUnknownSchema()
     {
+      Assert.Throws<ApplicationException>(() => {
       // An unknown schema name fails before the row string is parsed, even when that string is
       // empty.
       _dataAccess.GetReaderFromString("UnknownSchema", "");
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestLoadReaderFromInvalidString()
     {
+      Assert.Throws<ApplicationException>(() => {
       _dataAccess.GetReaderFromString("SomeSchema", "abracadabra");
+      });
     }
 
 
@@ -186,11 +193,12 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
 
 
     [Test]
-    [ExpectedException(typeof(ApplicationException))]
     public void TestNotEnoughResultsSpecified()
     {
+      Assert.Throws<ApplicationException>(() => {
       // No result was queued, so the call has nothing to return and must throw.
       _dataAccess.ExecuteNonQuery("", new SqlParameter[0]);
+      });
     }
 
 
@@ -203,33 +211,36 @@ namespace QUAREVIA.Framework.Test.Mocks.MockDataAccess
 
 
     [Test]
-    [ExpectedException(typeof(AssertionException))]
     public void TestUnexpectedCalled()
     {
+      Assert.Throws<AssertionException>(() => {
       _dataAccess.AddExpectedCall("name");
       _dataAccess.SetNextResult(0, null);
       // The name mismatch is reported as an NUnit assertion failure, either at the call or at
       // Verify.
       _dataAccess.ExecuteNonQuery("anothername", new SqlParameter[0]);
       _dataAccess.Verify();
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(AssertionException))]
     public void TestVerifyParameterWrongValue()
     {
+      Assert.Throws<AssertionException>(() => {
       var expectedParam = new SqlParameter("@param", 1);
       var actualParams = new SqlParameter[] {new SqlParameter("@param", 2)};
       verifyParams(expectedParam, actualParams);
+      });
     }
 
 
     [Test]
-    [ExpectedException(typeof(AssertionException))]
     public void TestVerifyParameterNotPassed()
     {
+      Assert.Throws<AssertionException>(() => {
       verifyParams(new SqlParameter("@param", 1), new SqlParameter[0]);
+      });
     }
 
 

@@ -1,0 +1,8 @@
+namespace QUAREVIA.Framework.Core.ComponentsContract
+{
+	public interface IStartableComponent
+	{
+		void Start();
+		void Stop();
+	}
+}

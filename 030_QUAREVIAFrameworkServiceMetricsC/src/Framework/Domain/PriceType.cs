@@ -1,0 +1,10 @@
+namespace QUAREVIA.Framework.Domain.Data
+{
+	public enum PriceType
+	{
+		Bid,
+		Ask,
+		Trade,
+		Custom
+	}
+}

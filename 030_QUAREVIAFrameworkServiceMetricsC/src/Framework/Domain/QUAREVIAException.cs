@@ -1,0 +1,14 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace QUAREVIA.Framework.Domain.DataContract.Exceptions
+{
+	[Serializable]
+	public class QUAREVIAException : Exception
+	{
+		public QUAREVIAException() { }
+		public QUAREVIAException(string message) : base(message) { }
+		public QUAREVIAException(string message, Exception innerException) : base(message, innerException) { }
+		protected QUAREVIAException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+	}
+}
