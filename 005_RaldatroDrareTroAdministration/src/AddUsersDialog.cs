@@ -41,7 +41,7 @@ namespace Raldatro.DrareTro.Administration
             // OK.
             get
             {
-                return this.FindUsersControl1.SelectedUsers;
+                return this.FindUsersControl1.SelectedItems;
             }
         }
 
@@ -97,7 +97,7 @@ namespace Raldatro.DrareTro.Administration
             this.FindUsersControl1.Name = "FindUsersControl1";
             this.FindUsersControl1.Size = new System.Drawing.Size(616, 384);
             this.FindUsersControl1.TabIndex = 3;
-            this.FindUsersControl1.SelectionStatusChanged += new Raldatro.DrareTro.Administration.Users.FindUsersControl.SelectionStatusHandler(this.FindUsersControl1_SelectionStatusChanged);
+            this.FindUsersControl1.SelectionStatusChanged += new Raldatro.DrareTro.Administration.Users.FindUsersControl.SelectionStatusChangedEventHandler(this.FindUsersControl1_SelectionStatusChanged);
             // 
             // AddUsersDialog
             // 
@@ -128,7 +128,7 @@ namespace Raldatro.DrareTro.Administration
             // Centers on the screen, overriding the CenterParent start position.
             this.CenterToScreen();
             // Runs the first search so the list is filled when the dialog opens.
-            FindUsersControl1.FindNext();
+            FindUsersControl1.Fill();
         }
 
         private void FindUsersControl1_SelectionStatusChanged(object sender, SelectionStatusEventArgs e)

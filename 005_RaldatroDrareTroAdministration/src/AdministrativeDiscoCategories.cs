@@ -7,5 +7,6 @@ namespace Raldatro.DrareTro.Administration
     /// </summary>
     public class AdministrativeDiscoCategories : RegisteredDiscoCategories
     {
+        public static readonly IdentityType Gateway_Administration = new IdentityType("gateway", "administration");
     }
 }

@@ -81,12 +81,12 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public void DataBind()
 		{
-			if (_fld.V.Length != 0)
+			if (!string.IsNullOrEmpty(_fld.StringValue))
 			{
 				_binding = true;
 				
 				// Only exactly 1 checks the box; any other number clears it.
-				if (System.Convert.ToInt16(_fld[0]) == 1)
+				if (System.Convert.ToInt16(_fld.StringValue) == 1)
 				{
 					this.Checked = true;
 				}
@@ -110,13 +110,13 @@ namespace Raldatro.DrareTro.Administration
 					if (this.Checked)
 					{
 						// Values are cleared first so the field always holds a single value.
-						_fld.ClearValues();
-						_fld.V.AddString("1");
+						_fld.ClearValue();
+						_fld.StringValue = "1";
 					}
 					else
 					{
-						_fld.ClearValues();
-						_fld.V.AddString("0");
+						_fld.ClearValue();
+						_fld.StringValue = "0";
 					}
 				}
 			}

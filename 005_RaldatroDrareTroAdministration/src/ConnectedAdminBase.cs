@@ -2,10 +2,10 @@ using System.Diagnostics;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Info;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.IQ.Disco;
+using Raldatro.DrareTro.Core.IQ.Commands;
 
 
 namespace Raldatro.DrareTro.Administration
@@ -23,8 +23,88 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		protected ConnectedAdminBase(Session connection)
 		{
-			_connection = connection;
-			_adminGatewayAddress = connection.AdminGatewayJID;
+			Cnn = connection;
+		}
+
+		/// <summary>
+		/// The session; setting it also sets the admin gateway address from its domain.
+		/// </summary>
+		protected Session Cnn
+		{
+			get { return _connection; }
+			set
+			{
+				_connection = value;
+				if (value != null)
+					_adminGatewayAddress = new JabberID("administration." + value.Domain);
+			}
+		}
+
+		/// <summary>
+		/// The admin service address the commands go to.
+		/// </summary>
+		protected JabberID AdminServiceJID
+		{
+			get { return _adminGatewayAddress; }
+		}
+
+		/// <summary>
+		/// The signed-in administrator's own address.
+		/// </summary>
+		protected JabberID AdminJID
+		{
+			get { return _connection.ClientJID; }
+		}
+
+		/// <summary>
+		/// Whether the service at the address advertises the command among its features.
+		/// </summary>
+		protected bool CheckPermissionImpl(string command, JabberID address)
+		{
+			DiscoveryInfoResponse info = _connection.Send(new DiscoveryInfoRequest(address)) as DiscoveryInfoResponse;
+			return info != null && info.Features.Contains(command);
+		}
+
+		/// <summary>
+		/// Runs a dataset enabled command at the address, the child elements of parameters as its
+		/// payload, and returns the dataset of the reply.
+		/// </summary>
+		protected System.Data.DataSet DoOperationImpl(string command, System.Xml.XmlElement parameters, JabberID address)
+		{
+			DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(command, address);
+			if (parameters != null)
+				foreach (System.Xml.XmlNode child in parameters.ChildNodes)
+					if (child is System.Xml.XmlElement)
+						request.Package.Add((System.Xml.XmlElement)child);
+
+			DatasetEnabledCommandResponse response = _connection.Send(request) as DatasetEnabledCommandResponse;
+			if (response == null)
+				throw new AdminServiceBadResultException(command);
+			return response.Dataset;
+		}
+
+		/// <summary>
+		/// The data form a command at the address answers with; empty when the reply holds none.
+		/// </summary>
+		protected DataForm GetCommandForm(string command, JabberID address)
+		{
+			ExecuteCommandResponse response = _connection.Send(new ExecuteCommandRequest(command, address)) as ExecuteCommandResponse;
+			DataForm form = new DataForm();
+			System.Xml.XmlElement x = response == null ? null : response.Package.ItemByNameAsXml("x");
+			if (x != null)
+				form.ReadFormFromXML(x);
+			return form;
+		}
+
+		/// <summary>
+		/// Runs a command at the address with the form as its payload.
+		/// </summary>
+		protected void SubmitCommandForm(string command, JabberID address, DataForm form)
+		{
+			ExecuteCommandRequest request = new ExecuteCommandRequest(command, address);
+			request.Package.Add(form.GetXMLAsDomDocument().DocumentElement);
+			if (_connection.Send(request) == null)
+				throw new AdminServiceBadResultException(command);
 		}
 
 		#endregion

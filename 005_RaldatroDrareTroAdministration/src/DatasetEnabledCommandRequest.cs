@@ -42,7 +42,7 @@ namespace Raldatro.DrareTro.Administration
 		/// <param name="nodeName"></param>
 		/// <param name="toAddress"></param>
 		public DatasetEnabledCommandRequest(string nodeName, JabberID toAddress) :
-			base(null, null) 
+			base(nodeName, toAddress) 
 		{
 			
 		}
@@ -54,7 +54,7 @@ namespace Raldatro.DrareTro.Administration
 		/// <param name="nodeName"></param>
 		/// <param name="toAddress"></param>
 		public DatasetEnabledCommandRequest(string nodeName, JabberID toAddress, System.Data.DataSet ds) :
-			base(null, null) 
+			base(nodeName, toAddress) 
 		{
 			
 		}

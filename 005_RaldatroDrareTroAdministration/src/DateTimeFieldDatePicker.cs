@@ -81,18 +81,18 @@ namespace Raldatro.DrareTro.Administration
 			this.Width = DraretroUtils.GetControlWidth(_fld);
 
 			//This always Binds the fld having the initial value
-			if (_fld.StringValue != null)
+			if (_fld.Value != null)
 			{
 				// The flag stops OnValueChanged from writing the field's own value back into it
 				// while the control is being loaded from the field.
 				_binding = true;
-				this.Value = _fld.Value;
+				this.Value = _fld.DateTimeValue;
 				_binding = false;
 			}
 
 			//after binding the value to the source the default value 
 			//instance is initialised, in case if it is null
-			if (_fld.StringValue == null)
+			if (_fld.Value == null)
 			{
 				// A field with no value shows the current time, and since _binding is false here,
 				// that time is also written into the field.

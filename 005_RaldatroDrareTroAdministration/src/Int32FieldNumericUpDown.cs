@@ -89,7 +89,7 @@ namespace Raldatro.DrareTro.Administration
 			// into _fld. _fld.Value must lie between Minimum and Maximum, or the Value setter
 			// throws.
 			_binding = true;
-			this.Value = _fld.Value;
+			this.Value = (int)_fld.Value;
 			_binding = false;
 		}
 

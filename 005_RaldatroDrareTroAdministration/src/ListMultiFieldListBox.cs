@@ -72,7 +72,7 @@ namespace Raldatro.DrareTro.Administration
                 // anyway.
                 for(int i = _fld.Options.Count-1; i >= 0; i--)
                 {
-                    j = this.Items.Add(_fld.Options[i].GetDisplayableOrValues());
+                    j = this.Items.Add(_fld.Options[i].ToString());
                     // The option whose value equals the field's value becomes the selection.
                     if (_fld.Options[i].Value == _fld.Value)
                     {
@@ -83,8 +83,7 @@ namespace Raldatro.DrareTro.Administration
                 // the field.
                 if (this.SelectedIndex < 0)
                 {
-                    _fld.SelectedIndex = j = this.Items.Add("");
-                    this.SelectedIndex = _fld.SelectedIndex ;
+                    this.SelectedIndex = j = this.Items.Add("");
                 }
                 this.Sorted = true;
             }

@@ -64,18 +64,12 @@ namespace Raldatro.DrareTro.Administration
 
             if (_fld != null)
             {
-                _fld.EnableResult = false;
-            
-                String[] items = _fld.FormOptions;
-
-                foreach (String item in items)
-                    this.Items.Add(item);
+                foreach (Raldatro.DrareTro.Core.Extensions.Data.ListOption item in _fld.Options)
+                    this.Items.Add(item.Value);
 
                 // A null value leaves the text as it was after the items were cleared.
-                if (_fld.FormValue != null)
-                    this.Text = (String)_fld.FormValue;
-
-                _fld.EnableResult = true;
+                if (_fld.StringValue != null)
+                    this.Text = _fld.StringValue;
             }
 
             _binding = false;
@@ -88,7 +82,7 @@ namespace Raldatro.DrareTro.Administration
             if (_binding == false && _fld != null)
             {
                 // Stores the displayed text, not an index, as the field value.
-                _fld.FormValue = this.Text;
+                _fld.StringValue = this.Text;
             }
         }
 

@@ -1,7 +1,6 @@
 using System;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Info;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.IQ.Disco;
@@ -126,8 +125,7 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		protected virtual DiscoveryInfoResponse ReadComponentInfo()
 		{
-			DiscoveryInfo info = new DiscoveryInfo(_fullComponentAddress);
-			DiscoveryInfoResponse infoResult = info.Get(this.XMPPConnection);
+			DiscoveryInfoResponse infoResult = this.XMPPConnection.Send(new DiscoveryInfoRequest(_fullComponentAddress)) as DiscoveryInfoResponse;
 
 			return infoResult;
 		}
@@ -170,7 +168,7 @@ namespace Raldatro.DrareTro.Administration
 				return;
 			}
 
-			if(_componentInfo.Features.IndexOf(_discoAuthorizedFeature) == -1)
+			if(!_componentInfo.Features.Contains(_discoAuthorizedFeature))
 			{
 				SetNotAuthorized();
 				return;

@@ -2,7 +2,6 @@ using System;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.XMPP;
 
 namespace Raldatro.DrareTro.Administration
 {
@@ -26,20 +25,20 @@ namespace Raldatro.DrareTro.Administration
     public static bool IsStandardFormType(string typeName, DataForm form)
     {
       // Ordinal string comparison, so the form type must match exactly, including case.
-      return form.FormTypeValue == typeName;
+      return GetFormType(form) == typeName;
     }
 
     public static bool HasFormTypeField(DataForm form)
     {
-      return (form.FormType != null);
+      return (form.Fields[FormTypeField] != null);
     }
 
     public static string GetFormType(DataForm form)
     {
-      if (form.FormType == null)
+      if (form.Fields[FormTypeField] == null)
         return null;
       else
-        return((ListSingleField)form.FormType).Value;
+        return Convert.ToString(form.Fields[FormTypeField].Value);
     }
 #endregion
 
@@ -51,21 +50,19 @@ namespace Raldatro.DrareTro.Administration
             // A new form is built on each read, so callers can fill it in without affecting each
             // other.
             DataForm df = new DataForm();
-            df.FormTypeValue = StandardForms.ManagedRosterAddUserFormType;
+            df.Fields.Add(new HiddenField(String.Empty, FormTypeField, false, StandardForms.ManagedRosterAddUserFormType));
 
-            DataField nameField = new DataField();
+            DataField nameField = new JIDSingleField();
             // These field names are the ones ManagedRoster.CreateNewUserRosterItem reads.
-            nameField.Name = "jid";
-            nameField.Type = DataField.FieldType.JID_SINGLE;
+            nameField.Var = "jid";
             nameField.Label = "JID";
             nameField.Description = "Enter the JID you wish to add to this group";
             // Only the JID is required. An unchecked is_internal means an external JID.
-            nameField.AddRequiredValidation();
+            nameField.Required = true;
             df.Fields.Add(nameField);
 
-            DataField isInternalField = new DataField();
-            isInternalField.Name = "is_internal";
-            isInternalField.Type = DataField.FieldType.BOOLEAN;
+            DataField isInternalField = new BooleanField();
+            isInternalField.Var = "is_internal";
             isInternalField.Label = "Is this a local JID";
             isInternalField.Description = "If you choose to leave this unchecked, the JID will be treated as an external JID and will not be authenticated with this server.";
             df.Fields.Add(isInternalField);

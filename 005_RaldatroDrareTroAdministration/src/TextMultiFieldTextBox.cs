@@ -85,13 +85,13 @@ namespace Raldatro.DrareTro.Administration
 			// so the control may stay empty.
 			try
 			{
-				if (_fld.ValueString!= null)
+				if (_fld.StringValue!= null)
 				{
 
 					// If the assignment throws, _binding stays true and later typing is no longer
 					// copied to the field.
 					_binding = true;
-					Text=_fld.ValueString;
+					Text=_fld.StringValue;
 					_binding = false;
 				}
 			}
@@ -128,7 +128,7 @@ namespace Raldatro.DrareTro.Administration
 			{
 				// User edits are written back through ValueString, the same property that binding
 				// reads.
-				_fld.ValueString = Text;
+				_fld.StringValue = Text;
 			}
 			base.OnTextChanged(e);
 		}

@@ -91,7 +91,7 @@ namespace Raldatro.DrareTro.Administration
 			_binding = true;
 			// A null field value shows as an empty box, because the Text setter turns null into an
 			// empty string.
-			this.Text = _fld.Value;
+			this.Text = (string)_fld.Value;
 			_binding = false;
 		}
 

@@ -64,9 +64,7 @@ namespace Raldatro.DrareTro.Administration
             if (_fld != null)
             {
                 // EnableResult is off only around the read and is turned back on afterwards.
-                _fld.EnableResult = false;
-                this.Text = (string)_fld.FormValue;
-                _fld.EnableResult = true;
+                this.Text = _fld.StringValue;
             }
             else
                 this.Text = "";
@@ -79,7 +77,7 @@ namespace Raldatro.DrareTro.Administration
             base.OnTextChanged (e);
 
             if (_binding == false && _fld != null)
-                _fld.FormValue = this.Text;
+                _fld.StringValue = this.Text;
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.StanzaExtensions;
-using Raldatro.DrareTro.Core.StanzaExtensions.V3;
 
 namespace Raldatro.DrareTro.Administration
 {

@@ -182,7 +182,7 @@ namespace Raldatro.DrareTro.Administration
 
 				while (i < frm.Fields.Count)
 				{
-					IDataElement fld = frm.Fields[i];
+					DataField fld = frm.Fields[i];
 					TabPage tabPg = (parentTab as TabPage);
 
 					if (tabPg != null && tabPg.Text != String.Empty)
@@ -330,13 +330,13 @@ namespace Raldatro.DrareTro.Administration
 			chkBox.Tag = fld;
 			chkBox.Text = "Yes";
 			chkBox.Size = new Size(15, 16);
-			chkBox.Checked = fld.FormValue;
+			chkBox.Checked = fld.BoolValue;
 			LayoutControl(parentTab, chkBox, fld.Label, fld.Description);
 		}
 		
 		protected virtual void BindField(DateTimeField fld, Control parentTab)
 		{
-			DateTimeLabel dtLbl = new DateTimeLabel();
+			DateTimeFieldDatePicker dtLbl = new DateTimeFieldDatePicker();
 			dtLbl.Tag = fld;
 			dtLbl.DataSource = fld;
 			dtLbl.DataBind();
@@ -348,7 +348,7 @@ namespace Raldatro.DrareTro.Administration
 			System.Windows.Forms.TextBox txtBox = new System.Windows.Forms.TextBox();
 			txtBox.Tag = fld;
 			txtBox.Multiline = false;
-			txtBox.Text = fld.FormValue.ToString();
+			txtBox.Text = fld.Value.ToString();
 			LayoutControl(parentTab, txtBox, fld.Label, fld.Description);
 		}
 		
@@ -356,18 +356,18 @@ namespace Raldatro.DrareTro.Administration
 		{
 			System.Windows.Forms.ListBox listBox = new System.Windows.Forms.ListBox();
 			listBox.Tag = fld;
-			listBox.SelectionMode = fld.IsReadOnly ? SelectionMode.None : SelectionMode.One;
+			listBox.SelectionMode = SelectionMode.One;
 			listBox.Size = new Size(140,64);
 
-			foreach(String opt in fld.FormOptions)
+			foreach(Raldatro.DrareTro.Base.JabberID opt in (Raldatro.DrareTro.Base.JabberIDCollection)fld.Value)
 			{
-				listBox.Items.Add(opt);
+				listBox.Items.Add(opt.ToString());
 			}
 			for (int i = 0; i < listBox.Items.Count; i++)
 			{
 				// Appending "" compares both sides as strings, with null taken as empty. Only the
 				// first matching option is selected.
-				if (fld.FormValue + "" == listBox.Items[i] + "")
+				if (fld.Value + "" == listBox.Items[i] + "")
 				{
 					listBox.SelectedIndex = i;
 					break;
@@ -382,7 +382,7 @@ namespace Raldatro.DrareTro.Administration
 			TextBox txtBox = new TextBox();
 			txtBox.Tag = fld;
 			txtBox.Multiline = false;
-			txtBox.Text = fld.FormValue.ToString();
+			txtBox.Text = fld.Value.ToString();
 			LayoutControl(parentTab, txtBox, fld.Label, fld.Description);
 		}
 		
@@ -390,15 +390,15 @@ namespace Raldatro.DrareTro.Administration
 		{
 			System.Windows.Forms.ListBox listBox = new System.Windows.Forms.ListBox();
 			listBox.Tag = fld;
-			listBox.SelectionMode = fld.IsReadOnly ? SelectionMode.None : SelectionMode.MultiSimple;
+			listBox.SelectionMode = SelectionMode.MultiSimple;
 			listBox.Size = new Size(140,64);
 			
-			foreach(String opt in fld.FormOptions)
-				listBox.Items.Add(opt);
+			foreach(ListOption opt in fld.Options)
+				listBox.Items.Add(opt.Value);
 
 			// A null value leaves nothing selected. Otherwise each option is selected if any value
 			// matches it.
-			ArrayList ascores = (ArrayList)fld.FormValue;
+			System.Collections.Generic.IList<string> ascores = fld.Values;
 			if (ascores != null)
 			{
 				for (int i = 0; i < listBox.Items.Count; i++)
@@ -432,7 +432,7 @@ namespace Raldatro.DrareTro.Administration
 			txtBox.ScrollBars = ScrollBars.Both;
 			txtBox.WordWrap = false;
 			txtBox.AcceptsReturn = true;
-			txtBox.Text = (String)fld.FormValue;
+			txtBox.Text = fld.StringValue;
 			LayoutControl(parentTab, txtBox, fld.Label, fld.Description);
 		}
 		
@@ -442,7 +442,7 @@ namespace Raldatro.DrareTro.Administration
 			txtBox.Tag = fld;
 			txtBox.Multiline = false;
 			txtBox.PasswordChar = '*';
-			txtBox.Text = (String)fld.FormValue;
+			txtBox.Text = (String)fld.Value;
 			LayoutControl(parentTab, txtBox, fld.Label, fld.Description);
 		}
 
@@ -464,7 +464,7 @@ namespace Raldatro.DrareTro.Administration
 			txtBox.WordWrap = true;
 			txtBox.AcceptsReturn = true;
 			// The untyped field is shown and edited as its raw inner XML.
-			txtBox.Text = (String)fld.FormValue.InnerXml;
+			txtBox.Text = fld.StringValue;
 			LayoutControl(parentTab, txtBox, fld.Label, fld.Description);
 		}
         #endregion

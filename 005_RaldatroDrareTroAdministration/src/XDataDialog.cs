@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Administration
 			InitializeComponent();
 			// dForm.UserData must hold a DynamicXDataEmitter, or this cast throws. The grid edits
 			// the emitter's instance, not the DataForm itself.
-			XDataBoundPropertyGrid1.SelectedObject=((DynamicXDataEmitter) dForm.UserData).Instance;
+			XDataBoundPropertyGrid1.SelectedObject=new DynamicXDataEmitter(dForm).Instance;
 			this.Text = title;
 			_dForm = dForm;
 

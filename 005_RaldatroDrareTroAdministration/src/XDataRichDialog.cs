@@ -20,6 +20,8 @@ namespace Raldatro.DrareTro.Administration
 		/// Handlers take the ApplyXDataFormEventHandler signature. An event with no subscribers is
 		/// null, so raising it needs a null check first.
 		/// </summary>
+		public delegate void ApplyXDataFormEventHandler(object sender, DataForm form);
+
 		public event ApplyXDataFormEventHandler ApplyXDataForm;
 
 		public XDataRichDialog(DataForm dForm, string title, Session cnn)

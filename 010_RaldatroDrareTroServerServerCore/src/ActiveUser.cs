@@ -4,8 +4,6 @@ using System.Security.Principal;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Extensions;
 using Raldatro.DrareTro.Base;
-using Raldatro.Security;
-using Raldatro.DrareTro.Client.Roster;
 using System.Net.Security;
 
 namespace Raldatro.DrareTro.Server.ServerCore

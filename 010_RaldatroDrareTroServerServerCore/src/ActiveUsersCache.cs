@@ -485,7 +485,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
                     // Dispose runs before the base removal, so for a short time the store still
                     // holds a disposed session.
-                    value.Dispose();
+                    ((IDisposable)value).Dispose();
                     retVal = base.Remove(key);
                 }
                 finally

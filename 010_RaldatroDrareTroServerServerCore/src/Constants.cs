@@ -78,6 +78,13 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
 		public const string DefaultConfigManagerSectionName = "DrareTro_Server";
 
+		public const int UserJIDFullSize = 200;
+		public const int DomainValueSize = 152;
+		public const int NodeValueSize = 152;
+		public const int ResourceValueSize = 152;
+		public const int ShortDomainValueSize = 150;
+		public const int ThreadIDSize = 50;
+
 		#endregion	
     }
 }

@@ -5,30 +5,20 @@ using System.Data.SqlClient;
 using System.Security.Cryptography;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Authorization;
 using Raldatro.DrareTro.Core.Presence;
 using Raldatro.DrareTro.Core.IQ.Roster;
-using Raldatro.DrareTro.Core.IQ.VCard;
 
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.IBB; // Analysis disable once UnusedUsing
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Component;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Vanilla;
-using Raldatro.DrareTro.Core.IQ.VCard4;
 using Raldatro.DrareTro.Server.ServerCore.Translation;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Security;
 using Raldatro.Trace;
 
-using Log=Raldatro.Trace.Log;
-using SQLHelper=Raldatro.DrareTro.Server.ServerCore.Data.SQLHelper;
-using UISettings=Raldatro.DrareTro.Server.ServerCore.Data.UISettings;
 
 #endregion
 

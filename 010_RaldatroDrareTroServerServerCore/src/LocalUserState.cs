@@ -5,8 +5,6 @@ namespace Raldatro.DrareTro.Server.ServerCore
 	using System;
 	using Raldatro.DrareTro.Core;
 	using Raldatro.DrareTro.Core.Presence;
-	using Raldatro.DrareTro.Core.Roster;
-	using Raldatro.DrareTro.Core.Sasl;
 	using Raldatro.DrareTro.Base;
 	using System.Collections.Generic;
 

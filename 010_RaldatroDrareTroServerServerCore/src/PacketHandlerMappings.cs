@@ -219,9 +219,9 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			// First, check the class for feature attributes
 			foreach(Attribute a in myType.GetCustomAttributes(false))
 			{
-				if (a is Server.ServerCore.Discovery.FeatureAttribute)
+				if (a is Discovery.FeatureAttribute)
 				{
-					Server.ServerCore.Discovery.FeatureAttribute fa = (Server.ServerCore.Discovery.FeatureAttribute)a;
+					Discovery.FeatureAttribute fa = (Discovery.FeatureAttribute)a;
 					Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoFeature dif = new DrareTro.Core.IQ.Disco.DiscoveryInfoFeature(fa.FeatureName);
 					// Features are deduplicated by VAR, so classes declaring the same feature add
 					// it once.
@@ -357,7 +357,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					// If we are authenticating a c2s connection, check to see if we're authed, session established and resource bound
 					// We can only do this for c2s because we don't really have a server connection.
 
-                    if (pt.Socket != null && pt.Socket.Category == SocketCategoryEnum.CONNECTION_CLIENT)
+                    if (pt.Socket != null && pt.Socket.Category == SocketCategoryEnum.Client)
                     {
 						if (mapInstance.originalAttribute.AuthenticationRequired && !_sessionManager.AssertAuthenticated(p.SocketID))
 						{
@@ -468,10 +468,10 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					{
 						switch(pt.Socket.Category)
 						{
-							case SocketCategoryEnum.CONNECTION_CLIENT:
+							case SocketCategoryEnum.Client:
 								if (mC.originalAttribute.SocketCategoryToHandle == PacketMappingSocketCategoryEnum.Client) invokeList.Add(mC);
 								break;
-							case SocketCategoryEnum.CONNECTION_SERVER:
+							case SocketCategoryEnum.Server:
 								if (mC.originalAttribute.SocketCategoryToHandle == PacketMappingSocketCategoryEnum.Server) invokeList.Add(mC);
 								break;
 							default:

@@ -13,9 +13,6 @@ using System.Diagnostics;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.AdminAPI.Status;
-using Raldatro.DrareTro.Core.AdminAPI.Users;
-using Raldatro.DrareTro.Core.AdminAPI.DimensionalService;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.Message;
@@ -24,22 +21,17 @@ using Raldatro.DrareTro.Core.SASL;
 using Raldatro.DrareTro.Core.TLS;
 using Raldatro.DrareTro.Core.Compression;
 using Raldatro.DrareTro.Core.Dialback;
-using Raldatro.DrareTro.Core.Logger;
 using Raldatro.DrareTro.Core.Stream;
 using Raldatro.DrareTro.Core.IQ.Translation;
-using Raldatro.DrareTro.Admin.UserManagement;
 
 using Raldatro.DrareTro.Administration.Exceptions;
 
 using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Users;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Performance;
 
 
-using Raldatro.DrareTro.Client.Extensions;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer;
 
@@ -373,7 +365,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				if (WTrace.TraceEnabled) 
 					WTrace.TraceVerbose("Server", _myType,
 					"Sending packet via S2S Gateway with prefix {0}",
-					S2SGateway.PrefixName);
+					S2SGateway.Prefix);
 
 				S2SGateway s2s = _gateways.S2SGateway;
 
@@ -415,7 +407,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				if (WTrace.TraceEnabled) 
 					WTrace.TraceWarning("Server", _myType,
 					"Failed to find a S2S Gateway with prefix '{0}'",
-					S2SGateway.PrefixName);
+					S2SGateway.Prefix);
 			}
 		}
 
@@ -605,10 +597,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					switch (p.TypeOfPacket)
 					{
 						case Packet.TypeOfPacketEnum.Message:
-						case Packet.TypeOfPacketEnum.StreamStart:
-						case Packet.TypeOfPacketEnum.StreamAuthentication:
-						case Packet.TypeOfPacketEnum.StreamNegotiation:					
-						case Packet.TypeOfPacketEnum.StreamClose:
+						case Packet.TypeOfPacketEnum.Stream:
 						{							
 							HandleException(new InternalServerErrorStreamException(p.SocketID, "Request timed out."));
 						}
@@ -628,10 +617,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					switch(p.TypeOfPacket)
 					{
 						case Packet.TypeOfPacketEnum.Message:
-						case Packet.TypeOfPacketEnum.StreamStart:
-						case Packet.TypeOfPacketEnum.StreamAuthentication:
-						case Packet.TypeOfPacketEnum.StreamNegotiation:					
-						case Packet.TypeOfPacketEnum.StreamClose:
+						case Packet.TypeOfPacketEnum.Stream:
 						{							
 							HandleException(new InternalServerErrorStreamException(p.SocketID, "Unhandled error while processing packet."));
 						}
@@ -655,10 +641,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				switch(p.TypeOfPacket)
 				{
 					case Packet.TypeOfPacketEnum.Message:
-					case Packet.TypeOfPacketEnum.StreamStart:
-					case Packet.TypeOfPacketEnum.StreamAuthentication:
-					case Packet.TypeOfPacketEnum.StreamNegotiation:					
-					case Packet.TypeOfPacketEnum.StreamClose:
+					case Packet.TypeOfPacketEnum.Stream:
 					{							
 						HandleException(new InternalServerErrorStreamException(p.SocketID, "Request timed out."));
 					}
@@ -680,9 +663,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				switch(p.TypeOfPacket)
 				{
 					case Packet.TypeOfPacketEnum.Message:
-					case Packet.TypeOfPacketEnum.StreamStart:
-					case Packet.TypeOfPacketEnum.StreamAuthentication:
-					case Packet.TypeOfPacketEnum.StreamNegotiation:					
+					case Packet.TypeOfPacketEnum.Stream:
 					{							
 						HandleException(new InternalServerErrorStreamException(p.SocketID, "Unhandled error while processing packet."));
 					}
@@ -1714,22 +1695,22 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			if(XMLStream.Equals(StreamClose_CloseStreamFragment))
 			{
 				if(SocketClosed != null)
-					SocketClosed(socketID, ConnectionCloseReason.SocketClosedByRemoteHost);
+					SocketClosed(socketID, ConnectionCloseReason.SessionStreamClosed);
 			}
 			else if(XMLStream.Equals("<error/>"))
 			{
 				if(SocketClosed != null)
-					SocketClosed(socketID, ConnectionCloseReason.IOException);
+					SocketClosed(socketID, ConnectionCloseReason.UnexpectedDisconnect);
 			}
 			else if(XMLStream.Equals("<zeroBytesReceived/>"))
 			{
 				if(SocketClosed != null)
-					SocketClosed(socketID, ConnectionCloseReason.ZeroBytesReceived);
+					SocketClosed(socketID, ConnectionCloseReason.ConnectionTerminated);
 			}
 			else
 			{
 				if(SocketClosed != null)
-					SocketClosed(socketID, ConnectionCloseReason.UnknownReason);
+					SocketClosed(socketID, ConnectionCloseReason.UnknownClose);
 			}
 		}
 

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 
 namespace Raldatro.DrareTro.Server.ServerCore {
-  [Traceable(TraceLevel.Verbose)]
+  [Traceable(Raldatro.Trace.TraceLevel.Verbose)]
   public sealed class ServerPerformanceMonitors {
 
     #region Singleton Pattern

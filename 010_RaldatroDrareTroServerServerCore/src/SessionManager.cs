@@ -839,9 +839,9 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					//Ok it's externally authenticated - but does that store
 					//the authenticationID as the param jid???
 					JabberID loginJID = GetJID(socketID);
-					if( loginJID.Equals(jid, JabberID.JabberIDCompareEnum.BareJID ) )
+					if( loginJID.Equals(jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource ) )
 					{
-						saslError = SASLExceptionTypeEnum.Success;
+						saslError = SASLExceptionTypeEnum.None;
 						return true;
 					}
 					else
@@ -858,7 +858,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			}
 			else //the session does not exist
 			{
-				saslError = SASLExceptionTypeEnum.InvalidSocket;
+				saslError = SASLExceptionTypeEnum.NotAuthorized;
 			    return false;
 			} //Session exists
 
@@ -1959,7 +1959,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				XMPPSocket socket = Server.PacketProcessor.SocketManager.Sockets[socketID];
                 // With no session, a leftover socket is disposed only if it is not a local
                 // client-to-server socket. The method still returns false in that case.
-                if (socket != null && socket.Category != SocketCategoryEnum.LocalClientToServer)
+                if (socket != null && socket.Category != SocketCategoryEnum.Client)
 				{
 
 					Server.PacketProcessor.SocketManager.Sockets.RemoveIfExists( socket );
@@ -2149,7 +2149,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				{
 					return JIDLoginStatus.ClusterOnline;
 				}
-				else if( Users.UserExists( JID.JabberIDNoResource ) )
+				else if( Data.Users.UserExists( JID.JabberIDNoResource ) )
 				{
 					return JIDLoginStatus.ClusterUserButOffline;
 				}
@@ -2251,7 +2251,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 						{
 							// The owner's own resource is skipped, so a resource never receives
 							// its own stored presence.
-							if( !jidResource.Equals(OwnerJID, JabberID.JabberIDCompareEnum.Full) )
+							if( !jidResource.Equals(OwnerJID, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource) )
 							{
 								AvailableRequest p = new AvailableRequest();
 								p.LoadXML(resourceLHS.lastPresenceXML);
@@ -3106,7 +3106,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				{
 					return true;
 				}
-				return Users.UserExists(JID.JabberIDNoResource);
+				return Data.Users.UserExists(JID.JabberIDNoResource);
 			}
 			return false;
 		} //IsJIDLocalToCluster

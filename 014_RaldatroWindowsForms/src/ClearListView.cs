@@ -32,7 +32,7 @@ namespace Raldatro.Windows.Forms
         {
             // In a remote session the control skips double buffering and owner drawing and relies
             // on the stock list view painting.
-            runningThin = GetSystemMetrics(SM_REMOTESESSION);
+            runningThin = System.Windows.Forms.SystemInformation.TerminalServerSession;
             SetStyle(runningThin ? ControlStyles.AllPaintingInWmPaint : ControlStyles.OptimizedDoubleBuffer, true);
             DoubleBuffered = !runningThin;
             OwnerDraw = !runningThin;

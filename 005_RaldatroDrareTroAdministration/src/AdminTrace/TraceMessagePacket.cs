@@ -68,7 +68,7 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 				return false;
 
 			XmlNode node = XML.SelectSingleNode("//*[local-name()='messages']");
-			return (node != null && node.Attributes["xmlns"] != null && node.Attributes["xmlns"].Value == Namespaces.Tracing);
+			return (node != null && node.Attributes["xmlns"] != null && node.Attributes["xmlns"].Value == AdministrativeDrareTroNamespaces.AdministrativeTrace);
 		}
 
 
@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 		/// </summary>
 		public override void GetProperties(XmlNode properties)
 		{
-			XmlElement messages = properties.OwnerDocument.CreateElement("messages", Namespaces.Tracing);
+			XmlElement messages = properties.OwnerDocument.CreateElement("messages", AdministrativeDrareTroNamespaces.AdministrativeTrace);
 
 			TraceSerializer ser = new TraceSerializer(Formatter.Text);
 			TraceMessage[] items = _messages.ToArray();
@@ -96,7 +96,7 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 		public override void SetProperties(XmlNode properties)
 		{
 			// The search covers the whole document, not only the given node.
-			XmlNode msgs = properties.SelectSingleNode("//*[local-name()='messages' and namespace-uri()='" + Namespaces.Tracing + "']");
+			XmlNode msgs = properties.SelectSingleNode("//*[local-name()='messages' and namespace-uri()='" + AdministrativeDrareTroNamespaces.AdministrativeTrace + "']");
 
 			if(msgs != null)
 			{

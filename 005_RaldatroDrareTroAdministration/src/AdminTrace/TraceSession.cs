@@ -1,11 +1,9 @@
 using System.Data;
 using Raldatro.DrareTro.Administration.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Xml;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Extensions.Core;
 using Raldatro.DrareTro.Base;
-using d = Raldatro.Diagnostics;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Administration.AdminTrace
@@ -60,19 +58,16 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 
         #region Setup and Tear Down
 
-        /// <summary>
-        /// TearDownHandlers must unregister exactly these two callback pairs.
-        /// </summary>
         protected virtual void SetupHandlers()
         {
-            this.RegisterPacketCallback(PacketType.Message, PacketPath.NameSpace(AdminTraceMessage.NameSpaceAdminTraceMessage), TraceMessagePacketReceived);
-            this.RegisterPacketCallback(PacketType.Message, PacketPath.NameSpace(TraceLevels.ThisClassMessageType), NewTraceableClassMessagePacketReceived);
+            Cnn.AddHandler(typeof(TraceMessagePacket), TraceMessagePacketReceived);
+            Cnn.AddHandler(typeof(NewTraceableClassMessagePacket), NewTraceableClassMessagePacketReceived);
         }
 
         protected virtual void TearDownHandlers()
         {
-            this.UnRegisterPacketCallback(PacketType.Message, PacketPath.NameSpace(AdminTraceMessage.NameSpaceAdminTraceMessage), TraceMessagePacketReceived);
-            this.UnRegisterPacketCallback(PacketType.Message, PacketPath.NameSpace(TraceLevels.ThisClassMessageType), NewTraceableClassMessagePacketReceived);
+            Cnn.RemoveHandler(typeof(TraceMessagePacket), TraceMessagePacketReceived);
+            Cnn.RemoveHandler(typeof(NewTraceableClassMessagePacket), NewTraceableClassMessagePacketReceived);
         }
 
         #endregion
@@ -81,113 +76,72 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 
         protected virtual void TraceMessagePacketReceived(Packet p)
         {
-            AdminTraceMessage tpasMessage = AdminTraceMessage.FromMessage(p as Message);
-            // Messages that do not parse, or arrive with no subscriber, are dropped.
+            TraceMessagePacket tpasMessage = p as TraceMessagePacket;
             if (tpasMessage != null && TraceMessagesReceived != null )
-                TraceMessagesReceived(this, TraceItem.FromString(tpasMessage.TraceLine));
+            {
+                TraceItem messages = new TraceItem();
+                foreach (TraceMessage m in tpasMessage.TraceMessages)
+                    messages.TraceItems.Rows.Add(m.TimeStamp, m.LevelName, m.Category, m.ThreadID, m.ThreadName, m.ClassName, m.MessageText);
+                TraceMessagesReceived(this, messages);
+            }
         }
 
         protected virtual void NewTraceableClassMessagePacketReceived(Packet p)
         {
-            TraceLevels tpasTraceLevels = TraceLevels.FromMessage(p as Message);
+            NewTraceableClassMessagePacket tpasTraceLevels = p as NewTraceableClassMessagePacket;
 
-            // The levels are passed to subscribers as a DataSet.
             if (tpasTraceLevels != null)
                 if (NewTraceableClassLoaded != null)
-                    NewTraceableClassLoaded(this, tpasTraceLevels.DataSet);
+                    NewTraceableClassLoaded(this, tpasTraceLevels.Dataset);
         }
         #endregion
 
         #region Public Methods
+        /// <summary>
+        /// Starts the session on the server and returns the trace levels it reports; a running
+        /// session only returns the current levels.
+        /// </summary>
         public DataSet Begin(bool applyAdminFilter)
         {
-            XMPPIQ response;
-            IQPacket iq;
-
-            // A second Begin skips registration and only returns the current levels.
             if (this.Started) return this.GetCurrentTraceLevels();
 
-            // Handlers are registered before the request, so trace messages sent right after the
-            // reply are not lost.
             this.SetupHandlers();
 
             this._started = true;
 
-            iq = IQPacket.CreateIQGetPacket(this, true);   
+            DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(TraceCommands.BeginSession, AdminGatewayAddress);
+            request.Package.Add("filter", applyAdminFilter.ToString());
 
-            iq.NamespaceURI = AdminTraceMessage.NameSpaceAdminTrace;
-            iq.FromJID = Cnn.JID;  
-            iq.ToJID = new JabberID(Cnn.StreamHost);
-
-            Write(iq);
-
-            // Polls until the reply arrives. There is no timeout, so this blocks for as long as
-            // the server stays silent.
-            do
-            {
-                response = this.GetResponse(iq.id) as XMPPIQ;
-            } while (response == null);
-          
-            TraceLevels tlCmd = TraceLevels.FromResponse(response);
-
-            // A null result means all traces are off.
-            if (tlCmd == null)
-                return null;
-
-            return tlCmd.DataSet;
+            return DatasetOf(Cnn.Send(request));
         }
 
         public void End()
         {
-            // Tears down only after a Begin. _started stays true.
             if (!this.Started) return;
 
             this.TearDownHandlers();
+            Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.EndSession, AdminGatewayAddress));
+            this._started = false;
         }
 
         public void ChangeTraceLevels(DataSet levelsDataSet)
         {
-            // The levels are bound to the schema before they are serialized below.
-            TraceLevels tlCmd = new TraceLevels(levelsDataSet);
-            IQPacket iq = IQPacket.CreateIQSetPacket(this, true);
-
-            iq.NamespaceURI = AdminTraceMessage.NameSpaceAdminTrace;
-            iq.FromJID = Cnn.JID;
-            iq.ToJID = new JabberID(Cnn.StreamHost);
-
-            tlCmd.BindToXMLSchema();
-
-            // The IQ and the levels XML are written separately, and no reply is awaited.
-            Write(iq);
-            Write(tlCmd.OuterXml);
+            Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.ChangeLevel, AdminGatewayAddress, levelsDataSet));
         }
 
         public DataSet GetCurrentTraceLevels()
         {
-            XMPPIQ response;
-            IQPacket iq;
+            return DatasetOf(Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.GetLevels, AdminGatewayAddress)));
+        }
 
-            iq = IQPacket.CreateIQGetPacket(this, true);
+        private static DataSet DatasetOf(Packet response)
+        {
+            DatasetEnabledCommandResponse levels = response as DatasetEnabledCommandResponse;
 
-            iq.NamespaceURI = AdminTraceMessage.NameSpaceAdminTrace;
-            iq.FromJID = Cnn.JID;
-            iq.ToJID = new JabberID(Cnn.StreamHost);
-
-            Write(iq);
-            
-            // Polls without a timeout, as in Begin.
-            do
-            {
-                response = this.GetResponse(iq.id) as XMPPIQ;
-            } while (response == null);
-
-            TraceLevels tl = TraceLevels.FromResponse(response);
-
-            // if TLs are null, all traces must be off
-            if (tl == null)
+            if (levels == null)
                 return null;
 
-            return tl.DataSet;
+            return levels.Dataset;
         }
 
         #endregion

@@ -1,14 +1,9 @@
 using System;
-using Raldatro.DrareTro.Xml;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Administration.Users;
-using Raldatro.DrareTro.XMPP;
-using Raldatro.DrareTro.Pipes;
 using System.Security.Cryptography;
-using Raldatro.DrareTro.Storage;
 using System.Data;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Administration.Tools;
 
 namespace Raldatro.DrareTro.Administration.Data
 {
@@ -19,7 +14,8 @@ namespace Raldatro.DrareTro.Administration.Data
     /// </summary>
     public static Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult Parse(System.Data.DataSet ds, Raldatro.DrareTro.Core.Extensions.Data.DataFields definitions)
     {
-      Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult dr = new Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult(definitions);
+      Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult dr = new Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult();
+      dr.FieldDefinitions = definitions;
 
       // A null set, more than one table, or no rows gives an empty result that still carries the
       // definitions.
@@ -31,32 +27,12 @@ namespace Raldatro.DrareTro.Administration.Data
 
       foreach (DataRow dtr in dt.Rows)
       {
-        Raldatro.DrareTro.Core.Extensions.Data.Forms.DataItem di = new Raldatro.DrareTro.Core.Extensions.Data.Forms.DataItem();
+        Raldatro.DrareTro.Core.Extensions.Data.DataItem di = new Raldatro.DrareTro.Core.Extensions.Data.DataItem();
 
         foreach(DataColumn dc in dcc)
         {
-          Raldatro.DrareTro.Core.Extensions.Data.Fields.DataField df = new Raldatro.DrareTro.Core.Extensions.Data.Fields.DataField();
-          df.Name = dc.ColumnName;
-
-          // Strings and integers go into Value, while bools and DateTimes go into the Values list.
-          // Anything else uses ToString, so DBNull becomes an empty string.
-          if (dtr[df.Name] is string)
-            df.Value = (string)dtr[df.Name];
-          else if (dtr[df.Name] is Int32)
-          {
-            df.Value = ((Int32)dtr[df.Name]).ToString();
-          }
-          else if (dtr[df.Name] is long)
-            df.Value = ((long)dtr[df.Name]).ToString();
-          else if (dtr[df.Name] is bool)
-            df.Values.Add(((bool)dtr[df.Name]).ToString());
-          else if (dtr[df.Name] is DateTime)
-            df.Values.Add(((DateTime)dtr[df.Name]).ToString());
-          else
-            df.Value = dtr[df.Name].ToString();
-
-
-          di.Item.Add(df);
+          // Every value is sent as its text; DBNull becomes an empty string.
+          di.Fields.Add(new Raldatro.DrareTro.Core.Extensions.Data.Fields.UntypedDataField(null, dc.ColumnName, false, dtr[dc.ColumnName].ToString()));
         }
 
         dr.Items.Add(di);
@@ -83,10 +59,10 @@ namespace Raldatro.DrareTro.Administration.Data
         return ds;
 
 
-      foreach(Raldatro.DrareTro.Core.Extensions.Data.Forms.DataItem di in result)
+      foreach(Raldatro.DrareTro.Core.Extensions.Data.DataItem di in result.Items)
       {
 
-        foreach(Raldatro.DrareTro.Core.Extensions.Data.Fields.DataField df in di)
+        foreach(Raldatro.DrareTro.Core.Extensions.Data.DataField df in di.Fields)
         {
           Type t;
 
@@ -96,9 +72,6 @@ namespace Raldatro.DrareTro.Administration.Data
 
           // A field's value is taken from GetDisplayableOrValues when Values exists, otherwise
           // from Value.
-          if (df.Values != null)
-              o = df.GetDisplayableOrValues();
-
           if(o == null)
               o = df.Value;
 
@@ -114,30 +87,27 @@ namespace Raldatro.DrareTro.Administration.Data
             t = AsDataSet_intType;
 
           // Columns are added only once, so later items cannot change a column's type.
-          if (!dt.Columns.Contains(df.Name))
-            dt.Columns.Add(df.Name, t);
+          if (!dt.Columns.Contains(df.Var))
+            dt.Columns.Add(df.Var, t);
         }
       }
 
       // Second pass: rows are filled after every column exists. Fields missing from an item stay
       // DBNull.
-      foreach (Raldatro.DrareTro.Core.Extensions.Data.Forms.DataItem di in result)
+      foreach (Raldatro.DrareTro.Core.Extensions.Data.DataItem di in result.Items)
       {
         DataRow dr = dt.NewRow();
 
-        foreach (Raldatro.DrareTro.Core.Extensions.Data.Fields.DataField df in di)
+        foreach (Raldatro.DrareTro.Core.Extensions.Data.DataField df in di.Fields)
         {
             // Work around to bug discovered in es.FieldDefinitions.GetDisplayableOrValues()
           // The fix: Use Type safe If statements here so avoid the problem.
           object o = null;
 
-          if (df.Values != null)
-              o = df.GetDisplayableOrValues();
-
           if(o == null)
               o = df.Value;
 
-          dr[df.Name] = o;
+          dr[df.Var] = o;
         }
 
         dt.Rows.Add(dr);

@@ -1,12 +1,10 @@
 using System;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.ComponentConfiguration;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Utilities;
-using Raldatro.Trace.FileTraceListener;
+using static Raldatro.Trace.FileTraceListener;
 
 namespace Raldatro.DrareTro.Administration.DomainGeneral
 {
@@ -47,7 +45,7 @@ namespace Raldatro.DrareTro.Administration.DomainGeneral
         {
             if (forceRefresh || !_cacheValid)
             {
-                _cmdCache = (DatasetEnabledCommandResponse)this.XMPPConnection.SpecifiedPacket(new ExecuteCommandRequest(EnumerateDomainSettingsCommand));
+                _cmdCache = (DatasetEnabledCommandResponse)this.XMPPConnection.Send(new DatasetEnabledCommandRequest(EnumerateDomainSettingsCommand, this.AdminGatewayAddress));
                 _cacheValid = true;
 
                 // Only the exact lowercase text "true" counts as enabled.
@@ -114,29 +112,16 @@ namespace Raldatro.DrareTro.Administration.DomainGeneral
         /// </summary>
         public DatasetEnabledCommandResponse SaveSettings()
         {
-            DatasetEnabledCommandResponse resp = new DatasetEnabledCommandResponse("administration.serversettings.domain.edit", this.JabberIDToManage, null, CommandStatusAttributeEnum.Executing, null);
+            DatasetEnabledCommandRequest resp = new DatasetEnabledCommandRequest(DomainGeneralManager.EditDomainSettingsCommand, this.AdminGatewayAddress);
 
-            DataField fld = new DataField(AllowCompressionSetting, this.AllowCompression.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
+            resp.Package.Add(AllowCompressionSetting, this.AllowCompression.ToString());
+            resp.Package.Add(TraceEnabledSetting, this.TraceEnabled.ToString());
+            resp.Package.Add(TraceLevelSetting, this.TraceLevel.ToString());
+            resp.Package.Add(UserCacheTimespanSetting, this.UserCacheTimespan.TotalMinutes.ToString());
+            resp.Package.Add(RoleCacheTimespanSetting, this.RoleCacheTimespan.TotalMinutes.ToString());
+            resp.Package.Add(FileTransferSetting, this.FileTransferEnabled.ToString());
 
-            fld = new DataField(TraceEnabledSetting, this.TraceEnabled.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
-
-            fld = new DataField(TraceLevelSetting, this.TraceLevel.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
-
-            fld = new DataField(UserCacheTimespanSetting, this.UserCacheTimespan.TotalMinutes.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
-
-            fld = new DataField(RoleCacheTimespanSetting, this.RoleCacheTimespan.TotalMinutes.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
-
-            fld = new DataField(FileTransferSetting, this.FileTransferEnabled.ToString());
-            resp.SubmittedData.Add(fld.VariableName, fld.Value);
-
-            resp.SubmittedJID = this.JabberIDToManage;
-            resp.SubmittedNode = DomainGeneralManager.EditDomainSettingsCommand;
-            return (DatasetEnabledCommandResponse)this.XMPPConnection.SpecifiedPacket(resp);
+            return (DatasetEnabledCommandResponse)this.XMPPConnection.Send(resp);
         }
     }
 }

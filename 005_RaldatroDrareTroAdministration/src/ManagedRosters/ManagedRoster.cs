@@ -3,9 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.XMPP;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.xml;
+using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Administration.Users;
@@ -271,7 +270,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
             if (_displayName != null)
                 return _displayName;
             else
-                return _name;
+                return _name.ToString();
         }
         set
         {
@@ -380,14 +379,12 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
         // Asks the server for the owners and items of the group named by this group's JID.
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_getitems_and_owners_query";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_getitems_and_owners_query"));
 
-        DataField groupJIDField = new DataField();
-        groupJIDField.Name = "jid";
-        groupJIDField.Type = DataField.FieldType.JID_SINGLE;
-        groupJIDField.Value = this._name.ToString();
+        DataField groupJIDField = new JIDSingleField();
+        groupJIDField.Var = "jid";
+        groupJIDField.Value = this._name;
         df.Fields.Add(groupJIDField);
 
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
@@ -500,7 +497,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
                     }
                     // The nested group is also kept as a user item so that it can be deleted by
                     // its item ID.
-                    mri = new ManagedRosterUserItem(row.ItemArray[1].ToString(), (bool)row.ItemArray[3]);
+                    mri = new ManagedRosterUserItem(new JabberID(row.ItemArray[1].ToString()), (bool)row.ItemArray[3]);
                 }
                 else
                 {
@@ -509,7 +506,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
                         name = (string)row.ItemArray[2];
                     else
                         name = row.ItemArray[1].ToString().Substring(0, row.ItemArray[1].ToString().IndexOf("@"));
-                    mri = new ManagedRosterUserItem(row.ItemArray[1].ToString(), name, (bool)row.ItemArray[3]);
+                    mri = new ManagedRosterUserItem(new JabberID(row.ItemArray[1].ToString()), name, (bool)row.ItemArray[3]);
                 }
 
                 mri.SetID((int)row.ItemArray[0]);
@@ -529,45 +526,38 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     public ManagedRoster Save()
     {
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_addsetgroup_submit";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_addsetgroup_submit"));
 
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
 
-        DataField groupJIDField = new DataField();
-        groupJIDField.Name = "jid";
-        groupJIDField.Type = DataField.FieldType.JID_SINGLE;
-        groupJIDField.Value = _name.ToString();
+        DataField groupJIDField = new JIDSingleField();
+        groupJIDField.Var = "jid";
+        groupJIDField.Value = _name;
         df.Fields.Add(groupJIDField);
 
-        DataField groupDisplayNameField = new DataField();
-        groupDisplayNameField.Name = "displayname";
-        groupDisplayNameField.Type = DataField.FieldType.TEXT_SINGLE;
+        DataField groupDisplayNameField = new TextSingleField();
+        groupDisplayNameField.Var = "displayname";
         groupDisplayNameField.Value = _displayName;
         df.Fields.Add(groupDisplayNameField);
 
-        DataField groupDescriptionField = new DataField();
-        groupDescriptionField.Name = "description";
-        groupDescriptionField.Type = DataField.FieldType.TEXT_MULTI;
-        groupDescriptionField.Values.Add(_description);
+        DataField groupDescriptionField = new TextMultiField();
+        groupDescriptionField.Var = "description";
+        groupDescriptionField.Value = _description;
         df.Fields.Add(groupDescriptionField);
 
-        DataField groupBroadcastField = new DataField();
-        groupBroadcastField.Name = "broadcast";
-        groupBroadcastField.Type = DataField.FieldType.BOOLEAN;
+        DataField groupBroadcastField = new BooleanField();
+        groupBroadcastField.Var = "broadcast";
         groupBroadcastField.Value = this._broadcastEnabled ? "true" : "false";
         df.Fields.Add(groupBroadcastField);
 
-        DataField groupBroadcastOfflineField = new DataField();
-        groupBroadcastOfflineField.Name = "broadcast-offline";
-        groupBroadcastOfflineField.Type = DataField.FieldType.BOOLEAN;
+        DataField groupBroadcastOfflineField = new BooleanField();
+        groupBroadcastOfflineField.Var = "broadcast-offline";
         groupBroadcastOfflineField.Value = this._broadcastOffline ? "true" : "false";
         df.Fields.Add(groupBroadcastOfflineField);
 
-        DataField groupPrioritizedField = new DataField();
-        groupPrioritizedField.Name = "broadcast-prioritized";
-        groupPrioritizedField.Type = DataField.FieldType.BOOLEAN;
+        DataField groupPrioritizedField = new BooleanField();
+        groupPrioritizedField.Var = "broadcast-prioritized";
         groupPrioritizedField.Value = this._prioritizedGroup ? "true" : "false";
         df.Fields.Add(groupPrioritizedField);
 
@@ -577,9 +567,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         {
             // The variable is reused for the groupid field. The offline-broadcast field was
             // already added, so it is unaffected.
-            groupBroadcastOfflineField = new DataField();
-            groupBroadcastOfflineField.Name = "groupid";
-            groupBroadcastOfflineField.Type = DataField.FieldType.TEXT_SINGLE;
+            groupBroadcastOfflineField = new TextSingleField();
+            groupBroadcastOfflineField.Var = "groupid";
             groupBroadcastOfflineField.Value = this._id.ToString();
             df.Fields.Add(groupBroadcastOfflineField);
         }
@@ -606,7 +595,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     private ManagedRosterUserOwner CreateNewUserRosterOwnerFromUser(User u)
     {
         // A user counts as internal when their domain is the managed-roster domain.
-        ManagedRosterUserOwner mro = new ManagedRosterUserOwner(u.Address.ToString(), u.DomainID == u.ManagedRosterDomain.ID ? true : false);
+        ManagedRosterUserOwner mro = new ManagedRosterUserOwner(u.JabberID.ToString(), u.JabberID.Server == this._managedRosterFactory.XMPPConnection.Domain);
         // Going through the property can trigger a server fetch first. The new owner is only added
         // locally here.
         this.ManagedRosterOwners.GetOwners(true).Add(mro);
@@ -636,18 +625,15 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Removes the owner on the server by its ID and type code.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_delete_owner";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_owner"));
 
-        DataField dfGroupOwnerType = new DataField();
-        dfGroupOwnerType.Name = "type";
-        dfGroupOwnerType.Type = DataField.FieldType.TEXT_SINGLE;
+        DataField dfGroupOwnerType = new TextSingleField();
+        dfGroupOwnerType.Var = "type";
 
-        DataField dfGroupOwnerID = new DataField();
-        dfGroupOwnerID.Name = "groupownerid";
-        dfGroupOwnerID.Type = DataField.FieldType.TEXT_SINGLE;
-        dfGroupOwnerID.Value = mro.ID.ToString();
+        DataField dfGroupOwnerID = new TextSingleField();
+        dfGroupOwnerID.Var = "groupownerid";
+        dfGroupOwnerID.Value = mro.ManagedGroupOwnerID.ToString();
 
         // User owners send 101 and role owners send 102. Any other owner subclass sends the type
         // field with no value.
@@ -685,19 +671,16 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Links this group as parent to the given group as a nested item.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_add_item";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_add_item"));
 
-        DataField dfParentGroupJID = new DataField();
-        dfParentGroupJID.Name = "jid";
-        dfParentGroupJID.Type = DataField.FieldType.JID_SINGLE;
-        dfParentGroupJID.Value = this._name.ToString();
+        DataField dfParentGroupJID = new JIDSingleField();
+        dfParentGroupJID.Var = "jid";
+        dfParentGroupJID.Value = this._name;
 
-        DataField dfChildGroupJID = new DataField();
-        dfChildGroupJID.Name = "nestedgroupjid";
-        dfChildGroupJID.Type = DataField.FieldType.JID_SINGLE;
-        dfChildGroupJID.Value = mr.Name.ToString();
+        DataField dfChildGroupJID = new JIDSingleField();
+        dfChildGroupJID.Var = "nestedgroupjid";
+        dfChildGroupJID.Value = mr.Name;
 
         df.Fields.Add(dfParentGroupJID);
         df.Fields.Add(dfChildGroupJID);
@@ -711,7 +694,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     private ManagedRosterUserItem CreateNewUserRosterItemFromUser(User u)
     {
         // The display name is the user part of the address.
-        ManagedRosterUserItem mri = new ManagedRosterUserItem(u.Address.ToString(), u.Address.User, u.DomainID == u.ManagedRosterDomain.ID ? true : false);
+        ManagedRosterUserItem mri = new ManagedRosterUserItem(u.JabberID, u.JabberID.UserName, u.JabberID.Server == this._managedRosterFactory.XMPPConnection.Domain);
 
         this.ManagedRosterItems.GetItems().Add(mri);
 
@@ -725,15 +708,15 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         string jid = null;
         bool isInternal = false;
 
-        foreach (DataField field in submitForm.Form.Fields)
+        foreach (DataField field in submitForm.Fields)
         {
-            if (field.Name == "jid")
-                jid = field.Value;
-            else if (field.Name == "is_internal")
-                isInternal = (field.Value == "true" || field.Value == "1");
+            if (field.Var == "jid")
+                jid = System.Convert.ToString(field.Value);
+            else if (field.Var == "is_internal")
+                isInternal = (System.Convert.ToString(field.Value) == "true" || System.Convert.ToString(field.Value) == "1");
         }
 
-        ManagedRosterUserItem mri = new ManagedRosterUserItem(jid, isInternal);
+        ManagedRosterUserItem mri = new ManagedRosterUserItem(new JabberID(jid), isInternal);
 
         this.ManagedRosterItems.GetItems().Add(mri);
 
@@ -753,13 +736,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // The child group's own ID is sent as the group item ID.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_delete_item";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
-        DataField itemIDField = new DataField();
-        itemIDField.Name = "groupitemid";
-        itemIDField.Type = DataField.FieldType.TEXT_SINGLE;
+        DataField itemIDField = new TextSingleField();
+        itemIDField.Var = "groupitemid";
         itemIDField.Value = mr.ID.ToString();
 
         df.Fields.Add(itemIDField);
@@ -773,13 +754,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Only the server entry and the ID change, and the item stays in the local collection.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataForm df = new DataForm();
-        df.FormTypeValue = "http://www.raldatro.com/rostermgmt_basic_delete_item";
-        ds.Form = df;
+        DataSubmit df = ds;
+        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
-        DataField itemIDField = new DataField();
-        itemIDField.Name = "groupitemid";
-        itemIDField.Type = DataField.FieldType.TEXT_SINGLE;
+        DataField itemIDField = new TextSingleField();
+        itemIDField.Var = "groupitemid";
         itemIDField.Value = mri.ID.ToString();
 
         df.Fields.Add(itemIDField);

@@ -22,7 +22,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			get
 			{
 				// Requires an item to be set; with none, this throws.
-				return ManagedRosterItem.JabberID.ToString();
+				return ManagedRosterItem.JID.ToString();
 			}
 		}
 		
@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			{
 				
 				// The full node is shown, while JabberID returns the whole ID string.
-				return ManagedRosterItem.JabberID.FullNode;
+				return ManagedRosterItem.JID.UserName;
 			}
 		}
 		#endregion

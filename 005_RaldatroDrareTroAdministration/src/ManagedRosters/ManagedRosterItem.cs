@@ -2,7 +2,6 @@ using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.XMPPProtocols.Data;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
@@ -54,6 +53,17 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         /// Jabber identification for the item.
         /// </summary>
         private JabberID _jid;
+        private int _id;
+
+        public int ID
+        {
+            get { return _id; }
+        }
+
+        public void SetID(int id)
+        {
+            _id = id;
+        }
 	    
         /// <summary>
 		/// Create a ManagedRosterItem with the specified JabberID.

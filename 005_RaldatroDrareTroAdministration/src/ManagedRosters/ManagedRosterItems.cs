@@ -18,6 +18,36 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			
 		}
 
+        public ManagedRosterItems(ManagedRoster roster)
+        {
+        }
+
+        public ManagedRosterItems GetItems()
+        {
+            return this;
+        }
+
+        public ManagedRosterItem GetItemByID(int id)
+        {
+            foreach (ManagedRosterItem item in InnerList)
+                if (item.ID == id)
+                    return item;
+            return null;
+        }
+
+        /// <summary>
+        /// Records the nested group item the server created, from its result form.
+        /// </summary>
+        public void CreateServerGroup(Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult result)
+        {
+            foreach (Raldatro.DrareTro.Core.Extensions.Data.DataItem item in result.Items)
+            {
+                ManagedRosterUserItem mri = new ManagedRosterUserItem(new JabberID(System.Convert.ToString(item.Fields[ManagedRoster.RosterGroupItemPackageNestedGroupJID].Value)), false);
+                mri.SetID(System.Convert.ToInt32(item.Fields[ManagedRosterItem.ManagedRosterItemIDPackage].Value));
+                this.Add(mri);
+            }
+        }
+
         /// <summary>
         /// The ManagedRosterItem at the specified index.
         /// </summary>

@@ -47,6 +47,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 			get{return _managedGroupOwnerID;}
 		}
+		public void SetID(int id)
+		{
+			_managedGroupOwnerID = id;
+		}
+
 		public JabberID OwnerJID
 		{
 			get {return _jid;}
@@ -74,6 +79,22 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		/// <param name="ID"></param>
 		/// <param name="tmpJID"></param>
+		public ManagedRosterUserOwner(string jid, bool isInternal) : this(jid, isInternal, false)
+		{
+		}
+
+		public ManagedRosterUserOwner(string jid, bool isInternal, bool fromServer) : this(NewOrUpdatedPackets.NEW_ITEM, new JabberID(jid))
+		{
+		}
+
+		/// <summary>
+		/// The owner named by the jid field of a submitted form.
+		/// </summary>
+		public ManagedRosterUserOwner(Raldatro.DrareTro.Core.Extensions.Data.Forms.DataSubmit submitForm)
+			: this(NewOrUpdatedPackets.NEW_ITEM, new JabberID(System.Convert.ToString(submitForm.Fields["jid"].Value)))
+		{
+		}
+
 		public ManagedRosterUserOwner(int ID, JabberID tmpJID) : base(ID, tmpJID)
 		{
 			_jid = tmpJID;

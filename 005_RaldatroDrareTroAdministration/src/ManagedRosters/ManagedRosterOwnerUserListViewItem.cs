@@ -32,7 +32,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			{
 				
 				// Shows the full node of the owner's ID and throws if no owner is set.
-				return ManagedRosterOwner.JabberID.FullNode;
+				return ManagedRosterOwner.OwnerJID.UserName;
 			}
 		}
 		#endregion

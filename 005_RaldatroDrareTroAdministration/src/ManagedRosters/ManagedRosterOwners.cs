@@ -16,6 +16,15 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			
 		}
 
+		public ManagedRosterOwners(ManagedRoster roster)
+		{
+		}
+
+		public ManagedRosterOwners GetOwners(bool load)
+		{
+			return this;
+		}
+
 		public bool Contains(JabberID jid)
 		{
 			return false;

@@ -22,6 +22,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <summary>
 		/// The DrareTro Role that this managed roster will be scoped under.
 		/// </summary>
+		public ManagedRosterRoleOwner(string roleName, bool isInternal) : this(NewOrUpdatedPackets.NEW_ITEM, new Role(null, roleName, null))
+		{
+		}
+
 		public Role Role
 		{
 			get{return _role;}

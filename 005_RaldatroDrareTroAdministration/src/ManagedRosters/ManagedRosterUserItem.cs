@@ -14,7 +14,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
       : base(tmpJID)
     {
       // The display name defaults to the user part of the JID.
-      this._displayName = tmpJID.GetUser();
+      this._displayName = tmpJID.UserName;
       this._isInternalUser = isInternal;
     }
 

@@ -24,7 +24,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			get
 			{
 				// Requires an item to be set; with none, this throws.
-				return ManagedRosterItem.JabberID.ToString();
+				return ManagedRosterItem.JID.ToString();
 			}
 		}
 		
@@ -41,7 +41,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			get
 			{
 				// The full node is shown, while JabberID returns the whole ID string.
-				return ManagedRosterItem.JabberID.FullNode;
+				return ManagedRosterItem.JID.UserName;
 			}
 		}
 		#endregion

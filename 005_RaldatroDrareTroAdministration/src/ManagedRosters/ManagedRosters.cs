@@ -152,6 +152,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// constructor accepting a role
 		/// </summary>
 		/// <param name="role"></param>
+		public ManagedRosterRoleItem(string roleName, bool isInternal) : this(new Role(null, roleName, null))
+		{
+		}
+
 		public ManagedRosterRoleItem(Role role) : base(null)
 		{
 			_role = role;

@@ -1,5 +1,4 @@
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Info;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Base;
 
@@ -60,6 +59,19 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		public const string GetComponentSettingsCommand = "administration.configuration.getcomponent";
 		
 		public const string SetComponentSettingsCommand = "administration.configuration.setcomponent";
+
+		/// <summary>
+		/// The default configuration form of the rooms of a multi-user chat component.
+		/// </summary>
+		public DataForm GetGlobalOwnerConfigurationForm(JabberID mucComponent)
+		{
+			return GetCommandForm(GetGlobalOwnerConfigurationCommand, mucComponent);
+		}
+
+		public void SetGlobalOwnerConfigurationForm(JabberID mucComponent, DataForm form)
+		{
+			SubmitCommandForm(SetGlobalOwnerConfigurationCommand, mucComponent, form);
+		}
 		#endregion
 
 		#region Private Fields

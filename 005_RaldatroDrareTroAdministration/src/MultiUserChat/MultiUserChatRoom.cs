@@ -7,6 +7,10 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.Message;
+using Raldatro.DrareTro.Core.IQ;
+using Raldatro.DrareTro.Core.IQ.Disco;
+using Raldatro.DrareTro.Core.MultiUserChat.IQ;
+using Raldatro.DrareTro.Core.Extensions.Data;
 
 namespace Raldatro.DrareTro.Administration.MultiUserChat
 {
@@ -55,13 +59,13 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 
             retVal = new MultiUserChatRoom(jid, connection);
             retVal._hasDetails = true;
-            retVal._name = config.GetElementValueFromTag("muc#roomconfig_roomname");
-            retVal._description = config.GetElementValueFromTag("muc#roomconfig_roomdesc");
-            retVal._lang = config.GetElementValueFromTag("muc#roomconfig_lang");
+            retVal._name = FieldText(config, "muc#roomconfig_roomname");
+            retVal._description = FieldText(config, "muc#roomconfig_roomdesc");
+            retVal._lang = FieldText(config, "muc#roomconfig_lang");
             // Throws if the occupants field is missing or not an integer, so the form must carry
             // muc#roominfo_occupants.
-            retVal._occupants = int.Parse(config.GetElementValueFromTag("muc#roominfo_occupants"));
-            retVal._subject = config.GetElementValueFromTag("muc#roominfo_subject");
+            retVal._occupants = int.Parse(FieldText(config, "muc#roominfo_occupants"));
+            retVal._subject = FieldText(config, "muc#roominfo_subject");
             return retVal;
         }
         #endregion
@@ -75,27 +79,28 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         public void ChangeAffiliation(MUCAffiliationEnum newAffiliation, JabberIDCollection users)
         {
             AdminItem[] oldAffiliations;
-            AdminIQ request;
-            AdminIQ result;
+            AdminSetRequest request;
+            IQResultResponse result;
             IQErrorException ex;
             int i;
 
             // The current affiliate list is fetched first so that users already listed are updated
             // in place rather than added twice; a failure here throws before anything is sent.
-            oldAffiliations = this.GetAffiliates().ToArray();
-            request = new AdminIQ();
+            oldAffiliations = new AdminItem[this.GetAffiliates().Count];
+            ((System.Collections.ICollection)this.GetAffiliates()).CopyTo(oldAffiliations, 0);
+            request = new AdminSetRequest();
             foreach (JabberID jid in users)
             {
                 // The loop index outlives the loop: it equals the array length only when no
                 // existing entry matched this user.
                 for (i = 0; i < oldAffiliations.Length; ++i)
                 {
-                    if (oldAffiliations[i].JID.Match(jid))
+                    if (oldAffiliations[i].ItemJID.Equals(jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                     {
                         // Marking the attribute dirty is what makes this entry qualify for the
                         // request in the second pass below.
-                        oldAffiliations[i].DirtyAttributes["affiliation"] = true;
                         oldAffiliations[i].Affiliation = newAffiliation;
+                        request.Items.Add(oldAffiliations[i]);
                         break;
                     }
                 }
@@ -105,26 +110,19 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 {
                     AdminItem newItem = new AdminItem();
                     newItem.Affiliation = newAffiliation;
-                    newItem.JID = jid;
+                    newItem.ItemJID = jid;
                     request.Items.Add(newItem);
                 }
             }
             // Only entries touched above are sent; untouched affiliates are left out of the
             // request. An empty users collection sends a request with no items.
-            foreach (AdminItem aff in oldAffiliations)
-            {
-                if (aff.DirtyAttributes.Count > 0)
-                {
-                    request.Items.Add(aff);
-                }
-            }
-            request.From = this._connection.LocalJID;
+            request.From = this._connection.ClientJID;
             request.To = this._jid;
             // Both a transport-level error and a non-result reply are reported with the same
             // localized message, and the underlying exception is not passed on.
-            if ((ex = _connection.IQGetSetSendReceive(request, out result)) == null)
+            if ((ex = IQGetSetSendReceive(request, out result)) == null)
             {
-                if (result.IQType != IQType.result)
+                if (result.IQType != IQTypeEnum.result)
                 {
                     throw new ApplicationException(Localizer.GetString("UnableToGetChangeAffiliation"));
                 }
@@ -143,12 +141,12 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <param name="users">The users for which to change affiliation</param>
         public void ChangeRole(MUCRoleEnum newRole, JabberIDCollection users)
         {
-            AdminIQ adminRequest;
-            AdminIQ adminResult;
+            AdminSetRequest adminRequest;
+            IQResultResponse adminResult;
             AdminItem adminItem;
             IQErrorException ex;
 
-            adminRequest = new AdminIQ();
+            adminRequest = new AdminSetRequest();
             adminRequest.To = _jid;
 
             foreach (JabberID user in users)
@@ -156,13 +154,13 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 adminItem = new AdminItem();
                 // Roles are addressed by room nickname, so each JID is expected to carry the
                 // occupant's nickname as its resource part.
-                adminItem.Nick = user.Resource;
+                adminItem.NickName = user.Resource;
                 adminItem.Role = newRole;
                 adminRequest.Items.Add(adminItem);
             }
-            if ((ex = _connection.IQGetSetSendReceive(adminRequest, out adminResult)) == null)
+            if ((ex = IQGetSetSendReceive(adminRequest, out adminResult)) == null)
             {
-                if (adminResult.IQType != IQType.result)
+                if (adminResult.IQType != IQTypeEnum.result)
                 {
                     throw new ApplicationException(Localizer.GetString("UnableToGetChangeRole"));
                 }
@@ -194,23 +192,21 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <returns></returns>
         public void Destroy(string reason)
         {
-            AdminIQ request;
-            AdminIQ result;
+            DestroyRoomRequest request;
+            IQResultResponse result;
             IQErrorException ex;
 
-            request = new AdminIQ();
-            request.To = this._jid;
-            request.From = this._connection.LocalJID;
-            request.Destroy = new Destroy();
+            request = new DestroyRoomRequest(this._jid);
+            request.From = this._connection.ClientJID;
             // A null reason leaves the destroy element without a reason; an empty string is still
             // sent.
             if (reason != null)
             {
-                request.Destroy.Reason = reason;
+                request.DestroyReason = reason;
             }
-            if ((ex = _connection.IQGetSetSendReceive(request, out result)) == null)
+            if ((ex = IQGetSetSendReceive(request, out result)) == null)
             {
-                if (result.IQType != IQType.result)
+                if (result.IQType != IQTypeEnum.result)
                 {
                     throw new ApplicationException(Localizer.GetString("UnableToDestroyMUCRoom"));
                 }
@@ -227,18 +223,18 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <returns></returns>
         public AdminItemCollection GetOccupants()
         {
-            AdminIQ adminRequest;
-            AdminIQ adminResult;
+            AdminGetRequest adminRequest;
+            AdminResultResponse adminResult;
             IQErrorException retVal;
 
-            adminRequest = new AdminIQ();
+            adminRequest = new AdminGetRequest();
             adminRequest.To = _jid;
             // A single item carrying the participant role is the query filter that selects which
             // occupants the server lists.
             adminRequest.Items.Add(new AdminItem(MUCRoleEnum.Participant));
             // The reply is accepted unless its type is error, so any non-error reply returns its
             // items.
-            if ((retVal = _connection.IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQType.error)
+            if ((retVal = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
             {
                 return adminResult.Items;
             }
@@ -254,15 +250,15 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <returns></returns>
         public AdminItemCollection GetAffiliates()
         {
-            AdminIQ adminRequest;
-            AdminIQ adminResult;
+            AdminGetRequest adminRequest;
+            AdminResultResponse adminResult;
             IQErrorException retVal;
 
-            adminRequest = new AdminIQ();
+            adminRequest = new AdminGetRequest();
             adminRequest.To = _jid;
             // The owner affiliation in the query item selects which affiliates are listed.
             adminRequest.Items.Add(new AdminItem(MUCAffiliationEnum.Owner));
-            if ((retVal = _connection.IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQType.error)
+            if ((retVal = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
             {
                 return adminResult.Items;
             }
@@ -277,30 +273,27 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// </summary>
         public void GetDetails()
         {
-            Raldatro.DrareTro.Core.Extensions.Disco.IQ.Info.RetrieveRoomInfo retrieveRoom;
-            Raldatro.DrareTro.Core.Extensions.Disco.IQ.Info.RoomInfo roomInfo;
-            DiscoIQ discoRequest;
-            DiscoIQ discoResult;
+            DataResult roomInfo;
+            DiscoveryInfoRequest discoRequest;
+            DiscoveryInfoResponse discoResult;
             IQErrorException retVal;
 
-            discoRequest = new DiscoIQ();
-            discoRequest.To = this._jid;
-            discoRequest.From = this._connection.LocalJID;
-            retrieveRoom = new Raldatro.DrareTro.Core.Extensions.Disco.IQ.Info.RetrieveRoomInfo();
-            discoRequest.QueryTagObject = retrieveRoom;
-            if ((retVal = this._connection.IQGetSetSendReceive(discoRequest, out discoResult)) == null)
+            discoRequest = new DiscoveryInfoRequest(this._jid);
+            discoRequest.From = this._connection.ClientJID;
+            if ((retVal = IQGetSetSendReceive(discoRequest, out discoResult)) == null)
             {
                 // A reply that does not carry room information is treated as a failure even though
                 // the exchange itself succeeded.
-                if ((roomInfo = discoResult.QueryTagObject as Raldatro.DrareTro.Core.Extensions.Disco.IQ.Info.RoomInfo) != null)
+                if ((roomInfo = discoResult.Extensions[typeof(DataResult)] as DataResult) != null && roomInfo.Items.Count > 0)
                 {
                     // The name is not refreshed here, so after this call Name returns whatever
                     // _name held, which is null for instances built with the constructor.
                     _hasDetails = true;
-                    this._description = roomInfo.Description;
-                    this._lang = roomInfo.Lang;
-                    this._subject = roomInfo.Subject;
-                    this._occupants = roomInfo.Occupants;
+                    DataFields info = roomInfo.Items[0].Fields;
+                    this._description = Convert.ToString(info[RoomInfoFields.Description].Value);
+                    this._lang = Convert.ToString(info[RoomInfoFields.Lang].Value);
+                    this._subject = Convert.ToString(info[RoomInfoFields.Subject].Value);
+                    this._occupants = Convert.ToInt32(info[RoomInfoFields.Occupants].Value);
                 }
                 else
                 {
@@ -319,31 +312,21 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <returns></returns>
         public DataForm GetConfiguration()
         {
-            DiscoIQ request;
-            DiscoIQ result;
+            RoomConfigurationOptionsRequest request;
+            RoomConfigurationOptionsResponse result;
             DataForm config;
-            DataForm retVal = null;
             IQErrorException ex;
 
-            request = new DiscoIQ();
+            request = new RoomConfigurationOptionsRequest();
             request.To = this._jid;
-            request.From = this._connection.LocalJID;
-            request.QueryTagObject = new MUCQuery(MUCOwnerQueryType.Owner);
-            if ((ex = this._connection.IQGetSetSendReceive(request, out result)) == null)
+            request.From = this._connection.ClientJID;
+            if ((ex = IQGetSetSendReceive(request, out result)) == null)
             {
-                config = result.QueryTagObject as DataForm;
+                config = result.DataElements;
                 if (config != null)
                 {
                     // we have the config form
-                    // retrieve as ResultForm
-                    if (DataForm.Load(config.TypeName, _connection, ref retVal))
-                    {
-                        return retVal;
-                    }
-                    else
-                    {
-                        return config;
-                    }
+                    return config;
                 }
                 else
                 {
@@ -362,23 +345,21 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <param name="submitForm">The submit form containing the configuration</param>
         public void SetConfiguration(DataSubmit submitForm)
         {
-            DiscoIQ request;
-            DiscoIQ result;
+            RoomConfigurationRequest request;
+            IQResultResponse result;
             IQErrorException retVal;
 
-            request = new DiscoIQ();
-            request.To = this._jid;
-            request.From = this._connection.LocalJID;
-            request.QueryTagObject = submitForm;
-            if ((retVal = this._connection.IQGetSetSendReceive(request, out result)) == null)
+            request = new RoomConfigurationRequest(this._jid, submitForm);
+            request.From = this._connection.ClientJID;
+            if ((retVal = IQGetSetSendReceive(request, out result)) == null)
             {
                 // An explicit error reply and any other non-result type are reported with
                 // different messages.
                 switch (result.IQType)
                 {
-                    case IQType.result:
+                    case IQTypeEnum.result:
                         break;
-                    case IQType.error:
+                    case IQTypeEnum.error:
                         throw new ApplicationException(Localizer.GetString("ErrorSubmitConfig"));
                     default:
                         throw new ApplicationException(Localizer.GetString("UnableToGetSubmitConfig"));
@@ -388,6 +369,23 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             {
                 throw new ApplicationException(Localizer.GetString("UnableToGetSubmitConfig"), retVal);
             }
+        }
+
+        private static string FieldText(DataSubmit form, string var)
+        {
+            DataField field = form.Fields[var];
+            return field == null ? null : Convert.ToString(field.Value);
+        }
+
+        /// <summary>
+        /// Sends an IQ and takes its reply as the expected result packet; any other reply, an error
+        /// or none, comes back as the returned exception.
+        /// </summary>
+        private IQErrorException IQGetSetSendReceive<T>(Packet request, out T result) where T : Packet
+        {
+            Packet response = _connection.Send(request);
+            result = response as T;
+            return result == null ? new IQErrorException(response) : null;
         }
 
         #region Public Accessors
@@ -406,7 +404,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 {
                     return _name;
                 }
-                return _jid.Node;
+                return _jid.UserName;
             }
         }
         
@@ -420,7 +418,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 }
                 // Without details the description also falls back to the JID node, so it equals
                 // the name.
-                return _jid.Node;
+                return _jid.UserName;
             }
         }
         

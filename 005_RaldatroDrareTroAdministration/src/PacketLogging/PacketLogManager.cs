@@ -1,7 +1,6 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.XMPPProtocols.Data;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions;

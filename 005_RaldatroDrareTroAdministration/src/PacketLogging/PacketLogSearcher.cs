@@ -132,7 +132,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		public Session XMPPSession
 		{
 			// This throws if the searcher was built with a null manager.
-			get {return _packetLogManager.Session;}
+			get {return _packetLogManager.XMPPConnection;}
 		}
 		#endregion
 		#endregion Methods

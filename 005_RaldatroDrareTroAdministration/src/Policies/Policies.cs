@@ -22,7 +22,7 @@ namespace Raldatro.DrareTro.Administration.Policies
         {
             foreach (Policy p in (this))
             {
-                if (p.JabberID.Node == policyName)
+                if (p.Name == policyName)
                 {
                     return p;
                 }

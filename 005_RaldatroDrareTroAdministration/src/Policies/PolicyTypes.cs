@@ -11,6 +11,9 @@ namespace Raldatro.DrareTro.Administration.Policies
         /// Grants what the policy describes.
         /// </summary>
         Allow,
-        Deny
+        Deny,
+        DRARETRO,
+        System,
+        JID
     }
 }

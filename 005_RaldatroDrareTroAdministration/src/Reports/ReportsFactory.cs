@@ -3,9 +3,6 @@ namespace Raldatro.DrareTro.Administration.Reports
 	#region Using directives
 	using Raldatro.DrareTro.Base;
 	using Raldatro.DrareTro.Core;
-	using Raldatro.DrareTro.CommandContainers.Data;
-	using Raldatro.DrareTro.Core.Exceptions;
-	using Raldatro.DrareTro.Exceptions;
 	#endregion
 
 	/// <summary>
@@ -13,6 +10,8 @@ namespace Raldatro.DrareTro.Administration.Reports
 	/// </summary>
 	public class ReportsFactory : SecureConnectedAdminBase
 	{
+		public const string Command_EnumerateAllReports = "administration.reports.enumerate";
+
 		private Reports		_reports;
 		private bool		_cacheValid;
 
@@ -34,7 +33,7 @@ namespace Raldatro.DrareTro.Administration.Reports
 					CheckPermissions();
 					_cacheValid = true;
 				}
-				return _canEnumerateReports;
+				return IsAuthorized;
 			}
 		}
 		#endregion 

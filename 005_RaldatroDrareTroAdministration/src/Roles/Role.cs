@@ -1,7 +1,6 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.XMPPProtocols.Data;
 
 namespace Raldatro.DrareTro.Administration.Roles
 {
@@ -35,6 +34,12 @@ namespace Raldatro.DrareTro.Administration.Roles
 		/// <param name="prefixName">The prefix.</param>
 		/// <param name="roleName">The role name.</param>
 		/// <param name="domainName">The domain.</param>
+		public static readonly Role BuiltInAdminRole = new Role(null, "Administrators", null);
+
+		public Role(System.Data.DataRow row) : this(null, System.Convert.ToString(row[CommonDataColumns.MetaFieldRoleName]), null)
+		{
+		}
+
 		public Role(string prefixName, string roleName, string domainName)
 		{
 			

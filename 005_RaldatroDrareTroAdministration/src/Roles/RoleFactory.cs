@@ -5,13 +5,8 @@ namespace Raldatro.DrareTro.Administration.Roles
 	using System.Xml;
 
 	using Raldatro.DrareTro.Base;
-	using Raldatro.DrareTro.CommandContainers.Data;
 	using Raldatro.DrareTro.Core;
-	using Raldatro.DrareTro.Core.Exceptions;
 	using Raldatro.DrareTro.Core.Extensions;
-	using Raldatro.DrareTro.Core.Extensions.Exceptions;
-	using Raldatro.DrareTro.Exceptions;
-	using Raldatro.DrareTro.Serializers;
 	#endregion
 
 	/// <summary>
@@ -25,6 +20,9 @@ namespace Raldatro.DrareTro.Administration.Roles
 		/// </summary>
 		public const string Command_EnumerateAllDistributionRoles	=	"administration.roles.distribution.enumerate.";
 		public const string Command_EnumerateAllSecurityRoles		=	"administration.roles.security.enumerate";
+		public const string Command_CreateRole = "administration.roles.create";
+		public const string Command_DeleteRole = "administration.roles.delete";
+		public const string Command_EnumerateAllRoles = Command_EnumerateAllSecurityRoles;
 		private Roles	_securityRoles;
 		private Roles	_distributionRoles;
 		private JabberID _fullRolesNodeAdminAddress;
@@ -127,6 +125,24 @@ namespace Raldatro.DrareTro.Administration.Roles
 		}
 		#endregion 
 
+		private static XmlElement GetDefaultDeleteParameters(string roleName)
+		{
+			return GetDefaultCreateParameters(roleName, null);
+		}
+
+		/// <summary>
+		/// The payload of a role command: a name element and, when given, a description element.
+		/// </summary>
+		private static XmlElement GetDefaultCreateParameters(string roleName, string roleDescription)
+		{
+			XmlDocument doc = new XmlDocument();
+			XmlElement parms = doc.CreateElement("parameters");
+			parms.AppendChild(doc.CreateElement("name")).InnerText = roleName;
+			if (roleDescription != null)
+				parms.AppendChild(doc.CreateElement("description")).InnerText = roleDescription;
+			return parms;
+		}
+
 		#region Singletons
 		private JabberID FullDistributionRolesNodeAddress
 		{
@@ -136,8 +152,8 @@ namespace Raldatro.DrareTro.Administration.Roles
 				// then cached.
 				if (_fullDistRolesNodeAdminAddress == null)
 				{
-					string strDistRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxDistributionDistributionRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.FriendlyDomainName);
-					_fullDistRolesNodeAdminAddress = new JabberID(AdminJID.PrimaryDomainName, strDistRolesNodeAddress);
+					string strDistRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxDistributionDistributionRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.Server);
+					_fullDistRolesNodeAdminAddress = new JabberID(AdminJID.Server, strDistRolesNodeAddress);
 				}
 				return _fullDistRolesNodeAdminAddress;
 			}
@@ -149,8 +165,8 @@ namespace Raldatro.DrareTro.Administration.Roles
 			{
 				if (_fullRolesNodeAdminAddress == null)
 				{
-					string strRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxAdministrationRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.FriendlyDomainName);
-					_fullRolesNodeAdminAddress = new JabberID(AdminJID.PrimaryDomainName, strRolesNodeAddress);
+					string strRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxAdministrationRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.Server);
+					_fullRolesNodeAdminAddress = new JabberID(AdminJID.Server, strRolesNodeAddress);
 				}
 				return _fullRolesNodeAdminAddress;
 			}

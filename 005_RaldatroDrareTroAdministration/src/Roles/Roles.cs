@@ -10,6 +10,23 @@ namespace Raldatro.DrareTro.Administration.Roles
     public class Roles : CollectionBase
     {
 
+        public Roles()
+        {
+        }
+
+        public Roles(Users.User user, Users.UserFactory userFactory)
+        {
+        }
+
+        /// <summary>
+        /// One role per row of the named table of a command's result.
+        /// </summary>
+        public Roles(ConnectedAdminBase factory, System.Data.DataSet ds, string tableName, string command, string nameColumn, Base.JabberID nodeAddress)
+        {
+            foreach (System.Data.DataRow row in ds.Tables[tableName].Rows)
+                this.Add(new Role(row), true);
+        }
+
         public delegate void RoleAddedEventHandler(Role r);
         public event RoleAddedEventHandler RoleAdded;
 

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using Raldatro.Net.Security;
+using Raldatro.DrareTro.Core.Extensions.Data;
+using Raldatro.DrareTro.Core.Extensions.Data.Fields;
+using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 
 namespace Raldatro.DrareTro.Administration.ServerToServer {
     public class ConnectionInfoFields {
@@ -21,6 +25,30 @@ namespace Raldatro.DrareTro.Administration.ServerToServer {
         /// Each field key above starts with the last segment of this form type.
         /// </summary>
         public const string FormType = "http://jabber.org/protocol/s2s#cnninfo";
+
+        /// <summary>
+        /// The result form of a domain pair: one item per connection, each with the group's state,
+        /// category and domains and the connection's direction, end points and security protocol.
+        /// </summary>
+        public static DataResult BuildConnectionInfoForm(S2SDomainPairConnectionGroupInformation group, IList<S2SConnectionInformation> connections) {
+            DataResult form = new DataResult("Connection Information");
+            foreach (string var in new string[] { State, Category, LocalDomain, RemoteDomain, Direction, LocalEndPoint, SecurityProtocol, RemoteEndPoint })
+                form.FieldDefinitions.Add(DataFieldTypeEnum.TextSingle, var, false, var);
+
+            foreach (S2SConnectionInformation connection in connections) {
+                DataItem item = new DataItem();
+                item.Fields.Add(new TextSingleField(String.Empty, State, false, group.State.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, Category, false, group.Category.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, LocalDomain, false, group.DomainPair.LocalDomain.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, RemoteDomain, false, group.DomainPair.RemoteDomain.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, Direction, false, connection.Direction.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, LocalEndPoint, false, Convert.ToString(connection.LocalEndPoint)));
+                item.Fields.Add(new TextSingleField(String.Empty, SecurityProtocol, false, connection.SecureProtocol.ToString()));
+                item.Fields.Add(new TextSingleField(String.Empty, RemoteEndPoint, false, Convert.ToString(connection.RemoteEndPoint)));
+                form.Items.Add(item);
+            }
+            return form;
+        }
 
         /// <summary>
         /// Category, authentication mode and state shared by one domain pair.

@@ -20,6 +20,12 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         /// <summary>
         /// Default. Outgoing Dialback, but SASL
         /// </summary>
-        Mixed
+        Mixed,
+        SecureSocketLayer = SASL,
+        TLS = SASL,
+        Both = Mixed,
+        None = Unknown,
+        Plain = 4,
+        DigestMD5 = 5
     };
 }

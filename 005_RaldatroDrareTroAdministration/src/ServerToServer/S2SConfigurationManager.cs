@@ -8,7 +8,7 @@ using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.SharedHelpers;
+using Raldatro.DrareTro.Core.IQ.Commands;
 
 using Raldatro.Net.Security;
 
@@ -39,10 +39,10 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		/// that represents a session.</param>
 		public S2SConfigurationManager(Session connection) : 
 			base(connection, 
-					new JabberID(AdministrativeDrareTroNamespaces.S2SGateway),
-					AdministrativeDrareTroNamespaces.EnumerateRoles,
-					new object[] { },
-					Command_EnumerateFilters)
+					"administration",
+					"s2s",
+					AdministrativeDrareTroNamespaces.S2SGateway,
+					null)
 		{
 			// Permissions are read once, at construction; the Can... flags do not change until
 			// CheckPermissions is called again.
@@ -83,7 +83,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			
 			AdministrativePolicyPermissions permissions;
 			
-			permissions = (AdministrativePolicyPermissions) base.Permissions;
+			permissions = new AdministrativePolicyPermissions(ComponentInfo);
 
 			_canEnumerateConnections = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SEnumerateConnections);
 			_canEnumerateFilters = permissions.AllowCommand(AdministrativeDrareTroNamespaces.S2SEnumerateFilters);
@@ -103,30 +103,17 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			if(!_canEnumerateFilters)
 				throw new InvalidOperationException("Cannot enumerate s2s filters");
 
-			Packet result = Connection.PacketAs(
-				AdministrativeDrareTroNamespaces.S2SEnumerateFilters,
-				null,
-				base.ServerJID,
-				base.Arguments);
+			ExecuteCommandResponse result = XMPPConnection.Send(new ExecuteCommandRequest(Command_EnumerateFilters, AdminGatewayAddress)) as ExecuteCommandResponse;
 
-			QueryPacket getPacket = result.LocateFirstProperty("query") as QueryPacket;
-			if(getPacket == null)
-				throw new InvalidOperationException("No filter information in response");
-			
-			XmlNode queryNode = XmlHelper.Create(getPacket.GetProperties());
-			XmlNode filterNode = queryNode.SelectSingleNode("/query/filter");
+			XmlElement filterNode = result == null ? null : result.Package.ItemByNameAsXml("filters");
 			if(filterNode == null)
 				throw new InvalidOperationException("No filter information in response");
 
-			action = ConvertHelper.StateToEnum<FilterAction>(
-				filterNode.SelectSingleNode("@defaultaction"),
-				FilterAction.Reject);
+			action = (FilterAction)Enum.Parse(typeof(FilterAction),
+				result.Package.ItemByNameAsText("action", FilterAction.Reject.ToString()), true);
 
 			FilterCollection filters = new FilterCollection();
-			// Only text directly inside each "add" element is read; an empty "add" element gives
-			// no entry.
-			foreach (XmlNode tnode in filterNode.SelectNodes("add/text()"))			
-				filters.Add(tnode.Value);
+			filters.ReadXml(filterNode);
 			
 			return filters;
 		}
@@ -142,28 +129,16 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
 			XmlDocument doc = new XmlDocument();
 			
-			XmlElement fnode = doc.CreateElement("filter");
+			XmlElement fnode = doc.CreateElement("filters");
+			filters.WriteXml(fnode);
+
+			ExecuteCommandRequest setPacket = new ExecuteCommandRequest(Command_ModifyFilters, AdminGatewayAddress);
+			setPacket.Package.Add(fnode);
 			// The action is written in lower case with the invariant culture, so the value does
 			// not depend on the machine's culture; for example Reject is sent as "reject".
-			fnode.SetAttribute("defaultaction", action.ToString().ToLower(CultureInfo.InvariantCulture));
+			setPacket.Package.Add("action", action.ToString().ToLower(CultureInfo.InvariantCulture));
 
-			for(int i = 0; i < filters.Count; i++)
-			{
-				XmlElement tnode = doc.CreateElement("add");
-				tnode.AppendChild(doc.CreateTextNode(filters[i].ToString()));
-				fnode.AppendChild(tnode);
-			}
-
-			QueryPacket setPacket = new QueryPacket();
-			setPacket.SetProperties(fnode);
-			setPacket.CommandState = StateInfoCommands.FormSubmit;
-
-			Packet result = Connection.PacketAs(
-				AdministrativeDrareTroNamespaces.S2SModifyFilters,
-				null,
-				base.ServerJID,
-				base.Arguments,
-				setPacket);
+			Packet result = XMPPConnection.Send(setPacket);
 		}
 
 		/// <summary>
@@ -171,12 +146,9 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		/// </summary>
 		public void ResetConnection(S2SDomainPairConnectionGroup connectionToReset)
 		{
-			Packet cpacket = Connection.PacketAs(
-				AdministrativeDrareTroNamespaces.S2SResetCommand,
-				null,
-				base.ServerJID,
-				new object[] { connectionToReset.DiscoNode },
-				Command_ResetConnection);
+			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_ResetConnection, AdminGatewayAddress);
+			request.Package.Add("connectionId", connectionToReset.DiscoNode);
+			Packet cpacket = XMPPConnection.Send(request);
 		}
 
 

@@ -16,6 +16,10 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         /// <summary>
         /// Unknown connection category
         /// </summary>
-        Unknown
+        Unknown,
+        S2SRegularServer = InterDomain,
+        Standard = InterDomain,
+        Router = IntraDomain,
+        ManagedRoster = 3
     }
 }

@@ -1,6 +1,5 @@
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.IQ.ServerToServer;
 using Raldatro.DrareTro.Core.IQ.Disco;
 
 namespace Raldatro.DrareTro.Administration.ServerToServer

@@ -10,6 +10,8 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         /// </summary>
         Unknown,
         Incoming,
-        Outgoing
+        Outgoing,
+        In = Incoming,
+        Out = Outgoing
     }
 }

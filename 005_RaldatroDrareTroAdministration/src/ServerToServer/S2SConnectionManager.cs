@@ -10,6 +10,11 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 	{
 	    private JabberID _s2sGatewayAddress;
         private S2SConfigurationManager _s2sConfig;
+        public JabberID Gateway
+        {
+            get{return _s2sGatewayAddress;}
+        }
+
         public S2SConfigurationManager ConfigurationManager
         {
             get{return _s2sConfig;}
@@ -22,12 +27,12 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
         public bool CanEnumerateConnections
         {
-            get { return CanEnumerate; }
+            get { return IsAuthorized; }
         }
 
         public bool CanResetConnections
         {
-            get { return CanExecute; }
+            get { return IsAuthorized; }
         }
 
         public S2SConnectionCollection GetS2SConnections()

@@ -12,6 +12,9 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         Connected,
         NotConnected,
         Closing,
-        Unknown
+        Unknown,
+        Active = Connected,
+        Closed = Closing,
+        Opened = Pending
     }
 }

@@ -24,8 +24,8 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
             this._localDomainJID = localDomain;
             this._remoteDomainJID = remoteDomain;
 
-            this._localDomain = localDomain.Domain;
-            this._remoteDomain = remoteDomain.Domain;
+            this._localDomain = localDomain.ServerJIDDomain;
+            this._remoteDomain = remoteDomain.ServerJIDDomain;
         }
 
         public S2SDomainPair(string localDomain, string remoteDomain)
@@ -43,8 +43,8 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
             this._localDomain = localDomain;
             this._remoteDomain = remoteDomain;
 
-            this._localDomainJID = new JabberID(null, localDomain);
-            this._remoteDomainJID = new JabberID(null, remoteDomain);
+            this._localDomainJID = localDomain.CreateJabberID();
+            this._remoteDomainJID = remoteDomain.CreateJabberID();
         }
 
         public JabberIDDomain LocalDomain { get { return this._localDomain; } }

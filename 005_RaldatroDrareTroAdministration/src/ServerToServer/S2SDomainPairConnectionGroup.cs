@@ -11,7 +11,8 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.SharedHelpers;
+using Raldatro.DrareTro.Core.IQ.Disco;
+using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 
 namespace Raldatro.DrareTro.Administration.ServerToServer
 {
@@ -23,7 +24,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 	{
 		private Raldatro.DrareTro.Base.JabberID _gatewayJID;
 		private Raldatro.DrareTro.Core.Session _xmppConnection;
-		private static Type _resultFormType = typeof(Raldatro.DrareTro.Core.Extensions.Data.Forms.ReportResultForm);
+		private static Type _resultFormType = typeof(Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult);
 
 		private string _discoNode;
 		private S2SDomainPairConnectionGroupState _state;
@@ -99,59 +100,68 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			if(_xmppConnection == null)
 				throw new InvalidOperationException("Xmpp connection is not set");
 
-			Packet infoPacket = _xmppConnection.PacketAs(
-				AdministrativeDrareTroNamespaces.S2SEnumerateConnections,
-				null, 
-				_gatewayJID, 
-				new object[] { _discoNode },
-				"administration.s2s.connection.list"
-				);
+			DiscoveryInfoResponse infoPacket = _xmppConnection.Send(new DiscoveryInfoRequest(_gatewayJID, _discoNode)) as DiscoveryInfoResponse;
 
 			// The old list is cleared before the reply is read, so if the reply is empty the list
 			// stays empty and no details are recorded.
 			_hasDetails = false;
 			_connections.Clear();
             
-			if(infoPacket != null && infoPacket.MixedContent != null)
+			if(infoPacket != null)
 			{
-				foreach(Block b in infoPacket.MixedContent)
+				foreach(PacketExtension b in infoPacket.Extensions)
 				{
 					// Only report result forms carry connection records; any other block is
 					// ignored.
 					if(!_resultFormType.IsInstanceOfType(b))
 						continue;
 
-					S2SConnection conn = new S2SConnection();
-
-					XmlNode record = XmlHelper.Create( b.GetElement() ).SelectSingleNode("/result/record");
-					if (record != null)
+					foreach (DataItem record in ((DataResult)b).Items)
 					{
+						S2SConnection conn = new S2SConnection();
+
 						/* From/To are not collected because they aren't really
 						 * part of the S2S Connection but should be carried as
 						 * packet information only */
 
 						conn.Direction = 
-							ConvertHelper.StateToEnum<S2SConnectionDirection>(
-								record.SelectSingleNode("/result/record/direction/text()"),
+							StateToEnum<S2SConnectionDirection>(
+								record, ConnectionInfoFields.Direction,
 								S2SConnectionDirection.Unknown);
 						// When the protocol text is missing or unknown, the enum's default value
 						// is used.
 						conn.SecureProtocol = 
-							ConvertHelper.StateToEnum<SupportedSecureProtocol>(
-								record.SelectSingleNode("/result/record/securityprotocol/text()"),
+							StateToEnum<SupportedSecureProtocol>(
+								record, ConnectionInfoFields.SecurityProtocol,
 								default(SupportedSecureProtocol));
-						conn.LocalEndPoint = XmlHelper.GetTextContent(record.SelectSingleNode("/result/record/localendpoint/text()"));
-						conn.RemoteEndPoint = XmlHelper.GetTextContent(record.SelectSingleNode("/result/record/remoteendpoint/text()"));
-					}
+						conn.LocalEndPoint = FieldText(record, ConnectionInfoFields.LocalEndPoint);
+						conn.RemoteEndPoint = FieldText(record, ConnectionInfoFields.RemoteEndPoint);
 
-					// A record that has neither end point is not kept.
-					if(conn.IsEmpty == false)
-						_connections.Add(conn);
+						// A record that has neither end point is not kept.
+						if(conn.IsEmpty == false)
+							_connections.Add(conn);
+					}
 				}
 
 				// Details are marked as present even when no connection record was found.
 				_hasDetails = true;
 			}
+		}
+
+		private static string FieldText(DataItem record, string var)
+		{
+			DataField field = record.Fields[var];
+			return field == null || field.Value == null ? null : field.Value.ToString();
+		}
+
+		/// <summary>
+		/// The field's text as a member of the enum, ignoring case; a missing or unknown text gives
+		/// the default.
+		/// </summary>
+		private static T StateToEnum<T>(DataItem record, string var, T defaultValue) where T : struct
+		{
+			T value;
+			return Enum.TryParse(FieldText(record, var), true, out value) ? value : defaultValue;
 		}
 
 		public string DiscoNode

@@ -10,6 +10,17 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         Negotiating,
         ConnectedIncoming,
         ConnectedOutgoing,
-        ConnectedBoth
+        ConnectedBoth,
+        Connected = ConnectedBoth,
+        BiDirectional = ConnectedBoth,
+        InUse = ConnectedBoth,
+        IncomingConnection = ConnectedIncoming,
+        Incoming = ConnectedIncoming,
+        OutgoingConnection = ConnectedOutgoing,
+        Outgoing = ConnectedOutgoing,
+        Disconnected = NotConnected,
+        Unassigned = NotConnected,
+        Idle = NotConnected,
+        Disabled = 5
     }
 }

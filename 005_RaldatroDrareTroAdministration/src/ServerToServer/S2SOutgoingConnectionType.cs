@@ -12,6 +12,9 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         /// <summary>
         /// Connection to the authoritative server for the domain
         /// </summary>
-        OutgoingAuthority
+        OutgoingAuthority,
+        Direct = Outgoing,
+        XMPPDNS = OutgoingAuthority,
+        DNS = 2
     }
 }

@@ -7,14 +7,10 @@ namespace Raldatro.DrareTro.Administration.Users
 	using System.Data;
 	using System.Windows.Forms;
 	using Raldatro.DrareTro.Administration;
-	using Raldatro.DrareTro.Admin.CommandContainers.Data;
 	using Raldatro.DrareTro.Base;
-	using Raldatro.DrareTro.Exceptions;
 	using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 	using Raldatro.DrareTro.Core;
 	using Raldatro.DrareTro.Administration.Roles;
-	using Raldatro.DrareTro.Core.Extensions.Exceptions;
-	using Raldatro.DrareTro.Core.Exceptions;
 	#endregion
 
 	/// <summary>
@@ -280,7 +276,7 @@ namespace Raldatro.DrareTro.Administration.Users
 
 			// The owner JID is rebuilt from the session's account, external and internal domain
 			// names.
-			_availableItems = new Users(_factory, ds, DraretroAdministrationConstants.DataTableName, UserFactory.Command_EnumerateAllAlerters, CommonDataColumns.MetaFieldUserJID, new JabberID(DrareTroSession.JabberID.AccountName, DrareTroSession.JabberID.ExternalDomainName, DrareTroSession.JabberID.InternalDomainName));
+			_availableItems = new Users(_factory, ds, DraretroAdministrationConstants.DataTableName, UserFactory.Command_EnumerateAllAlerters, CommonDataColumns.MetaFieldUserJID, DrareTroSession.ClientJID);
 			this.BindAvailableList();
 		}
 		
@@ -310,15 +306,15 @@ namespace Raldatro.DrareTro.Administration.Users
 					string s = numbers[i].Trim(new char[]{' ', ';'});
 					if(s.Length > 0) 
 						{
-							foreach (User user in _availableItems)
+							foreach (User user in _availableItems.Values)
 							{
-								JabberID id		=	user.Identity;
+								JabberID id		=	user.JabberID;
 								
-								System.Diagnostics.Debug.WriteLine(user.JID.ToString());
+								System.Diagnostics.Debug.WriteLine(user.JabberID.ToString());
 								// Names are matched exactly and case-sensitively against the
 								// account name. The continue only moves to the next user, so every
 								// match is added.
-								if (id.AccountName.CompareTo(s) == 0)
+								if (id.UserName.CompareTo(s) == 0)
 								{
 									this.AddItem(user);
 									continue;
@@ -329,6 +325,11 @@ namespace Raldatro.DrareTro.Administration.Users
 			}
 			this.txtSelectedItems.TextChanged +=new EventHandler(this.txtSelectedItems_TextChanged);
 			this.txtSelectedItems.SelectionChanged +=new EventHandler(this.txtSelectedItems_SelectionChanged);
+		}
+
+		public int SelectedCount
+		{
+			get { return _selectedItems == null ? 0 : _selectedItems.Count; }
 		}
 
 		public bool CheckNames() 
@@ -342,7 +343,9 @@ namespace Raldatro.DrareTro.Administration.Users
 			// This lock throws if _selectedItems is null, as it is after Fill.
 			lock (this._selectedItems)
 			{
-				b = _selectedItems.Add(u);
+				b = !_selectedItems.Contains(u.JabberID);
+				if (b)
+					_selectedItems.Add(u);
 			}
 			return b;
 		}

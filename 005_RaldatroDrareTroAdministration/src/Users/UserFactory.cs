@@ -4,12 +4,9 @@ using System.Data;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.XMPPProtocols.Data;
-using Raldatro.DrareTro.Core.XMPPProtocols.Disco;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.XMPPProtocols.Disco;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 
 namespace Raldatro.DrareTro.Administration.Users
@@ -279,6 +276,20 @@ namespace Raldatro.DrareTro.Administration.Users
 		private User CreateUserFromDatarow(DataRow dr)
 		{
 			return null;
+		}
+
+		public const string Command_EnumerateAllAlerters = GetUserCommand;
+
+		/// <summary>
+		/// One page of the users the account may alert, as the dataset of the user command.
+		/// </summary>
+		public System.Data.DataSet EnumeratePage(int page, int pageSize)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement parms = doc.CreateElement("parameters");
+			parms.AppendChild(doc.CreateElement("page")).InnerText = page.ToString();
+			parms.AppendChild(doc.CreateElement("pagesize")).InnerText = pageSize.ToString();
+			return DoOperationImpl(Command_EnumerateAllAlerters, parms, AdminGatewayAddress);
 		}
 
 		public Users GetUsers(int maxRecords, int pageSize, int pageNumber)

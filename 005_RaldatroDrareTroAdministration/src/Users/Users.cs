@@ -14,6 +14,21 @@ namespace Raldatro.DrareTro.Administration.Users
 			
 		}
 
+		/// <summary>
+		/// One user per row of the named table of a command's result, the JID in the given column.
+		/// </summary>
+		public Users(UserFactory factory, System.Data.DataSet ds, string tableName, string command, string jidColumn, JabberID owner)
+		{
+			foreach (System.Data.DataRow row in ds.Tables[tableName].Rows)
+				this.Add(new User(factory, new JabberID(System.Convert.ToString(row[jidColumn]))));
+		}
+
+		[System.Runtime.CompilerServices.IndexerName("UserAt")]
+		public User this[int index]
+		{
+			get { return (User)new ArrayList(Values)[index]; }
+		}
+
 		public void Add(User u)
 		{
 			

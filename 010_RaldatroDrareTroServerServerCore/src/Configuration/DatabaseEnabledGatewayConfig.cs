@@ -1,5 +1,4 @@
 using System.Xml;
-using Raldatro.Logging;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Base;
 

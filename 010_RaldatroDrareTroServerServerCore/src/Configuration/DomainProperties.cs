@@ -3,23 +3,14 @@ using System.Configuration;
 using System.Reflection;
 using System.Security;
 using System.Xml;
-using Raldatro.Net.IP;
 using Raldatro.Net.Security;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Configuration;
-using Raldatro.DrareTro.Core.Auth;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Agents;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Search;
 using Raldatro.DrareTro.Core.IQ.Version;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.Translation;
-using Raldatro.DrareTro.Server.ServerCore.Components;
-using Raldatro.DrareTro.Server.ServerCore.Components.BOSH;
-using Raldatro.DrareTro.Server.ServerCore.Components.FileTransfer;
-using Raldatro.DrareTro.Server.ServerCore.Components.IM;
-using Raldatro.DrareTro.Server.ServerCore.Localization;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 using Raldatro.Threading;
@@ -325,7 +316,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             _globalAgents.GetProperties(elee);
 
             //build this up from data in the component configurations
-            foreach (var config in _componentDomainConfigs.Values)
+            foreach (ComponentDomainConfigBase config in _componentDomainConfigs.Values)
             {
                 elee = XMLNodeUtilities.GetCreateElement(
                     ele,

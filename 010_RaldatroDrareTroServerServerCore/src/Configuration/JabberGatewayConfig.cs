@@ -335,7 +335,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep08Enabled = trep.GetBooleanAttribute("enabled");
+                _jep08Enabled = XMLNodeUtilities.GetBooleanAttribute(trep, "enabled");
             }
             XmlElement trep2 = DrareTroConfigurationElement["jabbergateway"]["jep12"];
 
@@ -345,7 +345,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-               _jep12Enabled = trep2.GetBooleanAttribute("enabled");
+               _jep12Enabled = XMLNodeUtilities.GetBooleanAttribute(trep2, "enabled");
             }
             XmlElement trep3 = DrareTroConfigurationElement["jabbergateway"]["jep49"];
 
@@ -355,7 +355,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep49Enabled =trep3.GetBooleanAttribute("enabled");
+                _jep49Enabled =XMLNodeUtilities.GetBooleanAttribute(trep3, "enabled");
             }
             XmlElement trep4 = DrareTroConfigurationElement["jabbergateway"]["jep50"];
 
@@ -366,7 +366,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep50Enabled =trep4.GetBooleanAttribute("enabled");
+                _jep50Enabled =XMLNodeUtilities.GetBooleanAttribute(trep4, "enabled");
             }
             XmlElement trep5 = DrareTroConfigurationElement["jabbergateway"]["jep54"];
 
@@ -377,7 +377,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep54Enabled =trep5.GetBooleanAttribute("enabled");
+                _jep54Enabled =XMLNodeUtilities.GetBooleanAttribute(trep5, "enabled");
             }
             XmlElement trep6 = DrareTroConfigurationElement["jabbergateway"]["jep77"];
 
@@ -389,13 +389,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep77Enabled = trep6.GetBooleanAttribute("enabled");
+                _jep77Enabled = XMLNodeUtilities.GetBooleanAttribute(trep6, "enabled");
                 // Each registration option is read separately from its own attribute on the same
                 // element.
-                _jep77EnablePasswordChange=trep6.GetBooleanAttribute("enablepasswordchange");
-                _jep77EnableRemove= trep6.GetBooleanAttribute("enableremove");
-                _jep77StreamEncryptionRequired=trep6.GetBooleanAttribute("streamencryptionrequired");
-                _jep77RedirectOnRegister =trep6.GetBooleanAttribute("redirectonregister");
+                _jep77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(trep6, "enablepasswordchange");
+                _jep77EnableRemove= XMLNodeUtilities.GetBooleanAttribute(trep6, "enableremove");
+                _jep77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(trep6, "streamencryptionrequired");
+                _jep77RedirectOnRegister =XMLNodeUtilities.GetBooleanAttribute(trep6, "redirectonregister");
                 // GetAttribute returns an empty string when the attribute is absent, never null.
                 _jep77RedirectOnRegisterTarget=trep6.GetAttribute("redirectonregistertarget");
             }
@@ -407,7 +407,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                    _jep78Enabled = trep7.GetBooleanAttribute("enabled");
+                    _jep78Enabled = XMLNodeUtilities.GetBooleanAttribute(trep7, "enabled");
             }
             XmlElement trep8 = DrareTroConfigurationElement["jabbergateway"]["jep90"];
 
@@ -417,7 +417,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                  _jep90Enabled = trep8.GetBooleanAttribute("enabled");
+                  _jep90Enabled = XMLNodeUtilities.GetBooleanAttribute(trep8, "enabled");
             }
             XmlElement trep9 = DrareTroConfigurationElement["jabbergateway"]["jep92"];
 
@@ -427,7 +427,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                  _jep92Enabled = trep9.GetBooleanAttribute("enabled");
+                  _jep92Enabled = XMLNodeUtilities.GetBooleanAttribute(trep9, "enabled");
             }
             XmlElement trep10 = DrareTroConfigurationElement["jabbergateway"]["jep171"];
 
@@ -439,7 +439,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep171Enabled = trep10.GetBooleanAttribute("enabled");
+                _jep171Enabled = XMLNodeUtilities.GetBooleanAttribute(trep10, "enabled");
             }
             XmlElement trep11 = DrareTroConfigurationElement["jabbergateway"]["jep199"];
 
@@ -449,7 +449,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                   _jep199Enabled = trep11.GetBooleanAttribute("enabled");
+                   _jep199Enabled = XMLNodeUtilities.GetBooleanAttribute(trep11, "enabled");
             }
         }
     }

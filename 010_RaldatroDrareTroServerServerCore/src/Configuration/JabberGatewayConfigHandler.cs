@@ -158,7 +158,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-               gatewayConfig.JEP12Enabled = trepElement2.GetBooleanAttribute("enabled");
+               gatewayConfig.JEP12Enabled = XMLNodeUtilities.GetBooleanAttribute(trepElement2, "enabled");
             }
             XmlElement trepElement3;
             trepElement3 = resultElement["jabbergateway"]["jep49"];
@@ -168,7 +168,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                gatewayConfig.JEP49Enabled =trepElement3.GetBooleanAttribute("enabled");
+                gatewayConfig.JEP49Enabled =XMLNodeUtilities.GetBooleanAttribute(trepElement3, "enabled");
             }
            XmlElement trepElement4;
             trepElement4 = resultElement["jabbergateway"]["jep50"];
@@ -180,7 +180,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                gatewayConfig.JEP50Enabled =trepElement4.GetBooleanAttribute("enabled");
+                gatewayConfig.JEP50Enabled =XMLNodeUtilities.GetBooleanAttribute(trepElement4, "enabled");
             }
 
             XmlElement trepElement6;
@@ -194,11 +194,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             else
             {
                 gatewayConfig.JEP77Enabled = 
-                trepElement6.GetBooleanAttribute("enabled");
-                gatewayConfig.JEP77EnablePasswordChange=trepElement6.GetBooleanAttribute("enablepasswordchange");
-                  gatewayConfig.JEP77EnableRemove=trepElement6.GetBooleanAttribute("enableremove");
-                  gatewayConfig.JEP77StreamEncryptionRequired=trepElement6.GetBooleanAttribute("streamencryptionrequired");
-                  gatewayConfig.JEP77RedirectOnRegister=trepElement6.GetBooleanAttribute("redirectonregister");
+                XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enabled");
+                gatewayConfig.JEP77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enablepasswordchange");
+                  gatewayConfig.JEP77EnableRemove=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enableremove");
+                  gatewayConfig.JEP77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "streamencryptionrequired");
+                  gatewayConfig.JEP77RedirectOnRegister=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "redirectonregister");
                   gatewayConfig.JEP77RedirectOnRegisterTarget =trepElement6.GetAttribute("redirectonregistertarget");
             }
 
@@ -211,7 +211,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             else
             {
                     gatewayConfig.JEP78Enabled = 
-                trepElement7.GetBooleanAttribute("enabled");
+                XMLNodeUtilities.GetBooleanAttribute(trepElement7, "enabled");
             }
 
             XmlElement trepElement8;
@@ -223,7 +223,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             else
             {
                   gatewayConfig.JEP90Enabled = 
-                trepElement8.GetBooleanAttribute("enabled");
+                XMLNodeUtilities.GetBooleanAttribute(trepElement8, "enabled");
             }
 
             XmlElement trepElement9;
@@ -235,7 +235,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             else
             {
                   gatewayConfig.JEP92Enabled = 
-                trepElement9.GetBooleanAttribute("enabled");
+                XMLNodeUtilities.GetBooleanAttribute(trepElement9, "enabled");
             }
           
             return gatewayConfig;

@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
 
-using Raldatro.Config.CM;
 using Raldatro.DrareTro.Base.Configuration;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
@@ -17,9 +16,7 @@ using Raldatro.Trace;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using Raldatro.DrareTro.Server;
-using Raldatro.DrareTro.Server.ServerCore.Exceptions;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
-using Raldatro.Diagnostics;
 using System.Threading;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Configuration

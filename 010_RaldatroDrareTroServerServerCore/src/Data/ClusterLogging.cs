@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Raldatro.Diagnostics;
 using Raldatro.Trace;
 
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
@@ -189,7 +188,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterLoggingByID"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterLoggingByID"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmClusterAuditID,
                                                                                               prmDatasetCursor);
@@ -221,7 +220,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterLoggingByClusterID"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterLoggingByClusterID"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmClusterID,
                                                                                               prmDatasetCursor);

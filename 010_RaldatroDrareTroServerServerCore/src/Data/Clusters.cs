@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Raldatro.Diagnostics;
 using Raldatro.Trace;
 
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
@@ -214,7 +213,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterByID"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterByID"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmClusterID,
                                                                                               prmDatasetCursor);
@@ -251,7 +250,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterByName"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadClusterByName"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmClusterName,
                                                                                               prmDatasetCursor);
@@ -281,7 +280,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadAllClusters"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadAllClusters"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmDatasetCursor);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Raldatro.Diagnostics;
 using Raldatro.Trace;
 
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
@@ -38,7 +37,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             //Call the stored proc
-            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadLatestDraretroDatabaseVersion"), out recordCount,
+            DataSet dataSet = daHelper.ExecuteDataset(GetStoredProcName("ReadLatestDraretroDatabaseVersion"), ref recordCount,
                                                                                               prmReturnValue,
                                                                                               prmDatasetCursor);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Raldatro.Data;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
 using Raldatro.Trace;

@@ -413,7 +413,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset( "@pDatasetCursor" );
 
 			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName("ReadLicenseByID")
-				, out RetCode
+				, ref RetCode
 				, retParam
 				, licenseIDParam
 				, pDatasetCursor );
@@ -447,7 +447,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset( "@pDatasetCursor" );
 
 			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName("ReadLicensesByServerID")
-				, out RetCode
+				, ref RetCode
 				, retParam
 				, serverIDParam
 				, pDatasetCursor );
@@ -476,7 +476,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             DataSet ds = daHelper.ExecuteDataset(GetStoredProcName("ReadLicensedServers")
-                , out RetCode
+                , ref RetCode
                 , retParam
                 , pDatasetCursor);
 
@@ -505,7 +505,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             DataSet ds = daHelper.ExecuteDataset(GetStoredProcName("ReadAllLicenses")
-                , out RetCode
+                , ref RetCode
                 , retParam
                 , pDatasetCursor);
 
@@ -784,7 +784,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset( "@pDatasetCursor" );
 
 			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName("ServerObtainLease")
-				, out RetCode
+				, ref RetCode
 				, retParam
 				, serverIDParam
 				, pDatasetCursor );
@@ -940,7 +940,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset( "@pDatasetCursor" );
 
 			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName("ReadLicenseViolationsByServerID")
-				, out RetCode
+				, ref RetCode
 				, retParam
 				, serverIDParam
 				, pDatasetCursor );
@@ -976,7 +976,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset( "@pDatasetCursor" );
 
 			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName("ReadLicenseViolationsByUserJID")
-				, out RetCode
+				, ref RetCode
 				, retParam
 				, userJIDParam
 				, pDatasetCursor );
@@ -1004,7 +1004,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter pDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             DataSet ds = daHelper.ExecuteDataset(GetStoredProcName("ReadAllLicenseViolations")
-                , out RetCode
+                , ref RetCode
                 , retParam
                 , pDatasetCursor);
 

@@ -17,6 +17,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 	[Traceable(TraceLevel.Verbose)]
 	public class ManagedGroups : DataAccessLibraryBase
 	{
+		public enum ManagedRosterMemberType
+		{
+			InternalUser = Constants.ManagedGroupMemberType_InternalUser,
+			ExternalUser = Constants.ManagedGroupMemberType_ExternalUser,
+			ManagedGroup = Constants.ManagedGroupMemberType_ManagedGroup,
+			DrareTroRole = Constants.ManagedGroupMemberType_XMPPRole,
+			BuiltInGroup = Constants.ManagedGroupMemberType_ActiveDirectoryRole,
+			LDAPGroup = Constants.ManagedGroupMemberType_LDAPRole
+		}
+
 
 		#region Constants
 

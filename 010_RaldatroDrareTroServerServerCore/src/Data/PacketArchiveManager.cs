@@ -4,7 +4,6 @@ using System.Data.Objects.DataClasses;
 using System.Linq;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Client.Extensions;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.Message;
@@ -443,11 +442,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             switch (packetType)
             {
-                case Base.Packet.TypeOfPacketEnum.Is_Message:
+                case Base.Packet.TypeOfPacketEnum.Message:
                     return "message";
-                case Base.Packet.TypeOfPacketEnum.Is_Presence:
+                case Base.Packet.TypeOfPacketEnum.Presence:
                     return "presence";
-                case Base.Packet.TypeOfPacketEnum.Is_IQ:
+                case Base.Packet.TypeOfPacketEnum.IQ:
                     return "iq";
                 default:
                     return "other";

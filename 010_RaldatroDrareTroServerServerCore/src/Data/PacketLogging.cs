@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Raldatro.DrareTro.Server.ServerCore.ApplicationBlocks.Data;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
 using Raldatro.Trace;
 
@@ -378,7 +377,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadPacketLoggingFromUserJIDDomains"),
-                out rowCount,
+                ref rowCount,
                 returnValue,
                 outptDatasetCursor);
 
@@ -409,7 +408,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadPacketLoggingToUserJIDDomains"),
-                out rowCount,
+                ref rowCount,
                 returnValue,
                 outptDatasetCursor);
 
@@ -438,7 +437,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadPacketLoggingUserJIDDomains"),
-                out rowCount,
+                ref rowCount,
                 returnValue,
                 outptDatasetCursor);
 
@@ -472,7 +471,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadBroadcastRecipients"),
-                out rowCount,
+                ref rowCount,
                 returnValue,
                 inptPacketAuditID,
                 outptDatasetCursor);
@@ -621,7 +620,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadPacketLogging"),
-                out rowCount,
+                ref rowCount,
                 returnValue,
                 inptPacketTypeID,
                 inptThreadID,
@@ -670,7 +669,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // Execute Stored Procedure
             DataSet dsResult = daHelper.ExecuteDataset(
                 GetStoredProcName("ReadPacketLoggingById"),
-                out rowCount,
+                ref rowCount,
                 returnValue, 
                 inptPacketAuditID,
                 outptDatasetCursor);

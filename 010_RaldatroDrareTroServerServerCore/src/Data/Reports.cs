@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the four parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopActiveUsers" ), out rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopActiveUsers" ), ref rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
 			
 			// Name the tables 'TopActiveUsers'. 
 			ds.DataSetName = "TopActiveUsers";
@@ -74,7 +74,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the four parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopInActiveUsers" ), out rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopInActiveUsers" ), ref rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
 			
 			// Name the tables 'TopInActiveUsers'. 
 			ds.DataSetName = "TopInActiveUsers";
@@ -98,7 +98,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the two parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopStorageUsers" ), out rows, parmReturn, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadTopStorageUsers" ), ref rows, parmReturn, parmDataset );
 			
 			// Name the tables 'TopStorageUsers'. 
 			ds.DataSetName = "TopStorageUsers";
@@ -121,7 +121,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the two parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadUsersCurrentlyOnline" ), out rows, parmReturn, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadUsersCurrentlyOnline" ), ref rows, parmReturn, parmDataset );
 			
 			// Name the tables 'OnlineUsers'. 
 			ds.DataSetName = "OnlineUsers";
@@ -146,7 +146,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the four parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadLicenseViolations" ), out rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadLicenseViolations" ), ref rows, parmReturn, parmStartDate, parmEndDate, parmDataset );
 			
 			// Name the tables 'LicenseViolations'. 
 			ds.DataSetName = "LicenseViolations";
@@ -217,7 +217,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 			
 			// Execute the ExecuteDataset method using the parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadLoggedPackets" ), out rows, parmReturn, parmPacketTypeID, parmThreadID, parmFromUserJIDDomain, parmFromUserJIDNode, parmFromUserJIDResource, parmToUserJIDDomain, parmToUserJIDNode, parmToUserJIDResource, parmDatePacketSentStartDate, parmDatePacketSentEndDate, parmPacketMinSizeLimit, parmPacketMaxSizeLimit, parmMaxPacketsReturned, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadLoggedPackets" ), ref rows, parmReturn, parmPacketTypeID, parmThreadID, parmFromUserJIDDomain, parmFromUserJIDNode, parmFromUserJIDResource, parmToUserJIDDomain, parmToUserJIDNode, parmToUserJIDResource, parmDatePacketSentStartDate, parmDatePacketSentEndDate, parmPacketMinSizeLimit, parmPacketMaxSizeLimit, parmMaxPacketsReturned, parmDataset );
 			
 			// Name the tables 'LoggedPackets'. 
 			ds.DataSetName = "LoggedPackets";

@@ -144,7 +144,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter spServerAuditID = daHelper.GetInputParameter("@pServerAuditID", DbType.Int32, serverAuditID);
             IDataParameter spDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerLoggingByID"), out totalRecordsAffected,
+            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerLoggingByID"), ref totalRecordsAffected,
                 new IDataParameter[] { spReturnVal, spServerAuditID, spDatasetCursor });
 
             // Callers find the rows under the "ServerLoggingRecords" and "ServerLogging" names.
@@ -169,7 +169,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter spServerID = daHelper.GetInputParameter("@pServerID", DbType.Int32, serverID);
             IDataParameter spDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerLoggingByServerID"), out totalRecordsAffected,
+            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerLoggingByServerID"), ref totalRecordsAffected,
                 new IDataParameter[] { spReturnVal, spServerID, spDatasetCursor });
 
             // With no matching audit rows, the table is still expected to exist but hold zero

@@ -205,7 +205,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the three parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadServerWatchdogByID" ), out rows, parmReturn, parmServerWatchdogID, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadServerWatchdogByID" ), ref rows, parmReturn, parmServerWatchdogID, parmDataset );
 			
 			// Name the tables 'ServerWatchdog'. 
 			ds.DataSetName = "ServerWatchdogRecords";
@@ -234,7 +234,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the three parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadServerWatchdogByServer" ), out rows, parmReturn, parmServerID, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadServerWatchdogByServer" ), ref rows, parmReturn, parmServerID, parmDataset );
 			
 			// Name the tables 'ServerWatchdog'. 
 			ds.DataSetName = "ServerWatchdogRecords";
@@ -262,7 +262,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter parmDataset					  = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			// Execute the ExecuteDataset method using the two parameters.
-			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadAllServerWatchdogs" ), out rows, parmReturn, parmDataset );
+			DataSet ds = daHelper.ExecuteDataset( GetStoredProcName( "ReadAllServerWatchdogs" ), ref rows, parmReturn, parmDataset );
 			
 			// Name the tables 'ServerWatchdog'. 
 			ds.DataSetName = "ServerWatchdogRecords";

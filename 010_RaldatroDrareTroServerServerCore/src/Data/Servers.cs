@@ -310,7 +310,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // order to return rows.
             IDataParameter spDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerByID"), out totalRecordsAffected,
+            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerByID"), ref totalRecordsAffected,
                 new IDataParameter[] { spReturnVal, spServerID, spDatasetCursor });
 
             if (WTrace.TraceEnabled)
@@ -342,7 +342,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter spServerName = daHelper.GetInputParameter("@pServerName", DbType.String, serverName);
             IDataParameter spDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerByName"), out totalRecordsAffected,
+            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadServerByName"), ref totalRecordsAffected,
                 new IDataParameter[] { spReturnVal, spServerName, spDatasetCursor });
 
             dsServers.DataSetName = "Servers";
@@ -363,7 +363,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter spReturnVal = daHelper.GetReturnValueParameter();
             IDataParameter spDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadAllServers"), out totalRecordsAffected,
+            DataSet dsServers = daHelper.ExecuteDataset(GetStoredProcName("ReadAllServers"), ref totalRecordsAffected,
                 new IDataParameter[] { spReturnVal, spDatasetCursor });
 
             dsServers.DataSetName = "Servers";

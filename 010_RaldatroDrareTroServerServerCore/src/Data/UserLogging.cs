@@ -245,7 +245,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
       // The helper is expected to return a DataSet with at least one table, because Tables[0] is
       // renamed below without a check.
-      DataSet results = daHelper.ExecuteDataset(GetStoredProcName("ReadUserLoggingByID"), out rowCount, returnValue, userAuditIdParam, datasetCursor);
+      DataSet results = daHelper.ExecuteDataset(GetStoredProcName("ReadUserLoggingByID"), ref rowCount, returnValue, userAuditIdParam, datasetCursor);
 
       // setup dataset and datatable name
       results.DataSetName = "UserLoggingRecords";
@@ -282,7 +282,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
       // cursor.
       IDataParameter datasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-      DataSet results = daHelper.ExecuteDataset(GetStoredProcName("ReadUserLoggingByUserJID"), out rowCount, returnValue, userJIDParam, datasetCursor);
+      DataSet results = daHelper.ExecuteDataset(GetStoredProcName("ReadUserLoggingByUserJID"), ref rowCount, returnValue, userJIDParam, datasetCursor);
 
       // setup dataset and datatable name
       results.DataSetName = "UserLoggingRecords";

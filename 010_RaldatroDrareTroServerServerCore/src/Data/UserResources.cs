@@ -656,7 +656,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter cursorParameter = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             DataSet dsUserResource = daHelper.ExecuteDataset(GetStoredProcName("ReadUserResourceByID"),
-                                                             out recordAffected,
+                                                             ref recordAffected,
                                                              returnParameter, userResourceJidParameter,
                                                              cursorParameter);
 
@@ -693,7 +693,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter cursorParameter = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             DataSet dsUserResource =
-                daHelper.ExecuteDataset(GetStoredProcName("ReadUserResourcesByUserJID"), out recordAffected,
+                daHelper.ExecuteDataset(GetStoredProcName("ReadUserResourcesByUserJID"), ref recordAffected,
                                         returnParameter, userJidParameter, cursorParameter);
 
             dsUserResource.DataSetName = "UserResources";
@@ -908,7 +908,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // UpdateUserResource) and reads back the user data for the status change. The returned
             // DataSet holds queued packets as well as roster data, which is why the variable
             // carries that name.
-            DataSet dsQueuedPackets = daHelper.ExecuteDataset(GetStoredProcName("ReadUserDataOnStatusChange"), out recordsAffected,
+            DataSet dsQueuedPackets = daHelper.ExecuteDataset(GetStoredProcName("ReadUserDataOnStatusChange"), ref recordsAffected,
                 returnParameter,
                 userResourceJidParameter, userJidParameter, serverIDParameter, resourceStatusIDParameter,
                 resourceSubStatusIDParameter, resourceStatusFreeTextParameter, 

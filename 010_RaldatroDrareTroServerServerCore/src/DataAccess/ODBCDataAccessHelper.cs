@@ -10,7 +10,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
-using Microsoft.ApplicationBlocks.Data;
 using System.Text.RegularExpressions;
 using Raldatro.DrareTro.Server.ServerCore;
 

@@ -182,9 +182,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 
         public override void ProcessException(System.Exception ex)
         {
-            if (ex is NpgsqlException)
+            if (ex is PostgresException)
             {
-                NpgsqlException nex = (NpgsqlException)ex;
+                PostgresException nex = (PostgresException)ex;
                 // Any other code, and any other exception type, is rethrown as is.
                 switch (nex.Code)
                 {
@@ -268,7 +268,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                 // any other Npgsql error is thrown to the caller.
                 return base.ExecuteDataset(cmd, ref returnValue);
             }
-            catch (NpgsqlException ex)
+            catch (PostgresException ex)
             {
                 if (ex.Code == DEADLOCK_ERROR)
                 {
@@ -319,7 +319,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
             {
                 return base.ExecuteReader(cmd, connectionOwnership);
             }
-            catch (NpgsqlException ex)
+            catch (PostgresException ex)
             {
                 if (ex.Code == DEADLOCK_ERROR)
                 {
@@ -376,7 +376,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                 {
                     return (int)this.ExecuteScalar(cmd, ref rv);
                 }
-                catch (NpgsqlException ex)
+                catch (PostgresException ex)
                 {
                     if (ex.Code == DEADLOCK_ERROR)
                     {
@@ -393,7 +393,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                 {
                     return base.ExecuteNonQuery(cmd);
                 }
-                catch (NpgsqlException ex)
+                catch (PostgresException ex)
                 {
                     if (ex.Code == DEADLOCK_ERROR)
                     {
@@ -412,7 +412,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                 // same command and returnValue.
                 return base.ExecuteScalar(cmd, ref returnValue);
             }
-            catch (NpgsqlException ex)
+            catch (PostgresException ex)
             {
                 if (ex.Code == DEADLOCK_ERROR)
                 {

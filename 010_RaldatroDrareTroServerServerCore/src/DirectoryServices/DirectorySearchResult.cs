@@ -1,4 +1,3 @@
-using Raldatro.DirectoryServices;
 
 namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices {
 	/// <summary>

@@ -3,8 +3,8 @@ using Raldatro.DrareTro.Server.ServerCore.Configuration;
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 {
 	public abstract class ConfigurableInProcessGatewayBase<T, DCT> : DiscoverableInProcessGatewayBase<T>
-		where T : Configuration.GatewayConfig
-        where DCT : Configuration.ComponentDomainConfigBase
+		where T : GatewayConfig
+        where DCT : ComponentDomainConfigBase
 	{
 		private readonly string _domainElementName;
 

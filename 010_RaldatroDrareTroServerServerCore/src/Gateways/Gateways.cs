@@ -33,7 +33,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         private GatewaysConfig _configuration;
         private ReaderWriterLock _rwLock = new ReaderWriterLock();
         private SessionManager _sessionManager;
-        private ManageableState _currentState = ManageableState.STOPPED;
+        private ManageableState _currentState = ManageableState.Stopped;
         private List<InProcessGatewayBase> _defaultPacketHandlers = new List<InProcessGatewayBase>();
         private Dictionary<string, InProcessGatewayBase> _specializedGateways = new Dictionary<string, InProcessGatewayBase>();
         private object _canProcessSync = new object();
@@ -193,7 +193,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         /// <param name="gateway"> </param>
         public void Remove(InProcessGatewayBase gateway)
         {
-            if (_currentState != ManageableState.STOPPED)
+            if (_currentState != ManageableState.Stopped)
             {
                 throw new ArgumentException("Gateways may only be removed from the Gateways Collection while it is in the STOPPED state");
             }
@@ -401,7 +401,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
             }
             else if (!ReferenceEquals(pt.Socket, null))
             {
-                if (pt.Socket.Category == SocketCategoryEnum.FromClient)
+                if (pt.Socket.Category == SocketCategoryEnum.Client)
                 {
                     if (pt.Packet.TypeOfPacket == Packet.TypeOfPacketEnum.IQ ||
                         pt.Packet.TypeOfPacket == Packet.TypeOfPacketEnum.Message ||
@@ -438,9 +438,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                         // sockets are not compared here.
                         if (pt.Packet.HasFromAttribute())
                         {
-                            if (pt.Socket.Category == SocketCategoryEnum.FromClient &&
+                            if (pt.Socket.Category == SocketCategoryEnum.Client &&
                                 !pt.Packet.From.Equals(jidInSession,
-                                                       JabberID.JabberIDCompareEnum.IncludingResource))
+                                                       JabberID.JabberIDCompareEnum.JabberIDCompareWithResource))
                             {
                                 _sessionManager.Server.HandleException(new ImproperAddressingStreamException(
                                     pt.Socket.SocketID, "Invalid From Address"));
@@ -450,7 +450,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                         }
                         else
                         {
-                            if (pt.Socket.Category == SocketCategoryEnum.FromClient)
+                            if (pt.Socket.Category == SocketCategoryEnum.Client)
                             {
                                 // A missing From on a client packet is filled from the session. A
                                 // server-to-server packet without From is only traced and keeps no
@@ -461,7 +461,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                                 WTrace.TraceWarning("Server", _myType, "Received S2S packet with no from address");
                         }
                     }
-                    else if (pt.Socket.Category == SocketCategoryEnum.FromClient)
+                    else if (pt.Socket.Category == SocketCategoryEnum.Client)
                     {
                         // Without strict From validation, a client's From is always overwritten
                         // with the session JID, whatever the packet claimed.
@@ -704,7 +704,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         {
             // The state and CanProcess are cleared before the extensions are paused, so new
             // transactions are refused while pausing is under way.
-            _currentState = ManageableState.PAUSED;
+            _currentState = ManageableState.Paused;
             CanProcess = false;
             _rwLock.AcquireReaderLock(-1);
             try
@@ -763,7 +763,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
             }
             // Processing is enabled only after every extension has resumed.
             CanProcess = true;
-            _currentState = ManageableState.STARTED;
+            _currentState = ManageableState.Started;
         }
 
         /// <summary>
@@ -808,7 +808,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                 _rwLock.ReleaseReaderLock();
             }
             CanProcess = true;
-            _currentState = ManageableState.STARTED;
+            _currentState = ManageableState.Started;
         }
 
         /// <summary>
@@ -855,7 +855,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
             // CanProcess is cleared only after the extensions have stopped. Until then,
             // transactions can still arrive at stopping extensions.
             CanProcess = false;
-            _currentState = ManageableState.STOPPED;
+            _currentState = ManageableState.Stopped;
         }
 
         #endregion
@@ -877,7 +877,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
             PacketLogger.InvalidateDomainSettingsCache();
 
             ManageableState curState = _currentState;
-            if (curState != ManageableState.STOPPED)
+            if (curState != ManageableState.Stopped)
             {
                 Stop();
             }
@@ -888,16 +888,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 
             switch (curState)
             {
-                case ManageableState.PAUSED:
+                case ManageableState.Paused:
                     Pause();
                     break;
-                case ManageableState.RESUMED:
+                case ManageableState.Resuming:
                     Resume();
                     break;
-                case ManageableState.STARTED:
+                case ManageableState.Started:
                     Start();
                     break;
-                case ManageableState.STOPPED:
+                case ManageableState.Stopped:
                     break;
             }
         }

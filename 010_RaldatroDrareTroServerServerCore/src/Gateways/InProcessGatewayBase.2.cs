@@ -190,7 +190,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         public virtual void Resume()
         {
             // ResumePending is overwritten at once, so outside code only ever sees it briefly.
-            _currentState = ManageableState.ResumePending;
+            _currentState = ManageableState.Resuming;
             _canProcess = true;
             _currentState = ManageableState.Started;
         }

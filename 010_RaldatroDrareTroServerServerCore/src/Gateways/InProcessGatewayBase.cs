@@ -4,18 +4,12 @@ using System;
 using System.Diagnostics;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Exceptions;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.Security;
-using Raldatro.DrareTro.Core.Security.Principal;
 
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Client;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer;
 using Raldatro.DrareTro.Server.ServerCore.SASL;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 
-using Raldatro.DrareTro.Core.Extensions.Discovery;
-using Raldatro.DrareTro.Core.Extensions.TimezoneAPI;
 using Raldatro.DrareTro.Server.ServerCore.Security.Principal;
 #endregion
 
@@ -148,7 +142,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                     // this indicates that they are requesting the server not another entity
                     if (packet.To.HasNode)
                     {
-                        if (!allowNodes && !packet.To.Equals(requestingUserJID, JabberID.JabberIDCompareEnum.BareJid))
+                        if (!allowNodes && !packet.To.Equals(requestingUserJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                         {
                              SessionManager.Server.HandleException(new ServiceUnavailablePacketException("Stanza may only be sent directly to the server.", packet));
                             return;

@@ -1,6 +1,5 @@
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Events;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 {

@@ -4,11 +4,9 @@ using System.Net.Sockets;
 using System.Threading;
 
 using Raldatro.Trace;
-using Raldatro.Framework;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Configuration;
 
 
 namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters

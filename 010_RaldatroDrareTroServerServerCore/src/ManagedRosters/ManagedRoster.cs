@@ -3,16 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using System.Data;
-using Raldatro.Wokham.Collections;
 
 using Raldatro.Trace;
 using Raldatro.DrareTro.Core.IQ.Roster;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.BroadcastMessage;
-using Raldatro.DrareTro.Administration.Services.Rosters;
-using Raldatro.DrareTro.Administration.Services.Connections;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using Raldatro.DrareTro.Server.ServerCore.Managers.PresenceManager;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
 using Raldatro.DrareTro.Server.ServerCore;
 
@@ -287,14 +282,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
                 // The first getter access may run ResolveItems while holding only the reader lock.
                 foreach (KeyValuePair<JabberID, string> pair in InternalUsers)
                 {
-                    ManagedRosterItem ri = new ManagedRosterItem(pair.Key, pair.Value, RosterItem.SubscriptionTypes.Both, DisplayName);
+                    ManagedRosterItem ri = new ManagedRosterItem(pair.Key, pair.Value, RosterItem.SubscriptionTypes.both, DisplayName);
                     all.Add(ri);
                 }
 
                 //add External Users to the list.
                 foreach (KeyValuePair<JabberID, string> pair in ExternalUsers)
                 {
-                    ManagedRosterItem ri = new ManagedRosterItem(pair.Key, pair.Value, RosterItem.SubscriptionTypes.Both, DisplayName);
+                    ManagedRosterItem ri = new ManagedRosterItem(pair.Key, pair.Value, RosterItem.SubscriptionTypes.both, DisplayName);
                     all.Add(ri);
 
                 }
@@ -332,7 +327,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
                     {
                         // Only the bare JID is compared, so a resource on either side does not
                         // stop the exclusion.
-                        if (!j.Equals(groupToExclude, JabberID.JabberIDCompareEnum.BareJID))
+                        if (!j.Equals(groupToExclude, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                         {
                             ManagedRosterItemCollection lkup = ManagedRosterCache.LookupManagedRosterBYJID(j, _sessionManager, groupsAlreadyResolved);
                             all.Merge(lkup);
@@ -354,7 +349,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
                 ManagedRosterItemCollection nroster = new ManagedRosterItemCollection();
                 foreach (Raldatro.DrareTro.Server.ServerCore.Security.User arole in rr.Users.Values)
                 {
-                    ManagedRosterItem ri = new ManagedRosterItem(arole.JID, arole.FriendlyName, RosterItem.SubscriptionTypes.Both, DisplayName);
+                    ManagedRosterItem ri = new ManagedRosterItem(arole.JID, arole.FriendlyName, RosterItem.SubscriptionTypes.both, DisplayName);
                     nroster.Add(ri);
                 }
                 all.Merge(nroster);

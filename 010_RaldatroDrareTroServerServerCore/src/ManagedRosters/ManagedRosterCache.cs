@@ -8,7 +8,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 	using System.Threading;
 
 	using Raldatro.DrareTro.Base;
-	using Raldatro.DrareTro.Server.ServerCore.SessionManagement;
 	using Raldatro.DrareTro.Server.ServerCore.Data;
 	using Raldatro.DrareTro.Server.ServerCore.MessageRouting;
 	using Raldatro.DrareTro.Server.ServerCore.Security;
@@ -18,7 +17,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 	using Raldatro.DrareTro.Core.Message;
 	using Raldatro.DrareTro.Core.Presence;
 
-	using Raldatro.Registry;
 
 	using Raldatro.Trace;
 	using Raldatro.DrareTro.Core;
@@ -530,7 +528,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			ManagedRosterIDToOwningJIDMapping.ConcreteRosterOwners cs = _ManagedRosterOwnerMapping.LookupRosterOwners(managedRosterID, deepCheck, new List<int>());
 			foreach (JabberID userJID in cs.OwningJID)
 			{
-				if (userJID.Equals(bareJID, JabberID.JabberIDCompareEnum.UserDomain))
+				if (userJID.Equals(bareJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 				{
 					if (WTrace.TraceEnabled)
 					{
@@ -1317,7 +1315,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			ArrayList managedGroups = new ArrayList();
 			foreach (RosterItem ri in managedRosterItems)
 			{
-				if (ri.JID.Equals(contactJID, JabberID.JabberIDCompareEnum.UserDomain))
+				if (ri.JID.Equals(contactJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 				{
 					foreach (string rosterGroup in ri.Groups)
 					{
@@ -1565,7 +1563,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			ManagedRosterItemCollection mricForPush = new ManagedRosterItemCollection();
 			foreach (User user in users.Users.Values)
 			{
-				ManagedRosterItem newItem = new ManagedRosterItem(user.JID, user.FriendlyName, RosterItem.SubscriptionTypes.Both, parentRoster.DisplayName);
+				ManagedRosterItem newItem = new ManagedRosterItem(user.JID, user.FriendlyName, RosterItem.SubscriptionTypes.both, parentRoster.DisplayName);
 				mricForPush.Add(newItem);
 			}
 
@@ -1637,7 +1635,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			RoleUsers users = userMan.GetRoleUsers(roleName, domain);
 			foreach (User user in users.Users.Values)
 			{
-				ManagedRosterItem newItem = new ManagedRosterItem(user.JID, user.FriendlyName, RosterItem.SubscriptionTypes.Both, String.Empty);
+				ManagedRosterItem newItem = new ManagedRosterItem(user.JID, user.FriendlyName, RosterItem.SubscriptionTypes.both, String.Empty);
 				newItem.Groups.Clear();
 				mricForPush.Add(newItem);
 			}
@@ -1693,7 +1691,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			bool isModified = false;
 			foreach (RosterItem ri in existingManagedRosterItems)
 			{
-				if (ri.JID.Equals(potentialRosterItem.JID, JabberID.JabberIDCompareEnum.UserDomain))
+				if (ri.JID.Equals(potentialRosterItem.JID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 				{
 					foreach (string groupName in ri.Groups)
 					{

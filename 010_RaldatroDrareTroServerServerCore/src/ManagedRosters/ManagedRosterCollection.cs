@@ -113,7 +113,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters {
 
             using (ReaderLock rl = new ReaderLock(_rwLock)) {
                 foreach (ManagedRoster mr in _rosters.Values) {
-                    if (mr.JID.Equals(rosterJID, JabberID.JabberIDCompareEnum.BareToBare)) {
+                    if (mr.JID.Equals(rosterJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource)) {
                         if (WTrace.TraceEnabled) {
                             WTrace.TraceVerbose("Managed Roster Collection", _myType, "Roster JID {0} is in collection", rosterJID);
                         }
@@ -153,7 +153,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters {
             }
             using (ReaderLock rl = new ReaderLock(_rwLock)) {
                 foreach (ManagedRoster mr in _rosters.Values) {
-                    if (mr.JID.Equals(rosterJID, JabberID.JabberIDCompareEnum.BareToBare)) {
+                    if (mr.JID.Equals(rosterJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource)) {
                         //return a reference to the managed roster
                         return mr;
                     }

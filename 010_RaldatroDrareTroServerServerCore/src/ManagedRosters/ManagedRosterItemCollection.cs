@@ -1,10 +1,8 @@
 #region using directives
 
-using Trace=raldatro.corlib.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Roster;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using raldatro.corlib;
 
 #endregion
 

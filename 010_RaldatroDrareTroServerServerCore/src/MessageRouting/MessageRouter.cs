@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.PubSub;
 
 using Raldatro.DrareTro.Base;
 
@@ -11,10 +10,7 @@ using Raldatro.DrareTro.Server.ServerCore.Data;
 
 using Raldatro.DrareTro.Server.ServerCore.Security;
 
-using Raldatro.DrareTro.Server.ServerCore.Core;
-using Raldatro.DrareTro.Server.ServerCore.Core.PubSub;
 
-using Raldatro.DrareTro.Server.ServerCore.Resources;
 
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;

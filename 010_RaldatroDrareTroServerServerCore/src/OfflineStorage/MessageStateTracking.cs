@@ -11,6 +11,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.OfflineStorage
 	/// </summary>
 	public class MessageStateTracking : CacheItemBase
 	{   		 		
+		public string ObjectID { get; set; }
+
 		/// <summary>
 		/// Tracked messages are cached by their object ID, so two trackers with the same ID share
 		/// one cache entry.

@@ -5,9 +5,7 @@ using System.DirectoryServices;
 using System.Security.Principal;
 
 using Raldatro.Trace;
-using Raldatro.Trace.Configuration;
 using Raldatro.Win32;
-using Raldatro.Win32.Security;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Administration;
@@ -16,7 +14,6 @@ using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 using Raldatro.DrareTro.Server.ServerCore.Security.Caching;
 using Raldatro.DrareTro.Server.ServerCore.Security.Principal;
-using Raldatro.DrareTro.Server.ServerCore.Serialization;
 
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;

@@ -3,12 +3,10 @@ using System.Net.Security;
 using System.DirectoryServices;
 using System.Security.Principal;
 
-using Raldatro.DrareTro.Client.Roster;
 using Raldatro.DrareTro.Administration.Data;
 using Raldatro.DrareTro.Core.Extensions.Data;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.Security;
 
 using System.Xml;
 

@@ -18,7 +18,6 @@ using Raldatro.DrareTro.Administration.Data;
 using Raldatro.DrareTro.Core.SASL.DigestMD5;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.vCard;
-using Raldatro.DrareTro.Server.ServerCore.WalletParsing;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
 
@@ -52,6 +51,19 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             else
             {
                 return new User(new JabberID(userKey));
+            }
+        }
+
+        protected override User LoadUser(JabberID jid)
+        {
+            return LoadUser(User.MakeKey(jid));
+        }
+
+        protected override void SaveUser(User user)
+        {
+            if (!string.IsNullOrEmpty(user.Password))
+            {
+                UpdateUserPassword(user.JID, user.Password);
             }
         }
 
@@ -262,6 +274,24 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             int roleTypeID = Types.CreateRoleType(role.FriendlyName, role.Domain, true);
 
             Types.CreateRoleTypeDescription(roleTypeID, "en-us", role.Description);
+        }
+
+        protected override void SaveRole(Role role)
+        {
+            using (DataSet ds = Types.ReadRoleTypeByName(role.FriendlyName, role.Domain))
+            {
+                if (ds.Tables[0].Rows.Count == 0)
+                {
+                    throw (new MaintainUserException("Role does not exist"));
+                }
+
+                Types.UpdateRoleTypeDescription(System.Convert.ToInt32(ds.Tables[0].Rows[0]["RoleTypeID"]), "en-us", role.Description);
+            }
+        }
+
+        protected override void SaveUserRole(string userKey, string roleKey)
+        {
+            throw new NotSupportedException("A user's role membership holds nothing to update.");
         }
 
         /// <summary>
@@ -578,19 +608,19 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
             if ((intRoleID > 0) && (userNameSearchString != string.Empty))
             {
-                returnDs = Users.ReadUsersByDomainNodeRoleType(searchDomain, userNameSearchString, intRoleID, maxRecords, pageSize, pageNumber);
+                returnDs = Data.Users.ReadUsersByDomainNodeRoleType(searchDomain, userNameSearchString, intRoleID, maxRecords, pageSize, pageNumber);
             }
             else if (intRoleID > 0)
             {
-                returnDs = Users.ReadUsersByDomainNodeRoleType(searchDomain, @"%", intRoleID, maxRecords, pageSize, pageNumber);
+                returnDs = Data.Users.ReadUsersByDomainNodeRoleType(searchDomain, @"%", intRoleID, maxRecords, pageSize, pageNumber);
             }
             else if (userNameSearchString != string.Empty)
             {
-                returnDs = Users.ReadUsersByDomainNode(searchDomain, userNameSearchString, maxRecords, pageSize, pageNumber);
+                returnDs = Data.Users.ReadUsersByDomainNode(searchDomain, userNameSearchString, maxRecords, pageSize, pageNumber);
             }
             else
             {
-                returnDs = Users.ReadUsersByDomain(searchDomain, maxRecords, pageSize, pageNumber);
+                returnDs = Data.Users.ReadUsersByDomain(searchDomain, maxRecords, pageSize, pageNumber);
             }
 
             returnDs.Tables[0].Columns["UserJID"].ColumnName = "jid";
@@ -696,7 +726,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
         public DataSet GetUserDataset(string userKey)
         {
-            return Users.ReadUserByID(userKey);
+            return Data.Users.ReadUserByID(userKey);
         }
 
         public override DataSet GetUserDataset(JabberID userID)

@@ -3,7 +3,6 @@
 using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Serialize;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Security
 {

@@ -8,20 +8,6 @@ using System.Drawing;
 using System.Security.Principal;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Extensions.ChatState;
-using Raldatro.DrareTro.Core.Extensions.ComponentService;
-using Raldatro.DrareTro.Core.Extensions.DelayedDelivery;
-using Raldatro.DrareTro.Core.Extensions.Discovery;
-using Raldatro.DrareTro.Core.Extensions.InBandRegistration;
-using Raldatro.DrareTro.Core.Extensions.MUC;
-using Raldatro.DrareTro.Core.Extensions.Privacy;
-using Raldatro.DrareTro.Core.Extensions.Privileged;
-using Raldatro.DrareTro.Core.Extensions.Ping;
-using Raldatro.DrareTro.Core.Extensions.VersionAPI;
-using Raldatro.DrareTro.Core.Extensions.RPC;
-using Raldatro.DrareTro.Core.Extensions.TimezoneAPI;
-using Raldatro.DrareTro.Core.Security;
-using Raldatro.DrareTro.Core.Security.Principal;
 
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Core.IQ.vCard;
@@ -192,6 +178,61 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             }
         }
 
+
+        protected override User LoadUser(string userKey)
+        {
+            return new User(new JabberID(userKey));
+        }
+
+        protected override User LoadUser(JabberID jid)
+        {
+            return new User(jid);
+        }
+
+        protected override void SaveUser(User user)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void CreateUser(User user)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void DeleteUser(string userKey)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void SaveRole(Role role)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void CreateRole(Role role)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void DeleteRole(string roleKey, string domain)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void SaveUserRole(string userKey, string roleKey)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void CreateUserRole(string userKey, string roleKey, string domain)
+        {
+            throw new NotImplementedException();
+        }
+
+        protected override void DeleteUserRole(string userKey, string roleKey, string domain)
+        {
+            throw new NotImplementedException();
+        }
         #endregion private function overrides
       
         #region public access to internal functions
@@ -237,19 +278,19 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
             if (role > 0 && userName != string.Empty)
             {
-                dataSet = Users.ReadUsersByDomainNodeRoleType(searchDomain, userName, role, maxRecords, pageSize, pageNumber);
+                dataSet = Data.Users.ReadUsersByDomainNodeRoleType(searchDomain, userName, role, maxRecords, pageSize, pageNumber);
             }
             else if (role > 0)
             {
-                dataSet = Users.ReadUsersByDomainNodeRoleType(searchDomain, "%", role, maxRecords, pageSize, pageNumber); 
+                dataSet = Data.Users.ReadUsersByDomainNodeRoleType(searchDomain, "%", role, maxRecords, pageSize, pageNumber); 
             }
             else if (userName != string.Empty)
             {
-                dataSet = Users.ReadUsersByDomainNode(searchDomain, userName, maxRecords, pageSize, pageNumber);
+                dataSet = Data.Users.ReadUsersByDomainNode(searchDomain, userName, maxRecords, pageSize, pageNumber);
             }
             else
             {
-                dataSet = Users.ReadUsersByDomain(searchDomain, maxRecords, pageSize, pageNumber);
+                dataSet = Data.Users.ReadUsersByDomain(searchDomain, maxRecords, pageSize, pageNumber);
             }
             dataSet.Tables[0].Columns["UserJID"].ColumnName = "jid";
             
@@ -261,7 +302,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         /// </summary>
         public override DataSet GetUserDataset(JabberID userID)
         {
-            return Users.ReadUserByID(userID.ToString());
+            return Data.Users.ReadUserByID(userID.ToString());
         }
 
         #endregion public access to internal functions

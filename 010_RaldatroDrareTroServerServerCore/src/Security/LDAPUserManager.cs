@@ -8,8 +8,6 @@ using System.Security;
 using System.Security.Principal;
 using System.Text;
 using System.Threading;
-using Raldatro.Novell.Directory.Ldap;
-using Raldatro.Novell.Directory.Ldap.Util;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions.Data;

@@ -4,8 +4,6 @@ using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Serialize;
-using Raldatro.DrareTro.Core.Extensions.Serialize;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.DirectoryServices;

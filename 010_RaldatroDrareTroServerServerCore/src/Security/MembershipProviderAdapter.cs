@@ -54,7 +54,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                 // The role provider is looked up under the membership provider's name, so both
                 // must be registered under the same name.
                 RoleProvider provider =
-                    Roles.Providers[Configuration.MembershipProviderName];
+                    System.Web.Security.Roles.Providers[Configuration.MembershipProviderName];
 
                 if (provider == null)
                 {

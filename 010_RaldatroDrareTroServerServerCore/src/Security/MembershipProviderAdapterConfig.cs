@@ -1,6 +1,4 @@
 using System;
-using Raldatro.DrareTro.Client.Roster;
-using Raldatro.Security;
 using Raldatro.DrareTro.Base;
 using System.Xml;
 using System.Security.Principal;

@@ -7,8 +7,6 @@ using System.DirectoryServices;
 using Microsoft.Win32;
 using Raldatro.Win32.LanManager;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Client.Roster;
-using Raldatro.Security;
 using System.Data;
 using System.Collections.Specialized;
 

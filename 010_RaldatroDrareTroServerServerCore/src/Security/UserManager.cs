@@ -10,11 +10,9 @@ using System.Threading;
 using Raldatro.Trace;
 using Raldatro.Caching;
 using Raldatro.Licensing;
-using Raldatro.Server.Authentication;
 using Raldatro.Server.Caching;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.vCard;
-using Raldatro.DrareTro.Core.IQ.CustomFieldsDefinition;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
@@ -338,7 +336,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			state = ManageableState.Starting;
 			readCacheSettings = false;
 			OnResume();
-			state = ManageableState.Running;
+			state = ManageableState.Started;
 		}
 
 		/// <summary>
@@ -354,7 +352,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			OnStart();
 			LoadCache();
 			
-			state = ManageableState.Running;
+			state = ManageableState.Started;
 		}
 
 
@@ -699,7 +697,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			}
 
 			//Let the AssignmentCaches know that this role changed
-			ManagedRosters.ManagedRosterCache.RoleInvalidated(roleKey, this.Configuration.XMPPDomain, DesignTemplates.SessionManager.Instance);
+			ManagedRosters.ManagedRosterCache.RoleInvalidated(roleKey, this.Configuration.XMPPDomain, SessionManager.Instance);
 		}
 
 		public UserRoles GetUserRoles(JabberID jid)
@@ -736,7 +734,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 				this.roleUsersCache[roleKey].Users.Remove(userKey);
 
 			//Let the ManagedRosterCache know that this role changed
-			ManagedRosters.ManagedRosterCache.RoleInvalidated(roleKey, this.Configuration.XMPPDomain, DesignTemplates.SessionManager.Instance);
+			ManagedRosters.ManagedRosterCache.RoleInvalidated(roleKey, this.Configuration.XMPPDomain, SessionManager.Instance);
 			
 			DeleteUserRole(userKey, roleKey, this.Configuration.XMPPDomain);
 		}
@@ -827,7 +825,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		/// <param name="UserName">The username of the user to create</param>
 		/// <param name="domainName">The domain of the user to create</param>
 		/// <param name="SM">The session manager instance to check for domain properties</param>
-		public void CreateUserIfRequired(string UserName, string domainName, DesignTemplates.SessionManager SM)
+		public void CreateUserIfRequired(string UserName, string domainName, SessionManager SM)
 		{
 			string userKey = string.Format("{0}@{1}", UserName, domainName);
 
@@ -850,7 +848,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		/// <param name="roleKey">The name of the system role being updated</param>
 		/// <param name="xmppDomain">The domain this role exists in</param>
 		/// <param name="sm">The session manager to reference for role information</param>
-		public void CreateAllRoleUsersIfRequired(string roleKey, string xmppDomain, DesignTemplates.SessionManager sm)
+		public void CreateAllRoleUsersIfRequired(string roleKey, string xmppDomain, SessionManager sm)
 		{
 			RoleUsers roleUsers = GetRoleUsers(roleKey);
 			foreach (User user in roleUsers.Users.Values)
@@ -927,7 +925,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		/// <param name="pageSize">The number of records per page to be used (0 for no paging)</param>
 		/// <param name="pageNumber">The page number of records to return in the client</param>
 		/// <returns>A <see cref="Raldatro.DrareTro.Core.Extensions.Data.Forms.DataResult"/> representing the result set</returns>
-		public virtual Extensions.Data.Forms.DataResult GetUsers(DesignTemplates.SessionManager sm, Extensions.Data.Forms.DataSubmit submitForm, long requestingSocketID, string searchDomain, int maxRecords, int pageSize, int pageNumber)
+		public virtual Extensions.Data.Forms.DataResult GetUsers(SessionManager sm, Extensions.Data.Forms.DataSubmit submitForm, long requestingSocketID, string searchDomain, int maxRecords, int pageSize, int pageNumber)
 		{
 			throw new NotImplementedException("User management is not supported by the " + this.friendlyName);
 		}
@@ -943,12 +941,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		/// <param name="pageSize">The number of records per page to be used (0 for no paging)</param>
 		/// <param name="pageNumber">The page number of records to return in the client</param>
 		/// <returns>A <see cref="DataSet"/> representing the result set</returns>
-		public virtual DataSet GetUsersDataset(DesignTemplates.SessionManager sm, Extensions.Data.Forms.DataSubmit submitForm, long requestingSocketID, string searchDomain, int maxRecords, int pageSize, int pageNumber)
+		public virtual DataSet GetUsersDataset(SessionManager sm, Extensions.Data.Forms.DataSubmit submitForm, long requestingSocketID, string searchDomain, int maxRecords, int pageSize, int pageNumber)
 		{
 			throw new NotImplementedException("User management is not supported by the " + this.friendlyName);
 		}
 		
-		public virtual Extensions.Data.Forms.DataForm GetUserSearchForm(DesignTemplates.SessionManager sm, Extensions.Data.Forms.DataForm dataForm, long requestingSocketID, string searchDomain)
+		public virtual Extensions.Data.Forms.DataForm GetUserSearchForm(SessionManager sm, Extensions.Data.Forms.DataForm dataForm, long requestingSocketID, string searchDomain)
 		{
 			throw new NotImplementedException("User management is not supported by the " + this.friendlyName);
 		}
@@ -989,9 +987,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		{
 			//Append the All Users Role if it is enabled, and don't already exist
 			string allUsersRole = null;
-			if (DesignTemplates.SessionManager.Instance != null)
+			if (SessionManager.Instance != null)
 			{
-				DomainProperties domainProperties = DesignTemplates.SessionManager.Instance.GetDomainProperties(this.Configuration.XMPPDomain);
+				DomainProperties domainProperties = SessionManager.Instance.GetDomainProperties(this.Configuration.XMPPDomain);
 				if (domainProperties != null && domainProperties.EnableAllUsersRole)
 				{
 					allUsersRole = domainProperties.AllUsersRole; 
@@ -1138,9 +1136,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		protected Raldatro.DrareTro.Server.ServerCore.Configuration.DomainProperties GetDomainProperties()
 		{
 			Raldatro.DrareTro.Server.ServerCore.Configuration.DomainProperties domainProperties = null;
-			if (DesignTemplates.SessionManager.Instance != null)
+			if (SessionManager.Instance != null)
 			{
-				domainProperties = DesignTemplates.SessionManager.Instance.GetDomainProperties(this.Configuration.XMPPDomain);
+				domainProperties = SessionManager.Instance.GetDomainProperties(this.Configuration.XMPPDomain);
 			}
 			return domainProperties;
 		}

@@ -131,7 +131,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Translation
 
             foreach (TranslatorService ts in this)
             {
-                if (ts.Translator.Equals(serviceJID, JabberID.JabberIDCompareEnum.FullJID))
+                if (ts.Translator.Equals(serviceJID, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource))
                 {
                     return true;
                 }
@@ -158,7 +158,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Translation
             TranslatorService remove = null;
             foreach (TranslatorService ts in this)
             {
-                if (ts.Translator.Equals(serviceJID, JabberID.JabberIDCompareEnum.FullJID))
+                if (ts.Translator.Equals(serviceJID, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource))
                 {
                     remove = ts;
                     break;

@@ -14,7 +14,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Configuration
         private string _automatedTranslationPath = string.Empty;
         private string _automatedTranslationType = string.Empty;
                  
-        public TranslationGatewayConfig() : base(DEFAULT_PREFIX, "Raldatro.DrareTro.Server.ServerCore.dll", typeof(TranslationGateway).FullName, typeof(TranslationGatewayConfig).FullName)
+        public TranslationGatewayConfig() : base(DEFAULT_PREFIX, "Raldatro.DrareTro.Server.ServerCore.dll", typeof(Translation.TranslationGateway).FullName, typeof(TranslationGatewayConfig).FullName)
         {
         }
 

@@ -305,7 +305,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 
 		private Raldatro.DrareTro.Base.JabberID _jid = null; 
 		private Raldatro.Proxy.Server.Socks.XMPPBytestreamsSocksClient _client = null;
-		private ByteStreamStatusEnum _status = ByteStreamStatusEnum.NotActive;
+		private ByteStreamStatusEnum _status = ByteStreamStatusEnum.NotConnected;
 
 		public Raldatro.Proxy.Server.Socks.XMPPBytestreamsSocksClient StreamsClient
 		{

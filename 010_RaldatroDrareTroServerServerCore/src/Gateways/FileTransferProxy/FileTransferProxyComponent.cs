@@ -11,11 +11,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 	/// listeners that peers connect to. It registers itself for discovery as soon as it is
 	/// constructed.
 	/// </summary>
-	public class FileTransferProxyComponent : Gateways.Jabber.Handlers.InProcessGatewayBase, Core.IQ.Disco.IDiscoveryEntity
+	public class FileTransferProxyComponent : InProcessGatewayBase, IDiscoveryEntity
 	{
 		private Core.IQ.Disco.DiscoveryInfoFeatures _discoFeatures;
 		private Core.IQ.Disco.DiscoveryInfoIdentities _discoIdentities;
-		private Configuration.FileTransferProxyConfig _config;
+		private ServerCore.Configuration.FileTransferProxyConfig _config;
 		private Proxy.Server.Proxy _proxy;
 		private Type _myType = typeof(FileTransferProxyComponent);
 		private ByteStreamInfoDictionary _streams = new ByteStreamInfoDictionary();
@@ -26,7 +26,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
         /// Packet handlers and listeners are set up only in ReadConfiguration, so Start must not be
         /// called before a configuration has been read, or _proxy is still null.
         /// </summary>
-        public FileTransferProxyComponent(Configuration.Gateways gatewaysCollection, SessionManager sm)
+        public FileTransferProxyComponent(Gateways gatewaysCollection, SessionManager sm)
             : base(gatewaysCollection, sm)
 		{
             _discoFeatures = new Core.IQ.Disco.DiscoveryInfoFeatures();
@@ -39,7 +39,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
             _discoIdentities = new Core.IQ.Disco.DiscoveryInfoIdentities();
             _discoIdentities.Add("proxy","bytestreams","DrareTro File Transfer Proxy");
 
-			_config = new Configuration.FileTransferProxyConfig();
+			_config = new ServerCore.Configuration.FileTransferProxyConfig();
 
             // Registration happens here in the constructor, so discovery queries can reach this
             // entity while it still holds the default configuration.
@@ -48,7 +48,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 
 		#endregion
 
-		public Configuration.FileTransferProxyConfig Configuration
+		public ServerCore.Configuration.FileTransferProxyConfig Configuration
 		{
 			get { return _config; }
 		}
@@ -79,18 +79,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 		{
 			// A null configuration fails at the GetType call in the exception arguments with a
 			// NullReferenceException, not with the typed configuration exception.
-			if (!(configuration is Configuration.FileTransferProxyConfig))
-				throw new Base.Configuration.InvalidConfigurationTypeException(configuration.GetType(), typeof(Configuration.FileTransferProxyConfig));
+			if (!(configuration is ServerCore.Configuration.FileTransferProxyConfig))
+				throw new Base.Configuration.InvalidConfigurationTypeException(configuration.GetType(), typeof(ServerCore.Configuration.FileTransferProxyConfig));
 
-			_config = (Configuration.FileTransferProxyConfig)configuration;
+			_config = (ServerCore.Configuration.FileTransferProxyConfig)configuration;
 
 			// Clearing first means a second read replaces the handler set instead of stacking
 			// duplicate handlers.
 			this.PacketHandlers.Clear();
-			this.PacketHandlers.ScanClassForPacketHandlers(new Gateways.Jabber.Handlers.IQDiscoInfoHandlers(this));
-			this.PacketHandlers.ScanClassForPacketHandlers(new Gateways.Jabber.Handlers.IQDiscoItemsHandlers(this));
-			this.PacketHandlers.ScanClassForPacketHandlers(new Gateways.Jabber.Handlers.IQTimeHandlers(this));
-			this.PacketHandlers.ScanClassForPacketHandlers(new Gateways.Jabber.Handlers.IQVersionHandlers(this));
+			this.PacketHandlers.ScanClassForPacketHandlers(new Jabber.Handlers.IQDiscoInfoHandlers(this));
+			this.PacketHandlers.ScanClassForPacketHandlers(new Jabber.Handlers.IQDiscoItemsHandlers(this));
+			this.PacketHandlers.ScanClassForPacketHandlers(new Jabber.Handlers.IQTimeHandlers(this));
+			this.PacketHandlers.ScanClassForPacketHandlers(new Jabber.Handlers.IQVersionHandlers(this));
             this.PacketHandlers.ScanClassForPacketHandlers(new ActivateBytestreamHandler(this));
             this.PacketHandlers.ScanClassForPacketHandlers(new StreamHostRequestHandler(this));
 
@@ -110,7 +110,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 
 			// Each listener gets its own buffer pool built from its own settings. With an empty
 			// listener list the proxy starts with nothing to accept on.
-			foreach (Configuration.FileTransferListenerConfig socksConfig in _config.Listeners)
+			foreach (ServerCore.Configuration.FileTransferListenerConfig socksConfig in _config.Listeners)
 			{
 				Base.BufferPool bufferPool = new Base.BufferPool(socksConfig.BufferPool);
 				XMPPBytestreamsSocksListener listener = new XMPPBytestreamsSocksListener(socksConfig.IP, socksConfig.Port, new ConnectReceivedDelegate(this.ConnectReceived), bufferPool, new DestroyDelegate(this.DisconnectReceived));
@@ -171,7 +171,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 			Core.IQ.Disco.DiscoveryInfoFeatures ret = null;
 			// If no domain properties are found for the root domain, dereferencing them below
 			// throws.
-			Configuration.DomainProperties domainConfig = this.SessionManager.GetDomainProperties(this.SessionManager.GetRootDomainName(p.To.Server));
+			ServerCore.Configuration.DomainProperties domainConfig = this.SessionManager.GetDomainProperties(this.SessionManager.GetRootDomainName(p.To.Server));
 
             if (p.To.IsServerJID() && p.Node.Equals(string.Empty) && domainConfig.FileTransferConfiguration.ProxyEnabled)
 				ret = _discoFeatures;
@@ -190,7 +190,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
         public Core.IQ.Disco.DiscoveryInfoIdentities IdentityList(Core.IQ.Disco.DiscoveryInfoRequest p, object o)
 		{
 			Core.IQ.Disco.DiscoveryInfoIdentities ret = null;
-			Configuration.DomainProperties domainConfig = this.SessionManager.GetDomainProperties(this.SessionManager.GetRootDomainName(p.To.Server));
+			ServerCore.Configuration.DomainProperties domainConfig = this.SessionManager.GetDomainProperties(this.SessionManager.GetRootDomainName(p.To.Server));
 
             if (p.To.IsServerJID() && p.Node.Equals(string.Empty) && domainConfig.FileTransferConfiguration.ProxyEnabled)
 				ret = _discoIdentities;

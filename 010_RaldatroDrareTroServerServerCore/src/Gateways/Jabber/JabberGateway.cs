@@ -2,11 +2,9 @@ using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.ClientFramework;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
-using Raldatro.DrareTro.SaslAuth;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber {
     /// <summary>

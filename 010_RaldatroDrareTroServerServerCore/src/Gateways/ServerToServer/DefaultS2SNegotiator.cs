@@ -1,8 +1,6 @@
 using System;
 using Raldatro.DrareTro.Administration.ServerToServer;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Stanza;
-using Raldatro.DrareTro.Base.Stream;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Dialback;
 using Raldatro.DrareTro.Core.Stream;
@@ -27,31 +25,31 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
         {
             if (p is DialbackOpenStreamRequest)
             {
-                ProcessPacket(incomingSocket, p.ToDialbackOpenStreamRequest(), pt);
+                ProcessPacket(incomingSocket, Raldatro.DrareTro.Core.WConvert.ToDialbackOpenStreamRequest(p), pt);
                 return;
             }   
             
             if (p is DialbackOpenStreamResponse)
             {
-                ProcessPacket(incomingSocket, p.ToDialbackOpenStreamResponse(), pt);
+                ProcessPacket(incomingSocket, Raldatro.DrareTro.Core.WConvert.ToDialbackOpenStreamResponse(p), pt);
                 return;
             }
             
             if (p is InitiateDialbackRequest)
             {
-                ProcessPacket(incomingSocket, p.ToInitiateDialbackRequest(), pt);
+                ProcessPacket(incomingSocket, Raldatro.DrareTro.Core.WConvert.ToInitiateDialbackRequest(p), pt);
                 return;
             }
 
             if (p is VerifyDialbackKeyRequest)
             {
-                ProcessPacket(incomingSocket, p.ToVerifyDialbackKeyRequest(), pt);
+                ProcessPacket(incomingSocket, Raldatro.DrareTro.Core.WConvert.ToVerifyDialbackKeyRequest(p), pt);
                 return;
             }  
             
             if (p is OpenStreamRequest)
             {
-                ProcessPacket(incomingSocket, p.ToOpenStreamRequest(), pt);
+                ProcessPacket(incomingSocket, Raldatro.DrareTro.Core.WConvert.ToOpenStreamRequest(p), pt);
                 return;
             }
 
@@ -86,7 +84,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                             WTrace.TraceVerbose("s2s", _myType, "Ignoring dialback open stream request and using XMPP/SASL instead because dialback is not enabled.");
                         }
 
-                        OpenStreamRequest openStreamRequest = new OpenStreamRequest(p.SocketID, p.To, StreamNamespaceEnum.S2S, "1.0");
+                        OpenStreamRequest openStreamRequest = new OpenStreamRequest(p.SocketID, p.To, StreamNamespaceEnum.Server, "1.0");
                         openStreamRequest.SocketID = p.SocketID;
                         openStreamRequest.From = p.From;
 
@@ -154,7 +152,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                             WTrace.TraceVerbose("s2s", _myType, "Ignoring dialback open stream request and using XMPP/SASL instead because dialback is not enabled.");
                         }
 
-                        OpenStreamRequest openStreamRequest = new OpenStreamRequest(p.SocketID, p.To, StreamNamespaceEnum.S2S, "1.0");
+                        OpenStreamRequest openStreamRequest = new OpenStreamRequest(p.SocketID, p.To, StreamNamespaceEnum.Server, "1.0");
                         openStreamRequest.SocketID = p.SocketID;
                         openStreamRequest.From = p.From;
 

@@ -6,10 +6,7 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Dialback;
 using System.Security.Cryptography.X509Certificates;
 using Raldatro.DrareTro.Administration.ServerToServer;
-using Raldatro.DrareTro.Administration.ServerManager;
-using Raldatro.DrareTro.Administration.Sessions;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Server.ServerCore.Logging;
 
 using Raldatro.Trace;
 #endregion

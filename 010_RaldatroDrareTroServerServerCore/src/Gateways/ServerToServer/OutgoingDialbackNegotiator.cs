@@ -1,6 +1,5 @@
 using System;
 
-using Raldatro.DrareTro.Base.Properties;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Dialback;
 using Raldatro.DrareTro.Core.Stream;
@@ -121,7 +120,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 					);
 			}
 
-			outgoingSocket.NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.DialbackFailed,PacketExceptionActionTypeEnum.Cancelled);
+			outgoingSocket.NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerNotFound,PacketExceptionActionTypeEnum.Cancelled);
 		}
 			
         
@@ -135,7 +134,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 					);
 			}
 
-			outgoingSocket.NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.DialbackFailed,PacketExceptionActionTypeEnum.Cancelled);
+			outgoingSocket.NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerNotFound,PacketExceptionActionTypeEnum.Cancelled);
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Net;
 using System.Threading;
 
-using Raldatro.AppUtils.Threading;
 using Raldatro.Net.Security;
 using Raldatro.DrareTro.Administration.ServerToServer;
 using Raldatro.DrareTro.Base;
@@ -12,7 +11,6 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.Stream;
-using Raldatro.DrareTro.Server.ServerCore.Threading;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
@@ -164,7 +162,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
             _holdQueuedPackets = !notifyQueuedPackets;
             if (notifyQueuedPackets)
             {
-                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.ServerConnectionClosedError, PacketExceptionActionTypeEnum.DoNotRetry);
+                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerTimeout, PacketExceptionActionTypeEnum.DoNotRetry);
             }
 
             Gateway.S2SSocketManager.TryClose(this);
@@ -270,7 +268,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                         NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerTimeout, PacketExceptionActionTypeEnum.DoNotRetry);
                         break;
                     default:
-                        NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.ServerConnectionClosedError, PacketExceptionActionTypeEnum.RetryDelayed);
+                        NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerTimeout, PacketExceptionActionTypeEnum.RetryDelayed);
                         break;
                 }
             }
@@ -289,13 +287,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 
                 if (WTrace.TraceEnabled)
                     WTrace.TraceWarning(MyType, "Error connecting to remote server {0}: {1}", DomainPair.RemoteDomain, e);
-                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerError, PacketExceptionActionTypeEnum.DoNotRetry);
+                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerNotFound, PacketExceptionActionTypeEnum.DoNotRetry);
             }
             catch (Exception e)
             {
                 if (WTrace.TraceEnabled)
                     WTrace.TraceWarning(MyType, "Error connecting to remote server {0}: {1}", DomainPair.RemoteDomain, e);
-                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerError, PacketExceptionActionTypeEnum.DoNotRetry);
+                NotifySendersOfQueuedPacketsOfConnectionFailure(PacketExceptionTypeEnum.RemoteServerNotFound, PacketExceptionActionTypeEnum.DoNotRetry);
             }
             finally
             {
@@ -374,7 +372,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 try
                 {
                     var results = XMPPDnsResolver.Lookup(DomainPair.RemoteDomainName,
-                                                         XMPPDnsLookupTypeEnum.SRVandHostname, DnsSrvTimeout,
+                                                         XMPPDnsLookupTypeEnum.ServerToServer, DnsSrvTimeout,
                                                          DnsTimeout, DnsServer);
 
                     if (WTrace.TraceEnabled)

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Raldatro.Collections;
 using Raldatro.Net;
 using Raldatro.Net.Security;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Server.ServerCore.Authentication;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Administration.ServerToServer;
@@ -73,7 +71,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 return false;
             }
 
-            return (xs.Category == SocketCategoryEnum.S2S);
+            return (xs.Category == SocketCategoryEnum.Server);
         }
 
         public static bool IsPacketFromS2SConnection(Packet p, SessionManager sm)
@@ -438,7 +436,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 throw new InvalidSocketIDException(socketID);
             }
 
-            if (fromSocket.Category != SocketCategoryEnum.S2S)
+            if (fromSocket.Category != SocketCategoryEnum.Server)
             {
                 throw new InvalidNamespaceStreamException(socketID);
             }
@@ -468,13 +466,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
             // A due time of 0 runs the first sweep at once, then every
             // OUTGOING_KEEPALIVE_INTERVAL.
             _outgoingKeepaliveTimer = new System.Threading.Timer(new System.Threading.TimerCallback(_outgoingKeepaliveTimer_Elapsed), null, 0, OUTGOING_KEEPALIVE_INTERVAL);
-			CurrentState = Base.ManageableState.Running;
+			CurrentState = Base.ManageableState.Started;
 		}
 
 		public override void Start()
 		{
 			CanProcessPackets = true;
-            CurrentState = Base.ManageableState.Running;
+            CurrentState = Base.ManageableState.Started;
             _outgoingKeepaliveTimer = new System.Threading.Timer(new System.Threading.TimerCallback(_outgoingKeepaliveTimer_Elapsed), null, 0, OUTGOING_KEEPALIVE_INTERVAL);
 		}
 
@@ -498,7 +496,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 			_streamFeaturesByDomain.Clear();
 			
 			
-			string[] allDomains = SessionManager.GetAllDomains();
+			ICollection<string> allDomains = SessionManager.GetAllDomains();
 			StreamFeatureDictionary sfd;
 			// for each domain make sure _streamFeaturesByDomain
 			// is instantiated..
@@ -621,7 +619,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
             
 
 
-            if (sckt.Category == SocketCategoryEnum.S2S)
+            if (sckt.Category == SocketCategoryEnum.Server)
             {
                 if(Configuration.Enabled)
                 {

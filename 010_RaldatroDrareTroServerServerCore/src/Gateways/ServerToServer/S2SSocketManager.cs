@@ -5,7 +5,6 @@ using System.IO;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Administration.ServerToServer;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Service;
 using Raldatro.DrareTro.Core.Dialback;
 using System.Collections.ObjectModel;
 using Raldatro.DrareTro.Core.IQ.Auth;

@@ -1,6 +1,5 @@
 using Raldatro.DrareTro.Core.IQ.Translation;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Interfaces;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.Trace;
 

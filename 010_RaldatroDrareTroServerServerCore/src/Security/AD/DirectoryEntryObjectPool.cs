@@ -6,7 +6,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security.AD
 	using Raldatro.Trace;
 	using Raldatro.DrareTro.Base;
 	using System.DirectoryServices;
-    using Raldatro.Novell.Directory.Ldap;
                 
     [TraceableAttribute(Trace.TraceLevel.Verbose)]
     public class DirectoryEntryObjectPool : ObjectPoolBase

@@ -2,14 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Raldatro.DrareTro.Security.AccessControl;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 
-using Raldatro.Security;
 
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Configuration.Caching;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Security.Caching
 {

@@ -2,11 +2,6 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Agents;
 using Raldatro.DrareTro.Core.IQ.Browse;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Apns;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Fabrik;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Notifications;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Trillian;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Yahoo;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers

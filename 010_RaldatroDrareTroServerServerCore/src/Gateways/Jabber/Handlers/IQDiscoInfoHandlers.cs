@@ -1,14 +1,12 @@
 using System;
 
 using Raldatro.Trace;
-using Raldatro.Wokham.Collections;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
-using Raldatro.Wokham.Collections;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 {

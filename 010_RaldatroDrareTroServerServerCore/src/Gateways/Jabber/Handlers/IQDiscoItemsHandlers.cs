@@ -1,5 +1,4 @@
 using System;
-using Raldatro.Novell.Directory.Ldap;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;

@@ -3,14 +3,8 @@ using System.Security.Cryptography;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.IQDisco;
-using Raldatro.DrareTro.Core.Security;
-using Raldatro.DrareTro.ParserEngine;
-using Raldatro.DrareTro.Server.Security;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Core.Security.SASL;
 
-using Microsoft.ApplicationBlocks.Data;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 
 using Raldatro.DrareTro.Core.IQ.Bytestreams;

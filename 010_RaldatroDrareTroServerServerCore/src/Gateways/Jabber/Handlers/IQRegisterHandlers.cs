@@ -1,7 +1,6 @@
 using System;
 using Raldatro.Net.Security;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Stanza;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Register;
 using Raldatro.DrareTro.Core.Stream;
@@ -54,7 +53,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 
         protected override Raldatro.DrareTro.Core.IQ.IQResultPacket InboundIQRequestToServer(Raldatro.DrareTro.Core.IQ.IQPacket p)
 		{
-			RegisterRequest rr = p.ToRegisterRequest();
+			RegisterRequest rr = Raldatro.DrareTro.Core.WConvert.ToRegisterRequest(p);
 
             // A configured redirect takes precedence over every other check. A blank target
             // reports the error without a redirect target.
@@ -120,7 +119,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
                 JabberID jidToChangePasswordOf = null;
 
                 //Check each allowing policy, and if one allows it, grant password change
-                if (authenticatedUser.Equals(JID, JabberID.JabberIDCompareEnum.Bare))
+                if (authenticatedUser.Equals(JID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                 {
                     jidToChangePasswordOf = authenticatedUser;
                 }

@@ -5,8 +5,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 	using Raldatro.DrareTro.Core;
 	using Raldatro.DrareTro.Core.IQ;
 	using Raldatro.DrareTro.Core.IQ.Register;
-	using Raldatro.DrareTro.Core.IQ.Error;
-	using Raldatro.DrareTro.Administration.Server;
 
 	/// <summary>
 	/// Handles incomming <see cref="IQPacket"/> packets in the

@@ -5,7 +5,6 @@ using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Roster;
 using Raldatro.DrareTro.Core.Stream;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Server.ServerCore.Authentication;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.DrareTro.Core.IQ.Register;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using Raldatro.Clr;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ;

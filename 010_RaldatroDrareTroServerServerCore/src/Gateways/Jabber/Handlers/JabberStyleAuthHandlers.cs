@@ -5,8 +5,6 @@ using Raldatro.CoreLib.StringPrep;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.Stream;
-using Raldatro.DrareTro.Core.WH;
-using Raldatro.DrareTro.Core.WP;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.Trace;
@@ -75,13 +73,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         public override IQResultPacket GenerateIQResponse(IQPacket p, PacketTransaction pt)
         {
             if (p is AuthDiscoveryRequest)
-                return AuthDiscoverHandler(p.ToAuthDiscoveryRequest());
+                return AuthDiscoverHandler(Raldatro.DrareTro.Core.WConvert.ToAuthDiscoveryRequest(p));
 
             else if (p is AuthDigestPasswordRequest)
-                return DigestHandler(p.ToAuthDigestPasswordRequest());
+                return DigestHandler(Raldatro.DrareTro.Core.WConvert.ToAuthDigestPasswordRequest(p));
 
             else if (p is AuthPlainTextPasswordRequest)
-                return PlainTextAuth(p.ToAuthPlainTextPasswordRequest());
+                return PlainTextAuth(Raldatro.DrareTro.Core.WConvert.ToAuthPlainTextPasswordRequest(p));
 
             return null;
         }

@@ -7,20 +7,12 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Private;
-using Raldatro.DrareTro.Core.IQ.VCard;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
-using Raldatro.DrareTro.Core.IQ.VCard4;
 using Raldatro.DrareTro.Core.IQ.Roster;
-using Raldatro.DrareTro.Core.Date;
 using Raldatro.DrareTro.Core.Presence;
-using Raldatro.DrareTro.Core.Util;
-using Raldatro.Security.Authentication;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Core.Util.Logging;
 
-using SQLHelper = Raldatro.DrareTro.Server.ServerCore.Data.SQLHelper;
-using Log=Raldatro.Trace.Log;
 
 #endregion
 
@@ -184,7 +176,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 				// By keying storage on the localname + namespace, a storage element is unique.
 				storageKey = candidatePackage.Name + candidatePackage.GetAttribute("xmlns");
 				
-				UserStorages.SaveUserStorage(authenticatedJid.JabberIDNoResource, PacketTypes.IQ, storageKey, candidatePackage.OuterXml.Length, candidatePackage.OuterXml);
+				UserStorages.SaveUserStorage(authenticatedJid.JabberIDNoResource, Constants.PrivateStorageType, storageKey, candidatePackage.OuterXml.Length, candidatePackage.OuterXml);
 			}
 			
 			

@@ -1,14 +1,9 @@
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Net;
-using Raldatro.DrareTro.Base.Stanza;
-using Raldatro.DrareTro.Base.Stream;
-using Raldatro.DrareTro.Base.X;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
 using Raldatro.DrareTro.Core.Stream;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using Raldatro.DrareTro.Server.ServerCore.Data.Entity;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.Trace;

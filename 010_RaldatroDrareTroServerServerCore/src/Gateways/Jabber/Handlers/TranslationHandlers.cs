@@ -1,16 +1,11 @@
 #region using directives
 
 
-using Trace=raldatro.corlib.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore.Translation;
 using Raldatro.DrareTro.Core.Presence;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer;
-using Raldatro.DrareTro.Core.IQ.VCard4;
 using Raldatro.DrareTro.Server.ServerCore.Discovery;
-using Raldatro.DrareTro.Core.IQ.Bytestreams.Negotiation;
-using raldatro.corlib;
-using Raldatro.DrareTro.Collections;
 using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
 
 

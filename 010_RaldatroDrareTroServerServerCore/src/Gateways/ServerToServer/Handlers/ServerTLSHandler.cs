@@ -12,9 +12,6 @@
     using Raldatro.DrareTro.Core.TLS;
     using Raldatro.DrareTro.Core.Stream;
     using Raldatro.DrareTro.Server.ServerCore.Configuration;
-    using Raldatro.DrareTro.Server.ServerCore.Connector;
-    using Raldatro.DrareTro.Server.ServerCore.Debugging;
-    using Raldatro.DrareTro.Server.ServerCore.Debugging.Trace;
     using Raldatro.Trace;
 #endregion
 
@@ -204,7 +201,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.Handlers
 
 		private void Abort(XMPPSocket socket)
 		{
-			StreamPacket abortPacket = new StartTLSAbortResponse(socket.SocketID);
+			StartTLSAbortResponse abortPacket = new StartTLSAbortResponse(socket.SocketID);
 			((IncomingDataConnector) SessionManager.Server).PacketProcessor.StreamSender.SendPacket(abortPacket);
 			SessionManager.CloseClientStream(socket.SocketID);
 		}

@@ -71,19 +71,19 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
         /// We send SASLChallenge packets to the client for authentication, not the opposite.
         /// </summary>
         /// <param name="pt">The incoming SASLChallengeResponse packet.</param>
-        [Interaction.HandlesPacketOfType(typeof(SASLChallengeResponse), false, false, false)]
+        [HandlesPacketOfType(typeof(SASLChallengeResponse), false, false, false)]
         public void SASLChallengeResponseHandler(PacketTransaction pt)
         {
             Core.SASL.SASLChallengeResponse		scr = WConvert.ToSASLChallengeResponse(pt.Packet);
         }
 
-        [Interaction.HandlesPacketOfType(typeof(SASLFailureResponse), false, false, false)]
+        [HandlesPacketOfType(typeof(SASLFailureResponse), false, false, false)]
         public void SASLFailureResponseHandler(PacketTransaction pt)
         {
             Core.SASL.SASLFailureResponse sfr = WConvert.ToSASLFailureResponse(pt.Packet);
         }
 
-        [Interaction.HandlesPacketOfType(typeof(SASLSuccessResponse), false, false, false)]
+        [HandlesPacketOfType(typeof(SASLSuccessResponse), false, false, false)]
         public void SASLSuccessResponseHandler(PacketTransaction pt)
         {
             Core.SASL.SASLSuccessResponse ssr = WConvert.ToSASLSuccessResponse(pt.Packet);
@@ -93,12 +93,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
         /// Determines which AuthNegotiator to use for login based on the information in the packet.
         /// </summary>
         /// <param name="pt">The packet transaction containing the incoming packet</param>
-        [Interaction.HandlesPacketOfType(typeof(SASLMechanismRequest), false, false, false)]
+        [HandlesPacketOfType(typeof(SASLMechanismRequest), false, false, false)]
         public void SASLMechanismRequestHandler(PacketTransaction pt)
         {
             // Only incoming client sockets log in here; other socket categories leave the packet
             // for other handlers to claim.
-            if (pt.Socket.Category != SocketCategoryEnum.Incoming)
+            if (pt.Socket.Category != SocketCategoryEnum.Client)
             {
                 pt.SetHandledFalseAllowTrue();
                 return;

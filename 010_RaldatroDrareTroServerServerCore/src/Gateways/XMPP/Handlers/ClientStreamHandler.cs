@@ -114,11 +114,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                     _xmppConnectionsRefusedPerSecond.Increment();
                     return;
                 }
-                socket.StreamNamespace = StreamNamespaceEnum.JabberClient;
+                socket.StreamNamespace = StreamNamespaceEnum.Client;
                 if (request.Version.Equals("1.0")) {
-                    socket.SocketStreamType = SocketStreamTypeEnum.StreamType1_0;
+                    socket.SocketStreamType = SocketStreamTypeEnum.XMPP;
                 } else {
-                    socket.SocketStreamType = SocketStreamTypeEnum.StreamType_Legacy;
+                    socket.SocketStreamType = SocketStreamTypeEnum.Jabber;
                 }
 
                 _xmppConnections.Increment();
@@ -134,7 +134,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 bool requireTLS = false;
                 //get TLS to determine if it's required
                 if (SessionManager.Server.Configuration.TLSConfigsByDomain.ContainsKey(domain)) {
-                    Configuration.StartTLSConfig tlsConfig = (Configuration.StartTLSConfig)SessionManager.Server.Configuration.TLSConfigsByDomain[domain];
+                    ServerCore.Configuration.StartTLSConfig tlsConfig = (ServerCore.Configuration.StartTLSConfig)SessionManager.Server.Configuration.TLSConfigsByDomain[domain];
                     requireTLS = tlsConfig.RequiredForC2S;
                 }
 
@@ -150,7 +150,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 SessionManager.AddSession(request.SocketID, streamId, domain, request.Culture, requireTLS);
 
                 //if 1.0 stream, send the stream features along with the stream open
-                if (socket.SocketStreamType == SocketStreamTypeEnum.StreamType1_0) {
+                if (socket.SocketStreamType == SocketStreamTypeEnum.XMPP) {
                     StreamFeatureDictionary streamFeatures = (StreamFeatureDictionary)_gw.FeaturesByDomain[request.To.ToBareString()];
                     ReadOnlyCollection<string> appliedStreamFeatures = SessionManager.GetAppliedStreamFeatures(pt.Socket.SocketID);
                     StreamFeatureDictionary availableStreamFeatures = streamFeatures.GetAvailableFeatures( appliedStreamFeatures );

@@ -32,8 +32,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 {
                     // Only Professional and Enterprise editions may compress. The finally block
                     // still marks the packet handled when this throws.
-                    if (LicenseInfo.Edition != ProductEdition.ProfessionalEd
-                        && LicenseInfo.Edition != ProductEdition.EnterpriseEd)
+                    if (LicenseInfo.Edition != ProductEdition.Professional
+                        && LicenseInfo.Edition != ProductEdition.Enterprise)
                     {
                         throw new LicenseException("Your edition of DrareTro Server cannot compress streams.");
                     }

@@ -3,9 +3,6 @@ using Raldatro.Trace;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.GroupChat.IQ;
-using Raldatro.DrareTro.Core.Message.Notifications;
-using Raldatro.DrareTro.Core.IQDisco;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 {

@@ -444,7 +444,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             ManagedRosterItemCollection managedRoster;
             // Managed roster probes need both the gateway's roster support and the domain's
             // permission; otherwise the method returns after the unmanaged probes.
-            if (Gateway.Configuration.RosterSupportEnabled && domain.AllowManagedRosters)
+            if (((XMPPGateway)Gateway).Configuration.RosterSupportEnabled && domain.AllowManagedRosters)
             {
                 managedRoster = ManagedRosterCache.LookupManagedRosterForUser(ownerResource.BareJID, SessionManager);
             }
@@ -913,13 +913,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             //Add roster Item if it doesn't exist
             if (!RosterUtilities.RosterContainsJID(rosterCache, bareFrom))
             {
-                RosterItem ritem = new RosterItem(bareFrom, string.Empty, RosterItem.SubscriptionTypes.None, string.Empty, string.Empty);
+                RosterItem ritem = new RosterItem(bareFrom, string.Empty, RosterItem.SubscriptionTypes.none, string.Empty, string.Empty);
                 rosterCache = RosterUtilities.AddUserToRosterAndRefreshRosterSet(SessionManager, to, rosterCache, ritem);
                 // The roster is read again after the add, because the new row's ids are only known
                 // after it is stored.
                 RosterUtilities.ExtractSubscriptionInformationFromRosterSet(rosterCache, null, bareFrom, out subscriptionType,
                      out pendingOut, out pendingIn, out userId, out rosterUserId);
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, ritem.Name, RosterItem.SubscriptionTypes.None);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, ritem.Name, RosterItem.SubscriptionTypes.none);
                 // The cache is cleared and reloaded after the update so that the update block
                 // below sees the pending flag just written.
                 SessionManager.InvalidateCachedRoster(to);
@@ -938,18 +938,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 {
                     if (pendingIn == false)
                     {
-                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.None);
+                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.none);
                     }
                     else
                     {
-                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, true, item.Name, RosterItem.SubscriptionTypes.None);
+                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, true, item.Name, RosterItem.SubscriptionTypes.none);
                     }
                 }
                 else if (subscriptionType.ToLower().Equals("to"))
                 {
                     // From "to" the item stays To with the pending flag set, awaiting the local
                     // user's approval.
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.To);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.to);
                 }
                 else
                 {
@@ -1020,16 +1020,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 {
                     if (pendingOut == false )
                     {
-                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.None);
+                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.none);
                     }
                     else
                     {
-                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, true, item.Name, RosterItem.SubscriptionTypes.None);
+                        RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, true, item.Name, RosterItem.SubscriptionTypes.none);
                     }
                 }
                 else if (subscriptionType.ToLower().Equals("from"))
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.From);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.from);
                 }
                 else
                 {
@@ -1045,11 +1045,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 // A contact not yet on the roster is added as None, then marked pending with the
                 // ids read from the refreshed roster.
-                RosterItem ritem = new RosterItem(bareTo, string.Empty, RosterItem.SubscriptionTypes.None, string.Empty, string.Empty);
+                RosterItem ritem = new RosterItem(bareTo, string.Empty, RosterItem.SubscriptionTypes.none, string.Empty, string.Empty);
                 rosterCache = RosterUtilities.AddUserToRosterAndRefreshRosterSet(SessionManager, from, rosterCache, ritem);
                 RosterUtilities.ExtractSubscriptionInformationFromRosterSet(rosterCache, null, bareTo, out subscriptionType,
                      out pendingOut, out pendingIn, out rosterId, out rosterUserId);
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, ritem.Name, RosterItem.SubscriptionTypes.None);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, ritem.Name, RosterItem.SubscriptionTypes.none);
                 SessionManager.InvalidateCachedRoster(p.SocketID);
                 rosterCache = RosterUtilities.GetRoster(SessionManager, from);
             }
@@ -1175,11 +1175,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.To);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.to);
                 }
                 else if (pendingOut != false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.To);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.to);
                 }
                 else
                 {
@@ -1190,7 +1190,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.Both);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, userId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.both);
                 }
                 else
                 {
@@ -1297,18 +1297,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut != false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.From);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.from);
                 }
                 else
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.From);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.from);
                 }
             }
             else if (subscriptionType.ToLower().Equals("to"))
             {
                 if (pendingOut != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.Both);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.both);
                 }
                 else
                 {
@@ -1434,11 +1434,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut != false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut != false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, true, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, true, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1458,11 +1458,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, true, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, true, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1471,7 +1471,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             }
             else if (subscriptionType.ToLower().Equals("both"))
             {
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.To);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.to);
             }
             else
             {
@@ -1583,11 +1583,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut != false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1598,11 +1598,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut != false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, true, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1613,7 +1613,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.From);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.from);
                 }
                 else
                 {
@@ -1622,7 +1622,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             }
             else if (subscriptionType.ToLower().Equals("both"))
             {
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.From);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.from);
             }
             else
             {
@@ -1734,11 +1734,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut != false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1749,11 +1749,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut != false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, true, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1764,7 +1764,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingIn != false && pendingOut == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.From);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.from);
                 }
                 else
                 {
@@ -1773,7 +1773,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             }
             else if (subscriptionType.ToLower().Equals("both"))
             {
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.From);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareFrom, false, false, item.Name, RosterItem.SubscriptionTypes.from);
             }
             SessionManager.InvalidateCachedRoster(to);
             rosterCache = RosterUtilities.GetRoster(SessionManager, to);
@@ -1869,18 +1869,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut != false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.none);
                 }
             }
             else if (subscriptionType.ToLower().Equals("to"))
             {
                 if (pendingOut != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.To);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.to);
                 }
                 else
                 {
@@ -1891,11 +1891,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 if (pendingOut == false && pendingIn == false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else if (pendingOut == false && pendingIn != false)
                 {
-                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.None);
+                    RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, true, item.Name, RosterItem.SubscriptionTypes.none);
                 }
                 else
                 {
@@ -1904,7 +1904,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             }
             else if (subscriptionType.ToLower().Equals("both"))
             {
-                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.To);
+                RosterUtilities.UpdateRosterItemForSubscription(rosterUserId, rosterId, bareTo, false, false, item.Name, RosterItem.SubscriptionTypes.to);
             }
             else
             {

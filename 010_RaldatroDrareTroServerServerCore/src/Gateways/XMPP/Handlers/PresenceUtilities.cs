@@ -246,7 +246,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                         string packetXML = p.GetXML();
                                         // Queued under the recipient's JID without resource, so it
                                         // can be delivered to whichever device connects later.
-                                        QueuedPackets.CreateQueuedPacket(PacketTypeEnum.PresencePacket, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, packetXML.Length, packetXML);
+                                        QueuedPackets.CreateQueuedPacket(Constants.PresencePacketType, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, packetXML.Length, packetXML);
                                 }
                         }
                 }
@@ -269,7 +269,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                 string xml = p.GetXML();
                                 // The stored length is that of the XML string, counted in
                                 // characters.
-                                QueuedPackets.CreateQueuedPacket(PacketTypeEnum.PresencePacket, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, xml.Length, xml);
+                                QueuedPackets.CreateQueuedPacket(Constants.PresencePacketType, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, xml.Length, xml);
                         }
                 }
 

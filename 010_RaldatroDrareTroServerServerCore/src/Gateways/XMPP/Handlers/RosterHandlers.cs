@@ -13,10 +13,7 @@
 	using Raldatro.DrareTro.Core.Presence;
 	using Raldatro.DrareTro.Core.Stream;
 	using Raldatro.DrareTro.Server.ServerCore.Configuration;
-	using Raldatro.DrareTro.Server.ServerCore.Connector;
 	using Raldatro.DrareTro.Server.ServerCore.Data;
-	using Raldatro.DrareTro.Server.ServerCore.Debugging;
-	using Raldatro.DrareTro.Server.ServerCore.Debugging.Trace;
 	using Raldatro.DrareTro.Server.ServerCore.Discovery;
 	using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
 	using Raldatro.DrareTro.Server.ServerCore.Security;

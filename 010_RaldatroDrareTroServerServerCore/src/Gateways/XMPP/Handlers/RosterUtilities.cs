@@ -233,7 +233,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
         }
 
         public static void ExtractSubscriptionInformationFromRosterSet(DataSet RosterSet, ManagedRosterItemCollection managedRosterItems, JabberID TargetJID,
-            ref string subscriptionType, ref bool PendingIn, ref bool PendingOut, ref int rosterUserID, ref int rosterID)
+            out string subscriptionType, out bool PendingOut, out bool PendingIn, out int rosterID, out int rosterUserID)
         {
             // The roster ID is taken from the first row before the search, so it is set even when
             // the contact is not found. An empty roster table throws here.
@@ -241,7 +241,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             foreach (DataRow row in RosterSet.Tables["UserRoster"].Rows)
             {
                 JabberID userJID = new JabberID(Convert.ToString(row["UserJID"]));
-                if (userJID.Equals(TargetJID, JabberID.JabberIDCompareEnum.Bare))
+                if (userJID.Equals(TargetJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                 {
                     subscriptionType = Convert.ToString(row["SubscribeType"]);
 
@@ -257,7 +257,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 foreach (ManagedRosterItem managedRosterItem in managedRosterItems)
                 {
-                    if (managedRosterItem.JID.Equals(TargetJID, JabberID.JabberIDCompareEnum.Bare))
+                    if (managedRosterItem.JID.Equals(TargetJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                     {
                         subscriptionType = managedRosterItem.Subscription;
                         PendingIn = false;
@@ -275,6 +275,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             subscriptionType = String.Empty;
             PendingIn = false;
             PendingOut = false;
+            rosterUserID = 0;
         }
 
         #endregion

@@ -6,8 +6,6 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.SASL;
 using Raldatro.DrareTro.Core.SASL.DigestMD5;
 using Raldatro.DrareTro.Base;
-using raldatro.corlib;
-using Raldatro.Security.Authentication;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using Raldatro.DrareTro.Server.ServerCore.Security;
@@ -67,7 +65,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
 			return p;
 		}
 
-		[HandlesPacketOfType(typeof(SASLResponse), PacketMappingSocketCategoryEnum.Client)]
+		[HandlesPacketOfType(typeof(SASLResponse), false, false, false, PacketMappingSocketCategoryEnum.Client)]
 		public void SASLHandler (PacketTransaction pt)
 		{
 			SASLResponseHandler (pt);

@@ -1,7 +1,4 @@
-using Raldatro.DrareTro.Data.Storage;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Common;
-using Raldatro.DrareTro.Common.Extensions;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 
 namespace Raldatro.Server.Caching

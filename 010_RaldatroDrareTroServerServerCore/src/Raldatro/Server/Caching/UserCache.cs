@@ -3,7 +3,6 @@ namespace Raldatro.Server.Caching
 	using Raldatro.Caching;
 	using Raldatro.Trace;
 	using Raldatro.DrareTro.Server.ServerCore.Security;
-	using Raldatro.DrareTro.Server.Data;
 
 	
 	/// <summary>

@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Raldatro.Licensing
+{
+	public enum ProductEdition
+	{
+		Core,
+		Express,
+		CommercialExpress,
+		Professional,
+		Enterprise,
+		Gold
+	}
+
+	public static class LicenseInfo
+	{
+		public static ProductEdition Edition
+		{
+			get { return ProductEdition.Core; }
+		}
+	}
+
+	[Serializable]
+	public class LicenseException : Exception
+	{
+		public LicenseException(string message) : base(message) { }
+
+		protected LicenseException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+	}
+}
