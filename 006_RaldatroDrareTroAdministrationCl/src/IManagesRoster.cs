@@ -1,5 +1,4 @@
 using Raldatro.DrareTro.Administration.ManagedRosters;
-using Raldatro.DrareTro.Ineroperable;
 using Raldatro.DrareTro.Core;
 
 namespace Raldatro.DrareTro.Administration.Client

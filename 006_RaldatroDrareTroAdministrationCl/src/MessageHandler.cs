@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Raldatro.Diagnostics;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Administration.Client

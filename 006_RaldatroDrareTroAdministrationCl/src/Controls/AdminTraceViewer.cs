@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.IO;
 
 using Raldatro.Trace;
-using Raldatro.Windows.Forms.ToolStrip;
-using Raldatro.DrareTro.Administration.Client.Collections;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
 

@@ -6,48 +6,6 @@ using Raldatro.DrareTro;
 namespace Raldatro.DrareTro.Administration.Client.Controls
 {
     /// <summary>
-    /// Used to indicate what changed with a given context.
-    /// </summary>
-    public class ContextChangedEventArgs : EventArgs
-    {
-        /// <summary>
-        /// Create a new instance of <see cref="ContextChangedEventArgs"/>.
-        /// </summary>
-        /// <param name="environmentChanged">true if <see cref="Environment"/> changed</param>
-        /// <param name="serversChanged">true if <see cref="Servers"/> changed</param>
-        public ContextChangedEventArgs(bool environmentChanged, bool serversChanged)
-        {
-            _environmentChanged = environmentChanged;
-            _serversChanged = serversChanged;  
-        }
-        
-        /// <summary>
-        /// Returns true if <see cref="Environment"/> changed.
-        /// </summary>
-        public bool EnvironmentChanged
-        {
-            get
-            {
-                return _environmentChanged;
-            }
-        }
-        /// <summary>
-        /// Returns true if <see cref="Servers"/> changed.
-        /// </summary>
-        public bool ServersChanged
-        {
-            get
-            {
-                return _serversChanged;
-            }
-        }
-        #region Private
-        private bool _environmentChanged;
-        private bool _serversChanged; 
-        #endregion
-    }
-
-    /// <summary>
     /// Defines the functions that must be available in any user control contained within 
     /// <see cref="AdminUserControlBase"/> hosted in the main form's Content panel.
     /// </summary>

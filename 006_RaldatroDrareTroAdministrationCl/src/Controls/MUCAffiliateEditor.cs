@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Raldatro.Collections;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Administration.MultiUserChat;
@@ -321,7 +320,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls {
 		/// remove and ban items are disabled. With several rows selected, no affiliation is checked
 		/// because the rows may differ. With one row, exactly one item is checked.
 		/// </summary>
-		private void AffiliatesMenu_Opening(object sender, CancelEventArgs e) {
+		private void AffiliatesMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
 			bool bSelected = AffiliatesListView.SelectedItems.Count > 0;
 			AffiliationMenuItem.Enabled = BanAffiliateMenuItem.Enabled = RemoveAffiliateMenuItem.Enabled = bSelected;
 			if (bSelected) {

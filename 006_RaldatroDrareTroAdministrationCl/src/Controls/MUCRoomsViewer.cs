@@ -10,7 +10,6 @@ using Forms = Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Properties;
-using raldatro.corlib;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Administration.MultiUserChat;
@@ -34,7 +33,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls {
             InitializeComponent();
             _lvSorter = new ListViewColumnSorter();
             lvChatRooms.ListViewItemSorter = _lvSorter;
-            this.MainImage = Resources.Conference64;
+            this.MainImage = Properties.Resources.Conference64;
             OnContextChanged();
         }
         #endregion Constructors

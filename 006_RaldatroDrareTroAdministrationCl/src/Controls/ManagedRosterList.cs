@@ -7,13 +7,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
     using System.Text;
     using System.Windows.Forms;
 
-    using Raldatro.DrareTro.Administration.Client.Helpers;
     using Raldatro.DrareTro.Administration.Client.Properties;
     using Raldatro.DrareTro.Administration.Client.Tree;
-    using Raldatro.DrareTro.Administration.Extensions.Data.ManagedRosters;
     using Raldatro.DrareTro.Administration.ManagedRosters;
     using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-    using Raldatro.Windows.Forms.Extensions;    
 
     /// <summary>
     /// List view of the managed rosters under a ManagedRostersTreeNode, with the add, delete,

@@ -2,19 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Raldatro.Binding;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Administration.Base;
 using Raldatro.DrareTro.Administration.ManagedRosters;
-using Raldatro.DrareTro.Administration.Client.Core;
-using Raldatro.DrareTro.Administration.Accounts;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Administration.Client.Tree;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Administration.ManagedRosters.Forms;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.Extensions;
 
 namespace Raldatro.DrareTro.Administration.Client.Controls
 {

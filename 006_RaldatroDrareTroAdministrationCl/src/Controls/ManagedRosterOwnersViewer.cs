@@ -6,7 +6,7 @@ using System.Drawing;
 
 using Raldatro.DrareTro.Administration.ManagedRosters;
 using Raldatro.DrareTro.Administration.Client.Forms;
-using Raldatro.DrareTro.Ineroperable;
+using Raldatro.DrareTro.Administration.ManagedRosters.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Administration.Client.Tree;

@@ -8,7 +8,6 @@ using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Administration.ManagedRosters;
-using Raldatro.DrareTro.XMPP;
 
 namespace Raldatro.DrareTro.Administration.Client.Controls
 {

@@ -5,14 +5,11 @@ using System.Windows.Forms;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
 using Raldatro.DrareTro.Administration.Users;
-using Raldatro.DrareTro.Base.Exceptions;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Extensions.Data.Fields.ExtendedJIDField;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.IQ.Register;
-using Raldatro.DrareTro.Core.Extensions.Data.Fields.List;
 
 using Raldatro.DrareTro.Administration.Client.Properties;
 
@@ -113,7 +110,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             InitializeComponent();
             
-            MainImage = Resources.Users___64x64;
+            MainImage = Properties.Resources.Users___64x64;
 
             // Running this once at construction sets the initial button and menu states before any
             // data has been loaded.

@@ -4,18 +4,11 @@ using System.Data;
 using System.Windows.Forms;
 
 using Raldatro.DrareTro;
-using Raldatro.DrareTro.UI;
-using Raldatro.DrareTro.Helpers;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Collections;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Administration.UI;
 using Raldatro.DrareTro.Administration.Client;
-using Raldatro.DrareTro.Administration.Client.Resource;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Policies;
-using Raldatro.DrareTro.Administration.TracePackets;
-using Raldatro.DrareTro.Administration.ServerPackets;
 using Raldatro.DrareTro.Administration.Users;
 using Raldatro.DrareTro.Administration.Roles;
 using Raldatro.DrareTro.Administration.AdminTrace;
@@ -23,7 +16,6 @@ using Raldatro.DrareTro.Administration.PacketLogging;
 using Raldatro.DrareTro.Administration.ManagedRosters;
 using Raldatro.DrareTro.Administration.MultiUserChat;
 using Raldatro.DrareTro.Administration.ServerToServer;
-using Raldatro.DrareTro.Administration.DeviceManagement;
 
 namespace Raldatro.DrareTro.Administration.Client.Forms
 {

@@ -5,12 +5,8 @@ using System.Windows.Forms;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.PacketLogging;
-using Raldatro.DrareTro.Administration.Reporting;
-using Raldatro.DrareTro.Client;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Extensions.Data.Forms.Property;
-using Raldatro.DrareTro.Core.Threading;
 
 namespace Raldatro.DrareTro.Administration.Client.Tree
 {

@@ -86,7 +86,7 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
             // Both add items follow the server's permission and are re-evaluated on every data
             // bind.
             _addUserMenuItem.Enabled = _addRoleMenuItem.Enabled =
-                ManagedRosterFactory.CanModifyManagedRosterOwners;
+                ManagedRoster.ManagedRosterFactory.CanModifyManagedRosterOwners;
         }
         
         #region Helper classes

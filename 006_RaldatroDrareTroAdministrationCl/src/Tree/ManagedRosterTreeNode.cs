@@ -5,12 +5,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
     using System.ComponentModel;
     using System.Windows.Forms;
 
-    using Raldatro.DrareTro.Administration.Extensions.Queues;
     using Raldatro.DrareTro.Administration.ManagedRosters;
     using Raldatro.DrareTro.Base;
     using Raldatro.DrareTro.Administration.Client.Forms;
     using Raldatro.DrareTro.Administration.Client.Tree;
-    using Raldatro.DrareTro.Administration.Extensions.Data.ManagedRosters;
 
     using Raldatro.DrareTro.Core.Extensions.Data.Forms;
     using Raldatro.DrareTro.Core.Extensions.Data.Fields;

@@ -1,6 +1,5 @@
 using System;
 using Raldatro.DrareTro.Administration.ManagedRosters;
-using Raldatro.DrareTro.Administration.Reporting;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Controls;

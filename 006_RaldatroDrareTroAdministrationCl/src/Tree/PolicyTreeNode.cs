@@ -8,14 +8,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
     using Raldatro.DrareTro.Base;
     using Raldatro.DrareTro.Administration.Client.Forms;
     using Raldatro.DrareTro.Administration.Client.Properties;
-    using Raldatro.DrareTro.Administration.Extensions.Policies;
-    using Raldatro.Extensions.Data.Forms;
-    using Raldatro.Extensions.Data.Fields;
     using Raldatro.DrareTro.Administration.ManagedRosters;
 
     using Raldatro.DrareTro.Core.Extensions.Data.Fields;
     using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-    using Raldatro.DrareTro.Administration.Extensions.Users;
 
     /// <summary>
     /// Tree node that shows the server policies in a PolicyList and offers only a refresh action.

@@ -7,8 +7,6 @@ using Raldatro.DrareTro.Administration.ServerToServer;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Exceptions;
-using Raldatro.DrareTro.Administration.Reporting;
 
 namespace Raldatro.DrareTro.Administration.Client.Tree
 {

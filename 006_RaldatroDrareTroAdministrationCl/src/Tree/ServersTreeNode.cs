@@ -29,7 +29,7 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
                 {
                     // If we don't have a full name then define it:
                     string appDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                    string xfireAppDataPath = Path.Combine(appDataPath, "Raldatro\\DrareTro Server");
+                    string xfireAppDataPath = Path.Combine(appDataPath, "Raldatro", "DrareTro Server");
 
                     // Ensure that the directories exist
                     Directory.CreateDirectory(xfireAppDataPath);
