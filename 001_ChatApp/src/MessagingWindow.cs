@@ -5,7 +5,6 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Exceptions;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.FileTransfer;
 using Raldatro.DrareTro.Core.IQ.vCard;

@@ -19,7 +19,7 @@ namespace ChatApp.DLL
         /// Read once when the instance is built, so an instance stays tied to whoever was logged in
         /// at that moment.
         /// </summary>
-        string currentUser = AppController.Instance.CurrentUser.BareJID;
+        string currentUser = AppController.Instance.CurrentUser.BareJID.ToString();
         string SELECT_ALL_RECENT_CMD = "SELECT * FROM tbl_ContactList WHERE username = @username ORDER BY contacted_on desc;";
         string SELECT_RECORD_COUNT_CMD = "SELECT count(id) FROM tbl_ContactList WHERE username = @username;";
         /// <summary>
@@ -76,7 +76,7 @@ namespace ChatApp.DLL
                 SqlCeCommand cmd = new SqlCeCommand(SELECT_CONTACT_BY_USERNAME_CMD, cn);
                 cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddWithValue("@username", currentUser);
-                cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID);
+                cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID.ToString());
                 ds = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
                 if (ds.HasRows)
                 {
@@ -108,8 +108,8 @@ namespace ChatApp.DLL
                     cmd.CommandText = INSERT_CMD;
                     // The insert binds all four of its own parameters.
                     cmd.Parameters.Clear();
-                    cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID);
-                    cmd.Parameters.AddWithValue("@username", AppController.Instance.CurrentUser.BareJID);
+                    cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID.ToString());
+                    cmd.Parameters.AddWithValue("@username", AppController.Instance.CurrentUser.BareJID.ToString());
                     cmd.Parameters.AddWithValue("@fullname", vCard.FirstName ?? string.Empty);
                     cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now.ToString("MM/dd/yyyy H:mm:ss tt"));
                     int rows_inserted = cmd.ExecuteNonQuery();

@@ -10,8 +10,7 @@ namespace ChatApp.Properties {
         }
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://api.members-portal.example/MembersAPI/Service/MembersSearch.ap" +
-            "x")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://localhost:8090/MembersSearch")]
         public string ChatApp_WS_Tordavel_MembersSearch {
             get {
                 return ((string)(this["ChatApp_WS_Tordavel_MembersSearch"]));

@@ -319,7 +319,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 			{
 				// Same single retry on deadlock as ExecuteDataset; any other MySqlException is
 				// rethrown.
-				return base.ExecuteNonQuery(cmd);
+				return ReturnValue(cmd, base.ExecuteNonQuery(cmd));
 			}
 			catch (MySqlException msEx)
 			{
@@ -329,7 +329,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 					// We will simply try to execute the command again - because of the
 					// nature of procedures with deadlock error, they did not commit any
 					// new data.
-					return base.ExecuteNonQuery(cmd);
+					return ReturnValue(cmd, base.ExecuteNonQuery(cmd));
 				}
 				else
 				{
@@ -338,6 +338,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 			}
 		}
 	
+		private static int ReturnValue(System.Data.IDbCommand cmd, int rowsAffected)
+		{
+			object value = cmd.Parameters.Contains("pReturnVal") ? ((IDataParameter)cmd.Parameters["pReturnVal"]).Value : null;
+			return value == null || value == DBNull.Value ? rowsAffected : Convert.ToInt32(value);
+		}
+
 		/// <summary>
 		/// This methods adds deadlock retry attempts to the standard ExecuteReader method.
 		/// </summary>

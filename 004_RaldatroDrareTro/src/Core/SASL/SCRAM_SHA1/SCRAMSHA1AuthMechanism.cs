@@ -327,7 +327,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 					{
 						rng.GetBytes(randomByte);
 						chars[i] = Convert.ToChar(33 + randomByte[0] % 94);
-					} while (chars[i] == ',');
+					} while (chars[i] == ',' || chars[i] == '"');
 				}
 			}
 			return new string(chars);
