@@ -1,5 +1,7 @@
 using System;
+using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ.Version;
 
 namespace Raldatro.DrareTro.Administration
 {
@@ -55,11 +57,24 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public void LookupServerVersion()
 		{
+			VersionResponse response = Cnn.Send(new VersionRequest(new JabberID(Cnn.Domain))) as VersionResponse;
+			if (response != null)
+			{
+				_name = response.Name;
+				_version = response.Version;
+				_os = response.OS;
+			}
 		}
 
+		/// <summary>
+		/// Asks the server its version; compatible when it is at least REQUIRED_VERSION.
+		/// </summary>
 		public bool IsServerVersionCompatible(ref string actualVersion)
 		{
-			return false;
+			LookupServerVersion();
+			actualVersion = _version;
+			System.Version version;
+			return System.Version.TryParse(_version, out version) && version >= new System.Version(REQUIRED_VERSION);
 		}
 	}
 }
