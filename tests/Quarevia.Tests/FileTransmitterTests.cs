@@ -23,19 +23,19 @@ namespace Quarevia.Tests
 
             var done = new ManualResetEvent(false);
             RunWorkerCompletedEventArgs completed = null;
-            int lastProgress = 0;
+            var full = new ManualResetEvent(false);
             using (var transmitter = new FileTransmitter(configuration, new Uri("http://127.0.0.1:1/")))
             {
-                transmitter.TransmissionProgressChanged += (s, e) => lastProgress = e.ProgressPercentage;
+                transmitter.TransmissionProgressChanged += (s, e) => { if (e.ProgressPercentage == 100) full.Set(); };
                 transmitter.TransmissionCompleted += (s, e) => { completed = e; done.Set(); };
                 transmitter.TransmitAsync(source);
                 Assert.True(done.WaitOne(10000));
+                Assert.True(full.WaitOne(10000));
             }
 
             Assert.Null(completed.Error);
             Assert.False(completed.Cancelled);
             Assert.Equal(content, File.ReadAllBytes(Path.Combine(root, "storage", "artifact.zip")));
-            Assert.Equal(100, lastProgress);
         }
     }
 }

@@ -46,6 +46,8 @@ namespace Quarevia.Tests
         private class IniFile : IIniFile
         {
             public string GetValue(string section, string key, string defaultValue) => defaultValue;
+            public string GetValue(string section, string key, string defaultValue, IniFileIdentifier identifier) => defaultValue;
+            public void SetValue(string section, string key, string value, IniFileIdentifier identifier) { }
         }
 
         private class Callback : IRequestCallback

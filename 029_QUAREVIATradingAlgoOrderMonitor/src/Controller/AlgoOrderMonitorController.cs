@@ -28,6 +28,7 @@ using QUAREVIA.Trading.AlgoOrderMonitor.Model;
 using QUAREVIA.Trading.AlgoOrderMonitor.ModelContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.UIContract;
 using QUAREVIA.Trading.UI.LegacyTradingControlsContract;
+using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Controller
 {

@@ -9,6 +9,7 @@ using QUAREVIA.Trading.AlgoOrderMonitor.ControllerContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain.Exception;
 using QUAREVIA.Trading.AlgoOrderMonitor.ModelContract;
+using Column = QUAREVIA.Market.Service.ColumnManagerContract.Column;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.Controller
 {

@@ -35,7 +35,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 
 		public ChildOrderManager(OrderProviderFactory orderProviderFactory)
 		{
-			_orderProviderFactory = QUAREVIAUtils.EnsureArgumentNotNull(orderProviderFactory);
+			_orderProviderFactory = QUAREVIAUtils.EnsureArgumentNotNull(orderProviderFactory, "orderProviderFactory");
 			_orderCollectionProvidersMap = new Dictionary<string, IOrderCollectionProvider>();
 		}
 

@@ -290,7 +290,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 		{
 			// Columns are written to a separate buffer and stored as one counted byte array, so a
 			// reader can take the whole block at once.
-			IBitWriter outputArchive = new BitWriter();
+			var outputArchive = new BitWriter();
 			// The count comes first; for example, three chosen columns write 3 followed by three
 			// column ids.
 			ArchiveUtils.WriteInt32(outputArchive, ColumnTypeIdToOrderEntityTypeSpecificationMap.Count);
@@ -300,7 +300,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Model
 				columnTypeId.Serialize(outputArchive);
 			}
 
-			archive.WriteCountedByteArray(outputArchive.Bytes);
+			archive.WriteCountedByteArray(outputArchive.ToArray());
 		}
 
 		private void deserializeVersion0(IBitReader archive)

@@ -4,6 +4,8 @@ using QUAREVIA.Framework.Domain.DataContract;
 using QUAREVIA.Market.Service.ColumnManagerContract;
 using QUAREVIA.Market.Service.OrdPosTrkAdapterContract;
 using QUAREVIA.Trading.AlgoOrderMonitor.Domain;
+using Column = QUAREVIA.Market.Service.ColumnManagerContract.Column;
+using OrderFilterData = QUAREVIA.Trading.AlgoOrderMonitor.Domain.OrderFilterData;
 
 namespace QUAREVIA.Trading.AlgoOrderMonitor.ModelContract
 {

@@ -14,9 +14,17 @@ namespace QUAREVIA.Framework.Core.TimeContract
 
 namespace QUAREVIA.Framework.Service.IniFileContract
 {
+	public enum IniFileIdentifier
+	{
+		Application,
+		User
+	}
+
 	public interface IIniFile
 	{
 		string GetValue(string section, string key, string defaultValue);
+		string GetValue(string section, string key, string defaultValue, IniFileIdentifier identifier);
+		void SetValue(string section, string key, string value, IniFileIdentifier identifier);
 	}
 }
 

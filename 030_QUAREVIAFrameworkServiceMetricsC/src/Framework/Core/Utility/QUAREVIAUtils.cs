@@ -12,10 +12,10 @@ namespace QUAREVIA.Framework.Core.Utility
 			return condition;
 		}
 
-		public static void VerifyArgument(bool condition, string message)
+		public static void VerifyArgument(bool condition, string message, params object[] args)
 		{
 			if (!condition)
-				throw new ArgumentException(message);
+				throw new ArgumentException(args.Length == 0 ? message : string.Format(CultureInfo.InvariantCulture, message, args));
 		}
 
 		public static void VerifyNotNull(object value, string message)
