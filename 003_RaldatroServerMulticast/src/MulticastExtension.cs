@@ -2,12 +2,10 @@ using System;
 using System.Data;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.Session;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers.Commands;
 using Raldatro.Server.Multicast.Configuration;
 using Raldatro.Server.Multicast.Data;
 using Raldatro.Server.Multicast.PacketHandlers;
@@ -128,7 +126,7 @@ namespace Raldatro.Server.Multicast
 				}
 			}
 
-			State state = CurrentState;
+			Raldatro.DrareTro.Base.ManageableState state = CurrentState;
 
 			base.Start();
 		}

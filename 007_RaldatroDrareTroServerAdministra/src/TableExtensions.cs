@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Raldatro.DrareTro.Data.EntityModel;
 using System.Reflection;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway

@@ -8,7 +8,6 @@ using Raldatro.DrareTro.Core.MultiUserChat.Message;
 
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.GatewayUtilities;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 
 

@@ -3,11 +3,8 @@ using Raldatro;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.DAL;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
-using Raldatro.DrareTro.Server.ServerCore.AdministrationCore;
-using Raldatro.DrareTro.Server.ServerCore.AdministrationCore.Entities;
 using System.Runtime.Serialization;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat

@@ -5,7 +5,6 @@ using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.IQ;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.Presence;
-using Raldatro.DrareTro.Server.ServerCore.PresenceSubscription;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat

@@ -4,20 +4,14 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.Message;
-using Raldatro.DrareTro.IO;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Administration;
 
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 
 
-using Raldatro.DrareTro.Core.WorkgroupConference;
-using Raldatro.DrareTro.Administration.Gateways.DrareTroSecurity.Data;
-using Raldatro.DrareTro.Administration.Gateways.WorkgroupConference.Data;
-using Raldatro.DrareTro.Administration.WorkgroupConference.Data.Helpers;
 using Raldatro.DrareTro.Core.IQ.Register;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat

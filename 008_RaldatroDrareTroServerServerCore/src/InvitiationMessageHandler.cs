@@ -1,12 +1,10 @@
 using System;
-using raldatro.corlib;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Core.Discovery;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.Message;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using raldatro.corlib;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;

@@ -4,7 +4,6 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.MultiUserChat;
-using Raldatro.DrareTro.Core.Rosters;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Core;

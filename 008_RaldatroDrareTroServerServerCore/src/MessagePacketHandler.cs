@@ -3,10 +3,8 @@ using System.Threading;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Logger;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities.States;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.Presence;
@@ -29,7 +27,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
  		{
 			// Only the abstract view of the packet is used; To and From are rewritten on it before
 			// relaying.
-			AbstractMessagePacket message = pt.Packet.ToAbstractMessagePacket();
+			AbstractMessagePacket message = WConvert.ToAbstractMessagePacket(pt.Packet);
 
 			// The matching StopProcessingMessage sits in the outer finally, so every path,
 			// including early returns, closes this sample.

@@ -7,29 +7,18 @@ using System.Xml.Serialization;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Interfaces;
 using Raldatro.DrareTro.Core.Presence;
-using Raldatro.DrareTro.Core.Disco;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.IQ.Stream;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.Message;
 using Raldatro.DrareTro.Core.MultiUserChat.Presence;
-using Raldatro.DrareTro.Core.Registration;
-using Raldatro.DrareTro.Core.Roster;
-using Raldatro.DrareTro.Core.Registration.Response;
-using Raldatro.DrareTro.Core.Registration.X.Data;
-using Raldatro.DrareTro.Core.ServiceDiscovery;
-using Raldatro.DrareTro.Core.ServiceDiscovery.Items;
 
 
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Routing;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Processor;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Management;
@@ -358,7 +347,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 
 			// The rooms are reset only on the transition from the configuration-loaded state, not
 			// on every Start.
-			if (CurrentState == ManageableState.CfgLoaded) {
+			if (CurrentState == ManageableState.Stopped) {
 				// Refresh all active Rooms to have zero occupants
 				// Simulates cleaning of Room Locks dictionary.
 				RoomsData.CleanUpRoomsAtStart ();

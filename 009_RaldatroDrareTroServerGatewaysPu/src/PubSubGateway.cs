@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using System.Data.OleDb;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Presence;
 using Raldatro.DrareTro.Server;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
@@ -16,7 +15,6 @@ using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Exceptions;
 
 using DiscoveryInfoRequest	= Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoRequest;
 

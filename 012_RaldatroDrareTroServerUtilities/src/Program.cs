@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.ServiceProcess;
-using Raldatro.DrareTro.Server.Utilities.Misc;
 using Raldatro.DrareTro.Server.Utilities.Commands;
 using Raldatro.Trace;
 

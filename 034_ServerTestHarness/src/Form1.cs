@@ -34,7 +34,7 @@ namespace ServerTestHarness
 		/// This default must match radAD being checked in the designer, because the handler that
 		/// sets it runs only on a change.
 		/// </summary>
-		private Raldatro.DrareTro.Server.UserDirectory.UserManagerChoiceEnum _userManager = Raldatro.DrareTro.Server.UserDirectory.UserManagerChoiceEnum.AD;
+		private UserManagerChoiceEnum _userManager = UserManagerChoiceEnum.AD;
 
 		private System.ComponentModel.IContainer components = null;
         internal System.Windows.Forms.GroupBox GroupBox1;
@@ -619,7 +619,7 @@ namespace ServerTestHarness
 				if ( rbUseTypicalConfig.Checked )
 				{
 					// If the user is using the default user mgr
-					if ( this._userManager == Raldatro.DrareTro.Server.UserDirectory.UserManagerChoiceEnum.DrareTro)
+					if ( this._userManager == UserManagerChoiceEnum.DrareTro)
 					{
 						// Add an administrator user for each domain
                         try

@@ -55,10 +55,10 @@ namespace ServerTestHarness
 			XMPPSocketListenerConfig xmppConfig = new XMPPSocketListenerConfig();
 			xmppConfig.SecurityType = SupportedSecureProtocol.None;
 			xmppConfig.LocalEndPoint = new IPEndPoint(ipAddr, clientPort);
-			xmppConfig.NewSocketCategory = SocketCategoryEnum.ClientConnection;
-			xmppConfig.StreamTypes = (StreamTypesEnum.NonTLS |
-								   StreamTypesEnum.BOSH |
-								   StreamTypesEnum.AdobeRTMP);
+			xmppConfig.NewSocketCategory = SocketCategoryEnum.Client;
+			xmppConfig.StreamTypes = (StreamTypesEnum.XMPP |
+								   StreamTypesEnum.HTTPBinding |
+								   StreamTypesEnum.AdobePolicy);
 			xmppConfig.BoshSessionInactivityLimit = 10;
 			xmppConfig.AdobePolicyFilename = "C:\\downloads\\crossdomain.xml";
 
@@ -73,9 +73,9 @@ namespace ServerTestHarness
 			xmppConfigTLS.CertificateFile = "socketpong.pfx";
 			xmppConfigTLS.CertificatePassword = "mividor";
 			xmppConfigTLS.LocalEndPoint = new IPEndPoint(ipAddr, sslPort);
-			xmppConfigTLS.NewSocketCategory = SocketCategoryEnum.ClientConnection;
-			xmppConfigTLS.StreamTypes = StreamTypesEnum.NonTLS |
-								   StreamTypesEnum.BOSH;
+			xmppConfigTLS.NewSocketCategory = SocketCategoryEnum.Client;
+			xmppConfigTLS.StreamTypes = StreamTypesEnum.XMPP |
+								   StreamTypesEnum.HTTPBinding;
 
 			xmppConfigTLS.AdobePolicyFilename
 				= "C:\\Users\\devuser\\Documents\\Visual Studio 2008\\Projects\\WindowsFormsApplication3\\WindowsFormsApplication3\\ExampleAdobePolicyFile.xml";
@@ -89,8 +89,8 @@ namespace ServerTestHarness
 			XMPPSocketListenerConfig xmppConfigS2S = new XMPPSocketListenerConfig();
 			xmppConfigS2S.SecurityType = SupportedSecureProtocol.None;
 			xmppConfigS2S.LocalEndPoint = new IPEndPoint(ipAddr, s2sPort);
-			xmppConfigS2S.NewSocketCategory = SocketCategoryEnum.ServerConnection;
-			xmppConfigS2S.StreamTypes = StreamTypesEnum.NonTLS;
+			xmppConfigS2S.NewSocketCategory = SocketCategoryEnum.Server;
+			xmppConfigS2S.StreamTypes = StreamTypesEnum.XMPP;
 
 			//serializable struct! do not specify defaults.
 			xmppConfigS2S.BufferPoolConfig.BufferSize = 1024;

@@ -54,7 +54,7 @@ namespace Raldatro.Server.Multicast.Data
 			{
 				// Only the SQL helper prefixes the owner "dbo.", so it returns
 				// "dbo.PRC_PSB_ReadLatestPubSubDatabaseVersion".
-				case DataSourcesEnum.SQLHelper:
+				case DataSourcesEnum.MSSQLServer:
 
 					objectOwner = "dbo.";
 					break;
@@ -66,9 +66,9 @@ namespace Raldatro.Server.Multicast.Data
 
 			switch ( ds )
 			{
-				case DataSourcesEnum.SQLHelper:
-				case DataSourcesEnum.OleDbHelper:
-				case DataSourcesEnum.OdbcHelper:
+				case DataSourcesEnum.MSSQLServer:
+				case DataSourcesEnum.PostgreSQL:
+				case DataSourcesEnum.MySQL:
 
 					switch ( methodName )
 					{
@@ -80,7 +80,7 @@ namespace Raldatro.Server.Multicast.Data
 
 				// Oracle calls the procedure through its package name and never takes an owner
 				// prefix.
-				case DataSourcesEnum.OracleHelper:
+				case DataSourcesEnum.Oracle:
 
 					switch ( methodName )
 					{

@@ -8,13 +8,7 @@ using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Core.Extensions.RosterExtension;
-using Raldatro.DrareTro.Core.Extensions.PrivacyExtension;
-using Raldatro.DrareTro.Server.ServerCore.Collections;
-using Raldatro.DrareTro.Server.ServerCore.Instrumentation;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Collections.DatabaseEnabled;
-using Raldatro.DrareTro.Base.Collections;
 
 namespace Raldatro.Server.Multicast.Instrumentation
 {

@@ -3,15 +3,12 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.PresenceIntent;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Database;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
-using Raldatro.DrareTro.Server.ServerCore.Roster;
-using Raldatro.DrareTro.Server.ServerCore.Services;
 using Raldatro.Trace;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
 
 namespace Raldatro.Server.Multicast.PacketHandlers
 {

@@ -12,9 +12,9 @@ using Raldatro.DrareTro.Server.ServerCore.MessageRouting;
 using Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing;
 using Raldatro.DrareTro.Core.Presence;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.Extensions.RosterExtension;
 using Raldatro.Server.Multicast.Configuration;
 using Raldatro.Server.Multicast.Instrumentation;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
 
 namespace Raldatro.Server.Multicast.PacketHandlers
 {

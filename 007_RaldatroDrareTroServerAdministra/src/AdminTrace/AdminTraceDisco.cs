@@ -9,22 +9,14 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.Extensions.Commands;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Extensions.Data.Item;
-using Raldatro.DrareTro.Core.Extensions.Show;
-using Raldatro.DrareTro.Core.Extensions.Security;
-using Raldatro.DrareTro.Core.Extensions.ShowExtensions;
-using Raldatro.DrareTro.Core.Extensions.ServerConfiguration;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Roster;
-using Raldatro.DrareTro.Server.ServerCore.Security.Authentication;
-using Raldatro.DrareTro.Server.ServerCore.Security.ACL.JabberAccessControl;
-using Raldatro.DrareTro.Server.ServerCore.Security.JIDValidators;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
+using TraceLevel = Raldatro.Trace.TraceLevel;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 {

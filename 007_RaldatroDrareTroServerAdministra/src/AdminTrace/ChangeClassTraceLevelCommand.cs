@@ -4,8 +4,6 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Util;
-using Raldatro.Trace.TraceLevelStorage;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace

@@ -4,7 +4,6 @@ using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.IQ.ServiceDiscovery;
 using Raldatro.DrareTro.Server.ServerCore;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace

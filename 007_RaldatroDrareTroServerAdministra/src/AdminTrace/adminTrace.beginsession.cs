@@ -2,16 +2,11 @@ using System;
 
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Messaging;
-using Raldatro.DrareTro.Core.Extensions.Muc.Owner;
-using Raldatro.DrareTro.Core.Extensions.Muc.User;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.ObjectModel;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ConnectionGateway;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace

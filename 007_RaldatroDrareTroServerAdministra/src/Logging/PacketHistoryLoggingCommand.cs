@@ -14,13 +14,9 @@ using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Base.Xmpp;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Responders;
-using Raldatro.DrareTro.Server.ServerCore.RoutingTable;
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using Raldatro.DrareTro.Server.ServerCore.Logging;
 
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;

@@ -16,7 +16,6 @@ using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Logging;
 using Presentity=Raldatro.DrareTro.Server.ServerCore.Data.EntityModels.Presentity;
 using PacketBroadcast=Raldatro.DrareTro.Server.ServerCore.Data.EntityModels.PacketExtensionBroadcast;
 using System.IO;

@@ -15,15 +15,9 @@ using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Extensions.Commands;
-using Raldatro.DrareTro.Core.Extensions.Show;
-using Raldatro.DrareTro.Core.Extensions.ShowExtensions;
-using Raldatro.DrareTro.Core.Extensions.ServerConfiguration;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.DrareTro.Server.ServerCore.Security.Caching;
-using Raldatro.DrareTro.Server.ServerCore.Security.Authentication;
-using Raldatro.DrareTro.Server.ServerCore.Security.JIDValidators;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
 

@@ -2,24 +2,18 @@ using System;
 using System.Data;
 
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Security.Impersonators;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Packets;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.MSRoster;
 
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Server.ServerCore.ProviderFactories;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Roster;
-using Raldatro.DrareTro.Core.Extensions.XData;
-using Raldatro.DrareTro.Core.Extensions.MSRoster;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 
 using Raldatro.Trace;

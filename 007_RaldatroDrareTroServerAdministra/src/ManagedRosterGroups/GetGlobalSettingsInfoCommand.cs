@@ -1,13 +1,11 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Server.ServerCore.Provider;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.Core.Xml;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Security;

@@ -1,9 +1,7 @@
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.Core.Extensions.Data.Base;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Extensions.Privilege;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.Commands;

@@ -3,22 +3,13 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Messaging;
-using Raldatro.DrareTro.Core.Extensions.Muc;
-using Raldatro.DrareTro.Core.Extensions.Muc.Owner;
-using Raldatro.DrareTro.Core.Extensions.Muc.User;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.ObjectModel;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.ManagedGroups;
 using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
-using Raldatro.DrareTro.Server.ServerCore.Policy;
-using Raldatro.DrareTro.Server.ServerCore.UserRoster;
-using Raldatro.DrareTro.Server.ConnectionGateway;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
@@ -109,15 +100,15 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 
                 // Bare JID owners are removed from the cache by JID; role owners are removed by
                 // role name within the caller's domain.
-                if (groupOwnerType == (int)RosterGroupOwnerEnum.BareJID)
+                if (groupOwnerType == Constants.ManagedGroupOwnerType_InternalUser)
                 {
                     groupOwnerJID = Convert.ToString(ds.Tables[0].Rows[0]["OwnerUserJID"]);
                     groupOwnerJIDasJID = JabberID.Parse(groupOwnerJID);
                     ManagedRosterCache.RemoveOwnerJIDFromCache(groupOwnerJIDasJID, groupID, this._sessionManager);
                 }
-                else if ((groupOwnerType == (int)RosterGroupOwnerEnum.RoleSysadmin) ||
-                        (groupOwnerType == (int)RosterGroupOwnerEnum.RoleUseradmin) ||
-                        (groupOwnerType == (int)RosterGroupOwnerEnum.RoleUser))
+                else if ((groupOwnerType == Constants.ManagedGroupOwnerType_XMPPRole) ||
+                        (groupOwnerType == Constants.ManagedGroupOwnerType_ActiveDirectoryRole) ||
+                        (groupOwnerType == Constants.ManagedGroupOwnerType_LDAPRole))
                 {
                     groupOwnerRoleName = Convert.ToString(ds.Tables[0].Rows[0]["OwnerRoleName"]);
                     ManagedRosterCache.RemoveOwnerRoleFromCache(groupOwnerRoleName, domain, groupID, this._sessionManager);

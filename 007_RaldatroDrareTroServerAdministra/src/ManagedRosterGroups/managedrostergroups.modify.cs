@@ -2,22 +2,13 @@ using System;
 using System.Data.SqlClient;
 
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.Messaging;
-using Raldatro.DrareTro.Core.Extensions.Muc;
-using Raldatro.DrareTro.Core.Extensions.Muc.Owner;
-using Raldatro.DrareTro.Core.Extensions.Muc.User;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.ObjectModel;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.ManagedGroups;
 using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
-using Raldatro.DrareTro.Server.ServerCore.Policy;
-using Raldatro.DrareTro.Server.ServerCore.UserRoster;
-using Raldatro.DrareTro.Server.ConnectionGateway;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups

@@ -86,7 +86,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Policies
 				// The domain and the permission check both come from the request's socket, so the
 				// result reflects the session on that socket.
 				string domain = _sessionManager.GetDomain(r.SocketID);
-				Policies policies = _sessionManager.PoliciySet(domain);
+				Raldatro.DrareTro.Server.ServerCore.Security.Policies.Policies policies = _sessionManager.PoliciySet(domain);
 
 				if (WTrace.TraceEnabled)
 					WTrace.TraceInfo(GetType(), "{0} Policies retrieved from session manager", policies.Count);

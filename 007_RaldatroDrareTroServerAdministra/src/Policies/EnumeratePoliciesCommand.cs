@@ -7,6 +7,7 @@ using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 using Raldatro.Trace;
+using Policy = Raldatro.DrareTro.Server.ServerCore.Security.Policies.Policy;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Policies
 {

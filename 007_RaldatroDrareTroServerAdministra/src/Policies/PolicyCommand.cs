@@ -1,10 +1,7 @@
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.Core.Extensions.Data.Base;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Extensions.Field;
-using Raldatro.DrareTro.Core.Extensions.Privilege;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.Commands;
@@ -15,7 +12,6 @@ using Raldatro.DrareTro.Server.ServerCore.Security;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
-using Raldatro.DrareTro.Core.Extensions.Xml;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
 using Raldatro.DrareTro.Core;
 

@@ -4,7 +4,6 @@ using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
-using Raldatro.DrareTro.Server.ServerCore.Admin;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Administration;

@@ -3,24 +3,18 @@ using System.Data;
 
 using Raldatro.Trace;
 
-using Raldatro.DrareTro.Util;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.Show;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Core.Extensions;
-using Raldatro.DrareTro.Core.Extensions.Commands; 
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.Core.Extensions.Data.Item;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.Extensions.ShowExtensions;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.Server.ServerCore.Security.Authentication;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 

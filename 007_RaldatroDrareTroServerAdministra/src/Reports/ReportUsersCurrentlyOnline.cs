@@ -1,13 +1,9 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.AdHocCommands;
-using Raldatro.DrareTro.AdHocCommands.Packets;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Constants;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.DataForms;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
 using Raldatro.DrareTro.Server.ServerCore.Data;

@@ -1,24 +1,15 @@
 using System;
-using Raldatro.DrareTro.Data.EntityModel;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.Extensions;
-using Raldatro.DrareTro.Core.Extensions.Commands;
-using Raldatro.DrareTro.Core.Extensions.Commands.ExecuteCommands;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Extensions.Data.Options;
-using Raldatro.DrareTro.Core.Extensions.Data.Results;
-using Raldatro.DrareTro.Core.ObjectModel;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Core.IQ.Admin;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Plugins.Modules;
-using Raldatro.DrareTro.Server.ConnectionGateway;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 {

@@ -3,7 +3,6 @@ using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.IQ.ServiceDiscovery;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Security;

@@ -5,7 +5,6 @@ using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.IM;
 
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles

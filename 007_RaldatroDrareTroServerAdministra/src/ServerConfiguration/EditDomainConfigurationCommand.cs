@@ -7,7 +7,6 @@ using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.StreamFeatures;
 using System;
 using System.Collections.Generic;
 

@@ -1,11 +1,9 @@
 using System;
 
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Database;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers;
-using Raldatro.DrareTro.Server.ServerCore.Security.Impersonators;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 
 using Raldatro.DrareTro.Base;

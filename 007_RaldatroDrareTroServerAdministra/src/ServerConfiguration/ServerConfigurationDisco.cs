@@ -1,7 +1,6 @@
 using System;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Disco;
-using Raldatro.DrareTro.Core.Security;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 

@@ -2,7 +2,6 @@ using System;
 
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using Raldatro.DrareTro.Server.ServerCore.Packets;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers;
@@ -14,21 +13,16 @@ using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Roster;
-using Raldatro.DrareTro.Core.IQ.Privacy;
 
-using Raldatro.DrareTro.Core.Extensions.XData;
-using Raldatro.DrareTro.Core.Extensions.MSRoster;
 
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Administration;
 
 using Raldatro.DrareTro.Core.IQ.Register;
-using Raldatro.DrareTro.Core.IQ.Tasks;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 
 
-using Raldatro.DrareTro.Server.ServerCore.ProviderFactories;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Users
 {

@@ -4,7 +4,6 @@ using System.Security.Cryptography;
 
 using Raldatro.Trace;
 
-using Raldatro.DrareTro.Util;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
@@ -12,18 +11,14 @@ using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Core.Extensions;
-using Raldatro.DrareTro.Core.Extensions.Commands; 
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.Core.Extensions.ShowExtensions;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.OfflineStorage;
 
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.Server.ServerCore.Security.JIDValidators;
-using Raldatro.DrareTro.Server.ServerCore.Security.Authentication;
 using Raldatro.DrareTro.Server.ServerCore.Security.Caching;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Users

@@ -5,13 +5,7 @@ using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.Data.RoleTypes;
-using Raldatro.DrareTro.Server.ServerCore.Data.Users;
-using Raldatro.DrareTro.Server.ServerCore.Exceptions;
-using Raldatro.DrareTro.Server.ServerCore.Forms;
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.Server.ServerCore.Util;
-using Raldatro.DrareTro.Server.ServerCore.XMPPComponent;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.AdministrationGateway.Users {

@@ -2,7 +2,6 @@ using System;
 
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data;
 
-using raldatro.corlib;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 {

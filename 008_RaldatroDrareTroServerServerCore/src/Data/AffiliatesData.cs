@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using raldatro.corlib;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;

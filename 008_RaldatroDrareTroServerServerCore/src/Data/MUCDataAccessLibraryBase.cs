@@ -1,15 +1,9 @@
 using System;
 using System.Reflection;
 using System.Security.Principal;
-using Raldatro.Common.Core;
-using Raldatro.Common.Logging;
-using Raldatro.DrareTro.Config;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
-using Raldatro.DrareTro.Cache;
-using Raldatro.DrareTro.Interfaces;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
-using Raldatro.Security.Crypto;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
@@ -317,13 +311,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
                     return DataAccessHelper.DataSourceVersionsEnum.MySQL50;
 
                 case "oledb":
-                    return DataAccessHelper.DataSourceVersionsEnum.OLEDB;
+                    return DataAccessHelper.DataSourceVersionsEnum.OleDB;
 
                 case "odbc":
                     return DataAccessHelper.DataSourceVersionsEnum.ODBC;
                 
                 default:
-                    return DataAccessHelper.DataSourceVersionsEnum.Undefined;    
+                    return DataAccessHelper.DataSourceVersionsEnum.Other;    
             }
         }
 

@@ -5,8 +5,6 @@ using Raldatro.Trace;
 using Raldatro.DrareTro;
 
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Server.ServerCore.GatewayPlugin;
-using Raldatro.DrareTro.Server.ServerCore.GatewayPlugin.AppConfig.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data

@@ -2,7 +2,6 @@ using System;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.Message;
-using Raldatro.DrareTro.Core.Extensions.MucUser;
 using Raldatro.DrareTro.Core.MultiUserChat.Presence;
 using Raldatro.Trace;
 using Raldatro.DrareTro.Core.MultiUserChat.Message;

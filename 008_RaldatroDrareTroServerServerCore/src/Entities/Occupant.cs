@@ -7,7 +7,6 @@ using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.Message;
 using Raldatro.DrareTro.Core.MultiUserChat.Presence;
 using Raldatro.DrareTro.Core.Presence;
-using Raldatro.DrareTro.Core.XMLSkeletons;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities;
 using Raldatro.Trace;
 
@@ -478,7 +477,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			// With no stored presence, this falls back to Presence.OuterXml and keeps it as the
 			// current presence.
 			if(_currentPresence == null || _currentPresence == String.Empty)
-				_currentPresence = Presence.OuterXml;
+				_currentPresence = XMLSkeletons.Presence.OuterXml;
 
 			OccupantAvailableResponse	p;
 

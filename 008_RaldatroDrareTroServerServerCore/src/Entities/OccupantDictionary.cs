@@ -228,7 +228,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			foreach (string fullJID in _hashtableByFullJID.Keys)
 			{
 				JabberID currentJID = JabberID.Parse(fullJID, false);
-				if (currentJID.Equals(realJID.BareJID, JabberID.JabberIDCompareEnum.Bare))
+				if (currentJID.Equals(realJID.BareJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 				{
 					return true;
 				}

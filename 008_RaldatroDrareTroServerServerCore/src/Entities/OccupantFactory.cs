@@ -5,20 +5,11 @@ using System;
 using System.Data.Common;
 using System.Data;
 using System.Xml.Serialization;
-using Raldatro.Common.Core;
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.MultiUserChat;
-using Raldatro.DrareTro.Collections;
-using Raldatro.DrareTro.AccessControl;
-using Raldatro.DrareTro.Error;
-using Raldatro.DrareTro.Exceptions;
-using Raldatro.DrareTro.Gateways;
-using Raldatro.DrareTro.Interfaces;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data;
-using Raldatro.DrareTro.Server.ServerCore.Managers;
-using Raldatro.DrareTro.Server.ServerCore.Objects;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities 

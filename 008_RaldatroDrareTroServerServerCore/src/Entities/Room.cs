@@ -12,12 +12,10 @@ using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.MultiUserChat;
 using Raldatro.DrareTro.Core.MultiUserChat.IQ;
-using Raldatro.DrareTro.Core.MultiUserChat.Messages;
 using Raldatro.DrareTro.Core.MultiUserChat.Presence;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Handlers;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
@@ -1308,6 +1306,56 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			// Passes false for roomLocked: an owner's submission here does not put the room into
 			// the locked state.
 			SetConfiguration(p, ownerFullJID, config, domainConfig, formFromOwner, df, ph, false);
+		}
+
+		public void SetConfiguration(Packet p, JabberID ownerFullJID, MultiUserChatGatewayConfig config, MultiUserChatDomainConfig domainConfig, DataSubmit formFromOwner, DataForm df, PacketHandlerBase ph, bool roomLocked)
+		{
+			string v;
+			if ((v = ConfigValue(df, "muc#roomconfig_changesubject")) != null) AllowChangeSubject = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_allowinvites")) != null) AllowInvites = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_whois")) != null)
+			{
+				SemiAnonymous = v == MUCEnumHelper.RoleToString(MUCRoleEnum.Moderator);
+				Anonymous = v == MUCEnumHelper.RoleToString(MUCRoleEnum.None);
+			}
+			if (!string.IsNullOrEmpty(v = ConfigValue(df, "muc#roomconfig_lang"))) Culture = new CultureInfo(v);
+			if (!string.IsNullOrEmpty(v = ConfigValue(df, "muc#roomconfig_maxusers"))) MaxUsers = Convert.ToInt32(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_membersonly")) != null) MembersOnly = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_moderatedroom")) != null) Moderated = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_passwordprotectedroom")) != null) PasswordProtected = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_persistentroom")) != null) Persistent = BooleanField.GetBoolVal(v);
+			if (df.Fields.Contains("muc#roomconfig_presencebroadcast"))
+				BroadcastRoles = string.Join(",", new List<string>(((ListMultiField)df.Fields["muc#roomconfig_presencebroadcast"]).Values).ToArray());
+			if ((v = ConfigValue(df, "muc#roomconfig_publicroom")) != null) Public = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc#roomconfig_roomdesc")) != null) Description = v;
+			if ((v = ConfigValue(df, "muc#roomconfig_roomname")) != null) Name = v;
+			if ((v = ConfigValue(df, "muc#roomconfig_roomsecret")) != null) Password = v;
+			if (!string.IsNullOrEmpty(v = ConfigValue(df, "muc-sb#roomconfig_maxmessagehistory"))) MessageHistorySize = Convert.ToInt32(v);
+			if ((v = ConfigValue(df, "muc-sb#roomconfig_registration")) != null) AllowRegistration = BooleanField.GetBoolVal(v);
+			if ((v = ConfigValue(df, "muc-sb#roomconfig_registrationapproval")) != null) RegistrationRequiresAdminApproval = BooleanField.GetBoolVal(v);
+			if (RoomID > 100)
+			{
+				SetListedAffiliation(df, "muc#roomconfig_roomowners", MUCAffiliationEnum.Owner);
+				SetListedAffiliation(df, "muc#roomconfig_roomadmins", MUCAffiliationEnum.Admin);
+			}
+			Locked = roomLocked;
+		}
+
+		private static string ConfigValue(DataForm df, string name)
+		{
+			return df.Fields.Contains(name) ? Convert.ToString(df.Fields[name].Value) : null;
+		}
+
+		private void SetListedAffiliation(DataForm df, string name, MUCAffiliationEnum affiliation)
+		{
+			if (!df.Fields.Contains(name)) return;
+			foreach (JabberID jid in ((JIDMultiField)df.Fields[name]).Values)
+			{
+				Affiliate afs = Affiliates.Contains(jid.BareJID) ? Affiliates[jid.BareJID] : AddAffiliate(jid.BareJID);
+				if (afs.Affiliation == affiliation) continue;
+				afs.Affiliation = affiliation;
+				afs.Save();
+			}
 		}
 		
 		/// <summary>

@@ -1,6 +1,5 @@
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Commands;
-using Raldatro.DrareTro.Core.Settings;
 
 
 

@@ -185,19 +185,19 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 
 			// Only SQL Server gets the "dbo." owner prefix; every other source uses the bare name.
 			switch ( dsType ) {
-				case DataSourcesEnum.MsSqlOleDb:
+				case DataSourcesEnum.MSSQLServer:
 					dbName = "dbo.";
 					break;
-				case DataSourcesEnum.OracleOleDb:
+				case DataSourcesEnum.MySQL:
 				default:
 					dbName = string.Empty;
 					break;
 			}
 
 			switch ( dsType ) {
-				case DataSourcesEnum.MsSqlOleDb:
-				case DataSourcesEnum.OracleDotNET:
-				case DataSourcesEnum.OracleOleDb:
+				case DataSourcesEnum.MSSQLServer:
+				case DataSourcesEnum.PostgreSQL:
+				case DataSourcesEnum.MySQL:
 					switch ( methodName ) {
 						case "CreateAffiliate":
 							return dbName + "PRC_PSB_InsertAffiliate";
@@ -219,7 +219,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 				// Packaged Oracle procedures live in one package and use shortened names, e.g.
 				// "CreateAffiliate" becomes PKG_PSB_AFFILIATE_PROCS.PRC_PSB_InsAffiliate, so they
 				// cannot share the prefixed names above.
-				case DataSourcesEnum.OracleDotNET_Packaged:
+				case DataSourcesEnum.Oracle:
 					switch ( methodName ) {
 						case "CreateAffiliate":
 							return "PKG_PSB_AFFILIATE_PROCS.PRC_PSB_InsAffiliate";

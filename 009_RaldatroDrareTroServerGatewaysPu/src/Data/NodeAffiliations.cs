@@ -334,7 +334,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			{
 				// Only SQL Server 2000 gets the dbo. schema prefix; OLEDB and Generic call the
 				// bare name.
-				case DataSourcesEnum.SqlServer2000:
+				case DataSourcesEnum.MSSQLServer:
 					sprocPrefix = "dbo.";
 					break;
 				default:
@@ -346,9 +346,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			{
 				// SQL Server, OLEDB and Generic share one procedure set and differ only in the
 				// prefix.
-				case DataSourcesEnum.SqlServer2000:
-				case DataSourcesEnum.OLEDB:
-				case DataSourcesEnum.Generic:
+				case DataSourcesEnum.MSSQLServer:
+				case DataSourcesEnum.PostgreSQL:
+				case DataSourcesEnum.MySQL:
 				{
 					switch ( methodName )
 					{

@@ -370,8 +370,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			switch ( dbType )
 			{
 				case DataSourcesEnum.MSSQLServer:
-				case DataSourcesEnum.MSDE:
-				case DataSourcesEnum.SQLExpress:
+				case DataSourcesEnum.PostgreSQL:
+				case DataSourcesEnum.MySQL:
 					switch ( methodName )
 					{
 						case "CreateNodeContent":

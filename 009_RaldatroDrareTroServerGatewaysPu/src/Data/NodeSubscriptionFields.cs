@@ -32,6 +32,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		public const string SubscriptionTypeID = "SubscriptionTypeID";
 		public const string SubscriptionID = "SubscriptionID";
 		public const string SubscriptionDepth = "SubscriptionDepth";
+		public const string CreatedDate = "CreatedDate";
+		public const string LastModifiedDate = "LastModifiedDate";
 
 		#endregion
 

@@ -486,7 +486,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
        
             // Only SQL Server names get the "dbo." owner prefix; PostgreSQL and MySQL take the
             // bare name, e.g. "PRC_PSB_UpdateNodeSubscription".
-            if(dataSrc == DataSourcesEnum.SqlServer)
+            if(dataSrc == DataSourcesEnum.MSSQLServer)
             {
                 ownerPrefix = "dbo.";
             }
@@ -501,9 +501,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
             {
                 // These three database types share one set of procedure names and differ only by
                 // the owner prefix chosen above.
-                case DataSourcesEnum.SqlServer:
-                case DataSourcesEnum.PostgreSql:
-                case DataSourcesEnum.MySql:
+                case DataSourcesEnum.MSSQLServer:
+                case DataSourcesEnum.PostgreSQL:
+                case DataSourcesEnum.MySQL:
                 {
                     // Keys must match the calling method's name exactly, since callers pass
                     // MethodBase.GetCurrentMethod().Name rather than a literal.

@@ -1117,7 +1117,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			// "dbo.PRC_PSB_InsertBaseNode" on SQL Server and to "PRC_PSB_InsertBaseNode" on DB2.
 			switch (dataSource)
 			{
-				case DataSourcesEnum.SqlServer:
+				case DataSourcesEnum.MSSQLServer:
 					owner = "dbo.";
 					break;
 				default:
@@ -1130,9 +1130,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			{
 				// SQL Server, DB2 and OLE DB share one name set. A procedure added or renamed here
 				// is therefore renamed for all three sources at once.
-				case DataSourcesEnum.SqlServer:
-				case DataSourcesEnum.DB2:
-				case DataSourcesEnum.OLEDB:
+				case DataSourcesEnum.MSSQLServer:
+				case DataSourcesEnum.PostgreSQL:
+				case DataSourcesEnum.MySQL:
 					// The case labels must match, character for character, the literal each public
 					// method passes to GetStoredProcName. A method whose name is not listed falls
 					// through to the default case instead of failing here.

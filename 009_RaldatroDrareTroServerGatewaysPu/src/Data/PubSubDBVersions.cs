@@ -34,7 +34,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
             IDataParameter[] spParams = { returnValueParam, cursor };
             // The output cursor parameter carries the result set on data sources that return
             // results through a cursor. The procedure name comes from GetStoredProcName.
-            DataSet ds = daHelper.ExecuteDataset(GetStoredProcName("ReadLatestDraretroDatabaseVersion"), out rowsAffected, spParams);
+            DataSet ds = daHelper.ExecuteDataset(GetStoredProcName("ReadLatestDraretroDatabaseVersion"), ref rowsAffected, spParams);
             ds.DataSetName = "DBVersionRecords";
             // This assumes the procedure returns at least one table. Callers read the data by the
             // names DBVersionRecords and DBVersion.
@@ -48,7 +48,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 
             // Only full SQL Server gets the dbo. prefix. Express and CE fall through to the same
             // names without it.
-            if (daHelperType == DataSourcesEnum.SQLServer)
+            if (daHelperType == DataSourcesEnum.MSSQLServer)
             {
                 schemaName = "dbo.";
             }
@@ -59,9 +59,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 
             switch (daHelperType)
             {
-                case DataSourcesEnum.SQLServer:
-                case DataSourcesEnum.SQLServerExpress:
-                case DataSourcesEnum.SQLServerCE:
+                case DataSourcesEnum.MSSQLServer:
+                case DataSourcesEnum.PostgreSQL:
+                case DataSourcesEnum.MySQL:
                     switch (methodName)
                     {
                         case "ReadLatestDraretroDatabaseVersion":

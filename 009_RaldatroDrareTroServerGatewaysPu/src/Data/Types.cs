@@ -905,7 +905,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			{
 				// Only SQL Server qualifies procedure names with the "dbo." schema. For example,
 				// "CreateAffiliationType" becomes "dbo.PRC_PSB_InsertAffiliationType".
-				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.SQLServer:
+				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.MSSQLServer:
 					dbPrefix = "dbo.";
 					break;
 				// Shared memory and DB2 use the same procedure names as SQL Server but without a
@@ -924,9 +924,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 				// SQL Server, shared memory and DB2 fall through to one shared table of names.
 				// Adding a back end here gives it the same procedure names and the same prefix
 				// rule as above.
-				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.SQLServer:
-				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.SharedMemory:
-				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.DB2:
+				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.MSSQLServer:
+				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.PostgreSQL:
+				case Raldatro.DrareTro.Server.ServerCore.Data.DataAccessLibraryBase.DataSourcesEnum.MySQL:
 				    // Each case must match, character for character, the literal that the public
 				    // methods pass in. A name not listed here falls to the default and comes back
 				    // as an empty string, not an exception.

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using Raldatro.DrareTro.Server.Messaging;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;

@@ -1,14 +1,11 @@
 using System;
 using Raldatro.DrareTro.Core.PublishSubscribe;
-using Raldatro.DrareTro.Server.Base.RDBMS;
 
 using Raldatro.DrareTro;
 using System.Data;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 using System.Data.SqlClient;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe;
-using Raldatro.DrareTro.Xmpp.Stanzas;
-using Raldatro.DrareTro.Xmpp.Core;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities

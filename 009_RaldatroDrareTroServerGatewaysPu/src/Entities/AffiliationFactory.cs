@@ -8,7 +8,6 @@ using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
-using Raldatro.DrareTro.Server.ServerCore.Storage;
 using Raldatro.Trace;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities

@@ -4,20 +4,15 @@ using System.Data.SqlClient;
 
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.CLSCompliant;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Base.CLSCompliant.Messages;
 
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.PublishSubscribe;
-using Raldatro.DrareTro.Core.PublishSubscribe.IQ.Messages;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.IQ.Messages;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
-using Raldatro.DrareTro.SoftwareLicensing;
 
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
 

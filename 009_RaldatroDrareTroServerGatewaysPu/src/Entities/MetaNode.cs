@@ -1,10 +1,7 @@
 using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.CLSCompliant;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Base.CLSCompliant.Messages;
-using Raldatro.DrareTro.Base.Extensions;
 
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
 using Raldatro.DrareTro.Core.PublishSubscribe.IQ;

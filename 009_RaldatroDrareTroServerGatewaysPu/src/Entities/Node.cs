@@ -7,14 +7,9 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.PublishSubscribe.PubSub;
 using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Core.IQ.Disco;
 
-using Raldatro.DrareTro.Server.JID;
-using Raldatro.DrareTro.Server.ServerCore.Logging;
-using Raldatro.DrareTro.Server.ServerCore.Storage;
-using Raldatro.DrareTro.Server.ServerCore.Routing;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore;
 
@@ -23,7 +18,7 @@ using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 
 using Raldatro.Trace;
-using Raldatro.Trace.Tracers;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 {	
@@ -250,12 +245,12 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 				bool match = false;
 				if(s.JID.HasResource)
 				{
-					if(jid.Equals(s.JID, JabberID.JabberIDCompareEnum.Exact))
+					if(jid.Equals(s.JID, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource))
 						match = true;
 				}
 				else
 				{
-					if(jid.Equals(s.JID, JabberID.JabberIDCompareEnum.Bare))
+					if(jid.Equals(s.JID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 						match = true;
 				}
 
@@ -370,7 +365,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 		{
 			foreach(Affiliation a in Affiliations)
 			{
-				if(a.Affiliate.JID.Equals(jid, JabberID.JabberIDCompareEnum.Bare))
+				if(a.Affiliate.JID.Equals(jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 					return a;
 			}
 

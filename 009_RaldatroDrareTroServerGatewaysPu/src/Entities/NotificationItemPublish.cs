@@ -1,10 +1,7 @@
 using System;
-using Raldatro.DrareTro.Authentication;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Server.Core;
 using Raldatro.DrareTro.Server.Gateways;
 using Raldatro.DrareTro.Server.ServerCore;
-using Raldatro.DrareTro.Xmpp.Core;
 
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
@@ -12,9 +9,6 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Core.PublishSubscribe.Message;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Xmpp.Stanzas;
-using Raldatro.DrareTro.Base.Xmpp.Core;
-using Raldatro.DrareTro.Base.Xmpp.Stanzas;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 {

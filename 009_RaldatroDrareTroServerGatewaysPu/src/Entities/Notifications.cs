@@ -2,10 +2,7 @@ using System.Collections;
 
 using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Core.PublishSubscribe.Message;
-using Raldatro.DrareTro.Exceptions;
-using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Cache;
 
-using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.DAL;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 {

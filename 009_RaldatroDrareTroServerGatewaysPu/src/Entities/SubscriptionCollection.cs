@@ -19,11 +19,11 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities {
 			lock ( List.SyncRoot ) {
 				foreach( Subscription item in List ) {
 					if ( item.JID.HasResource )  {
-						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.CompleteJID ) ) {
+						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource ) ) {
 							return true;
 						}
 					}
-					else if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.BareJID ) ) {
+					else if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource ) ) {
 						return true;
 					}
 				}
@@ -49,12 +49,12 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities {
 			lock ( List.SyncRoot ) {
 				foreach( Subscription item in List ) {
 					if ( item.JID.HasResource ) {
-						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.CompleteJID ) ) {
+						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource ) ) {
 							return item;
 						}
 					}
 					else {
-						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.BareJID ) ) {
+						if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource ) ) {
 							return item;
 						}
 					}
@@ -72,13 +72,13 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities {
 				foreach( Subscription item in List ) {
 					if ( item.SubscriptionID.Equals( subscriptionID ) ) {
 						if ( item.JID.HasResource ) {
-							if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.CompleteJID ) ) {
+							if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareWithResource ) ) {
 								return item;
 							}
 							return null;
 						}
 						else {
-							if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.BareJID ) ) {
+							if ( item.JID.Equals( jid, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource ) ) {
 								return item;
 							}
 							return null;

@@ -5,9 +5,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 	using Raldatro.Trace;
 	using Raldatro.DrareTro;
 	using Raldatro.DrareTro.Base;
-	using Raldatro.DrareTro.Base.Caching;
 	using Raldatro.DrareTro.Core;
-	using Raldatro.DrareTro.Core.Data;
 	using Raldatro.DrareTro.Core.Extensions;
 	using Raldatro.DrareTro.Core.Extensions.Data;
 	using Raldatro.DrareTro.Core.Extensions.Data.Forms;
@@ -15,12 +13,10 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 	using Raldatro.DrareTro.Core.PublishSubscribe.IQ;
 	using Raldatro.DrareTro.Server.ServerCore;
 	using Raldatro.DrareTro.Server.ServerCore.Gateways;
-	using Raldatro.DrareTro.Server.ServerCore.Gateways.DirectedPackets;
 	using Raldatro.DrareTro.Server.Gateways.PublishSubscribe;
 	using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 	using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 	using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
-	using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Exceptions;
 
 	/// <summary>
 	/// Handles the two pubsub node creation requests: instant nodes get a server-chosen ID, named

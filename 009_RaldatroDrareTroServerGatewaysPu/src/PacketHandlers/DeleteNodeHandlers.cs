@@ -3,15 +3,12 @@ using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.Trace;
-using Raldatro.DrareTro.Base.CLSCompliant;
 
-using Raldatro.DrareTro.Base.CLSCompliant.Messages;
 using Raldatro.DrareTro.Core;
 
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe;
 
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.IQ.Messages;
 using Raldatro.DrareTro.Core.PublishSubscribe.IQ;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 using System.Data.SqlClient;

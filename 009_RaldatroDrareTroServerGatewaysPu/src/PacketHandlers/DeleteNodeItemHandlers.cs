@@ -4,8 +4,6 @@ using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Core.PublishSubscribe.IQ;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Xml;
-using Raldatro.DrareTro.Base.Collections;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 using Raldatro.DrareTro.Server.ServerCore;

@@ -12,6 +12,7 @@ using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 {

@@ -8,6 +8,7 @@ using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
+using WConvert = Raldatro.DrareTro.Server.ServerCore.WConvert;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 {

@@ -8,7 +8,6 @@ using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 
 using Raldatro.Trace;
-using raldatro.corlib;
 #endregion
 
 
@@ -125,7 +124,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                 foreach (Affiliation entAff in n.Affiliations)
                 {
                     //If the User is an Owner, then OK.
-                    if (entAff.Affiliate.JID.Equals(ar.From, JabberID.JabberIDCompareEnum.ResourceSmart) &&
+                    if (entAff.Affiliate.JID.Equals(ar.From, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource) &&
                        (entAff.AffiliationType == PubSubNodeAffiliationsEnum.Owner))
                     {
                         isOwner = true;
@@ -137,7 +136,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     aEnt.HasAffiliation = true;
                     // The JID is cloned so the response does not share the JID object held by the
                     // loaded node.
-                    aEnt.JID = (JID)entAff.Affiliate.JID.CloneAsJID();
+                    aEnt.JID = (JabberID)entAff.Affiliate.JID.CloneAsJID();
 
                     resp.AffiliatedEntities.Add(aEnt);
                 }
@@ -205,7 +204,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         newAffEnt.HasSubscription = true;
                         newAffEnt.SubscriptionId = s.SubscriptionID;
                         newAffEnt.Subscription = s.SubscriptionType;
-                        newAffEnt.JID = (JID)s.JID.BareJID.CloneAsJID();
+                        newAffEnt.JID = (JabberID)s.JID.BareJID.CloneAsJID();
                         resp.AffiliatedEntities.Add(newAffEnt);
                     }
                 }
@@ -338,7 +337,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     foreach (Affiliation entAff in n.Affiliations)
                     {
                         //If the User is an Owner, then OK.
-                        if (entAff.Affiliate.JID.Equals(ar.From, JabberID.JabberIDCompareEnum.ResourceSmart) &&
+                        if (entAff.Affiliate.JID.Equals(ar.From, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource) &&
                            (entAff.AffiliationType == PubSubNodeAffiliationsEnum.Owner))
                         {
                             isOwner = true;
@@ -379,7 +378,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         foreach (Affiliation existingAff in n.Affiliations)
                         {
                             //If the affiliation already exists
-                            if (existingAff.Affiliate.JID.Equals(aEnt.JID, JabberID.JabberIDCompareEnum.ResourceSmart))
+                            if (existingAff.Affiliate.JID.Equals(aEnt.JID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                             {
                                 //If the user attempts to remove the owner affiliation
                                 if (existingAff.AffiliationType == PubSubNodeAffiliationsEnum.Owner && 
@@ -430,7 +429,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         foreach (Subscription existingSub in n.Subscriptions)
                         {
                             //If the subscription already exists
-                            if (existingSub.JID.Equals(aEnt.JID,JabberID.JabberIDCompareEnum.ResourceSmart) && existingSub.SubscriptionID.Equals(aEnt.SubscriptionId))
+                            if (existingSub.JID.Equals(aEnt.JID,JabberID.JabberIDCompareEnum.JabberIDCompareNoResource) && existingSub.SubscriptionID.Equals(aEnt.SubscriptionId))
                             {
                                 //change the subscription.
                                 if (WTrace.TraceEnabled)

@@ -2,12 +2,9 @@ using System;
 using System.Xml;
 using System.Xml.XPath;
 
-using Raldatro.DrareTro.Logging;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.JabberID;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
-using Raldatro.DrareTro.Core.SaslDigestMD5;
 using Raldatro.DrareTro.Core.PublishSubscribe;
 using Raldatro.DrareTro.Core.PublishSubscribe.IQ;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
@@ -15,7 +12,6 @@ using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.Trace;
-using Raldatro.JIVE;
 
 namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 {
@@ -47,7 +43,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceWarning(TRACE_CATEGORY,this.MyType,"Invalidly addressed IQ sent to {0} from {1}", pt.Packet.To, pt.Packet.From);
 					}
 					//we'll throw an invalid packet
-					Session.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet,PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+					SessionManager.Server.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet,PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 					return;
 				}
 
@@ -59,7 +55,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 
 								
 				//reject any requests to bind on a different bare JID
-				if(!Request.SubscribingJID.Equals(Request.From, BareJIDOnly))
+				if(!Request.SubscribingJID.Equals(Request.From, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
 				{
 					if(WTrace.TraceEnabled)
 					{
@@ -67,7 +63,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					}
 					//we'll refuse the request, since you cannot change your bare JID
 					string errDesc = string.Format("Bare JID's for Originating Address '{0}' and requested subscription address '{1}' do not match",Request.From.ToString(),Request.SubscribingJID.ToString());
-					Session.HandleException(new NotAuthorizedPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+					SessionManager.Server.HandleException(new NotAuthorizedPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 					return;
 				}
 
@@ -79,7 +75,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					{
 						WTrace.TraceInfo(TRACE_CATEGORY,this.MyType,"Rejecting invalid subscription request from '{0}' due to unknown node id '{1}'",pt.Packet.From,nodeID);
 					}
-					Session.HandleException(new BadRequestPacketException("NodeID is required on all PubSub Subscription Requests", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+					SessionManager.Server.HandleException(new BadRequestPacketException("NodeID is required on all PubSub Subscription Requests", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 					return;
 				}
 
@@ -93,7 +89,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				//throw an exception if the node does not exist
 				if(node == null)
 				{
-					Session.HandleException(new ItemNotFoundPacketException(string.Format("Unknown Node ID '{0}'", nodeID), pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+					SessionManager.Server.HandleException(new ItemNotFoundPacketException(string.Format("Unknown Node ID '{0}'", nodeID), pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 					return;
 				}
 
@@ -104,7 +100,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					{
 						WTrace.TraceInfo(TRACE_CATEGORY,this.MyType,"Rejecting invalid subscription request from '{0}' due to node '{1}' not being configured for subscriptions",pt.Packet.From,Request.NodeID);
 					}
-					Session.HandleException(new BadRequestPacketException("Node is configured to disallow subscriptions", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+					SessionManager.Server.HandleException(new BadRequestPacketException("Node is configured to disallow subscriptions", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 					return;
 				}
 
@@ -126,7 +122,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					// WhiteListed replies bad-request, and any other value falls to the default
 					// branch.
 					case PubSubNodeSubscriptionModelEnum.Authorize:
-						Session.HandleException( new FeatureNotImplementedPacketException("Not Supported",pt.Packet,PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
+						SessionManager.Server.HandleException( new FeatureNotImplementedPacketException("Not Supported",pt.Packet,PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
 						return;
 					case PubSubNodeSubscriptionModelEnum.Open:
 						if(WTrace.TraceEnabled)
@@ -162,10 +158,10 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         }
                         break;
 					case PubSubNodeSubscriptionModelEnum.WhiteListed:
-						Session.HandleException( new BadRequestPacketException("Node is setup for WhiteListed Subscriptions",pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
+						SessionManager.Server.HandleException( new BadRequestPacketException("Node is setup for WhiteListed Subscriptions",pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
 						return;
 					default:
-						Session.HandleException( new FeatureNotImplementedPacketException("",pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
+						SessionManager.Server.HandleException( new FeatureNotImplementedPacketException("",pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse) );
 						return;
 				}//switch(policy)
 			}
@@ -190,7 +186,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         WTrace.TraceWarning(TRACE_CATEGORY, this.MyType, "Invalidly addressed IQ sent to {0} from {1}", pt.Packet.To, pt.Packet.From);
                     }
                     //we'll throw an invalid packet
-                    Session.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
                     return;
                 }
 
@@ -207,7 +203,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 
 
                 //reject any requests to bind on a different bare JID
-                if (!Request.SubscribingJID.Equals(Request.From, BareJIDOnly))
+                if (!Request.SubscribingJID.Equals(Request.From, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
                 {
                     if (WTrace.TraceEnabled)
                     {
@@ -215,7 +211,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     }
                     //we'll refuse the request, since you cannot change your bare JID
                     string errDesc = string.Format("Bare JID's for Originating Address '{0}' and requested subscription address '{1}' do not match", Request.From.ToString(), Request.SubscribingJID.ToString());
-                    Session.HandleException(new NotAuthorizedPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new NotAuthorizedPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
                     return;
                 }
 
@@ -228,7 +224,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     {
                         WTrace.TraceInfo(TRACE_CATEGORY, this.MyType, "Rejecting invalid unsubscribe request from '{0}' due to unknown node '{1}'", pt.Packet.From, Request.NodeID);
                     }
-                    Session.HandleException(new BadRequestPacketException("NodeID is required.", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new BadRequestPacketException("NodeID is required.", pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
                     return;
                 }
 
@@ -240,7 +236,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         WTrace.TraceInfo(TRACE_CATEGORY, this.MyType, "Rejecting invalid unsubscribe request from '{0}' for node '{1}' due to missing subscription Id", pt.Packet.From, Request.NodeID);
                     }
                     string errDesc = string.Format("Subscription Id Required");
-                    Session.HandleException(new NotAcceptablePacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new NotAcceptablePacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
                     return;
                 }
 
@@ -255,7 +251,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         WTrace.TraceInfo(TRACE_CATEGORY, this.MyType, "Rejecting invalid unsubscribe request from '{0}' for unknown node '{1}'", pt.Packet.From, Request.NodeID);
                     }
                     string errDesc = string.Format("Unknown Node ID '{0}'", nodeID);
-                    Session.HandleException(new ItemNotFoundPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new ItemNotFoundPacketException(errDesc, pt.Packet, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
                     return;
                 }
 
@@ -278,7 +274,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     string errDesc = string.Format("The JID '{0}' is not subscribed to node '{1}' with subscription Id '{2}'", Request.SubscribingJID,
                         Request.NodeID, Request.SubscriptionId);
                     UnexpectedRequestPacketException upe = new UnexpectedRequestPacketException(errDesc, pt.Packet, appErrorElm, PacketExceptionActionTypeEnum.ReturnAnErrorResponse);
-                    Session.HandleException(upe);
+                    SessionManager.Server.HandleException(upe);
                     return;
                 }
 
@@ -323,7 +319,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         WTrace.TraceInfo(TRACE_CATEGORY, this.MyType, "Rejecting Node Subscription delete from '{0}' for node '{1}' due to user being an outcast", mn.OriginatingAffiliate.JID, subscribeRequest.NodeID);
                     }
                     // we are an outcast on the node... don't let us do anything
-                    Session.HandleException(new NotAuthorizedPacketException("You are forbidden to subscribe to this node", subscribeRequest, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
+                    SessionManager.Server.HandleException(new NotAuthorizedPacketException("You are forbidden to subscribe to this node", subscribeRequest, PacketExceptionActionTypeEnum.ReturnAnErrorResponse));
 
                     // no need to pass back a subscription ID.... we ain't going to give one
                     return string.Empty;

@@ -4,13 +4,10 @@ using System.Data.Common;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
-using Raldatro.DrareTro.Server.ServerCore.Routing;
-using Raldatro.DrareTro.Server.ServerCore.Storage;
 
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
 using Raldatro.DrareTro.Core.Extensions.Data;
-using Raldatro.DrareTro.Core.Extensions.Pubsub.Events;
 
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities;
 
@@ -19,7 +16,6 @@ using Raldatro.Trace;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
 
 using Raldatro.DrareTro.Core.PublishSubscribe;
-using Raldatro.DrareTro.Core.PublishSubscribe.PubSub;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.IQ.Disco;
 

@@ -148,6 +148,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 			}
 		}
 
+		public static void ValidateMultiParameterSize(string parameterName1, string parameterName2, string parameterName3, string value1, string value2, string value3, int maxSize)
+		{
+			ValidateMultiParameterSize(parameterName1 + "," + parameterName2, parameterName3, (value1 ?? "") + value2, value3, maxSize);
+		}
+
 		public static bool GetNullableBooleanValue(DataRow row, string columnName)
 		{
 			object value = row[columnName];

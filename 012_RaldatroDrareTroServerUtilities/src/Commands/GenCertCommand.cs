@@ -11,7 +11,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
             // since it is the only record of it.
             string password = Guid.NewGuid().ToString();
             string certPath = PostDatabaseInstallPipeline.CreateCertificate(
-                domain, password, Environment.CurrentDirectory,false);
+                domain, password, Environment.CurrentDirectory, true);
 
             Console.WriteLine("Certificate generated successfully");
             Console.WriteLine(string.Format("Domain '{0}'.", domain));

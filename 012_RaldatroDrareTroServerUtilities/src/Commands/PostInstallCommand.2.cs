@@ -10,7 +10,6 @@ using Microsoft.Win32;
 
 using Raldatro.Trace;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Base.Config;
 using Raldatro.DrareTro.Core.IQ.Agent;
 using Raldatro.DrareTro.Core.SASL;
 using Raldatro.DrareTro.Core.SASL.DigestMD5;
@@ -19,7 +18,6 @@ using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.DataAccess;
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.Server.ServerCore.Security.Authentication;
 using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Configuration;
 using Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration;
@@ -372,7 +370,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						return new string[] { };
 					}
 				}
-				else if (DBProviderEnum.SQLServer == _options.Database.Provider)
+				else if (DBProviderEnum.MSSQL2000 == _options.Database.Provider)
 				{
 					// SQL Server gets a dependency only on this machine, either by matching the
 					// computer name or "(local)"; a named instance maps to MSSQL$<instance>, for
@@ -1053,7 +1051,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 					return "MSSQLServer2000";
 				case DataAccessHelper.DataSourceVersionsEnum.MSSQLServer2005:
 					return "MSSQLServer2005";
-				case DataAccessHelper.DataSourceVersionsEnum.MySql50:
+				case DataAccessHelper.DataSourceVersionsEnum.MySQL50:
 					return "MySQL50";
 				case DataAccessHelper.DataSourceVersionsEnum.Oracle9i:
 					return "Oracle9i";

@@ -837,7 +837,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
 					// for groups, and lowercase person for users.
 					break;
 				// Fall through to default
-				case(LDAPConfigurationType.Combined):
+				case(LDAPConfigurationType.Custom):
 				// Combined, Custom and any unlisted value all receive these generic defaults. The
 				// passed type is still recorded as given below.
 				default:

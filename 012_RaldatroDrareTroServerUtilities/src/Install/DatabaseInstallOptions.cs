@@ -220,7 +220,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install {
             get {
                 switch (_dbProvider) {
                     case DBProviderEnum.MSSQL2000:
-                        return DataAccessHelper.DataSourceVersionsEnum.MSSQL2000;
+                        return DataAccessHelper.DataSourceVersionsEnum.MSSQLServer2000;
 
                     case DBProviderEnum.Oracle9i10g:
                         return DataAccessHelper.DataSourceVersionsEnum.Oracle9i;
@@ -229,10 +229,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Install {
 		        return DataAccessHelper.DataSourceVersionsEnum.MySQL50;
 
                     case DBProviderEnum.PostgreSQL:
-                        return DataAccessHelper.DataSourceVersionsEnum.PostgreSQL754;
+                        return DataAccessHelper.DataSourceVersionsEnum.PostgreSQL80;
                 }
 
-                return DataAccessHelper.DataSourceVersionsEnum.MSSQL2000;
+                return DataAccessHelper.DataSourceVersionsEnum.MSSQLServer2000;
             }
         }
         #endregion

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 using Raldatro.DrareTro.Server.Utilities.Install.Configuration;
 

@@ -52,7 +52,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install {
                 runAgain = false;
                 try {
                     InstallPipelineResult result = base.Show(_options);
-                    if (result == InstallPipelineResult.AnError || result == InstallPipelineResult.Cancel) {
+                    if (result == InstallPipelineResult.AnError || result == InstallPipelineResult.Canceled) {
                         return false;
                     }
 

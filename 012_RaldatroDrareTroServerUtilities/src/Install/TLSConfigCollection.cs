@@ -1,14 +1,9 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Raldatro.Gui;
-using Raldatro.DrareTro.ConfigurationFile;
-using Raldatro.DrareTro.XMPPServer.Configuration;
-using Raldatro.DrareTro.GUI;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.Utilities.Commands;
 using System.Security.Cryptography.X509Certificates;
-using Raldatro.DrareTro.XmlSecurity;
 
 namespace Raldatro.DrareTro.Server.Utilities.Install
 {

@@ -121,7 +121,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps {
             this.Show();
             // Reading Handle creates the window handle if it does not exist yet.
             if (this.Handle != IntPtr.Zero)
-                SetForegroundWindow(this.Handle);
+                Activate();
         }
 
         private void CancelBtn_Click(object sender, EventArgs e) {

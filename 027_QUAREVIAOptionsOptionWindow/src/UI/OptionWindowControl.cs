@@ -569,7 +569,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
 
         private void onContextMenuCommandSelected(object sender, ContextMenuCommandSelectedEventArgs e)
         {
-            if (e.Command == OptionWindowCommand.None) return;
+            if (e.Command == OptionWindowCommand.Unknown) return;
 
             // CopyAll is handled locally with captions mapped by band name; all other commands go
             // out through CommandExecutionRequested.

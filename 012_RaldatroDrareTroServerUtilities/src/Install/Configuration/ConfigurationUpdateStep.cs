@@ -1,9 +1,6 @@
 using System;
 using System.Xml;
 using Raldatro.DrareTro.Administration;
-using Raldatro.DrareTro.Common;
-using Raldatro.DrareTro.Management.Rpc;
-using Raldatro.DrareTro.Management.Rpc.V1_0;
 using Raldatro.DrareTro.Server.UserDirectory;
 
 namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration

@@ -41,9 +41,9 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 		public virtual void AssertValidAdminConnectionString()
 		{
 			string cxnStr = null;
-			// A new install validates the connection with a catalog; an upgrade validates it
-			// without one.
-			if ( DatabaseOptions.InstallType == DBInstallTypeEnum.CreateNewDatabase ) {
+			// A new install validates the connection without a catalog, as the database does not
+			// exist yet; other installs validate it with one.
+			if ( DatabaseOptions.InstallType != DBInstallTypeEnum.CreateNewDatabase ) {
 				cxnStr = DatabaseOptions.AdminConnectionString;
 			} else {
 				cxnStr = DatabaseOptions.AdminConnectionStringWithoutCatalog;

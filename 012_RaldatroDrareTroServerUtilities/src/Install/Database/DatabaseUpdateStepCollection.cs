@@ -16,7 +16,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 		/// The script array is copied into a new collection; a null array would throw from
 		/// AddRange.
 		/// </summary>
-		protected DatabaseUpdateStep(Version fromVer, Version toVer, string[] scripts)
+		protected DatabaseUpdateStep(Version fromVer, Version toVer, params string[] scripts)
 		{
 			this._scriptsToRun = new StringCollection();
 			this._fromVersion = fromVer;

@@ -38,7 +38,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 				ArchiveUpdateSteps.Add(new OracleArchiveDatabaseCreate());
 			}
-			else if(DatabaseOptions.OracleInstallType == DBOracleInstallTypeEnum.NewTablespace)
+			else if(DatabaseOptions.OracleInstallType == DBOracleInstallTypeEnum.Automated)
 			{
 				UpdateSteps.Add(new OracleDatabase21to22());
 				UpdateSteps.Add(new OracleDatabase22to23());
@@ -80,7 +80,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 		{
 			// Only a new tablespace is created here. The other install types create nothing at
 			// this stage.
-			if(DatabaseOptions.OracleInstallType == DBOracleInstallTypeEnum.NewTablespace)
+			if(DatabaseOptions.OracleInstallType == DBOracleInstallTypeEnum.Automated)
 			{
 				OracleDatabaseCreate createStep = new OracleDatabaseCreate();
 

@@ -398,7 +398,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     this.cmbADRole.Items.Clear();
                     this.cmbADRole.Items.AddRange(roles2);
                     break;
-                case UserManagerEnum.NTUserManager:
+                case UserManagerEnum.NT:
                     NTUserManagerConfig ntUserManagerConfig = new NTUserManagerConfig();
                     ntUserManagerConfig.AuthDomain = _domain;
                     _userManager = ntUserManagerConfig;
@@ -433,7 +433,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                         ldapUserManagerConfig.UserManagerInstance.Stop();
                     }
                     break;
-                case UserManagerEnum.DrareTroUserManager:
+                case UserManagerEnum.DrareTro:
                     DrareTroUserManagerConfig drareTroUserManagerConfig = new DrareTroUserManagerConfig();
                     _userManager = drareTroUserManagerConfig;
                     HideShowPanels(false, false, false, true);
@@ -470,7 +470,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         private string UserName {
             get {
                 switch (_userManagerChoice) {
-                    case UserManagerEnum.DrareTroUserManager:
+                    case UserManagerEnum.DrareTro:
                         return this.txtDrareTroUserName.Text;
                     default:
                         return string.Empty;               
@@ -481,7 +481,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         private string Password {
             get {
                 switch (_userManagerChoice) {
-                    case UserManagerEnum.DrareTroUserManager:
+                    case UserManagerEnum.DrareTro:
                         return this.txtDrareTroPassword.Text;
                     default:
                         return string.Empty;            
@@ -492,14 +492,14 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         private string Role {
             get {
                 switch (_userManagerChoice) {
-                    case UserManagerEnum.DrareTroUserManager:
+                    case UserManagerEnum.DrareTro:
                         return this.txtDrareTroRole.Text;
                     case UserManagerEnum.ActiveDirectory:
                         // Prefixing "" turns a null Text into an empty string.
                         return "" + this.cmbADRole.Text;
                     case UserManagerEnum.LDAP:
                         return this.cmbLDAPRole.Text;
-                    case UserManagerEnum.NTUserManager:
+                    case UserManagerEnum.NT:
                         return "" + this.cmbNTRole.Text;
                     default:
                         // Null is returned only when the choice is none of the four sources.
@@ -527,14 +527,14 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                         return false;
                     }
                     break;
-                case UserManagerEnum.NTUserManager:
+                case UserManagerEnum.NT:
                     if (this.cmbNTRole.SelectedItem == null) {
                         InstallStepErrorProvider.SetError(this.cmbNTRole, "You must select a role");
                         return false;
                     }
                     break;
                 
-                case UserManagerEnum.DrareTroUserManager:
+                case UserManagerEnum.DrareTro:
                     // The match check runs before the empty check. If both boxes are empty they
                     // match, so the empty check below is what rejects them. Both errors are set on
                     // the password box.

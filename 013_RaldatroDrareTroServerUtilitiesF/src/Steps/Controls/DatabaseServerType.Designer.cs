@@ -124,16 +124,16 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         {
             switch (options.Database.Provider)
             {
-                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Mssql:
+                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MSSQL2000:
                     radMSSQL2000.Checked = true;
                     break;
-                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle:
+                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle9i10g:
                     radOracle.Checked = true;
                     break;
-                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MySql:
+                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MySQL:
                     radMySQL.Checked = true;
                     break;
-                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Postgre:
+                case Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.PostgreSQL:
                     radPostgre.Checked = true;
                     break;
             }
@@ -148,20 +148,20 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         {
             if (radMSSQL2000.Checked)
             {
-                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Mssql;
+                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MSSQL2000;
             }
             else if (radOracle.Checked)
             {
-                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle;
+                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle9i10g;
                 options.Database.AdminAuthInfo.UserName = "sys";
             }
             else if (radMySQL.Checked)
             {
-                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MySql;
+                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.MySQL;
             }
             else if (radPostgre.Checked)
             {
-                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Postgre;
+                options.Database.Provider = Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.PostgreSQL;
             }
         }
 

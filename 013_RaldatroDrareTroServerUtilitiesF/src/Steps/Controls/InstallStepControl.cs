@@ -228,7 +228,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 		{
 			// Back never calls ForceValidation, so the user can always leave a step that has
 			// invalid input.
-			_result = UserMessageResult.Previous;
+			_result = UserMessageResult.Abort;
 		}
 
 		/// <summary>

@@ -53,7 +53,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         {
             // The file is written only when tools were installed and the exe is present. Otherwise
             // nothing is saved or launched.
-            if (options.UpdateType == UpdateTypeEnum.ServerAndTools &&
+            if (options.UpdateType == UpdateTypeEnum.FreshInstall &&
                 File.Exists(Path.Combine(options.InstallDirectory, ManagementFileName)))
             {
                 //Create new ADO DataSet and add new DataRow.
@@ -75,13 +75,13 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                 row.UseDomainAsServerName = false;
                 // Windows auth is used for System users, or for LDAP set to use Windows. In those
                 // cases no user name is stored.
-                row.UseIntegratedWindowsAuth = (options.Configuration.UserManager == UserManagerEnum.System ||
+                row.UseIntegratedWindowsAuth = (options.Configuration.UserManager == UserManagerEnum.NT ||
                                                 (options.Configuration.UserManager == UserManagerEnum.LDAP &&
                                                  options.Configuration.LDAPOptions.ConfigurationType ==
-                                                 LDAPConfigurationType.UseWindows));
+                                                 LDAPConfigurationType.ActiveDirectory));
                 // Only the Database manager stores the admin user name. For any other manager it
                 // is empty.
-                row.UserName = (options.Configuration.UserManager == UserManagerEnum.Database) ? options.Configuration.AdminUserName : string.Empty;
+                row.UserName = (options.Configuration.UserManager == UserManagerEnum.DrareTro) ? options.Configuration.AdminUserName : string.Empty;
                 // The password is remembered for Windows auth or when a user name is stored. For
                 // example, LDAP without Windows auth leaves both false.
                 row.RememberPassword = row.UseIntegratedWindowsAuth || !string.IsNullOrEmpty(row.UserName);

@@ -207,7 +207,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 		/// </summary>
 		public override bool GetIsDisplayable(InstallOptions options)
 		{
-			return options.Configuration.UserManager == UserManagerEnum.LDAP && options.Configuration.LDAPOptions.ConfigurationType == LDAPConfigurationType.ManageBoth;
+			return options.Configuration.UserManager == UserManagerEnum.LDAP && options.Configuration.LDAPOptions.ConfigurationType == LDAPConfigurationType.Custom;
 		}
 
 		#endregion

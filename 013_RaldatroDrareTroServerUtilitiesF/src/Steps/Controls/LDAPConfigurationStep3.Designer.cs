@@ -277,7 +277,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         public override bool GetIsDisplayable(Raldatro.DrareTro.Server.Utilities.Install.InstallOptions options)
         {
             return options.Configuration.UserManager == Raldatro.DrareTro.Server.Utilities.Install.UserManagerEnum.LDAP &&
-                options.Configuration.LDAPOptions.ConfigurationType == Raldatro.DrareTro.Server.Utilities.Install.LDAPConfigurationType.Manual;
+                options.Configuration.LDAPOptions.ConfigurationType == Raldatro.DrareTro.Server.Utilities.Install.LDAPConfigurationType.Custom;
         }
 
         #endregion Methods

@@ -117,8 +117,8 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         public override bool GetIsDisplayable(InstallOptions options)
         {
             return (
-                (options.Database.Provider == DBProviderEnum.MySql) ||
-                (options.Database.Provider == DBProviderEnum.SQLServer)
+                (options.Database.Provider == DBProviderEnum.MySQL) ||
+                (options.Database.Provider == DBProviderEnum.MSSQL2000)
             );
         }
 
@@ -155,11 +155,11 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
             // including one typed while the list is empty, makes a new one.
             if (cmbDatabaseName.Items.Contains(options.Database.DatabaseName))
             {
-                options.Database.InstallType = DBInstallTypeEnum.NewUseExistingSchema;
+                options.Database.InstallType = DBInstallTypeEnum.CreateComponentsInExistingDatabase;
             }
             else
             {
-                options.Database.InstallType = DBInstallTypeEnum.CreateNewSchema;
+                options.Database.InstallType = DBInstallTypeEnum.CreateNewDatabase;
             }
 
             options.Database.AdminAuthInfo.UseIntegratedSecurity = this.chkIntegratedAuth.Checked;
@@ -184,7 +184,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 
             // Each provider gets its own spelling of the local host and its own default admin
             // account. Integrated auth is offered only for SQL Server.
-            if (options.Database.Provider == DBProviderEnum.SQLServer)
+            if (options.Database.Provider == DBProviderEnum.MSSQL2000)
             {
                 if (options.Database.MachineName == "localhost")
                     options.Database.MachineName = "(local)";
@@ -537,7 +537,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
             var provider = (DBProviderEnum)args[4];
 
             string connectionString;
-            if (provider == DBProviderEnum.MySql)
+            if (provider == DBProviderEnum.MySQL)
             {
                 try
                 {
@@ -606,7 +606,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     e.Cancel = true;
                 }
             }
-            else if (provider == DBProviderEnum.SQLServer)
+            else if (provider == DBProviderEnum.MSSQL2000)
             {
                 try
                 {

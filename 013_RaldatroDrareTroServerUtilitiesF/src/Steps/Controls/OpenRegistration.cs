@@ -50,7 +50,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 
         #region Event Handlers
 
-        private void redirectServerName_Validating(object sender, CancelEventArgs e)
+        private void redirectServerName_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // An empty or whitespace-only name is accepted here, so the page can be left with no
             // redirect target.
@@ -121,7 +121,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         /// </summary>
         public override void PreIntialize(InstallOptions options)
         {
-            if (options.Configuration.UserManager == UserManagerEnum.Database)
+            if (options.Configuration.UserManager == UserManagerEnum.DrareTro)
             {
                 OpenRegistrationYes.Enabled = true;
                 ChangePasswordYes.Enabled = true;

@@ -62,7 +62,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
             }
             else if (this.UseExistingOption.Checked)
             {
-                options.Database.OracleInstallType = Raldatro.DrareTro.Server.Utilities.Install.DBOracleInstallTypeEnum.UseExisting;
+                options.Database.OracleInstallType = Raldatro.DrareTro.Server.Utilities.Install.DBOracleInstallTypeEnum.Existing;
             }
             else if (this.NoTablespaceOption.Checked)
             {
@@ -72,12 +72,12 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 
         public override bool GetIsDisplayable(Raldatro.DrareTro.Server.Utilities.Install.InstallOptions options)
         {
-            return options.Database.Provider == Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle;
+            return options.Database.Provider == Raldatro.DrareTro.Server.Utilities.Install.DBProviderEnum.Oracle9i10g;
         }
 
         public override void PreIntialize(Raldatro.DrareTro.Server.Utilities.Install.InstallOptions options)
         {
-            if (options.UpdateType == Raldatro.DrareTro.Server.Utilities.Install.Configuration.UpdateTypeEnum.JustDB)
+            if (options.UpdateType == Raldatro.DrareTro.Server.Utilities.Install.Configuration.UpdateTypeEnum.FreshInstall)
             {
                 options.Database.MachineName = "OracleService";
                 options.Database.ServiceAuthInfo.UserName = "";
@@ -93,7 +93,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     ManualOption.Checked = true;
                     break;
 
-                case Raldatro.DrareTro.Server.Utilities.Install.DBOracleInstallTypeEnum.UseExisting:
+                case Raldatro.DrareTro.Server.Utilities.Install.DBOracleInstallTypeEnum.Existing:
                     UseExistingOption.Checked = true;
                     break;
 

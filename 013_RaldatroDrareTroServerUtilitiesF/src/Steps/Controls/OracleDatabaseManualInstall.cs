@@ -33,7 +33,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         /// Manual.
         /// </summary>
         public override bool GetIsDisplayable(InstallOptions options) {
-            if(options.Database.Provider == API.DBProviderEnum.Oracle && options.Database.OracleInstallType == API.DBOracleInstallTypeEnum.Manual) {
+            if(options.Database.Provider == API.DBProviderEnum.Oracle9i10g && options.Database.OracleInstallType == API.DBOracleInstallTypeEnum.Manual) {
                 return true;
             }
             return false;

@@ -31,7 +31,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 		/// </summary>
 		public override bool GetIsDisplayable(InstallOptions options)
 		{
-			return (options.Database.Provider == DBProviderEnum.Oracle) && !(options.Database.OracleInstallType == DBOracleInstallTypeEnum.UseExisting);
+			return (options.Database.Provider == DBProviderEnum.Oracle9i10g) && !(options.Database.OracleInstallType == DBOracleInstallTypeEnum.Existing);
 		}
 
 		public override void PreIntialize(InstallOptions options)

@@ -41,14 +41,14 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 		/// </summary>
 		public override bool GetIsDisplayable(InstallOptions options)
 		{
-			return options.Database.Provider == DBProviderEnum.Postgre;
+			return options.Database.Provider == DBProviderEnum.PostgreSQL;
 		}
 
 		public override void PreIntialize(InstallOptions options)
 		{
 			// On an update the machine name and service user are overwritten with fixed values
 			// before the page shows.
-			if (options.UpdateType == UpdateTypeEnum.Update)
+			if (options.UpdateType == UpdateTypeEnum.FreshInstall)
 			{
 				options.Database.MachineName = "localhost";
 				options.Database.ServiceAuthInfo.UserName = "draretro";
@@ -65,7 +65,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 					ManualOption.Checked = true;
 					break;
 
-				case DBPostgreInstallTypeEnum.UseExisting:
+				case DBPostgreInstallTypeEnum.Existing:
 					UseExistingOption.Checked = true;
 					break;
 			}
@@ -87,7 +87,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 			}
 			else if (UseExistingOption.Checked)
 			{
-				options.Database.PostgreInstallType = DBPostgreInstallTypeEnum.UseExisting;
+				options.Database.PostgreInstallType = DBPostgreInstallTypeEnum.Existing;
 			}
 
 			return;

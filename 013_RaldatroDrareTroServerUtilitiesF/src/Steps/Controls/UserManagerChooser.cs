@@ -547,7 +547,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 				  case UserManagerEnum.NT :
 					  domain = this.txtNTDomain.Text;
 					  break;
-				  case UserManagerEnum.DrareTroDatabase :
+				  case UserManagerEnum.DrareTro :
 					  domain = string.Empty;
 					  break;
 				  default :
@@ -566,7 +566,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 			{
 			  if (radDrareTroDatabase.Checked)
 			  {
-				  return UserManagerEnum.DrareTroDatabase;
+				  return UserManagerEnum.DrareTro;
 			  }
 			  else if (radLDAP.Checked)
 			  {
@@ -632,7 +632,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
             grpNT.Visible = true;
             lblDescription.Text = DESC_NT;
             break;
-          case UserManagerEnum.DrareTroDatabase:
+          case UserManagerEnum.DrareTro:
             radDrareTroDatabase.Checked = true;
             grpDrareTro.Visible = true;
             lblDescription.Text = DESC_DRARETRO;

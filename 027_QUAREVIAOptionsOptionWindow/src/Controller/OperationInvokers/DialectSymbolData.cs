@@ -1,3 +1,4 @@
+using QUAREVIA.Framework.Core.Utility;
 using QUAREVIA.Framework.Domain.Data;
 using QUAREVIA.Options.Domain.Data;
 using QUAREVIA.Options.OptionWindow.Controller.Contract;

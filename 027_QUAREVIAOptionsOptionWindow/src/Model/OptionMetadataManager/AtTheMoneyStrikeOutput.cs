@@ -21,7 +21,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
         private readonly int _seriesNumber;
 
         private int _subscriptionCount;
-        private IObserver<IEnumerable<AtTheMoneyStrikeData>> _observer;
+        private QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<IEnumerable<AtTheMoneyStrikeData>> _observer;
         private IEnumerable<AtTheMoneyStrikeData> _lastData;
         private AtTheMoneyStrikeData _atTheMoneyStrike;
 

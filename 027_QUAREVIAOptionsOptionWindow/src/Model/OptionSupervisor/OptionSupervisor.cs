@@ -44,8 +44,8 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
 		private readonly IDictionary<StrikeId, IOptionValueOutput<bool>> _isAtTheMoneyStrikeOutputs;
 		private readonly IDictionary<Tuple<Data.OptionType, StrikeId>, IOptionValueOutput<OptionPriceStatusData>> _optionPriceStatusOutputs;
 		private readonly IDictionary<Tuple<OptionEntityId, StrikeId>, IOptionValueOutput<string>> _optionValueOutputs;
-		private IOptionValueOutput<OptionCalculationParameterData> _callCalculationParametersOutput;
-		private IOptionValueOutput<OptionCalculationParameterData> _putCalculationParametersOutput;
+		private IOptionValueOutput<Domain.OptionCalculationParameterData> _callCalculationParametersOutput;
+		private IOptionValueOutput<Domain.OptionCalculationParameterData> _putCalculationParametersOutput;
 		private readonly IOptionPricingContextHolder _optionPricingContextHolder;
 		private const byte SERIALIZATION_VERSION = 1;
 
@@ -231,7 +231,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
 		}
 
 		/// <inheritdoc />
-		public IOptionValueOutput<OptionCalculationParameterData> GetOptionCalculationParameterOutput(Data.OptionType optionType)
+		public IOptionValueOutput<Domain.OptionCalculationParameterData> GetOptionCalculationParameterOutput(Data.OptionType optionType)
 		{
 			// Every non-call type gets the put parameters output.
 			if (optionType != Data.OptionType.CallOption)

@@ -8,10 +8,7 @@ using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Gateways;
 using Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP;
-using Raldatro.DrareTro.Server.ServerCore.Packets;
 using Raldatro.DrareTro.Server.ServerCore.Security;
-using Raldatro.DrareTro.Server.ServerCore.EventLoggers;
-using Raldatro.DrareTro.Server.ServerCore.Database;
 
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;

@@ -1,0 +1,10 @@
+namespace QUAREVIA.Options.Domain.Data
+{
+    public enum OptionType
+    {
+        Call,
+        Put,
+        CallOption = Call,
+        PutOption = Put
+    }
+}
