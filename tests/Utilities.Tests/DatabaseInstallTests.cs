@@ -16,7 +16,7 @@ namespace Utilities.Tests
     {
         private const string Admin = "draretro_util_admin", AdminPassword = "Adm1n-pw", Database = "draretro_utiltest";
 
-        private static void RootSql(string sql)
+        internal static void RootSql(string sql)
         {
             ProcessStartInfo info = new ProcessStartInfo("mysql", "-uroot -e \"" + sql + "\"") { UseShellExecute = false };
             using (Process process = Process.Start(info))

@@ -5,6 +5,8 @@ using System.Text.RegularExpressions;
 using Raldatro.DrareTro.Server.Utilities;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true, MaxParallelThreads = 1)]
+
 namespace Utilities.Tests
 {
     [Collection("Program")]

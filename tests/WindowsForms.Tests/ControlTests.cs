@@ -101,7 +101,7 @@ namespace WindowsForms.Tests
                 Assert.Equal("Away", note.RightText);
 
                 note.Hide();
-                Pump(() => note.Height == 0);
+                Pump(() => note.Height == 0 && note.IsFaded);
                 Assert.False(note.IsExpanded);
                 Assert.True(note.IsFaded);
             }

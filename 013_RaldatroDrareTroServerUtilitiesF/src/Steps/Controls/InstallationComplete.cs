@@ -63,7 +63,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                 string folderPath = options.InstallDirectory;
                 // The per-user settings folder is created first so WriteXml has a directory to
                 // write into. CreateDirectory does nothing if it already exists.
-                string userSettingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Raldatro\DrareTro Server");
+                string userSettingFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Raldatro", "DrareTro Server");
                 Directory.CreateDirectory(userSettingFolder);
 
                 row.Id = 0;
