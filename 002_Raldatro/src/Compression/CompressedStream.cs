@@ -22,8 +22,6 @@ namespace Raldatro.Compression
 			_compressor = compressor;
 		}
 
-		public ISymmetricBinaryCompressor Compressor { get { return _compressor; } }
-
 		public int LastCompressedReadCount { get; private set; }
 
 		public int LastCompressedWriteCount { get; private set; }

@@ -3,7 +3,6 @@ namespace DevExpress.Skins
 {
 	public sealed class SkinManager
 	{
-		public static SkinManager Default { get; } = new SkinManager();
 	}
 }
 
@@ -11,6 +10,5 @@ namespace DevExpress.LookAndFeel
 {
 	public sealed class UserLookAndFeel
 	{
-		public static UserLookAndFeel Default { get; } = new UserLookAndFeel();
 	}
 }

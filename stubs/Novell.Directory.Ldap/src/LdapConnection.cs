@@ -8,8 +8,6 @@ namespace Novell.Directory.Ldap
     public class LdapConnection
     {
         public const int SCOPE_BASE = 0;
-        public const int SCOPE_ONE = 1;
-        public const int SCOPE_SUB = 2;
 
         public bool SecureSocketLayer { get; set; }
         public bool Connected { get; private set; }
