@@ -24,12 +24,6 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = ConflictPacketException.DEFAULT_ACTION;
         }
 
-        public ConflictPacketException(Packet p, String message )
-            : base( p, message )
-        {
-
-        }
-
         protected ConflictPacketException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
@@ -41,39 +35,9 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = ConflictPacketException.DEFAULT_ACTION;
         }
 
-        public ConflictPacketException(String description, Exception innerException)
-            : base(description, innerException)
-        {
-            this.ErrorType = ConflictPacketException.ERROR_TYPE;
-            this.ActionType = ConflictPacketException.DEFAULT_ACTION;
-        }
-
         public ConflictPacketException(String description, Packet originalPacket, PacketExceptionActionTypeEnum actionType)
             : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, actionType)
         {
-        }
-
-        public ConflictPacketException(String description, Packet originalPacket, Exception innerException)
-            : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, innerException)
-        {
-            this.ActionType = ConflictPacketException.DEFAULT_ACTION;
-        }
-
-        public ConflictPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo)
-            : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, customExceptionInfo)
-        {
-            this.ActionType = ConflictPacketException.DEFAULT_ACTION;
-        }
-
-        public ConflictPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType)
-            : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, innerException, actionType)
-        {
-        }
-
-        public ConflictPacketException(String description, Packet originalPacket, Exception innerException, XmlElement customExceptionInfo)
-            : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, innerException, customExceptionInfo)
-        {
-            this.ActionType = ConflictPacketException.DEFAULT_ACTION;
         }
 
         public ConflictPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo, PacketExceptionActionTypeEnum actionType)
@@ -81,9 +45,5 @@ namespace Raldatro.DrareTro.Base
         {
         }
 
-        public ConflictPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType, XmlElement customExceptionInfo)
-            : base(description, ConflictPacketException.ERROR_TYPE, originalPacket, innerException, actionType, customExceptionInfo)
-        {
         }
-    }
 }

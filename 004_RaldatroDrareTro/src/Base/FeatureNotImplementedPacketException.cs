@@ -24,12 +24,6 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
         }
 
-        public FeatureNotImplementedPacketException(Packet p, String message )
-            : base( p, message )
-        {
-
-        }
-
         protected FeatureNotImplementedPacketException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
@@ -41,39 +35,9 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
         }
 
-        public FeatureNotImplementedPacketException(String description, Exception innerException)
-            : base(description, innerException)
-        {
-            this.ErrorType = FeatureNotImplementedPacketException.ERROR_TYPE;
-            this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
-        }
-
         public FeatureNotImplementedPacketException(String description, Packet originalPacket, PacketExceptionActionTypeEnum actionType)
             : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, actionType)
         {
-        }
-
-        public FeatureNotImplementedPacketException(String description, Packet originalPacket, Exception innerException)
-            : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, innerException)
-        {
-            this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
-        }
-
-        public FeatureNotImplementedPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo)
-            : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, customExceptionInfo)
-        {
-            this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
-        }
-
-        public FeatureNotImplementedPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType)
-            : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, innerException, actionType)
-        {
-        }
-
-        public FeatureNotImplementedPacketException(String description, Packet originalPacket, Exception innerException, XmlElement customExceptionInfo)
-            : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, innerException, customExceptionInfo)
-        {
-            this.ActionType = FeatureNotImplementedPacketException.DEFAULT_ACTION;
         }
 
         public FeatureNotImplementedPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo, PacketExceptionActionTypeEnum actionType)
@@ -81,9 +45,5 @@ namespace Raldatro.DrareTro.Base
         {
         }
 
-        public FeatureNotImplementedPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType, XmlElement customExceptionInfo)
-            : base(description, FeatureNotImplementedPacketException.ERROR_TYPE, originalPacket, innerException, actionType, customExceptionInfo)
-        {
         }
-    }
 }

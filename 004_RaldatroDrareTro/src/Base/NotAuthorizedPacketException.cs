@@ -24,12 +24,6 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
         }
 
-        public NotAuthorizedPacketException(Packet p, String message )
-            : base( p, message )
-        {
-
-        }
-
         protected NotAuthorizedPacketException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
@@ -41,39 +35,9 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
         }
 
-        public NotAuthorizedPacketException(String description, Exception innerException)
-            : base(description, innerException)
-        {
-            this.ErrorType = NotAuthorizedPacketException.ERROR_TYPE;
-            this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
-        }
-
         public NotAuthorizedPacketException(String description, Packet originalPacket, PacketExceptionActionTypeEnum actionType)
             : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, actionType)
         {
-        }
-
-        public NotAuthorizedPacketException(String description, Packet originalPacket, Exception innerException)
-            : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, innerException)
-        {
-            this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
-        }
-
-        public NotAuthorizedPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo)
-            : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, customExceptionInfo)
-        {
-            this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
-        }
-
-        public NotAuthorizedPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType)
-            : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, innerException, actionType)
-        {
-        }
-
-        public NotAuthorizedPacketException(String description, Packet originalPacket, Exception innerException, XmlElement customExceptionInfo)
-            : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, innerException, customExceptionInfo)
-        {
-            this.ActionType = NotAuthorizedPacketException.DEFAULT_ACTION;
         }
 
         public NotAuthorizedPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo, PacketExceptionActionTypeEnum actionType)
@@ -81,9 +45,5 @@ namespace Raldatro.DrareTro.Base
         {
         }
 
-        public NotAuthorizedPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType, XmlElement customExceptionInfo)
-            : base(description, NotAuthorizedPacketException.ERROR_TYPE, originalPacket, innerException, actionType, customExceptionInfo)
-        {
         }
-    }
 }

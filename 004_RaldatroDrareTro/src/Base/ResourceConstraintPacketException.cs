@@ -24,12 +24,6 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
         }
 
-        public ResourceConstraintPacketException(Packet p, String message )
-            : base( p, message )
-        {
-
-        }
-
         protected ResourceConstraintPacketException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
@@ -41,39 +35,9 @@ namespace Raldatro.DrareTro.Base
             this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
         }
 
-        public ResourceConstraintPacketException(String description, Exception innerException)
-            : base(description, innerException)
-        {
-            this.ErrorType = ResourceConstraintPacketException.ERROR_TYPE;
-            this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
-        }
-
         public ResourceConstraintPacketException(String description, Packet originalPacket, PacketExceptionActionTypeEnum actionType)
             : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, actionType)
         {
-        }
-
-        public ResourceConstraintPacketException(String description, Packet originalPacket, Exception innerException)
-            : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, innerException)
-        {
-            this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
-        }
-
-        public ResourceConstraintPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo)
-            : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, customExceptionInfo)
-        {
-            this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
-        }
-
-        public ResourceConstraintPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType)
-            : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, innerException, actionType)
-        {
-        }
-
-        public ResourceConstraintPacketException(String description, Packet originalPacket, Exception innerException, XmlElement customExceptionInfo)
-            : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, innerException, customExceptionInfo)
-        {
-            this.ActionType = ResourceConstraintPacketException.DEFAULT_ACTION;
         }
 
         public ResourceConstraintPacketException(String description, Packet originalPacket, XmlElement customExceptionInfo, PacketExceptionActionTypeEnum actionType)
@@ -81,9 +45,5 @@ namespace Raldatro.DrareTro.Base
         {
         }
 
-        public ResourceConstraintPacketException(String description, Packet originalPacket, Exception innerException, PacketExceptionActionTypeEnum actionType, XmlElement customExceptionInfo)
-            : base(description, ResourceConstraintPacketException.ERROR_TYPE, originalPacket, innerException, actionType, customExceptionInfo)
-        {
         }
-    }
 }
