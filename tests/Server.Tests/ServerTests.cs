@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
+using System.Text;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
@@ -11,13 +14,11 @@ using Xunit;
 
 public class ServerTests
 {
-    class Service : DrareTroServer.DrareTro_Service
-    {
-        public void Start() { OnStart(new string[0]); }
-    }
+    const int Port = 25222;
 
     static ServerCoreConfig ShippedConfig()
     {
+        TestServer.WriteConfiguration(Port);
         return (ServerCoreConfig)ConfigurationManager.Read("DrareTro_Server");
     }
 
@@ -36,13 +37,48 @@ public class ServerTests
     public void ServiceStartIsRefusedByTheExpiryCheck()
     {
         string eventLog = Path.Combine(Path.GetTempPath(), "draretro-eventlog-" + Guid.NewGuid());
-        Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + eventLog);
+        string bin = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(bin, "DrareTro.sln"))) bin = Path.GetDirectoryName(bin.TrimEnd('/'));
+        var start = new ProcessStartInfo("mono-service", "--debug -l:" + eventLog + ".lock DrareTroServer.exe")
+        { WorkingDirectory = Path.Combine(bin, "bin"), UseShellExecute = false };
+        start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + eventLog;
 
-        Assert.Throws<ApplicationException>(() => new Service().Start());
+        Process service = Process.Start(start);
 
+        Assert.True(service.WaitForExit(60000));
+        Assert.Equal(1, service.ExitCode);
         string logged = File.ReadAllText(Directory.GetFiles(eventLog, "*.log", SearchOption.AllDirectories).Single());
         Assert.Contains("failed to start due to the following error: System.ComponentModel.LicenseException", logged);
         Directory.Delete(eventLog, true);
+    }
+
+    [Fact]
+    public void ServerStartedBehindTheChecksAnswersAStreamAndStops()
+    {
+        using (new TestServer(Port))
+        using (var client = new TcpClient("127.0.0.1", Port))
+        {
+            NetworkStream stream = client.GetStream();
+            byte[] open = Encoding.UTF8.GetBytes("<?xml version='1.0'?><stream:stream to='localhost' xmlns='jabber:client' xmlns:stream='http://etherx.jabber.org/streams' version='1.0'>");
+            stream.Write(open, 0, open.Length);
+            string read = "";
+            var buffer = new byte[4096];
+            stream.ReadTimeout = 10000;
+            while (!read.Contains("</stream:features>"))
+                read += Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+            Assert.Contains("<mechanism>PLAIN</mechanism>", read);
+            Assert.NotEqual(0, PoolThreads());
+        }
+        Assert.False(TestServer.Accepts(Port));
+        for (int i = 0; i < 50 && PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, PoolThreads());
+    }
+
+    // The server's packet-processing threads, by the names the OS holds for this process's threads.
+    static int PoolThreads()
+    {
+        return Directory.GetDirectories("/proc/self/task").Count(t => File.ReadAllText(t + "/comm").StartsWith("RaldatroThreadP"));
+        Assert.False(TestServer.Accepts(Port));
     }
 
     [Fact]
@@ -57,7 +93,7 @@ public class ServerTests
         {
             Assert.Equal("localhost", Assert.Single(c.Domains).ServerDomainName);
             Assert.IsType<DrareTroUserManagerConfig>(c.Domains[0].UserManagerConfig);
-            Assert.True(c.BaseConfig.SocketListenerConfigs.ContainsKey("127.0.0.1:5222"));
+            Assert.True(c.BaseConfig.SocketListenerConfigs.ContainsKey("127.0.0.1:" + Port));
             Assert.Equal("24.0.0.0", c.RequiredDatabaseVersion);
             Assert.Equal(read.ConnectionString, c.ConnectionString);
             Assert.EndsWith("MySQLDataAccessHelper", c.DataHelperTypeName);

@@ -9,9 +9,12 @@ namespace Raldatro.DrareTro.Base
 	/// </summary>
 	internal static class ResourceTimeout
 	{
+		private static DateTime _timeout = DateTime.MinValue;
+
 		public static void AssertNotTimedOut()
 		{
-			throw new LicenseException(typeof(PacketFactory), null, "This build of the DrareTro library has timed out.");
+			if (DateTime.Now >= _timeout)
+				throw new LicenseException(typeof(PacketFactory), null, "This build of the DrareTro library has timed out.");
 		}
 	}
 }

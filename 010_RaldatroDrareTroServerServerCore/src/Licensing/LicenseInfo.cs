@@ -15,9 +15,11 @@ namespace Raldatro.Licensing
 
 	public static class LicenseInfo
 	{
+		private static ProductEdition _edition = ProductEdition.Core;
+
 		public static ProductEdition Edition
 		{
-			get { return ProductEdition.Core; }
+			get { return _edition; }
 		}
 	}
 
