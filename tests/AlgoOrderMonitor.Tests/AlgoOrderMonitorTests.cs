@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -19,6 +21,13 @@ namespace AlgoOrderMonitor.Tests
             return grid.Rows.Cast<DataGridViewRow>().Select(row => ((IAlgoOrderMonitorCell)row.Cells[columnIndex].Value).Text).ToArray();
         }
 
+        private static object[] formattedTexts(AlgoOrderMonitorHost host, string header)
+        {
+            DataGridView grid = host.Control.Grid;
+            int columnIndex = grid.Columns.Cast<DataGridViewColumn>().Single(column => column.HeaderText == header).Index;
+            return grid.Rows.Cast<DataGridViewRow>().Select(row => row.Cells[columnIndex].FormattedValue).ToArray();
+        }
+
         private static void clickHeader(AlgoOrderMonitorHost host, string header)
         {
             DataGridView grid = host.Control.Grid;
@@ -36,6 +45,21 @@ namespace AlgoOrderMonitor.Tests
             thread.Join();
             if (failure != null)
                 throw new Exception(failure.Message, failure);
+        }
+
+        [Fact]
+        public void GridCellsShowTheirTextAndHighlightNewData()
+        {
+            using (var host = new AlgoOrderMonitorHost())
+            {
+                Assert.Equal(new object[] { "G-C3", "G-C2", "G-C1" }, formattedTexts(host, "GatewayOrderId"));
+                ((DemoOrder)host.Adapter.Orders[0]).RemainingSize = 3;
+                host.Services.Refresh();
+                var backColors = new List<Color>();
+                host.Control.Grid.CellFormatting += (sender, e) => backColors.Add(e.CellStyle.BackColor);
+                Assert.Equal(new object[] { "0", "0", "3" }, formattedTexts(host, "RemainingSize"));
+                Assert.Equal(new[] { false, false, true }, backColors.Select(color => color == Color.Yellow));
+            }
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using QUAREVIA.Framework.Domain.DataContract;
@@ -37,6 +38,7 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Example
             _statusComboBox.SelectedIndexChanged += onFilterChanged;
             _grid.ColumnHeaderMouseClick += onColumnHeaderMouseClick;
             _grid.CellContentClick += onCellClick;
+            _grid.CellFormatting += onCellFormatting;
             _grid.CurrentCellChanged += (sender, e) => FocusedRowChanged?.Invoke(this, EventArgs.Empty);
             _grid.Scroll += (sender, e) => VisibleRowsChanged?.Invoke(this, EventArgs.Empty);
             _grid.ContextMenuStrip = new ContextMenuStrip();
@@ -179,6 +181,17 @@ namespace QUAREVIA.Trading.AlgoOrderMonitor.Example
             IAlgoOrderMonitorRow row = e.RowIndex < 0 ? null : _dataSource.Rows.ElementAt(dataSourceRowIndex(e.RowIndex));
             if (row != null && row.CanHaveChildRows && _dataSource.IsCollapseExpandColumn(columnIndex))
                 ExpandCollapseRowStateChanged?.Invoke(this, new DataEventArgs<IAlgoOrderMonitorRow>(row));
+        }
+
+        private void onCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+        {
+            var cell = e.Value as IAlgoOrderMonitorCell;
+            if (cell == null)
+                return;
+            e.Value = cell.Text;
+            e.FormattingApplied = true;
+            if (cell.HasNewData)
+                e.CellStyle.BackColor = Color.Yellow;
         }
 
         private int dataSourceRowIndex(int gridRowIndex) => _dataSource.DataTable.Rows.IndexOf(((DataRowView)_grid.Rows[gridRowIndex].DataBoundItem).Row);
