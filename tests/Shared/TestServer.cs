@@ -4,6 +4,9 @@ using System.IO;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ.Register;
 
 /// <summary>
 /// Starts the server behind the checks the way 035's service starts it (<c>DrareTro_Service.OnStart</c>), from a copy
@@ -79,6 +82,22 @@ public sealed class TestServer : IDisposable
         string error = p.StandardError.ReadToEnd();
         p.WaitForExit();
         if (p.ExitCode != 0) throw new InvalidOperationException("mysql: " + error);
+    }
+
+    /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; returns the answer.</summary>
+    public Packet Register(string user, string password)
+    {
+        using (var session = new Session(new ConnectionOptions("localhost", Port)))
+        {
+            session.OpenStreamSynchronous();
+            return session.Send(new RegisterRequest(new JabberID("localhost"), user, password, null));
+        }
+    }
+
+    /// <summary>Logs a user in with the client Session (SASL, resource binding, session).</summary>
+    public Session Login(string user, string password, string resource = "test")
+    {
+        return Session.Login(user, password, resource, false, new ConnectionOptions("localhost", Port));
     }
 
     public static bool Accepts(int port)

@@ -357,8 +357,8 @@ namespace Raldatro.DrareTro.Base {
 		[DebuggerStepThrough]
 		public bool Equals(JabberID JabberIDInQuestion, JabberIDCompareEnum CompareMethod)
 		{
-			// User and resource are compared without case; servers are compared with ==, so the
-			// result depends on how JabberIDDomain defines that operator. A null argument throws.
+			// User and resource are compared without case; servers with JabberIDDomain's ==, by name
+			// without case. A null argument throws.
 			switch (CompareMethod)
 			{
 				case JabberIDCompareEnum.JabberIDCompareNoResource:

@@ -204,6 +204,19 @@ namespace Raldatro.DrareTro.Base
 		}
 
 		/// <summary>
+		/// Domains are equal by name, without case; JabberID compares its servers with this operator.
+		/// </summary>
+		public static bool operator ==( JabberIDDomain a, JabberIDDomain b)
+		{
+			return ReferenceEquals( a, b) || ( !ReferenceEquals( a, null) && !ReferenceEquals( b, null) && a.Equals( b));
+		}
+
+		public static bool operator !=( JabberIDDomain a, JabberIDDomain b)
+		{
+			return !( a == b);
+		}
+
+		/// <summary>
 		/// Defined to facilitate the use of Domains as hash table keys.
 		/// </summary>
 		public override Int32 GetHashCode()

@@ -84,9 +84,7 @@ namespace Raldatro.DrareTro.Core.Stream
             base.OnClone(newInstance);
             
             ResourceBindStreamFeature tempCopy = newInstance as ResourceBindStreamFeature;
-            // string.Copy throws on null, and this field starts as null, so cloning throws unless
-            // the field has been set.
-            tempCopy._requestedResource = string.Copy(_requestedResource);
+            tempCopy._requestedResource = _requestedResource;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace Raldatro.DrareTro.Core.SASL.Plain
 			_authenticationID = parts[1].IndexOf('@') < 0 ? new JabberID(parts[1], _domain, String.Empty) : new JabberID(parts[1]);
 			_authorizationID = parts[0].Length == 0 ? _authenticationID : new JabberID(parts[0]);
 			Principal = _validateSecret(parts[2], _authenticationID, mechReq.SocketID);
-			if (Principal == null)
+			if (Principal == null || !Principal.Identity.IsAuthenticated)
 				return new SASLFailureResponse(mechReq.SocketID, SASLExceptionTypeEnum.NotAuthorized);
 			return new SASLSuccessResponse(mechReq.SocketID);
 		}

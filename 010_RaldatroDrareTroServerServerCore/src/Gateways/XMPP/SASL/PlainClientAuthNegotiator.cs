@@ -120,7 +120,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
             }
         }
 
-        [HandlesPacketOfType(typeof(SASLResponse))]
+        [HandlesPacketOfType(typeof(SASLResponse), false, false, false, PacketMappingSocketCategoryEnum.Client)]
 		public void SASLHandler( PacketTransaction pt )
         {
             this.SASLResponseHandler(pt);
