@@ -153,7 +153,7 @@ namespace Raldatro.DrareTro.Administration
 
 			bool authorized = false;
 
-			foreach(DiscoveryInfoIdentity dii in _componentInfo.Identities)
+			foreach(DiscoveryInfoIdentity dii in _componentInfo.Identities.Values)
 			{
 				if(DiscoCategory == dii.Category && DiscoType == dii.Type)
 				{

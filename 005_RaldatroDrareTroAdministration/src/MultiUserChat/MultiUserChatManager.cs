@@ -1,6 +1,7 @@
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.IQ.Disco;
 
 namespace Raldatro.DrareTro.Administration.MultiUserChat
 {
@@ -30,12 +31,30 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		#region Public Properties
 		
 		/// <summary>
-		/// Returns the stored address collection as is; nothing shown here fills it.
+		/// The group-chat components among the server's items, found by discovery on first use.
 		/// </summary>
 		public JabberIDCollection MUCComponents
 		{
 			get
 			{
+				if (!_haveDiscod)
+				{
+					_mucAddresses = new JabberIDCollection();
+					DiscoveryItemsResponse items = XMPPConnection.Send(new DiscoveryItemsRequest(new JabberID(XMPPConnection.Domain))) as DiscoveryItemsResponse;
+					if (items != null)
+						foreach (DiscoveryItem item in items.Items)
+						{
+							DiscoveryInfoResponse info = XMPPConnection.Send(new DiscoveryInfoRequest(item.JID)) as DiscoveryInfoResponse;
+							if (info != null && !_mucAddresses.Contains(item.JID))
+								foreach (DiscoveryInfoIdentity identity in info.Identities.Values)
+									if (identity.Category == "conference")
+									{
+										_mucAddresses.Add(item.JID);
+										break;
+									}
+						}
+					_haveDiscod = true;
+				}
 				return _mucAddresses;
 			}
 		}

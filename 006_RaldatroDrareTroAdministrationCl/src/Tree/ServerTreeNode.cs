@@ -172,7 +172,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
                     setEnhancedState();
                 }
 
-                ConnectionOptions options = new ConnectionOptions(server, this._serverData.Domain);
+                // A server name may carry the port of the server's client listener ("host:port").
+                string[] hostAndPort = server.Split(':');
+                ConnectionOptions options = new ConnectionOptions(hostAndPort[0], this._serverData.Domain);
+                if (hostAndPort.Length == 2) options.Port = int.Parse(hostAndPort[1]);
                 options.EnableCompression = true;
                 
                 if (this._serverData.UseIntegratedWindowsAuth)

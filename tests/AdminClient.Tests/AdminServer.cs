@@ -1,0 +1,69 @@
+using System;
+using System.Data;
+using System.Reflection;
+using System.Xml;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.SASL.DigestMD5;
+using Raldatro.DrareTro.Server.ServerCore;
+using Raldatro.DrareTro.Server.ServerCore.Configuration;
+using Raldatro.DrareTro.Server.ServerCore.Data;
+using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
+
+namespace AdminClient.Tests
+{
+    /// <summary>
+    /// The server started behind the checks on this project's port and database, with the administrator that 012's
+    /// postinstall creates: DrareTroAdmin@localhost with the role Administrator, the role mapped to every system policy
+    /// that is not allowed by default (as PostInstallCommand does it).
+    /// </summary>
+    public sealed class AdminServer : IDisposable
+    {
+        public const int Port = 26400;
+        public const string Database = "draretro_admin", Admin = "DrareTroAdmin", Password = "adm-pw", Role = "Administrator";
+        public readonly TestServer Server;
+
+        public AdminServer()
+        {
+            Server = new TestServer(Port, Database, "Core", MapPoliciesToTheAdministratorRole);
+            CreateAdministrator();
+        }
+
+        static string MapPoliciesToTheAdministratorRole(string xml)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(xml.Replace("enabletrace=\"False\" tracelevel=\"2\"", "enabletrace=\"True\" tracelevel=\"5\""));
+            XmlElement domain = (XmlElement)doc.SelectSingleNode("//domain[@name='localhost']");
+            var dp = new DomainProperties();
+            dp.SetProperties(domain);
+            var all = new Policies();
+            foreach (string asm in new[] { "Raldatro.DrareTro.Server.ServerCore", "Raldatro.DrareTro.Server.AdministrationGateway",
+                "Raldatro.DrareTro.Server.UserDirectory", "Raldatro.DrareTro.Server.Gateways.MultiUserChat", "Raldatro.DrareTro.Server.Gateways.PublishSubscribe" })
+                all.AddRange(Policies.ScanAssembly(Assembly.Load(asm)));
+            foreach (Policy p in all.ActualPolicies().Values)
+                if (!p.ApplyByDefault && p.PolicyType == Raldatro.DrareTro.Administration.Policies.PolicyTypes.System)
+                    dp.PolicyToRoleMapping.AddRoleToPolicy(p.Name, Role);
+            dp.GetProperties(domain);
+            return doc.OuterXml;
+        }
+
+        /// <summary>Creates the administrator and gives it its role, through the data layer calls PostInstallCommand makes.</summary>
+        static void CreateAdministrator()
+        {
+            var jid = new JabberID(Admin, "localhost", string.Empty);
+            if (GatewayXMPPUsers.ReadGatewayXMPPUserByID(jid.ToString()).Tables[0].Rows.Count == 0)
+                GatewayXMPPUsers.RegisterGatewayXMPPUserAccount(jid.ToString(), jid.Server, jid.UserName, jid.UserName, Password,
+                    DigestMD5AuthMechanism.CreateUserRealmSecretHashAsHexString(jid.UserName, jid.Server, Password), string.Empty,
+                    Constants.NullDateValue, Constants.NullDateValue);
+            if (Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows.Count == 0)
+                Types.CreateRoleType(Role, jid.Server, true);
+            DataRow role = Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows[0];
+            if (XMPPUserRoles.ReadXMPPUserRolesByUserJID(jid.ToString()).Tables[0].Rows.Count == 0)
+                XMPPUserRoles.CreateXMPPUserRole(jid.ToString(), Convert.ToInt32(role["RoleTypeID"]), DateTime.Now);
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+}
