@@ -37,7 +37,7 @@ public sealed class TestServer : IDisposable
             _service.Begin();
             for (int i = 0; !Accepts(port); i++)
             {
-                if (i == 100) throw new TimeoutException("The server does not accept on port " + port + ".");
+                if (i == 100) throw new System.TimeoutException("The server does not accept on port " + port + ".");
                 Thread.Sleep(100);
             }
         }
