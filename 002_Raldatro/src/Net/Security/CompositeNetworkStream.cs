@@ -4,6 +4,7 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading.Tasks;
 using Raldatro.Compression;
 
 namespace Raldatro.Net.Security
@@ -105,22 +106,50 @@ namespace Raldatro.Net.Security
 		public override IAsyncResult BeginRead(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
 			_readStream = _stream;
-			return _readStream.BeginRead(buffer, offset, count, callback, state);
+			if (_readStream == _networkStream)
+				return _readStream.BeginRead(buffer, offset, count, callback, state);
+			// Stream's own BeginRead and BeginWrite, which the TLS and compression layers keep, run one call at a
+			// time, so a pending read would hold back every write: their reads run on a thread of their own.
+			Stream layer = _readStream;
+			return Begin(Task.Factory.StartNew(() => layer.Read(buffer, offset, count), TaskCreationOptions.LongRunning), callback, state);
 		}
 
 		public override int EndRead(IAsyncResult asyncResult)
 		{
-			return (_readStream ?? _stream).EndRead(asyncResult);
+			Task<int> task = asyncResult as Task<int>;
+			return task != null ? task.GetAwaiter().GetResult() : _networkStream.EndRead(asyncResult);
 		}
 
 		public override IAsyncResult BeginWrite(byte[] buffer, int offset, int count, AsyncCallback callback, object state)
 		{
-			return _stream.BeginWrite(buffer, offset, count, callback, state);
+			if (_stream == _networkStream)
+				return _stream.BeginWrite(buffer, offset, count, callback, state);
+			Stream layer = _stream;
+			return Begin(Task.Run(() => { layer.Write(buffer, offset, count); return 0; }), callback, state);
 		}
 
 		public override void EndWrite(IAsyncResult asyncResult)
 		{
-			_stream.EndWrite(asyncResult);
+			Task<int> task = asyncResult as Task<int>;
+			if (task != null)
+				task.GetAwaiter().GetResult();
+			else
+				_networkStream.EndWrite(asyncResult);
+		}
+
+		private static IAsyncResult Begin(Task<int> task, AsyncCallback callback, object state)
+		{
+			TaskCompletionSource<int> result = new TaskCompletionSource<int>(state);
+			task.ContinueWith(t =>
+			{
+				if (t.IsFaulted)
+					result.TrySetException(t.Exception.InnerExceptions);
+				else
+					result.TrySetResult(t.Result);
+				if (callback != null)
+					callback(result.Task);
+			}, TaskScheduler.Default);
+			return result.Task;
 		}
 
 		public override int Read(byte[] buffer, int offset, int count)
