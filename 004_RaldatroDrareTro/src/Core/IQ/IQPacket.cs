@@ -133,7 +133,10 @@ namespace Raldatro.DrareTro.Core.IQ
 		/// <param name="ex"></param>
 		/// <returns></returns>
 		public override Packet CreateErrorResponsePacket(XMPPException ex) {
-			return null;
+			IQErrorResponse response = new IQErrorResponse(ID, SocketID, ex as PacketException);
+			response.To = From;
+			response.From = To;
+			return response;
 		}
 
 		/// <summary>
