@@ -49,19 +49,19 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
             _loginFailedCounter.RawValue = 0;
         }
 
-        [HandlesPacketOfType(typeof(AuthPlainTextPasswordRequest))]
+        [HandlesPacketOfType(typeof(AuthPlainTextPasswordRequest), false, false, false)]
         protected void PlainTextAuthRequestHandler(PacketTransaction pt)
         {
             BasicNonRoutableHandler(pt);
         }
 
-        [HandlesPacketOfType(typeof(AuthDigestPasswordRequest))]
+        [HandlesPacketOfType(typeof(AuthDigestPasswordRequest), false, false, false)]
         protected void DigestAuthRequestHandler(PacketTransaction pt)
         {
             BasicNonRoutableHandler(pt);
         }
 
-        [HandlesPacketOfType(typeof(AuthDiscoveryRequest))]
+        [HandlesPacketOfType(typeof(AuthDiscoveryRequest), false, false, false)]
         protected void AuthDiscoverRequestHandler(PacketTransaction pt)
         {
             BasicNonRoutableHandler(pt);
