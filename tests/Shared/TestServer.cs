@@ -84,13 +84,13 @@ public sealed class TestServer : IDisposable
         if (p.ExitCode != 0) throw new InvalidOperationException("mysql: " + error);
     }
 
-    /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; returns the answer.</summary>
+    /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; an error answer throws its exception.</summary>
     public Packet Register(string user, string password)
     {
         using (var session = new Session(new ConnectionOptions("localhost", Port)))
         {
             session.OpenStreamSynchronous();
-            return session.Send(new RegisterRequest(new JabberID("localhost"), user, password, null));
+            return session.EndSend(session.BeginSend(new RegisterRequest(new JabberID("localhost"), user, password, null)));
         }
     }
 

@@ -683,13 +683,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 			DomainProperties domainProperties = this.GetDomainProperties();
 			// The All Users role is kept only in memory and is never written with CreateUserRole.
-			// The Add call expects no cached role list for the user and the role to be in
-			// roleCache already. domainProperties is used without a null test, unlike the other
-			// callers.
+			// The Add call expects no cached role list for the user. domainProperties is used
+			// without a null test, unlike the other callers.
 			if (roleKey.Equals(domainProperties.AllUsersRole))
 			{
 				this.userRolesCache.Add(userKey, new UserRoles(userKey));
-				this.userRolesCache[userKey].Roles.Add(roleKey, this.roleCache[roleKey]);
+				this.userRolesCache[userKey].Roles.Add(roleKey, this.GetRole(roleKey));
 			}
 			else
 			{

@@ -34,6 +34,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         }
 
         /// <summary>
+        /// Removes the account of the authenticated user who sent the request, as the configuration enables it.
+        /// </summary>
+        protected override IQResultPacket InboundIQRequestToServer(IQPacket p)
+        {
+            if (!_jabberGateway.Configuration.JEP77EnableRemove || !SessionManager.IsAuthenticated(p.SocketID))
+            {
+                SessionManager.Server.HandleException(new NotAllowedPacketException("Account removal is not allowed.", p, PacketExceptionActionTypeEnum.ContinueStream));
+                return null;
+            }
+
+            DeleteUser(SessionManager, p.From.BareJID);
+            return new IQResultResponse(p.ID, p.SocketID);
+        }
+
+        /// <summary>
         /// Throws NotImplementedException when the domain's user manager cannot manage users; the
         /// account is left in place.
         /// </summary>
