@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using Raldatro.DrareTro.Core.IQ.Roster;
+using Raldatro.DrareTro.Core.Message;
+using Raldatro.DrareTro.Core.Presence;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
@@ -23,6 +28,37 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
     readonly TestServer server;
 
     public ClientJobsTests(ServerFixture fixture) { server = fixture.Server; }
+
+    /// <summary>The packets of the given types that a session receives, in order.</summary>
+    class Inbox
+    {
+        readonly BlockingCollection<Packet> received = new BlockingCollection<Packet>();
+
+        public Inbox(Session session, params Type[] types)
+        {
+            foreach (Type type in types)
+                session.AddHandler(null, type, p => received.Add(p), true);
+        }
+
+        public T Next<T>(Func<T, bool> match) where T : Packet
+        {
+            Packet p;
+            while (received.TryTake(out p, 10000))
+                if (p is T && match((T)p)) return (T)p;
+            throw new System.TimeoutException("No " + typeof(T).Name + " arrived.");
+        }
+    }
+
+    // Registers and logs in a new user, which reads its roster and sends its initial presence as a client does.
+    Session NewUser(string prefix)
+    {
+        string name = NewName(prefix);
+        server.Register(name, "pw");
+        Session session = server.Login(name, "pw");
+        Ask(session, new RosterRequest());
+        session.SendAndForget(new AvailableRequest());
+        return session;
+    }
 
     static string NewName(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
 
@@ -83,6 +119,77 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
         {
             legacy.OpenStreamSynchronous();
             Assert.ThrowsAny<Exception>(() => Session.DoNonSASLAuth(legacy, jid, "wrong"));
+        }
+    }
+
+    [Fact]
+    public void RosterAddSubscribeApproveReadAndRemove()
+    {
+        using (Session alice = NewUser("alice"))
+        using (Session bob = NewUser("bob"))
+        {
+            var aliceIn = new Inbox(alice, typeof(IQPacket), typeof(PresencePacket));
+            var bobIn = new Inbox(bob, typeof(PresencePacket));
+            JabberID bobJid = bob.ClientJID.BareJID;
+
+            Ask(alice, new RosterAdd(bobJid, "Bob", "Friends"));
+            aliceIn.Next<IQPacket>(p => p.ToString().Contains(bobJid.ToString()) && p.ToString().Contains("subscription=\"none\""));
+            alice.SendAndForget(new SubscribeRequest(bobJid, ""));
+            bobIn.Next<SubscribeRequest>(p => p.From.BareJID.Equals(alice.ClientJID.BareJID));
+            bob.SendAndForget(new SubscribedResponse(alice.ClientJID.BareJID));
+            aliceIn.Next<IQPacket>(p => p.ToString().Contains("subscription=\"to\""));
+
+            RosterItem item = ((RosterResponse)Ask(alice, new RosterRequest())).Items.Item(bobJid);
+            Assert.Equal("to", item.Subscription);
+            Assert.Equal("Bob", item.Name);
+
+            Ask(alice, new RosterRemove(bobJid, "Bob"));
+            Assert.False(((RosterResponse)Ask(alice, new RosterRequest())).Items.Contains(bobJid));
+        }
+    }
+
+    [Fact]
+    public void PresenceReachesTheSubscribedContactAndUnavailableAtLogout()
+    {
+        using (Session alice = NewUser("alice"))
+        {
+            Session bob = NewUser("bob");
+            var aliceIn = new Inbox(alice, typeof(PresencePacket));
+            var bobIn = new Inbox(bob, typeof(PresencePacket));
+            Ask(alice, new RosterAdd(bob.ClientJID.BareJID, "Bob"));
+            alice.SendAndForget(new SubscribeRequest(bob.ClientJID.BareJID, ""));
+            bobIn.Next<SubscribeRequest>(p => true);
+            bob.SendAndForget(new SubscribedResponse(alice.ClientJID.BareJID));
+
+            bob.SendAndForget(new AvailableRequest(AvailableRequest.ShowValuesEnum.Away, "out"));
+            aliceIn.Next<AvailableRequest>(p => p.From.Equals(bob.ClientJID) && p.Status == "out");
+
+            bob.Dispose();
+            aliceIn.Next<UnavailableRequest>(p => p.From.Equals(bob.ClientJID));
+        }
+    }
+
+    [Fact]
+    public void MessageDeliveredOnlineAndStoredForAnOfflineUser()
+    {
+        string carol = NewName("carol");
+        server.Register(carol, "pw");
+        using (Session alice = NewUser("alice"))
+        using (Session bob = NewUser("bob"))
+        {
+            var bobIn = new Inbox(bob, typeof(MessagePacket));
+
+            alice.SendAndForget(new ChatMessagePacket(bob.ClientJID, "hello bob"));
+            Assert.Equal(alice.ClientJID, bobIn.Next<MessagePacket>(m => m.Body == "hello bob").From);
+
+            alice.SendAndForget(new ChatMessagePacket(new JabberID(carol + "@localhost"), "while you were out"));
+            Ask(alice, new Raldatro.DrareTro.Core.IQ.Ping.PingRequest("localhost"));
+        }
+        using (Session carolSession = server.Login(carol, "pw"))
+        {
+            var carolIn = new Inbox(carolSession, typeof(MessagePacket));
+            carolSession.SendAndForget(new AvailableRequest());
+            carolIn.Next<MessagePacket>(m => m.Body == "while you were out");
         }
     }
 }

@@ -35,11 +35,7 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 			/// <summary>
 			/// indicates that the client wishes to remove the item from his/her roster
 			/// </summary>
-			remove = 4,
-			None = none,
-			From = from,
-			Both = both,
-			To = to
+			remove = 4
 		}
 
 		/// <summary>

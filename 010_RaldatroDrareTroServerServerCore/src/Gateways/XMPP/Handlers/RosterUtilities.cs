@@ -233,7 +233,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
         }
 
         public static void ExtractSubscriptionInformationFromRosterSet(DataSet RosterSet, ManagedRosterItemCollection managedRosterItems, JabberID TargetJID,
-            out string subscriptionType, out bool PendingOut, out bool PendingIn, out int rosterID, out int rosterUserID)
+            out string subscriptionType, out bool PendingIn, out bool PendingOut, out int rosterID, out int rosterUserID)
         {
             // The roster ID is taken from the first row before the search, so it is set even when
             // the contact is not found. An empty roster table throws here.
@@ -423,7 +423,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             return false;
         }
 
-        public static void UpdateRosterItemForSubscription(int rosterId, int rosterUserID, JabberID targetUser, bool PendingIn, bool PendingOut, string friendlyName, RosterItem.SubscriptionTypes subscriptionType)
+        public static void UpdateRosterItemForSubscription(int rosterUserID, int rosterId, JabberID targetUser, bool PendingIn, bool PendingOut, string friendlyName, RosterItem.SubscriptionTypes subscriptionType)
         {
             Rosters.UpdateRosterUser(rosterUserID, rosterId, subscriptionType.ToString(), targetUser.ToBareString(), friendlyName, PendingIn, PendingOut);
         }
