@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -34,6 +35,9 @@ public sealed class TestServer : IDisposable
         {
             CreateDatabase(database);
             WriteConfiguration(port, database, edit);
+            // The service logs why a start failed to its event log; keep it beside the test.
+            if (Directory.Exists(Path.Combine(Dir, "eventlog"))) Directory.Delete(Path.Combine(Dir, "eventlog"), true);
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Dir, "eventlog"));
             _service.Begin();
             for (int i = 0; !Accepts(port); i++)
             {
@@ -41,10 +45,12 @@ public sealed class TestServer : IDisposable
                 Thread.Sleep(100);
             }
         }
-        catch
+        catch (Exception e)
         {
             Dispose();
-            throw;
+            string log = Path.Combine(Dir, "eventlog");
+            throw new InvalidOperationException(string.Join("\n", Directory.Exists(log)
+                ? Directory.GetFiles(log, "*.log", SearchOption.AllDirectories).Select(File.ReadAllText) : new string[0]), e);
         }
     }
 
