@@ -192,4 +192,37 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
             carolIn.Next<MessagePacket>(m => m.Body == "while you were out");
         }
     }
+
+    [Fact]
+    public void VCardPrivateStorageLastVersionTimePingAndDiscoOfTheServer()
+    {
+        using (Session alice = NewUser("alice"))
+        using (Session bob = NewUser("bob"))
+        {
+            var card = new Raldatro.DrareTro.Core.IQ.vCard.vCardUpdateRequest();
+            card.VCard.NickName = "Al";
+            card.VCard.Company = "Acme";
+            Ask(alice, card);
+            var read = (Raldatro.DrareTro.Core.IQ.vCard.vCardResponse)Ask(bob, new Raldatro.DrareTro.Core.IQ.vCard.vCardRequest(alice.ClientJID.BareJID));
+            Assert.Equal("Al", read.VCard.NickName);
+            Assert.Equal("Acme", read.VCard.Company);
+
+            var store = new Raldatro.DrareTro.Core.IQ.Private.PrivateStorageRequest();
+            store.AddPackage("prefs", "test:prefs", "blue");
+            Ask(alice, store);
+            var stored = (Raldatro.DrareTro.Core.IQ.Private.PrivateGetResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Private.PrivateGetRequest("prefs", "test:prefs"));
+            Assert.Equal("blue", stored.Package.InnerText);
+
+            Assert.IsType<Raldatro.DrareTro.Core.IQ.Last.LastResponse>(Ask(alice, new Raldatro.DrareTro.Core.IQ.Last.LastRequest("localhost")));
+            Assert.Equal("DrareTro Server on localhost", ((Raldatro.DrareTro.Core.IQ.Version.VersionResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Version.VersionRequest("localhost"))).Name);
+            var time = (Raldatro.DrareTro.Core.IQ.Time.TimeResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Time.TimeRequest("localhost"));
+            Assert.InRange(time.UTCDateTime, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(5));
+            Assert.IsType<Raldatro.DrareTro.Core.IQ.Ping.PingResponse>(Ask(alice, new Raldatro.DrareTro.Core.IQ.Ping.PingRequest("localhost")));
+
+            var info = (Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoRequest("localhost"));
+            Assert.Contains("jabber:iq:version", info.ToString());
+            var items = (Raldatro.DrareTro.Core.IQ.Disco.DiscoveryItemsResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Disco.DiscoveryItemsRequest("localhost"));
+            Assert.Contains("conference.localhost", items.ToString());
+        }
+    }
 }

@@ -74,11 +74,46 @@ public class ServerTests
         Assert.Equal(0, PoolThreads());
     }
 
+    [Fact]
+    public void ExpressEditionStartsWithOneDomainAndRefusesTwo()
+    {
+        Func<string, string> twoDomains = xml => System.Text.RegularExpressions.Regex.Replace(xml, "<domain name=\"localhost\".*?</domain>",
+            m => m.Value + m.Value.Replace("name=\"localhost\"", "name=\"second.localhost\""), System.Text.RegularExpressions.RegexOptions.Singleline);
+
+        var refused = Assert.Throws<InvalidOperationException>(() => new TestServer(Port, edition: "Express", edit: twoDomains));
+        Assert.Contains("Your edition of DrareTro server only supports a single domain", refused.Message);
+        using (new TestServer(Port, edition: "Enterprise", edit: twoDomains)) { }
+        using (new TestServer(Port, edition: "Express")) { }
+    }
+
+    [Fact]
+    public void ServerStopsCleanlyWithClientsConnected()
+    {
+        var server = new TestServer(Port);
+        string name = "stop" + DateTime.Now.Ticks;
+        server.Register(name, "pw");
+        Raldatro.DrareTro.Core.Session first = server.Login(name, "pw", "one"), second = server.Login(name, "pw", "two");
+
+        server.Dispose();
+
+        for (int i = 0; i < 50 && (first.IsConnected || second.IsConnected); i++) System.Threading.Thread.Sleep(100);
+        Assert.False(first.IsConnected);
+        Assert.False(second.IsConnected);
+        Assert.False(TestServer.Accepts(Port));
+        first.Dispose();
+        second.Dispose();
+        for (int i = 0; i < 50 && PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, PoolThreads());
+    }
+
     // The server's packet-processing threads, by the names the OS holds for this process's threads.
     static int PoolThreads()
     {
-        return Directory.GetDirectories("/proc/self/task").Count(t => File.ReadAllText(t + "/comm").StartsWith("RaldatroThreadP"));
-        Assert.False(TestServer.Accepts(Port));
+        int count = 0;
+        foreach (string task in Directory.GetDirectories("/proc/self/task"))
+            try { if (File.ReadAllText(task + "/comm").StartsWith("RaldatroThreadP")) count++; }
+            catch (IOException) { } // that thread ended meanwhile
+        return count;
     }
 
     [Fact]
