@@ -492,13 +492,6 @@ namespace Raldatro.DrareTro.Core.Message {
                             // Could not parse the addresses element - 
                             // Most likely wasn't formatted properly.
                         }
-                        // This runs for every addresses element, so the addresses text replaces
-                        // the default rich text and the packet is always marked non-compliant with
-                        // the rtf message.
-                        string txt = XMLNodeUtilities.GetNodeText(node);
-                        _richTextByCulture[string.Empty] = txt;
-                        IsCompliant = false;
-                        ComplianceFailureMessage = "Only the 'xml:lang' and 'xmlns' attributes are allowed on the 'rtf' element";
                         break;
                 }
 			}
