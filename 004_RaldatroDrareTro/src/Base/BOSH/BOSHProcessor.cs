@@ -320,12 +320,12 @@ namespace Raldatro.DrareTro.Base.BOSH
 				}
 
 				// A terminate type wins over everything else. Otherwise, the presence of a "to"
-				// attribute marks a session-creation request.
+				// attribute marks a session-creation request, unless it restarts the stream.
 				if (!String.IsNullOrEmpty(boshPacket.Type) && boshPacket.Type.Equals("terminate", StringComparison.OrdinalIgnoreCase))
 				{
 					boshPacket.BoshPacketType = BOSHPacketType.SessionTerminateRequest;
 				}
-				else if (String.IsNullOrEmpty(boshPacket.To))
+				else if (String.IsNullOrEmpty(boshPacket.To) || boshPacket.XmppRestart == "true")
 				{
 					boshPacket.BoshPacketType = BOSHPacketType.SessionPacket;
 				}

@@ -136,6 +136,13 @@ namespace Raldatro.DrareTro.Base.BOSH
 				XMPPRequest = new CloseStreamRequest(boshSocket.SocketID).GetXMLFragment();
 				sessionInfo.SessionState = BOSHSessionState.Disconnecting;
 			}
+			//STREAM RESTART REQUEST (after SASL)
+			else if (bp.XmppRestart == "true")
+			{
+				XMPPRequest = new OpenStreamRequest(boshSocket.SocketID, 
+					JabberID.Parse(bp.To), 
+					StreamNamespaceEnum.Client).GetXMLFragment();
+			}
 			//REQUEST THAT CAN RESUME OR ADVANCE SESSION
 			else if (bp.Content != null && bp.Content.Length >= 1)
 			{
