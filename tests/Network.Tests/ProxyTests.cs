@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ.Auth;
+using Raldatro.DrareTro.Core.IQ.Bytestreams;
+using Xunit;
+
+/// <summary>The server with the file-transfer proxy gateway (XEP-0065) and its SOCKS5 listener, as its stream host.</summary>
+public sealed class ProxyServer : IDisposable
+{
+    public const int Port = 26030, SocksPort = 26031;
+    public readonly TestServer Server;
+
+    public ProxyServer()
+    {
+        Server = new TestServer(Port, "draretro_net", "Core", xml => xml
+            .Replace("</domain>", "<FileTransfer assemblypath=\"Raldatro.DrareTro.Server.ServerCore.dll\" configurationtype=\"Raldatro.DrareTro.Server.ServerCore.Configuration.FileTransferDomainConfig\""
+                + " enabled=\"True\" proxyenabled=\"True\"><ProxyStreamHosts xmlns=\"http://jabber.org/protocol/bytestreams\">"
+                + "<streamhost jid=\"proxy.localhost\" host=\"127.0.0.1\" port=\"" + SocksPort + "\" /></ProxyStreamHosts></FileTransfer>\n</domain>")
+            .Replace("<packetvalidation ", "<gateway prefix=\"proxy\" path=\"Raldatro.DrareTro.Server.ServerCore.dll\""
+                + " type=\"Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy.FileTransferProxyComponent\""
+                + " configurationtype=\"Raldatro.DrareTro.Server.ServerCore.Configuration.FileTransferProxyConfig\">"
+                + "<title>Proxy</title><description>File transfer proxy</description><listeners><listener ip=\"127.0.0.1\" port=\"" + SocksPort + "\" /></listeners></gateway>\n<packetvalidation "));
+    }
+
+    public void Dispose() { Server.Dispose(); }
+}
+
+public class ProxyTests : IClassFixture<ProxyServer>
+{
+    readonly TestServer _server;
+    public ProxyTests(ProxyServer fixture) { _server = fixture.Server; }
+
+    Session NewUser(string prefix)
+    {
+        string name = prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
+        _server.Register(name, "pw");
+        return _server.Login(name, "pw");
+    }
+
+    static StreamHost AskStreamHost(Session session)
+    {
+        var response = (StreamHostResponse)session.EndSend(session.BeginSend(new StreamHostRequest { To = new JabberID("proxy.localhost") }));
+        return Assert.Single(response.StreamHosts.Cast<StreamHost>());
+    }
+
+    // A SOCKS5 connect (no authentication) to the stream host, naming the stream's hash as the host, port 0 (XEP-0065).
+    static TcpClient Connect(StreamHost host, string hash)
+    {
+        var client = new TcpClient(host.Host, host.Port);
+        NetworkStream s = client.GetStream();
+        s.ReadTimeout = 10000;
+        s.Write(new byte[] { 5, 1, 0 }, 0, 3);
+        Assert.Equal(new byte[] { 5, 0 }, Read(s, 2));
+        byte[] name = Encoding.ASCII.GetBytes(hash);
+        var request = new MemoryStream();
+        request.Write(new byte[] { 5, 1, 0, 3, (byte)name.Length }, 0, 5);
+        request.Write(name, 0, name.Length);
+        request.Write(new byte[] { 0, 0 }, 0, 2);
+        s.Write(request.ToArray(), 0, (int)request.Length);
+        byte[] reply = Read(s, 7 + name.Length);
+        Assert.Equal(0, reply[1]);
+        return client;
+    }
+
+    static byte[] Read(Stream s, int count)
+    {
+        var buffer = new byte[count];
+        for (int read = 0, n; read < count; read += n)
+            if ((n = s.Read(buffer, read, count - read)) == 0) throw new EndOfStreamException();
+        return buffer;
+    }
+
+    [Fact]
+    public void TwoClientsExchangeBytesThroughTheActivatedProxy()
+    {
+        using (Session alice = NewUser("falice"))
+        using (Session bob = NewUser("fbob"))
+        {
+            StreamHost host = AskStreamHost(alice);
+            Assert.Equal(ProxyServer.SocksPort, host.Port);
+            Assert.Equal(host.Port, AskStreamHost(bob).Port);
+            string sid = "s" + Guid.NewGuid().ToString("N");
+            string hash = Digest.CreateDigest(sid + alice.ClientJID + bob.ClientJID);
+
+            using (TcpClient target = Connect(host, hash))
+            using (TcpClient initiator = Connect(host, hash))
+            {
+                alice.EndSend(alice.BeginSend(new ActivateBytestreamRequest(sid, bob.ClientJID) { To = host.JID }));
+
+                byte[] data = Encoding.UTF8.GetBytes("file bytes through the proxy");
+                initiator.GetStream().Write(data, 0, data.Length);
+                Assert.Equal(data, Read(target.GetStream(), data.Length));
+            }
+        }
+    }
+}
