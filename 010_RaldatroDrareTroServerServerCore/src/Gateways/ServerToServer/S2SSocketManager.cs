@@ -560,9 +560,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 }
 
                 OutgoingS2SSocket socket = null;
-                // The pair is built from the packet's From and To, so the sender's side is taken
-                // as the local domain.
-                S2SDomainPair domainPair = new S2SDomainPair(packet.From, packet.To);
+                // The pair is built from the domains of the packet's From and To, so the sender's
+                // side is taken as the local domain.
+                S2SDomainPair domainPair = new S2SDomainPair(packet.From.ServerJIDDomain, packet.To.ServerJIDDomain);
 
                 // If it doesn't exist, create a new socket
                 if (!TryGetOutgoingSocket(domainPair, out socket))
