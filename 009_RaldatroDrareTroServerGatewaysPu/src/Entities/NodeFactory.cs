@@ -17,6 +17,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 
 		public static void DeleteNode(Node n)
 		{
+			// The subscribers are read before their rows go with the node, so it can still tell them.
+			SubscriptionCollection subscribers = n.Subscriptions;
 			if(n is LeafNode)
 				Nodes.DeleteLeafNodeByBaseNodeID(n.BaseNodeRecID);
 			else

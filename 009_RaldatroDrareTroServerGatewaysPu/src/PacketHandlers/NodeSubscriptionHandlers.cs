@@ -152,6 +152,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 
                                 GetNodeItemsResponse subscriptionResponse = new GetNodeItemsResponse(itemCol);
                                 subscriptionResponse.SubscriptionId = subscriptionId;
+                                subscriptionResponse.To = Request.From;
+                                subscriptionResponse.From = Request.To;
 
                                 this.SendAndForget(subscriptionResponse);
                             }

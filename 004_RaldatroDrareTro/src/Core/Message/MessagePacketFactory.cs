@@ -197,11 +197,11 @@ namespace Raldatro.DrareTro.Core.Message
 				this.PrototypePackets.AddRelationship(normalMessagePacket, new InbandBytestreamMessage());
 				this.PrototypePackets.AddRelationship(normalMessagePacket, new InvitationMessage());
 				this.PrototypePackets.AddRelationship(normalMessagePacket, new DeclineInvitationMessage());				
-				// Delete notifications are children of item notifications, so they are tried only
-				// after the item notification matches.
+				// Retract notifications carry an items element, not the event element of item
+				// notifications, so they hang beside them under the normal message.
 				Packet itemsEventNotificationMessagePacket = new ItemsEventNotificationMessage();
 				this.PrototypePackets.AddRelationship(normalMessagePacket, itemsEventNotificationMessagePacket);
-				this.PrototypePackets.AddRelationship(itemsEventNotificationMessagePacket, new DeleteEventNotificationMessage());
+				this.PrototypePackets.AddRelationship(normalMessagePacket, new DeleteEventNotificationMessage());
 				this.PrototypePackets.AddRelationship(normalMessagePacket, new PurgeEventNotificationMessage());
 				this.PrototypePackets.AddRelationship(normalMessagePacket, new DeleteNodeEventNotificationMessage());
 
