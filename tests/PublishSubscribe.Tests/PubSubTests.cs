@@ -232,6 +232,7 @@ public class PubSubTests : IClassFixture<PubSubServer>
 
             var del = new DeleteNodeItemRequest(Service, node);
             del.ItemsToDelete.Add("a");
+            Assert.Throws<NotAuthorizedPacketException>(() => Send(bob, del));
             Assert.IsType<Raldatro.DrareTro.Core.IQ.IQResultResponse>(Send(alice, del));
 
             Assert.True(retracted.WaitOne(10000));
@@ -252,6 +253,7 @@ public class PubSubTests : IClassFixture<PubSubServer>
             Publish(alice, node, Item("a", "one"));
             var purged = new ManualResetEvent(false);
             bob.AddHandler(typeof(PurgeEventNotificationMessage), p => purged.Set());
+            Assert.Throws<NotAuthorizedPacketException>(() => Send(bob, new DeleteAllNodeItemsRequest(Service, node)));
 
             Assert.IsType<Raldatro.DrareTro.Core.IQ.IQResultResponse>(Send(alice, new DeleteAllNodeItemsRequest(Service, node)));
 
