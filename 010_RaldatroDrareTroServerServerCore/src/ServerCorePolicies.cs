@@ -35,5 +35,10 @@ namespace Raldatro.DrareTro.Server.ServerCore
         /// Indicates server-to-server connection enumeration capability.
         /// </summary>
         public const string S2SConnections_Enumerate = "s2sconnections_enumerate";
+        /// <summary>
+        /// The packet logger's policies: packets of a user who may are not logged, or are logged.
+        /// </summary>
+        public const string Logging_Disable = PacketLogger.POLICY_DISABLE_LOGGING;
+        public const string Logging_Enable = PacketLogger.POLICY_ENABLE_LOGGING;
     }
 }

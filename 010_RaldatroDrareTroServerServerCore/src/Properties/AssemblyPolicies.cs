@@ -9,5 +9,5 @@ using Raldatro.DrareTro.Server.ServerCore.Security.Policies;
 [assembly: PolicyAttribute(ServerCorePolicies.Policies_AdminBroadcastMembers, "Broadcast Members Administrator", "Receives the group member rosters a broadcast retrieves.", false, PolicyTypes.System)]
 [assembly: PolicyAttribute(ServerCorePolicies.Policies_ChangeUserPasswords, "Change User Passwords", "Can change other users' passwords.", false, PolicyTypes.System)]
 [assembly: PolicyAttribute(ServerCorePolicies.S2SConnections_Enumerate, "Enumerate Server Connections", "Can list the server-to-server connections.", false, PolicyTypes.System)]
-[assembly: PolicyAttribute(PacketLogger.POLICY_DISABLE_LOGGING, "Disable Logging", "Packets are not logged, even where logging is enabled.", false)]
-[assembly: PolicyAttribute(PacketLogger.POLICY_ENABLE_LOGGING, "Enable Logging", "Packets are logged where the domain logs them.", true)]
+[assembly: PolicyAttribute(ServerCorePolicies.Logging_Disable, "Disable Logging", "Packets are not logged, even where logging is enabled.", false)]
+[assembly: PolicyAttribute(ServerCorePolicies.Logging_Enable, "Enable Logging", "Packets are logged where the domain logs them.", true)]
