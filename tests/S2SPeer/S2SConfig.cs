@@ -7,17 +7,17 @@ using Raldatro.DrareTro.Base.Dns;
 /// </summary>
 public static class S2SConfig
 {
-    public static string Edit(string xml, string domain, int s2sPort, string filters = "")
+    public static string Edit(string xml, string domain, int s2sPort, string domainXml = "")
     {
         if (domain != "localhost") xml = xml.Replace("localhost\"", domain + "\"");
         return xml
             .Replace("<listener ", "<listener ip=\"127.0.0.1\" port=\"" + s2sPort + "\" minbuffer=\"1024\" maxbuffer=\"65536\" securitytype=\"none\""
                 + " newsocketcategory=\"server\" newsocketdirection=\"inbound\" newsocketstreamtype=\"xmpp\" streamtypes=\"xmpp;\" />\n<listener ")
-            .Replace("</domain>", filters + "</domain>")
+            .Replace("</domain>", domainXml + "</domain>")
             .Replace("<packetvalidation ", "<gateway prefix=\"s2s\" path=\"Raldatro.DrareTro.Server.ServerCore.dll\""
                 + " type=\"Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.S2SGateway\""
                 + " configurationtype=\"Raldatro.DrareTro.Server.ServerCore.Configuration.S2SGatewayConfig\""
-                + " enabled=\"True\" connectretries=\"2\" connecttimeoutseconds=\"20\" win32dns=\"False\">"
+                + " enabled=\"True\" dnsserver=\"127.0.0.1\" dnsretries=\"1\" connectretries=\"2\" connecttimeoutseconds=\"20\" win32dns=\"False\">"
                 + "<dialback enabled=\"True\" secret=\"" + domain + " secret\" /></gateway>\n<packetvalidation ");
     }
 
