@@ -23,6 +23,8 @@ namespace Raldatro.Net.Security
 		private SslStream _sslStream;
 		private CompressedStream _compressedStream;
 		private SupportedSecureProtocol _secureProtocol = SupportedSecureProtocol.None;
+		private readonly object _writeLock = new object();
+		private Task<int> _lastWrite = Task.FromResult(0);
 
 		public CompositeNetworkStream(Socket socket, GetBufferDelegate getSendBuffer, ReturnBufferDelegate returnSendBuffer,
 			GetBufferDelegate getReceiveBuffer, ReturnBufferDelegate returnReceiveBuffer)
@@ -124,8 +126,15 @@ namespace Raldatro.Net.Security
 		{
 			if (_stream == _networkStream)
 				return _stream.BeginWrite(buffer, offset, count, callback, state);
+			return Begin(QueueWrite(buffer, offset, count), callback, state);
+		}
+
+		// Writes on those layers run one after another, in the order they were begun.
+		private Task<int> QueueWrite(byte[] buffer, int offset, int count)
+		{
 			Stream layer = _stream;
-			return Begin(Task.Run(() => { layer.Write(buffer, offset, count); return 0; }), callback, state);
+			lock (_writeLock)
+				return _lastWrite = _lastWrite.ContinueWith(t => { layer.Write(buffer, offset, count); return 0; }, TaskScheduler.Default);
 		}
 
 		public override void EndWrite(IAsyncResult asyncResult)
@@ -159,7 +168,10 @@ namespace Raldatro.Net.Security
 
 		public override void Write(byte[] buffer, int offset, int count)
 		{
-			_stream.Write(buffer, offset, count);
+			if (_stream == _networkStream)
+				_stream.Write(buffer, offset, count);
+			else
+				QueueWrite(buffer, offset, count).GetAwaiter().GetResult();
 		}
 
 		public override void Flush()
