@@ -15,10 +15,12 @@ using Xunit;
 public class ServerTests
 {
     const int Port = 25222;
+    const string Database = "draretro_server";
 
     static ServerCoreConfig ShippedConfig()
     {
-        TestServer.WriteConfiguration(Port);
+        TestServer.CreateDatabase(Database);
+        TestServer.WriteConfiguration(Port, Database);
         return (ServerCoreConfig)ConfigurationManager.Read("DrareTro_Server");
     }
 
@@ -55,7 +57,7 @@ public class ServerTests
     [Fact]
     public void ServerStartedBehindTheChecksAnswersAStreamAndStops()
     {
-        using (new TestServer(Port))
+        using (new TestServer(Port, Database))
         using (var client = new TcpClient("127.0.0.1", Port))
         {
             NetworkStream stream = client.GetStream();
@@ -80,16 +82,16 @@ public class ServerTests
         Func<string, string> twoDomains = xml => System.Text.RegularExpressions.Regex.Replace(xml, "<domain name=\"localhost\".*?</domain>",
             m => m.Value + m.Value.Replace("name=\"localhost\"", "name=\"second.localhost\""), System.Text.RegularExpressions.RegexOptions.Singleline);
 
-        var refused = Assert.Throws<InvalidOperationException>(() => new TestServer(Port, edition: "Express", edit: twoDomains));
+        var refused = Assert.Throws<InvalidOperationException>(() => new TestServer(Port, Database, edition: "Express", edit: twoDomains));
         Assert.Contains("Your edition of DrareTro server only supports a single domain", refused.Message);
-        using (new TestServer(Port, edition: "Enterprise", edit: twoDomains)) { }
-        using (new TestServer(Port, edition: "Express")) { }
+        using (new TestServer(Port, Database, edition: "Enterprise", edit: twoDomains)) { }
+        using (new TestServer(Port, Database, edition: "Express")) { }
     }
 
     [Fact]
     public void ServerStopsCleanlyWithClientsConnected()
     {
-        var server = new TestServer(Port);
+        var server = new TestServer(Port, Database);
         string name = "stop" + DateTime.Now.Ticks;
         server.Register(name, "pw");
         Raldatro.DrareTro.Core.Session first = server.Login(name, "pw", "one"), second = server.Login(name, "pw", "two");

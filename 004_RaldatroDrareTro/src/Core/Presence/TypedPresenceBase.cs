@@ -174,12 +174,13 @@ namespace Raldatro.DrareTro.Core.Presence {
         public string Status {
             get {
                 // Stored HTML-encoded and decoded on read. For example, "a<b" is held as "a&lt;b"
-                // but the getter returns "a<b".
-                return System.Web.HttpUtility.HtmlDecode(_status);
+                // but the getter returns "a<b". WebUtility does what HttpUtility does without
+                // starting System.Web, which under Mono swaps the process's app configuration.
+                return System.Net.WebUtility.HtmlDecode(_status);
             }
 
             set {
-                _status = System.Web.HttpUtility.HtmlEncode(value);
+                _status = System.Net.WebUtility.HtmlEncode(value);
             }
         }
     }
