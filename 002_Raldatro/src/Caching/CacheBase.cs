@@ -19,8 +19,6 @@ namespace Raldatro.Caching
         {
             get
             {
-                // The lock is created on first use rather than in a constructor, so every access
-                // must go through this property.
                 if (_rwLock == null)
                 {
                     _rwLock = new ReaderWriterLock();
@@ -55,7 +53,7 @@ namespace Raldatro.Caching
 
         private TimeSpan _expiration = TimeSpan.Zero;
 
-        private ReaderWriterLock _rwLock;
+        private ReaderWriterLock _rwLock = new ReaderWriterLock();
     }
 
     /// <summary>

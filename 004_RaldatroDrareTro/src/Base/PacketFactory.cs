@@ -1369,7 +1369,6 @@ namespace Raldatro.DrareTro.Base
 
 		/// <summary>
 		/// One cache is shared by every factory; this is why send IDs come from a static counter.
-		/// The lazy creation is not locked.
 		/// </summary>
 		internal static Cache PendingOutgoingPackets
 		{
@@ -1390,7 +1389,7 @@ namespace Raldatro.DrareTro.Base
 			set { _serverMode = value; }
 		}
 
-		private static Cache _pendingOutgoingPackets = null;
+		private static Cache _pendingOutgoingPackets = new Cache();
 
 		/// <summary>
 		/// Provides a method for subclasses to determine whether 

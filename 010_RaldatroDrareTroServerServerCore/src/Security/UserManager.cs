@@ -583,17 +583,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 		public Role GetRole(string roleKey)
 		{
-			if (this.roleCache.Contains(roleKey))
+			// Locked so that two logins loading the same role do not both add it.
+			lock (this.roleCache)
 			{
-				return this.roleCache[roleKey];
-			}
-			else
-			{
-				Role group = LoadRole(roleKey);
+				if (this.roleCache.Contains(roleKey))
+				{
+					return this.roleCache[roleKey];
+				}
+				else
+				{
+					Role group = LoadRole(roleKey);
 
-				// Whatever LoadRole returns is cached, so the default override caches a bare Role
-				// for any key, even one with no backing group.
-				return this.roleCache.Add(roleKey, group);
+					// Whatever LoadRole returns is cached, so the default override caches a bare Role
+					// for any key, even one with no backing group.
+					return this.roleCache.Add(roleKey, group);
+				}
 			}
 		}
 
@@ -706,14 +710,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 		public UserRoles GetUserRoles(string userKey)
 		{
-			if (this.userRolesCache.Contains(userKey))
-				return this.userRolesCache[userKey];
-			else
+			// Locked so that two logins of one user do not both add its roles.
+			lock (this.userRolesCache)
 			{
-				UserRoles userRoles = this.LoadUserRoles(userKey, this.Configuration.XMPPDomain);
+				if (this.userRolesCache.Contains(userKey))
+					return this.userRolesCache[userKey];
+				else
+				{
+					UserRoles userRoles = this.LoadUserRoles(userKey, this.Configuration.XMPPDomain);
 
-				// A list loaded from the store is cached, whether or not it holds any roles.
-				return this.userRolesCache.Add(userKey, userRoles);
+					// A list loaded from the store is cached, whether or not it holds any roles.
+					return this.userRolesCache.Add(userKey, userRoles);
+				}
 			}
 		}
 

@@ -109,23 +109,27 @@ namespace Raldatro.DrareTro.Core.Stream
         /// <summary>
         /// Copies state by serializing through XMLSkeleton. Both instances are switched to Clone
         /// mode so GetProperties and SetProperties write and read the internal attribute element,
-        /// then both are reset to Packet. If the round trip throws, both stay in Clone mode.
+        /// then both are reset to Packet. If the round trip throws, both stay in Clone mode. A
+        /// shared feature is cloned by one thread at a time, since the mode is its own state.
         /// </summary>
         public object Clone()
         {
-            StreamFeature o = this.CreateInstance();
-            o._persistableMode = PersistableModeEnum.Clone;
-            _persistableMode = PersistableModeEnum.Clone;
+            lock (this)
+            {
+                StreamFeature o = this.CreateInstance();
+                o._persistableMode = PersistableModeEnum.Clone;
+                _persistableMode = PersistableModeEnum.Clone;
 
-            o.LoadXML(GetXMLAsDomDocument());
-            // Subclasses copy any state not held in the XML in OnClone, which runs after the base
-            // fields are loaded.
-            OnClone(o);
+                o.LoadXML(GetXMLAsDomDocument());
+                // Subclasses copy any state not held in the XML in OnClone, which runs after the
+                // base fields are loaded.
+                OnClone(o);
 
-            o._persistableMode = PersistableModeEnum.Packet;
-            _persistableMode = PersistableModeEnum.Packet;
+                o._persistableMode = PersistableModeEnum.Packet;
+                _persistableMode = PersistableModeEnum.Packet;
 
-            return o;
+                return o;
+            }
         }
 
         #endregion
