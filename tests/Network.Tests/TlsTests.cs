@@ -32,8 +32,7 @@ public sealed class TlsServer : IDisposable
 
 public class TlsTests : IClassFixture<TlsServer>
 {
-    readonly TlsServer _fixture;
-    public TlsTests(TlsServer fixture) { _fixture = fixture; }
+    public TlsTests(TlsServer fixture) { }
 
     [Fact]
     public void StartTlsOnTheClientPortThenLogin()
