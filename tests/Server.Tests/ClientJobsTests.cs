@@ -29,26 +29,6 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
 
     public ClientJobsTests(ServerFixture fixture) { server = fixture.Server; }
 
-    /// <summary>The packets of the given types that a session receives, in order.</summary>
-    class Inbox
-    {
-        readonly BlockingCollection<Packet> received = new BlockingCollection<Packet>();
-
-        public Inbox(Session session, params Type[] types)
-        {
-            foreach (Type type in types)
-                session.AddHandler(null, type, p => received.Add(p), true);
-        }
-
-        public T Next<T>(Func<T, bool> match) where T : Packet
-        {
-            Packet p;
-            while (received.TryTake(out p, 10000))
-                if (p is T && match((T)p)) return (T)p;
-            throw new System.TimeoutException("No " + typeof(T).Name + " arrived.");
-        }
-    }
-
     // Registers and logs in a new user, which reads its roster and sends its initial presence as a client does.
     Session NewUser(string prefix)
     {

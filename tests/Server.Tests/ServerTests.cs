@@ -69,11 +69,11 @@ public class ServerTests
             while (!read.Contains("</stream:features>"))
                 read += Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
             Assert.Contains("<mechanism>PLAIN</mechanism>", read);
-            Assert.NotEqual(0, PoolThreads());
+            Assert.NotEqual(0, TestServer.PoolThreads());
         }
         Assert.False(TestServer.Accepts(Port));
-        for (int i = 0; i < 50 && PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
-        Assert.Equal(0, PoolThreads());
+        for (int i = 0; i < 50 && TestServer.PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, TestServer.PoolThreads());
     }
 
     [Fact]
@@ -104,18 +104,8 @@ public class ServerTests
         Assert.False(TestServer.Accepts(Port));
         first.Dispose();
         second.Dispose();
-        for (int i = 0; i < 50 && PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
-        Assert.Equal(0, PoolThreads());
-    }
-
-    // The server's packet-processing threads, by the names the OS holds for this process's threads.
-    static int PoolThreads()
-    {
-        int count = 0;
-        foreach (string task in Directory.GetDirectories("/proc/self/task"))
-            try { if (File.ReadAllText(task + "/comm").StartsWith("RaldatroThreadP")) count++; }
-            catch (IOException) { } // that thread ended meanwhile
-        return count;
+        for (int i = 0; i < 50 && TestServer.PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, TestServer.PoolThreads());
     }
 
     [Fact]

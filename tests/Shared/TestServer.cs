@@ -112,9 +112,24 @@ public sealed class TestServer : IDisposable
         catch (SocketException) { return false; }
     }
 
+    /// <summary>
+    /// Stops the server and waits until the packet-processing threads have ended: a logout still being handled would
+    /// otherwise meet the test run's unload in the middle of a database call and hang it.
+    /// </summary>
     public void Dispose()
     {
         _service.End();
+        for (int i = 0; i < 100 && PoolThreads() > 0; i++) Thread.Sleep(100);
         _checks.Dispose();
+    }
+
+    /// <summary>The packet-processing threads (servers' and clients') of this process, by the names the OS holds for them.</summary>
+    public static int PoolThreads()
+    {
+        int count = 0;
+        foreach (string task in Directory.GetDirectories("/proc/self/task"))
+            try { if (File.ReadAllText(task + "/comm").StartsWith("RaldatroThreadP")) count++; }
+            catch (IOException) { } // that thread ended meanwhile
+        return count;
     }
 }
