@@ -862,7 +862,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 				Affiliate afs = Affiliates[affiliateBareJID];
 				if (afs.HasAllowedReservedNickName)
 				{
-					di.Add("conference", "member", afs.ReservedNickName);
+					di.Add(MUCDiscoIdentities.GetNickNameIdentity(afs.ReservedNickName));
 				}
 			}
 			return di;

@@ -133,7 +133,10 @@ namespace Raldatro.DrareTro.Core.IQ
 		/// <param name="ex"></param>
 		/// <returns></returns>
 		public override Packet CreateErrorResponsePacket(XMPPException ex) {
-			return null;
+			IQErrorResponse error = new IQErrorResponse(ID, SocketID, (PacketException)ex);
+			error.To = From;
+			error.From = To;
+			return error;
 		}
 
 		/// <summary>

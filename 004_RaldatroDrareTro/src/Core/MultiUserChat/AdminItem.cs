@@ -10,7 +10,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 	{
 		private MUCAffiliationEnum _affiliation = MUCAffiliationEnum.NoValue;
 		private MUCRoleEnum _role = MUCRoleEnum.NoValue;
-		private JabberID _itemJID;
+		private JabberID _itemJID = new JabberID();
 		private string _nickName = string.Empty;
 		private string _reason = string.Empty;
 
@@ -44,7 +44,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 		{
 			_affiliation = MUCEnumHelper.ParseAsAffiliation(item.GetAttribute("affiliation"));
 			_role = MUCEnumHelper.ParseAsRole(item.GetAttribute("role"));
-			_itemJID = item.HasAttribute("jid") ? XMLNodeUtilities.GetJIDAttribute(item, "jid") : null;
+			_itemJID = item.HasAttribute("jid") ? XMLNodeUtilities.GetJIDAttribute(item, "jid") : new JabberID();
 			_nickName = item.GetAttribute("nick");
 			_reason = XMLNodeUtilities.GetNodeText(item["reason", itemNamespace], string.Empty);
 		}

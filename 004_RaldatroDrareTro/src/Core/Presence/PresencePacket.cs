@@ -78,16 +78,17 @@ namespace Raldatro.DrareTro.Core.Presence
 		#endregion
 
 		/// <summary>
-		/// CreateErrorResponsePacket is overriden and always returns null since the XMPP
-		/// RFC specifies that receiving an error from a presence stanza should not auto
-		/// generate an error in response.
+		/// Creates the error presence sent back to the sender of this presence. An error presence
+		/// itself (<see cref="ErrorResponse"/>) answers with none.
 		/// </summary>
 		/// <param name="ex">Base.XMPPException to convert to an Error stanza.</param>
-		/// <returns>returns null always.</returns>
+		/// <returns>The error presence, addressed back to the sender.</returns>
 		public override Base.Packet CreateErrorResponsePacket(Base.XMPPException ex)
 		{
-			// Callers must expect null for every presence packet and send no error stanza.
-			return null;
+			ErrorResponse error = new ErrorResponse(ID, SocketID, (Base.PacketException)ex);
+			error.To = From;
+			error.From = To;
+			return error;
 		}
 
 		/// <summary>

@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 			DiscoveryEntityCollection entityCollection = this.SessionManager.BuildDiscoEntityCollectionByJID(p.To); 
 
 			// create a result packet
-			DiscoveryInfoResponse resp = new DiscoveryInfoResponse();
+			DiscoveryInfoResponse resp = new DiscoveryInfoResponse(iiReq);
 			// The response swaps From and To and keeps the request ID, so the requester can match
 			// it.
 			resp.From = p.To;
