@@ -1,7 +1,5 @@
-using System;
 using System.Linq;
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ.Disco;
 using Xunit;
 
@@ -12,18 +10,19 @@ public class GatewayTests
     [Fact]
     public void EachGatewayAnswersDiscoInfoAtItsAddressAndTheServerListsThem()
     {
-        using (var server = new TestServer(26100, "draretro_muc", "Core", x => x.Replace("enabletrace=\"False\" tracelevel=\"2\"", "enabletrace=\"True\" tracelevel=\"5\"")))
+        using (var server = new TestServer(26100, "draretro_muc"))
+        using (var user = new Member(server, "gw"))
         {
-            server.Register("gw", "secret");
-            using (Session s = server.Login("gw", "secret"))
+            var items = (DiscoveryItemsResponse)user.Send(new DiscoveryItemsRequest(new JabberID("localhost")));
+            string[] listed = items.Items.Cast<DiscoveryItem>().Select(i => i.JID.ToString()).ToArray();
+
+            foreach (string gateway in new[] { "conference", "pubsub", "multicast", "users", "administration" })
             {
-                var items = (DiscoveryItemsResponse)s.Send(new DiscoveryItemsRequest(new JabberID("localhost")));
-                Console.WriteLine(items?.GetXML());
-                foreach (string g in new[] { "conference", "pubsub", "multicast", "users", "administration" })
-                {
-                    Packet info = s.Send(new DiscoveryInfoRequest(new JabberID(g + ".localhost")));
-                    Console.WriteLine(g + ": " + info?.GetXML());
-                }
+                var address = new JabberID(gateway + ".localhost");
+                Assert.Contains(address.ToString(), listed);
+                var info = Assert.IsType<DiscoveryInfoResponse>(user.Send(new DiscoveryInfoRequest(address)));
+                Assert.Equal(address, info.From);
+                Assert.NotEmpty(info.Identities);
             }
         }
     }

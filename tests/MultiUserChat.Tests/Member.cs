@@ -24,7 +24,6 @@ sealed class Member : IDisposable
 
     void Keep(Packet p)
     {
-        if (Environment.GetEnvironmentVariable("MUC_DEBUG") != null) Console.WriteLine(Name + " <= " + p.GetType().Name + " " + p.GetXML());
         lock (_received) { _received.Add(p); Monitor.PulseAll(_received); }
     }
 

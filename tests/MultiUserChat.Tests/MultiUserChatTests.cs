@@ -15,8 +15,7 @@ using Xunit;
 
 public sealed class ServerFixture : IDisposable
 {
-    public readonly TestServer Server = new TestServer(26101, "draretro_muc", "Core",
-        x => x.Replace("enabletrace=\"False\" tracelevel=\"2\"", "enabletrace=\"True\" tracelevel=\"7\""));
+    public readonly TestServer Server = new TestServer(26101, "draretro_muc");
     public void Dispose() { Server.Dispose(); }
 }
 
@@ -26,11 +25,11 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
     public MultiUserChatTests(ServerFixture f) { _server = f.Server; }
 
     static int _rooms;
-    static JabberID NewRoom() { return new JabberID("room" + DateTime.Now.Ticks % 100000000 + _rooms++ + "@conference.localhost"); }
+    internal static JabberID NewRoom() { return new JabberID("room" + DateTime.Now.Ticks % 100000000 + _rooms++ + "@conference.localhost"); }
     static JabberID Nick(JabberID room, string nick) { return new JabberID(room.UserName, room.Server, nick); }
 
     // Joins as the given nickname and returns the room's presence for that occupant as its user gets it.
-    static OccupantAvailableResponse Join(Member m, JabberID room, string nick)
+    internal static OccupantAvailableResponse Join(Member m, JabberID room, string nick)
     {
         m.SendAndForget(new JoinRoomRequest(Nick(room, nick)));
         return m.Next<OccupantAvailableResponse>(p => p.From.Equals(Nick(room, nick)));
@@ -39,7 +38,7 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
     // The exception the client's EndSend throws for the error the server answers with.
     static Exception Refusal(Member m, Packet request) { return Record.Exception(() => m.Session.EndSend(m.Session.BeginSend(request))); }
 
-    static JabberID InstantRoom(Member owner)
+    internal static JabberID InstantRoom(Member owner)
     {
         JabberID room = NewRoom();
         Join(owner, room, "boss");
@@ -71,21 +70,22 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
     public void OwnerCreatesAReservedRoomFromTheConfigurationForm()
     {
         using (var owner = new Member(_server, "own"))
+        using (var guest = new Member(_server, "gst"))
         {
             JabberID room = NewRoom();
             Join(owner, room, "boss");
-            var form = (RoomConfigurationOptionsResponse)owner.Send(new RoomConfigurationOptionsRequest(room));
-            DataForm df = form.DataElements;
-            df.Fields[RoomConfigurationFields.RoomName].Value = "Planning";
-            df.Fields[RoomConfigurationFields.Persistent].Value = true;
-            df.Fields[RoomConfigurationFields.MembersOnly].Value = true;
+            DataForm form = ((RoomConfigurationOptionsResponse)owner.Send(new RoomConfigurationOptionsRequest(room))).DataElements;
+            form.Fields[RoomConfigurationFields.RoomName].Value = "Planning";
+            form.Fields[RoomConfigurationFields.Persistent].Value = true;
+            form.Fields[RoomConfigurationFields.MembersOnly].Value = true;
 
-            Assert.IsType<IQResultResponse>(owner.Send(new RoomConfigurationRequest(room, df.CreateSubmitForm())));
+            Assert.IsType<IQResultResponse>(owner.Send(new RoomConfigurationRequest(room, form.CreateSubmitForm())));
 
-            var again = (RoomConfigurationOptionsResponse)owner.Send(new RoomConfigurationOptionsRequest(room));
-            Assert.Equal("Planning", again.DataElements.Fields[RoomConfigurationFields.RoomName].Value);
-            var info = (DiscoveryInfoResponse)owner.Send(new DiscoveryInfoRequest(room));
-            Console.WriteLine(info.GetXML());
+            var info = (DiscoveryInfoResponse)guest.Send(new DiscoveryInfoRequest(room));
+            Assert.True(info.Identities.Contains("conference", "text", "Planning"));
+            Assert.True(info.Features.Contains("muc_persistent") && info.Features.Contains("muc_membersonly"));
+            guest.SendAndForget(new JoinRoomRequest(Nick(room, "guest")));
+            Assert.IsType<ForbiddenPacketException>(guest.Next<ErrorResponse>().UnderlyingException);
         }
     }
 
@@ -152,18 +152,18 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
 
             owner.SendAndForget(new InvitationMessage(room, friend.Jid, "join us"));
             InvitationMessage invite = friend.Next<InvitationMessage>();
-            Console.WriteLine(invite?.GetXML());
             Assert.Equal(room, invite.From);
+            Assert.Equal(owner.Jid, invite.InvitationFrom);
 
             friend.SendAndForget(new DeclineInvitationMessage(invite, "busy"));
             DeclineInvitationMessage decline = owner.Next<DeclineInvitationMessage>();
-            Console.WriteLine(decline?.GetXML());
             Assert.Equal(room, decline.From);
+            Assert.Equal(friend.Jid, decline.DeclineFrom);
         }
     }
 
     [Fact]
-    public void OwnerGrantsAndRevokesAffiliationsAndRoles()
+    public void OwnerGrantsAndRevokesAffiliationsAndRolesAndOthersAreRefused()
     {
         using (var owner = new Member(_server, "own"))
         using (var a = new Member(_server, "a"))
@@ -172,19 +172,20 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             JabberID room = InstantRoom(owner);
             Join(a, room, "alice");
             Join(b, room, "bob");
+            Func<MUCRoleEnum, OccupantAvailableResponse> aliceAs = role => b.Next<OccupantAvailableResponse>(p => p.From.Equals(Nick(room, "alice")) && p.Role == role);
 
             Assert.IsType<IQResultResponse>(owner.Send(new ChangeAffiliationRequest(a.Jid.BareJID, MUCAffiliationEnum.Member, "welcome", room)));
-            var members = (AdminResultResponse)owner.Send(new MemberListRequest(room));
-            Console.WriteLine(members?.GetXML());
-
+            Assert.Equal(a.Jid.BareJID, ((AdminResultResponse)owner.Send(new MemberListRequest(room))).Items[0].ItemJID);
             Assert.IsType<IQResultResponse>(owner.Send(new ChangeOccupantRoleRequest("alice", MUCRoleEnum.Moderator, "helps", room)));
-            Assert.Equal(MUCRoleEnum.Moderator, b.Next<OccupantAvailableResponse>(p => p.From.Equals(Nick(room, "alice")) && p.Role == MUCRoleEnum.Moderator).Role);
-
+            Assert.NotNull(aliceAs(MUCRoleEnum.Moderator));
             Assert.IsType<ForbiddenPacketException>(Refusal(b, new ChangeOccupantRoleRequest("alice", MUCRoleEnum.Participant, "no", room)));
+            Assert.IsType<IQResultResponse>(owner.Send(new ChangeOccupantRoleRequest("alice", MUCRoleEnum.Participant, "enough", room)));
+            Assert.NotNull(aliceAs(MUCRoleEnum.Participant));
+            Assert.IsType<IQResultResponse>(owner.Send(new ChangeAffiliationRequest(a.Jid.BareJID, MUCAffiliationEnum.None, "bye", room)));
+            Assert.Empty(((AdminResultResponse)owner.Send(new MemberListRequest(room))).Items);
 
             Assert.IsType<IQResultResponse>(owner.Send(new KickOccupantRequest("bob", "out", room)));
-            Assert.NotNull(b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob"))));
-
+            Assert.Equal(MUCStatusEnum.OccupantKickedFromRoom, b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob"))).StatusCode);
             Assert.IsType<IQResultResponse>(owner.Send(new BanAffiliateRequest(b.Jid.BareJID, "gone", room)));
             b.SendAndForget(new JoinRoomRequest(Nick(room, "bob")));
             Assert.IsType<ForbiddenPacketException>(b.Next<ErrorResponse>().UnderlyingException);
@@ -216,7 +217,6 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
         {
             JabberID room = InstantRoom(owner);
             var items = (DiscoveryItemsResponse)owner.Send(new DiscoveryItemsRequest(new JabberID("conference.localhost")));
-            Console.WriteLine(items.GetXML());
             Assert.Contains(items.Items.Cast<DiscoveryItem>(), i => i.JID.Equals(room));
         }
     }
