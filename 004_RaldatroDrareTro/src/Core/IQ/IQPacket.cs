@@ -133,10 +133,10 @@ namespace Raldatro.DrareTro.Core.IQ
 		/// <param name="ex"></param>
 		/// <returns></returns>
 		public override Packet CreateErrorResponsePacket(XMPPException ex) {
-			IQErrorResponse error = new IQErrorResponse(ID, SocketID, (PacketException)ex);
-			error.To = From;
-			error.From = To;
-			return error;
+			IQErrorResponse response = new IQErrorResponse(ID, SocketID, ex as PacketException);
+			response.To = From;
+			response.From = To;
+			return response;
 		}
 
 		/// <summary>
