@@ -3,8 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Presence;
 
-/// <summary>A user registered and logged in with 004's client Session, keeping every packet the server sends it.</summary>
+/// <summary>A user registered, logged in and available with 004's client Session, keeping every packet the server sends it.</summary>
 sealed class Member : IDisposable
 {
     static int _count;
@@ -18,6 +19,9 @@ sealed class Member : IDisposable
         server.Register(Name, "secret");
         Session = server.Login(Name, "secret");
         Session.AddHandler(null, typeof(Packet), Keep, null, true, false);
+        // Initial presence, as a client sends it; the server echoes it once the user is available.
+        Session.SendAndForget(new AvailableRequest());
+        Next<AvailableRequest>(p => p.From.Equals(Jid));
     }
 
     public JabberID Jid { get { return Session.ClientJID; } }

@@ -150,7 +150,7 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
         {
             JabberID room = InstantRoom(owner);
 
-            owner.SendAndForget(new InvitationMessage(room, friend.Jid, "join us"));
+            owner.SendAndForget(new InvitationMessage(room, friend.Jid.BareJID, "join us"));
             InvitationMessage invite = friend.Next<InvitationMessage>();
             Assert.Equal(room, invite.From);
             Assert.Equal(owner.Jid, invite.InvitationFrom);
