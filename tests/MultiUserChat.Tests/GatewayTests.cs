@@ -25,5 +25,6 @@ public class GatewayTests
                 Assert.NotEmpty(info.Identities);
             }
         }
+        ServerThreads.WaitUntilEnded();
     }
 }
