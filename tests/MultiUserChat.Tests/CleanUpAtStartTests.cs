@@ -28,7 +28,6 @@ public class CleanUpAtStartTests
             Assert.IsType<IQResultResponse>(owner.Send(new RoomConfigurationRequest(kept, form.DataElements.CreateSubmitForm())));
             server.Dispose(); // the server stops with the owner still in both rooms
         }
-        ServerThreads.WaitUntilEnded();
 
         using (server = new TestServer(Port, "draretro_muc"))
         using (var other = new Member(server, "oth"))
@@ -38,6 +37,5 @@ public class CleanUpAtStartTests
             Assert.DoesNotContain(items.Items.Cast<DiscoveryItem>(), i => i.JID.Equals(dropped));
             Assert.NotNull(MultiUserChatTests.Join(other, kept, "boss"));
         }
-        ServerThreads.WaitUntilEnded();
     }
 }

@@ -25,6 +25,5 @@ public class GatewayTests
                 Assert.NotEmpty(info.Identities);
             }
         }
-        ServerThreads.WaitUntilEnded();
     }
 }

@@ -16,7 +16,7 @@ using Xunit;
 public sealed class ServerFixture : IDisposable
 {
     public readonly TestServer Server = new TestServer(26101, "draretro_muc");
-    public void Dispose() { Server.Dispose(); ServerThreads.WaitUntilEnded(); }
+    public void Dispose() { Server.Dispose(); }
 }
 
 public class MultiUserChatTests : IClassFixture<ServerFixture>
