@@ -15,10 +15,12 @@ using Xunit;
 public class ServerTests
 {
     const int Port = 25222;
+    const string Database = "draretro_server";
 
     static ServerCoreConfig ShippedConfig()
     {
-        TestServer.WriteConfiguration(Port);
+        TestServer.CreateDatabase(Database);
+        TestServer.WriteConfiguration(Port, Database);
         return (ServerCoreConfig)ConfigurationManager.Read("DrareTro_Server");
     }
 
@@ -55,7 +57,7 @@ public class ServerTests
     [Fact]
     public void ServerStartedBehindTheChecksAnswersAStreamAndStops()
     {
-        using (new TestServer(Port))
+        using (new TestServer(Port, Database))
         using (var client = new TcpClient("127.0.0.1", Port))
         {
             NetworkStream stream = client.GetStream();
@@ -67,18 +69,43 @@ public class ServerTests
             while (!read.Contains("</stream:features>"))
                 read += Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
             Assert.Contains("<mechanism>PLAIN</mechanism>", read);
-            Assert.NotEqual(0, PoolThreads());
+            Assert.NotEqual(0, TestServer.PoolThreads());
         }
         Assert.False(TestServer.Accepts(Port));
-        for (int i = 0; i < 50 && PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
-        Assert.Equal(0, PoolThreads());
+        for (int i = 0; i < 50 && TestServer.PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, TestServer.PoolThreads());
     }
 
-    // The server's packet-processing threads, by the names the OS holds for this process's threads.
-    static int PoolThreads()
+    [Fact]
+    public void ExpressEditionStartsWithOneDomainAndRefusesTwo()
     {
-        return Directory.GetDirectories("/proc/self/task").Count(t => File.ReadAllText(t + "/comm").StartsWith("RaldatroThreadP"));
+        Func<string, string> twoDomains = xml => System.Text.RegularExpressions.Regex.Replace(xml, "<domain name=\"localhost\".*?</domain>",
+            m => m.Value + m.Value.Replace("name=\"localhost\"", "name=\"second.localhost\""), System.Text.RegularExpressions.RegexOptions.Singleline);
+
+        var refused = Assert.Throws<InvalidOperationException>(() => new TestServer(Port, Database, edition: "Express", edit: twoDomains));
+        Assert.Contains("Your edition of DrareTro server only supports a single domain", refused.Message);
+        using (new TestServer(Port, Database, edition: "Enterprise", edit: twoDomains)) { }
+        using (new TestServer(Port, Database, edition: "Express")) { }
+    }
+
+    [Fact]
+    public void ServerStopsCleanlyWithClientsConnected()
+    {
+        var server = new TestServer(Port, Database);
+        string name = "stop" + DateTime.Now.Ticks;
+        server.Register(name, "pw");
+        Raldatro.DrareTro.Core.Session first = server.Login(name, "pw", "one"), second = server.Login(name, "pw", "two");
+
+        server.Dispose();
+
+        for (int i = 0; i < 50 && (first.IsConnected || second.IsConnected); i++) System.Threading.Thread.Sleep(100);
+        Assert.False(first.IsConnected);
+        Assert.False(second.IsConnected);
         Assert.False(TestServer.Accepts(Port));
+        first.Dispose();
+        second.Dispose();
+        for (int i = 0; i < 50 && TestServer.PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, TestServer.PoolThreads());
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -34,17 +35,22 @@ public sealed class TestServer : IDisposable
         {
             CreateDatabase(database);
             WriteConfiguration(port, database, edit);
+            // The service logs why a start failed to its event log; keep it beside the test.
+            if (Directory.Exists(Path.Combine(Dir, "eventlog"))) Directory.Delete(Path.Combine(Dir, "eventlog"), true);
+            Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.Combine(Dir, "eventlog"));
             _service.Begin();
             for (int i = 0; !Accepts(port); i++)
             {
-                if (i == 100) throw new TimeoutException("The server does not accept on port " + port + ".");
+                if (i == 100) throw new System.TimeoutException("The server does not accept on port " + port + ".");
                 Thread.Sleep(100);
             }
         }
-        catch
+        catch (Exception e)
         {
             Dispose();
-            throw;
+            string log = Path.Combine(Dir, "eventlog");
+            throw new InvalidOperationException(string.Join("\n", Directory.Exists(log)
+                ? Directory.GetFiles(log, "*.log", SearchOption.AllDirectories).Select(File.ReadAllText) : new string[0]), e);
         }
     }
 
@@ -84,13 +90,13 @@ public sealed class TestServer : IDisposable
         if (p.ExitCode != 0) throw new InvalidOperationException("mysql: " + error);
     }
 
-    /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; returns the answer.</summary>
+    /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; an error answer throws its exception.</summary>
     public Packet Register(string user, string password)
     {
         using (var session = new Session(new ConnectionOptions("localhost", Port)))
         {
             session.OpenStreamSynchronous();
-            return session.Send(new RegisterRequest(new JabberID("localhost"), user, password, null));
+            return session.EndSend(session.BeginSend(new RegisterRequest(new JabberID("localhost"), user, password, null)));
         }
     }
 
@@ -106,9 +112,24 @@ public sealed class TestServer : IDisposable
         catch (SocketException) { return false; }
     }
 
+    /// <summary>
+    /// Stops the server and waits until the packet-processing threads have ended: a logout still being handled would
+    /// otherwise meet the test run's unload in the middle of a database call and hang it.
+    /// </summary>
     public void Dispose()
     {
         _service.End();
+        for (int i = 0; i < 100 && PoolThreads() > 0; i++) Thread.Sleep(100);
         _checks.Dispose();
+    }
+
+    /// <summary>The packet-processing threads (servers' and clients') of this process, by the names the OS holds for them.</summary>
+    public static int PoolThreads()
+    {
+        int count = 0;
+        foreach (string task in Directory.GetDirectories("/proc/self/task"))
+            try { if (File.ReadAllText(task + "/comm").StartsWith("RaldatroThreadP")) count++; }
+            catch (IOException) { } // that thread ended meanwhile
+        return count;
     }
 }

@@ -583,17 +583,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 		public Role GetRole(string roleKey)
 		{
-			if (this.roleCache.Contains(roleKey))
+			// Locked so that two logins loading the same role do not both add it.
+			lock (this.roleCache)
 			{
-				return this.roleCache[roleKey];
-			}
-			else
-			{
-				Role group = LoadRole(roleKey);
+				if (this.roleCache.Contains(roleKey))
+				{
+					return this.roleCache[roleKey];
+				}
+				else
+				{
+					Role group = LoadRole(roleKey);
 
-				// Whatever LoadRole returns is cached, so the default override caches a bare Role
-				// for any key, even one with no backing group.
-				return this.roleCache.Add(roleKey, group);
+					// Whatever LoadRole returns is cached, so the default override caches a bare Role
+					// for any key, even one with no backing group.
+					return this.roleCache.Add(roleKey, group);
+				}
 			}
 		}
 
@@ -683,13 +687,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 			DomainProperties domainProperties = this.GetDomainProperties();
 			// The All Users role is kept only in memory and is never written with CreateUserRole.
-			// The Add call expects no cached role list for the user and the role to be in
-			// roleCache already. domainProperties is used without a null test, unlike the other
-			// callers.
+			// The Add call expects no cached role list for the user. domainProperties is used
+			// without a null test, unlike the other callers.
 			if (roleKey.Equals(domainProperties.AllUsersRole))
 			{
 				this.userRolesCache.Add(userKey, new UserRoles(userKey));
-				this.userRolesCache[userKey].Roles.Add(roleKey, this.roleCache[roleKey]);
+				this.userRolesCache[userKey].Roles.Add(roleKey, this.GetRole(roleKey));
 			}
 			else
 			{
@@ -707,14 +710,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 		public UserRoles GetUserRoles(string userKey)
 		{
-			if (this.userRolesCache.Contains(userKey))
-				return this.userRolesCache[userKey];
-			else
+			// Locked so that two logins of one user do not both add its roles.
+			lock (this.userRolesCache)
 			{
-				UserRoles userRoles = this.LoadUserRoles(userKey, this.Configuration.XMPPDomain);
+				if (this.userRolesCache.Contains(userKey))
+					return this.userRolesCache[userKey];
+				else
+				{
+					UserRoles userRoles = this.LoadUserRoles(userKey, this.Configuration.XMPPDomain);
 
-				// A list loaded from the store is cached, whether or not it holds any roles.
-				return this.userRolesCache.Add(userKey, userRoles);
+					// A list loaded from the store is cached, whether or not it holds any roles.
+					return this.userRolesCache.Add(userKey, userRoles);
+				}
 			}
 		}
 
