@@ -77,10 +77,33 @@ namespace Raldatro.DrareTro.Administration
 					if (child is System.Xml.XmlElement)
 						request.Package.Add((System.Xml.XmlElement)child);
 
-			DatasetEnabledCommandResponse response = _connection.Send(request) as DatasetEnabledCommandResponse;
+			DatasetEnabledCommandResponse response = SendAndReceive(request) as DatasetEnabledCommandResponse;
 			if (response == null)
 				throw new AdminServiceBadResultException(command);
 			return response.Dataset;
+		}
+
+		/// <summary>
+		/// Runs a command at the address with the named text values as its payload; an error
+		/// answer throws its exception.
+		/// </summary>
+		protected ExecuteCommandResponse ExecuteCommandImpl(string command, JabberID address, params string[] namesAndValues)
+		{
+			ExecuteCommandRequest request = new ExecuteCommandRequest(command, address);
+			for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+				request.Package.Add(namesAndValues[i], namesAndValues[i + 1]);
+			ExecuteCommandResponse response = SendAndReceive(request) as ExecuteCommandResponse;
+			if (response == null)
+				throw new AdminServiceBadResultException(command);
+			return response;
+		}
+
+		/// <summary>
+		/// Sends a request and waits for its answer; an error answer throws its exception.
+		/// </summary>
+		protected Packet SendAndReceive(Packet request)
+		{
+			return _connection.EndSend(_connection.BeginSend(request));
 		}
 
 		/// <summary>

@@ -56,7 +56,7 @@ namespace Raldatro.DrareTro.Administration
 		public DatasetEnabledCommandRequest(string nodeName, JabberID toAddress, System.Data.DataSet ds) :
 			base(nodeName, toAddress) 
 		{
-			
+			_dataset = ds;
 		}
 		
 		/// <summary>
@@ -64,10 +64,10 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public System.Data.DataSet Dataset 
 		{
-			get { return null; }
+			get { return _dataset; }
 			set 
 			{
-				
+				_dataset = value;
 			}
 		}
 		
@@ -76,10 +76,10 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public bool Compressed	
 		{ 
-			get { return false; } 
+			get { return _compressed; } 
 			set 
 			{ 
-				
+				_compressed = value;
 			} 
 		}
 
@@ -91,7 +91,34 @@ namespace Raldatro.DrareTro.Administration
 		/// <returns></returns>
 		public override bool MatchesXML(XmlDocument XML)
 		{
-			return false;
+			return base.MatchesXML(XML) && DatasetElement(XML.DocumentElement["command"]) != null;
+		}
+
+		/// <summary>
+		/// The element in the dataset enabled command namespace that marks the command and holds
+		/// its dataset; null when the command has none.
+		/// </summary>
+		private static XmlElement DatasetElement(XmlElement command)
+		{
+			if (command != null)
+				foreach (XmlNode node in command.ChildNodes)
+					if (node is XmlElement && node.NamespaceURI == AdministrativeDrareTroNamespaces.DatasetEnabledCommand)
+						return (XmlElement)node;
+			return null;
+		}
+
+		/// <summary>
+		/// The answer to this command carries its dataset, so it is read as a
+		/// DatasetEnabledCommandResponse; error answers stay as the base class reads them.
+		/// </summary>
+		public override Packet CreateResponsePacket(XmlDocument responseXML, ref bool isolate)
+		{
+			Packet response = base.CreateResponsePacket(responseXML, ref isolate);
+			if (!(response is ExecuteCommandResponse))
+				return response;
+			DatasetEnabledCommandResponse datasetResponse = new DatasetEnabledCommandResponse();
+			datasetResponse.LoadXML(responseXML);
+			return datasetResponse;
 		}
 
 		/// <summary>
@@ -101,7 +128,13 @@ namespace Raldatro.DrareTro.Administration
 		/// <param name="properties">The xml node containing variables.</param>
 		public override void SetProperties(XmlNode properties)
 		{
-			
+			base.SetProperties(properties);
+			XmlElement dataset = DatasetElement(properties["iq"]["command"]);
+			if (dataset == null)
+				return;
+			((System.Collections.IList)Package).Remove(dataset);
+			_compressed = dataset.GetAttribute("compressed") == "true";
+			_dataset = dataset.InnerText.Length == 0 ? null : DatasetFromString(dataset.InnerText, _compressed);
 		}
 
 		/// <summary>
@@ -111,7 +144,13 @@ namespace Raldatro.DrareTro.Administration
 		/// <param name="properties">Base xml node to modify and package the packet data onto.</param>
 		public override void GetProperties(XmlNode properties)
 		{
-			
+			base.GetProperties(properties);
+			XmlElement command = properties["iq"]["command"];
+			XmlElement dataset = (XmlElement)command.AppendChild(command.OwnerDocument.CreateElement("dataset", AdministrativeDrareTroNamespaces.DatasetEnabledCommand));
+			if (_compressed)
+				dataset.SetAttribute("compressed", "true");
+			if (_dataset != null)
+				dataset.InnerText = DatasetToString(_dataset, _compressed);
 		}
 		
 		/// <summary>
@@ -122,7 +161,14 @@ namespace Raldatro.DrareTro.Administration
 		{
 			// Pairs with DatasetToString. Pass the same compressed value that was used when the
 			// string was made.
-			return null;
+			System.IO.Stream stream = compressed
+				? (System.IO.Stream)new System.IO.Compression.GZipStream(new System.IO.MemoryStream(Convert.FromBase64String(s)), System.IO.Compression.CompressionMode.Decompress)
+				: new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(s));
+			System.Data.DataSet ds = new System.Data.DataSet();
+			ds.Locale = System.Globalization.CultureInfo.InvariantCulture;
+			using (stream)
+				ds.ReadXml(stream, System.Data.XmlReadMode.ReadSchema);
+			return ds;
 		}
 
 		/// <summary>
@@ -132,7 +178,16 @@ namespace Raldatro.DrareTro.Administration
 		/// <returns>The string form of the dataset.</returns>
 		public static string DatasetToString(System.Data.DataSet ds, bool compressed)
 		{
-			return null;
+			ds.Locale = System.Globalization.CultureInfo.InvariantCulture;
+			System.IO.MemoryStream ms = new System.IO.MemoryStream();
+			if (compressed)
+			{
+				using (System.IO.Compression.GZipStream zip = new System.IO.Compression.GZipStream(ms, System.IO.Compression.CompressionMode.Compress))
+					ds.WriteXml(zip, System.Data.XmlWriteMode.WriteSchema);
+				return Convert.ToBase64String(ms.ToArray());
+			}
+			ds.WriteXml(ms, System.Data.XmlWriteMode.WriteSchema);
+			return System.Text.Encoding.UTF8.GetString(ms.ToArray());
 		}
 	}
 }

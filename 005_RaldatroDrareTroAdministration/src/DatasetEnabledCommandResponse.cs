@@ -67,6 +67,7 @@ namespace Raldatro.DrareTro.Administration
             XmlNode compressedNode, datasetNode;
 
             base.SetProperties(properties);
+            properties = properties["iq"]["command"];
 
             if (properties != null)
             {
@@ -109,7 +110,7 @@ namespace Raldatro.DrareTro.Administration
                     }
                     else
                     {
-                        XmlNode dataNode = datasetNode.SelectSingleNode("NewDataSet");
+                        XmlNode dataNode = datasetNode.SelectSingleNode("*");
                         CheckDataSetTypes(dataNode);
                         _dataset.ReadXml(new XmlNodeReader(dataNode), XmlReadMode.Auto);
                     }
@@ -148,6 +149,7 @@ namespace Raldatro.DrareTro.Administration
             XmlNode _compressedNode, _datasetNode;
 
             base.GetProperties(properties);
+            properties = properties["iq"]["command"];
 
             if (properties != null)
             {

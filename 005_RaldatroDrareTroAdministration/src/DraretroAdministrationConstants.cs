@@ -6,9 +6,6 @@ namespace Raldatro.DrareTro.Administration
 	public static class DraretroAdministrationConstants
 	{
 		public const string DataTableName = "data";
-		public const string phFriendlyDomainName = "%FriendlyDomainName%";
-		public const string fmtNodeSyntaxAdministrationRoles = "administration.roles.security." + phFriendlyDomainName;
-		public const string fmtNodeSyntaxDistributionDistributionRoles = "administration.roles.distribution." + phFriendlyDomainName;
 	}
 
 	/// <summary>
@@ -17,7 +14,6 @@ namespace Raldatro.DrareTro.Administration
 	public static class CommonDataColumns
 	{
 		public const string MetaFieldRoleName = "name";
-		public const string MetaFieldRoleType = "type";
 		public const string MetaFieldReportName = "name";
 		public const string MetaFieldUserJID = "jid";
 	}

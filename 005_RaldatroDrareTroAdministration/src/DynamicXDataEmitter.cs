@@ -19,6 +19,13 @@ namespace Raldatro.DrareTro.Administration
 		Type _type;
 		TypeBuilder _typebuilder;
 		object _instance;
+		DataForm _dataForm;
+
+		/// <summary>
+		/// The form each emitted type stands for, so that ListOptionsConverter finds a list's
+		/// options.
+		/// </summary>
+		internal static readonly System.Collections.Generic.Dictionary<Type, DataForm> Forms = new System.Collections.Generic.Dictionary<Type, DataForm>();
 
 		/// <summary>
 		/// Constructor for the DynamicXDataEmitter class; creates a custom class
@@ -26,6 +33,29 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public DynamicXDataEmitter(DataForm dataForm)
 		{
+			_dataForm = dataForm;
+			_typebuilder = CreateDynamicAssemblyAndCustomType();
+			string category = string.IsNullOrEmpty(dataForm.Title) ? "Search" : dataForm.Title;
+			foreach (DataField field in dataForm.Fields)
+			{
+				if (field is Int32SingleField)
+					AddInt32SingleField((Int32SingleField)field, category);
+				else if (field is DateTimeField)
+					AddDateTimeField((DateTimeField)field, category);
+				else if (field is BooleanField)
+					AddBooleanField((BooleanField)field, category);
+				else if (field is TextSingleField)
+					AddTextSingleField((TextSingleField)field, category);
+				else if (field is TextMultiField)
+					AddTextMultiField((TextMultiField)field, category);
+				else if (field is ListSingleField)
+					AddListSingleField((ListSingleField)field, category);
+			}
+			_type = _typebuilder.CreateType();
+			lock (Forms)
+				Forms[_type] = dataForm;
+			_instance = Activator.CreateInstance(_type);
+			SetInitialValues();
 		}
 
 		/// <summary>
@@ -35,6 +65,22 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		private void SetInitialValues()
 		{
+			foreach (DataField field in _dataForm.Fields)
+			{
+				System.Reflection.PropertyInfo property = _type.GetProperty(rootName(field));
+				if (property == null)
+					continue;
+				if (field is ListSingleField)
+					property.SetValue(_instance, ((ListSingleField)field).SelectedText ?? string.Empty, null);
+				else if (field is BooleanField)
+					property.SetValue(_instance, ((BooleanField)field).BoolValue, null);
+				else if (field is DateTimeField)
+					property.SetValue(_instance, ((DateTimeField)field).DateTimeValue, null);
+				else if (field is Int32SingleField)
+					property.SetValue(_instance, Convert.ToInt32(field.Value), null);
+				else
+					property.SetValue(_instance, Convert.ToString(field.Value), null);
+			}
 		}
 
 		/// <summary>
@@ -43,7 +89,25 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>	
 		public DataForm DataFormWithUpdatedValues()
 		{
-			return null;
+			foreach (DataField field in _dataForm.Fields)
+			{
+				System.Reflection.PropertyInfo property = _type.GetProperty(rootName(field));
+				if (property == null)
+					continue;
+				object value = property.GetValue(_instance, null);
+				if (field is ListSingleField)
+				{
+					// The grid shows an option's label; the form holds its value.
+					foreach (ListOption option in ((ListSingleField)field).Options)
+						if (option.Label == (string)value)
+							field.Value = option.Value;
+				}
+				else if (field is BooleanField)
+					((BooleanField)field).BoolValue = (bool)value;
+				else if (value != null)
+					field.Value = value;
+			}
+			return _dataForm;
 		}
 
 		/// <summary>
@@ -68,70 +132,123 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		private TypeBuilder CreateDynamicAssemblyAndCustomType()
 		{
-			return null;
+			System.Reflection.AssemblyName name = new System.Reflection.AssemblyName("DynamicXData" + Guid.NewGuid().ToString("N"));
+			AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(name, AssemblyBuilderAccess.Run);
+			ModuleBuilder module = assembly.DefineDynamicModule(name.Name);
+			return module.DefineType("XData", System.Reflection.TypeAttributes.Public | System.Reflection.TypeAttributes.Class);
 		}
 
-		private string rootName(DataField df)
+		/// <summary>
+		/// The property name of a field: its variable name with every character that may not stand
+		/// in a name replaced by an underscore.
+		/// </summary>
+		internal static string rootName(DataField df)
 		{
-			return null;
+			char[] name = df.Var.ToCharArray();
+			for (int i = 0; i < name.Length; i++)
+				if (!char.IsLetterOrDigit(name[i]))
+					name[i] = '_';
+			return "_" + new string(name);
 		}
 
 		private string rootNameGet(DataField df)
 		{
-			return null;
+			return "get" + rootName(df);
 		}
 
 		private string rootNameSet(DataField df)
 		{
-			return null;
+			return "set" + rootName(df);
+		}
+
+		/// <summary>
+		/// A public property of the given type backed by a private field, named after the field's
+		/// variable and shown with its label and description in the category.
+		/// </summary>
+		private PropertyBuilder AddProperty(DataField field, Type type, string categoryName)
+		{
+			FieldBuilder fb = _typebuilder.DefineField("m" + rootName(field), type, System.Reflection.FieldAttributes.Private);
+			PropertyBuilder pb = _typebuilder.DefineProperty(rootName(field), System.Reflection.PropertyAttributes.None, type, null);
+			System.Reflection.MethodAttributes attributes = System.Reflection.MethodAttributes.Public | System.Reflection.MethodAttributes.SpecialName | System.Reflection.MethodAttributes.HideBySig;
+			MethodBuilder get = _typebuilder.DefineMethod(rootNameGet(field), attributes, type, Type.EmptyTypes);
+			AddGetIL(get, fb);
+			MethodBuilder set = _typebuilder.DefineMethod(rootNameSet(field), attributes, null, new Type[] { type });
+			AddSetIL(set, fb);
+			pb.SetGetMethod(get);
+			pb.SetSetMethod(set);
+			pb.SetCustomAttribute(new CustomAttributeBuilder(typeof(DisplayNameAttribute).GetConstructor(new Type[] { typeof(string) }),
+				new object[] { string.IsNullOrEmpty(field.Label) ? field.Var : field.Label }));
+			addCategoryAttribute(categoryName, pb);
+			if (!string.IsNullOrEmpty(field.Description))
+				addDescriptionAttribute(field.Description, pb);
+			return pb;
 		}
 
 		private void AddInt32SingleField(Int32SingleField field, string categoryName)
 		{
+			AddProperty(field, typeof(int), categoryName);
 		}
 
 		private void AddDateTimeField(DateTimeField field, string categoryName)
 		{
+			AddProperty(field, typeof(DateTime), categoryName);
 		}
 
 		private void AddBooleanField(BooleanField field, string categoryName)
 		{
+			AddProperty(field, typeof(bool), categoryName);
 		}
 
 		private void AddTextSingleField(TextSingleField field, string categoryName)
 		{
+			AddProperty(field, typeof(string), categoryName);
 		}
 
 		private void AddTextMultiField(TextMultiField field, string categoryName)
 		{
+			AddProperty(field, typeof(string), categoryName);
 		}
 
 		private void AddListSingleField(ListSingleField field, string categoryName)
 		{
+			addTypeConverter(typeof(ListOptionsConverter), AddProperty(field, typeof(string), categoryName));
 		}
 
 		private void AddGetIL(MethodBuilder mb, FieldBuilder fb)
 		{
+			ILGenerator il = mb.GetILGenerator();
+			il.Emit(OpCodes.Ldarg_0);
+			il.Emit(OpCodes.Ldfld, fb);
+			il.Emit(OpCodes.Ret);
 		}
 
 		private void AddSetIL(MethodBuilder mb, FieldBuilder fb)
 		{
+			ILGenerator il = mb.GetILGenerator();
+			il.Emit(OpCodes.Ldarg_0);
+			il.Emit(OpCodes.Ldarg_1);
+			il.Emit(OpCodes.Stfld, fb);
+			il.Emit(OpCodes.Ret);
 		}
 
 		private void addTypeConverter(Type converterType, PropertyBuilder pb)
 		{
+			pb.SetCustomAttribute(new CustomAttributeBuilder(typeof(TypeConverterAttribute).GetConstructor(new Type[] { typeof(Type) }), new object[] { converterType }));
 		}
 
 		private void addDescriptionAttribute(string description, PropertyBuilder pb)
 		{
+			pb.SetCustomAttribute(new CustomAttributeBuilder(typeof(DescriptionAttribute).GetConstructor(new Type[] { typeof(string) }), new object[] { description }));
 		}
 
 		private void addBrowsableFalse(PropertyBuilder pb)
 		{
+			pb.SetCustomAttribute(new CustomAttributeBuilder(typeof(BrowsableAttribute).GetConstructor(new Type[] { typeof(bool) }), new object[] { false }));
 		}
 
 		private void addCategoryAttribute(string category, PropertyBuilder pb)
 		{
+			pb.SetCustomAttribute(new CustomAttributeBuilder(typeof(CategoryAttribute).GetConstructor(new Type[] { typeof(string) }), new object[] { category }));
 		}
 	}
 
@@ -151,7 +268,16 @@ namespace Raldatro.DrareTro.Administration
 
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			return null;
+			// The labels of the options of the list field the property stands for.
+			System.Collections.ArrayList labels = new System.Collections.ArrayList();
+			DataForm form;
+			if (context != null && context.Instance != null && context.PropertyDescriptor != null
+				&& DynamicXDataEmitter.Forms.TryGetValue(context.Instance.GetType(), out form))
+				foreach (DataField field in form.Fields)
+					if (field is ListSingleField && DynamicXDataEmitter.rootName(field) == context.PropertyDescriptor.Name)
+						foreach (ListOption option in ((ListSingleField)field).Options)
+							labels.Add(option.Label);
+			return new TypeConverter.StandardValuesCollection(labels);
 		}
 
 		/// <summary>

@@ -46,14 +46,21 @@ namespace AdminClient.Tests
             return doc.OuterXml;
         }
 
+        /// <summary>Creates a user account through the data layer call PostInstallCommand makes, unless it exists.</summary>
+        public static JabberID CreateUser(string name, string password)
+        {
+            var jid = new JabberID(name, "localhost", string.Empty);
+            if (GatewayXMPPUsers.ReadGatewayXMPPUserByID(jid.ToString()).Tables[0].Rows.Count == 0)
+                GatewayXMPPUsers.RegisterGatewayXMPPUserAccount(jid.ToString(), jid.Server, jid.UserName, jid.UserName, password,
+                    DigestMD5AuthMechanism.CreateUserRealmSecretHashAsHexString(jid.UserName, jid.Server, password), string.Empty,
+                    Constants.NullDateValue, Constants.NullDateValue);
+            return jid;
+        }
+
         /// <summary>Creates the administrator and gives it its role, through the data layer calls PostInstallCommand makes.</summary>
         static void CreateAdministrator()
         {
-            var jid = new JabberID(Admin, "localhost", string.Empty);
-            if (GatewayXMPPUsers.ReadGatewayXMPPUserByID(jid.ToString()).Tables[0].Rows.Count == 0)
-                GatewayXMPPUsers.RegisterGatewayXMPPUserAccount(jid.ToString(), jid.Server, jid.UserName, jid.UserName, Password,
-                    DigestMD5AuthMechanism.CreateUserRealmSecretHashAsHexString(jid.UserName, jid.Server, Password), string.Empty,
-                    Constants.NullDateValue, Constants.NullDateValue);
+            JabberID jid = CreateUser(Admin, Password);
             if (Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows.Count == 0)
                 Types.CreateRoleType(Role, jid.Server, true);
             DataRow role = Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows[0];

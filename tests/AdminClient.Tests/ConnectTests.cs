@@ -12,8 +12,10 @@ using Xunit;
 
 namespace AdminClient.Tests
 {
-    public class ConnectTests : IClassFixture<AdminServer>
+    public class ConnectTests : AdminTest
     {
+        public ConnectTests(AdminServer server) : base(server) { }
+
         [Fact]
         public void AdministratorConnectsSeesTheServersNodesAndDisconnects()
         {
@@ -21,13 +23,20 @@ namespace AdminClient.Tests
             ServerTreeNode server = Ui.OpenServer(out form, AdminServer.Password);
             var messages = new List<string>();
             Ui.AnswerMessage(messages);
+            string[] children = null;
+            // The server's node built its child nodes (they then get their own data, and some take themselves away).
+            server.GetTreeView<AdministrationTreeView>().DisplayRefreshed += delegate
+            {
+                if (children == null && server.Nodes.Count > 0)
+                    children = server.Nodes.Cast<EnhancedTreeNode>().Select(n => n.Title).ToArray();
+            };
 
             Ui.Connect(server);
 
             Assert.Empty(messages);
             Assert.Equal("4.0.0.0", server.EnhancedState);
             Assert.Equal(new[] { "Managed Roster Groups", "Message Archiving and Auditing", "Conference Rooms (conference.localhost)", "Policies",
-                "Cross Domain Connections", "Trace", "Users" }, server.Nodes.Cast<EnhancedTreeNode>().Select(n => n.Title));
+                "Cross Domain Connections", "Trace", "Users" }, children);
 
             Ui.MenuItem(server, "&Disconnect").PerformClick();
             Assert.True(Ui.Pump(() => server.Session == null && server.Nodes.Count == 0));

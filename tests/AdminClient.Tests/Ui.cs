@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Administration;
+using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
 
@@ -54,7 +55,16 @@ namespace AdminClient.Tests
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => !(f is AdministrationForm) && (which == null || which(f)));
                 if (form == null) return;
                 timer.Stop();
-                act(form);
+                try
+                {
+                    act(form);
+                }
+                catch (Exception e)
+                {
+                    // A failure in a modal window is kept for the test, and the window closed so the test goes on.
+                    Failures.Add(e);
+                    form.DialogResult = DialogResult.Cancel;
+                }
             };
             timer.Start();
         }
@@ -67,6 +77,22 @@ namespace AdminClient.Tests
             foreach (var timer in Timers) timer.Stop();
             Timers.Clear();
             form.Close();
+            Exception[] failures = Failures.ToArray();
+            Failures.Clear();
+            if (failures.Length > 0)
+                throw new AggregateException(failures);
+        }
+
+        static readonly List<Exception> Failures = new List<Exception>();
+
+        /// <summary>Closes the main windows a failed test left open, so their sessions end before the server stops.</summary>
+        public static void CloseAll()
+        {
+            foreach (var timer in Timers) timer.Stop();
+            Timers.Clear();
+            Failures.Clear();
+            foreach (AdministrationForm form in Application.OpenForms.OfType<AdministrationForm>().ToArray())
+                form.Close();
         }
 
         /// <summary>The text of a message box (Mono's MessageBoxForm keeps it in a private field).</summary>
@@ -76,10 +102,22 @@ namespace AdminClient.Tests
             return f == null ? box.Text : (string)f.GetValue(box);
         }
 
-        /// <summary>Answers the next message box with the given result and records its text.</summary>
-        public static void AnswerMessage(List<string> texts, DialogResult answer = DialogResult.OK)
+        /// <summary>Answers the next message boxes (count of them) with the given result and records their text.</summary>
+        public static void AnswerMessage(List<string> texts, DialogResult answer = DialogResult.OK, int count = 1)
         {
-            WhenShown<Form>(box => { texts.Add(MessageText(box)); box.DialogResult = answer; }, f => f.GetType().Name == "MessageBoxForm");
+            var answered = new HashSet<Form>();
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            Timers.Add(timer);
+            timer.Tick += delegate
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && !answered.Contains(f));
+                if (box == null) return;
+                answered.Add(box);
+                if (answered.Count == count) timer.Stop();
+                texts.Add(MessageText(box));
+                box.DialogResult = answer;
+            };
+            timer.Start();
         }
 
         public static ToolStripItem MenuItem(TreeNode node, string text)
@@ -107,6 +145,96 @@ namespace AdminClient.Tests
             ServersTreeNode servers = (ServersTreeNode)Find<AdministrationTreeView>(form).Nodes[0];
             Pump(() => servers.IsDataInitialized && !servers.IsDataBinding);
             return servers.Nodes.OfType<ServerTreeNode>().Single();
+        }
+
+        /// <summary>Opens the main window on the server and connects to it as the administrator.</summary>
+        public static ServerTreeNode Connected(out AdministrationForm form)
+        {
+            ServerTreeNode server = OpenServer(out form, AdminServer.Password);
+            Connect(server);
+            if (server.Session == null || server.Nodes.Count == 0)
+                throw new InvalidOperationException("Not connected: " + server.Text + " " + server.StatusDescription);
+            return server;
+        }
+
+        /// <summary>Selects the server's child node of type T once its data is in, and waits until its display control is bound.</summary>
+        public static T Select<T>(ServerTreeNode server, out Control display) where T : EnhancedTreeNode
+        {
+            T node = server.Nodes.OfType<T>().Single();
+            if (!Pump(() => node.IsDataInitialized && !node.IsDataBinding, 30))
+                throw new InvalidOperationException(node.Text + " " + node.StatusDescription);
+            node.TreeView.SelectedNode = node;
+            display = ((IContextDisplay)node).DisplayControl;
+            var control = display as AdminUserControlBase;
+            if (control != null)
+                WaitBound(control);
+            return node;
+        }
+
+        /// <summary>Waits until a display control has fetched and bound its data (after a DataBindAsync).</summary>
+        public static void WaitBound(AdminUserControlBase control)
+        {
+            Pump(() => control.IsDataBinding || control.IsDataBound, 5);
+            if (!Pump(() => !control.IsDataBinding && control.IsDataBound && control.Enabled, 30))
+                throw new InvalidOperationException(control.GetType().Name + " not bound: " + typeof(AdminUserControlBase).GetProperty("StatusDescription", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control));
+        }
+
+        /// <summary>Acts on a display control and waits until it has bound its data again.</summary>
+        public static void Rebound(AdminUserControlBase control, Action act)
+        {
+            bool bound = false;
+            EventHandler<EventArgs> done = delegate { bound = true; };
+            control.DataBindCompleted += done;
+            try
+            {
+                act();
+                if (!Pump(() => bound, 30))
+                    throw new InvalidOperationException(control.GetType().Name + " not bound again");
+            }
+            finally
+            {
+                control.DataBindCompleted -= done;
+            }
+        }
+
+        /// <summary>Brings the tab holding the control to the front, as a user clicks a dialog's tab.</summary>
+        public static T Show<T>(T control) where T : Control
+        {
+            for (Control c = control; c != null; c = c.Parent)
+                if (c is TabPage)
+                    ((TabControl)c.Parent).SelectedTab = (TabPage)c;
+            return control;
+        }
+
+        /// <summary>Finds a control by its name anywhere below the parent.</summary>
+        public static T Named<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>Clicks the tool strip button or menu item with the given text below the parent.</summary>
+        public static void Click(Control parent, string text)
+        {
+            foreach (ToolStrip strip in All<ToolStrip>(parent))
+                foreach (ToolStripItem item in strip.Items)
+                    if (item.Text == text) { item.PerformClick(); return; }
+            foreach (var field in parent.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                var strip = field.GetValue(parent) as ContextMenuStrip;
+                if (strip != null)
+                    foreach (ToolStripItem item in strip.Items)
+                        if (item.Text == text) { item.PerformClick(); return; }
+            }
+            throw new InvalidOperationException("No item " + text);
+        }
+
+        static IEnumerable<T> All<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is T) yield return (T)c;
+                foreach (T t in All<T>(c)) yield return t;
+            }
         }
 
         /// <summary>Clicks Connect on the server's node and waits until its connect ends.</summary>

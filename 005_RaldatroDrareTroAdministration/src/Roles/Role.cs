@@ -42,7 +42,9 @@ namespace Raldatro.DrareTro.Administration.Roles
 
 		public Role(string prefixName, string roleName, string domainName)
 		{
-			
+			_name = roleName;
+			if (domainName != null)
+				_jid = new JabberID(roleName, prefixName == null ? domainName : prefixName + "." + domainName, string.Empty);
 		}
 
 		/// <summary>
@@ -52,7 +54,7 @@ namespace Raldatro.DrareTro.Administration.Roles
 		{ 
 			get 
 			{ 
-				return null; 
+				return _name; 
 			} 
 		}
 
@@ -63,7 +65,7 @@ namespace Raldatro.DrareTro.Administration.Roles
 		{ 
 			get 
 			{ 
-				return null;  
+				return _jid;  
 			} 
 		}
 		
@@ -73,7 +75,7 @@ namespace Raldatro.DrareTro.Administration.Roles
 		/// <returns>A string value representatiion of this object.</returns>
 		public override string ToString()
 		{
-			return null;
+			return _name;
 		}
 
 	}

@@ -77,13 +77,12 @@ namespace Raldatro.DrareTro.Administration.Roles
 
 		private void CheckPermissions()
 		{
-			// All three permissions are checked against the admin service address, not the role
-			// node addresses used for enumeration.
-			JabberID fullRoleServiceAddress = AdminServiceJID;
+			// The roles node lists, as its features, the role commands the account may run.
+			JabberID fullRoleServiceAddress = FullRolesNodeAddress;
 
-			this._canCreateRole			= CheckPermissionImpl(Command_CreateRole,		fullRoleServiceAddress);
-			this._canDeleteRole			= CheckPermissionImpl(Command_DeleteRole,		fullRoleServiceAddress);
-			this._canEnumerateRoles		= CheckPermissionImpl(Command_EnumerateAllRoles, fullRoleServiceAddress);
+			this._canCreateRole			= CheckPermissionImpl(AdministrativeDrareTroNamespaces.CreateRoles,		fullRoleServiceAddress);
+			this._canDeleteRole			= CheckPermissionImpl(AdministrativeDrareTroNamespaces.DeleteRoles,		fullRoleServiceAddress);
+			this._canEnumerateRoles		= CheckPermissionImpl(AdministrativeDrareTroNamespaces.EnumerateRoles, fullRoleServiceAddress);
 			this._hasCheckedPermissions	= true;
 			this._cacheValid			= true;
 		}
@@ -92,69 +91,38 @@ namespace Raldatro.DrareTro.Administration.Roles
 		#region Delete/Create roles API
 		public void DeleteRole(string roleName)
 		{
-			JabberID fullRoleServiceAddress = AdminServiceJID;
-			XmlElement parms=GetDefaultDeleteParameters(roleName);
+			JabberID fullRoleServiceAddress = FullRolesNodeAddress;
 
 			//raise error message if deleting builtin role.
 			if (roleName == Role.BuiltInAdminRole.Name)
 				throw new RoleOperationException(false, RoleOperationException.UniqueErrorCode.RoleOperationException_RoleNotDeleted, null);
 
-			DoOperationImpl(Command_DeleteRole, parms, fullRoleServiceAddress);
-		}
-
-		public Role CreateRole(string roleName, string roleDescription)
-		{
-			DataSet ds=null;
-			JabberID fullRoleServiceAddress = AdminServiceJID;
-			DataTable dtData;
-			XmlElement parms = GetDefaultCreateParameters(roleName, roleDescription);
-
-			// Only the first returned row is used to build the role; an empty result table ends in
-			// AdminServiceBadResultException.
-			ds = DoOperationImpl(Command_CreateRole, parms, fullRoleServiceAddress);
-			
-			dtData = ds.Tables[DraretroAdministrationConstants.DataTableName];
-			foreach(DataRow dr in dtData.Rows)
-			{
-				// This value is read but not used.
-				string strRoleType				 = (string)	dr[CommonDataColumns.MetaFieldRoleType];
-				return new Role(dr);
-			}
-			
-			throw new AdminServiceBadResultException(Command_CreateRole); 
-		}
-		#endregion 
-
-		private static XmlElement GetDefaultDeleteParameters(string roleName)
-		{
-			return GetDefaultCreateParameters(roleName, null);
+			ExecuteCommandImpl(Command_DeleteRole, fullRoleServiceAddress, "name", roleName);
+			_securityRoles = _distributionRoles = null;
 		}
 
 		/// <summary>
-		/// The payload of a role command: a name element and, when given, a description element.
+		/// The server answers a created role with the command's completion only, so the role is
+		/// built from its name.
 		/// </summary>
-		private static XmlElement GetDefaultCreateParameters(string roleName, string roleDescription)
+		public Role CreateRole(string roleName, string roleDescription)
 		{
-			XmlDocument doc = new XmlDocument();
-			XmlElement parms = doc.CreateElement("parameters");
-			parms.AppendChild(doc.CreateElement("name")).InnerText = roleName;
-			if (roleDescription != null)
-				parms.AppendChild(doc.CreateElement("description")).InnerText = roleDescription;
-			return parms;
+			JabberID fullRoleServiceAddress = FullRolesNodeAddress;
+
+			ExecuteCommandImpl(Command_CreateRole, fullRoleServiceAddress, "name", roleName, "description", roleDescription);
+			_securityRoles = _distributionRoles = null;
+			return new Role(null, roleName, null);
 		}
+		#endregion 
 
 		#region Singletons
 		private JabberID FullDistributionRolesNodeAddress
 		{
 			get
 			{
-				// The node address is built once from the admin service's friendly domain name and
-				// then cached.
+				// Both kinds of roles are served by the roles node of the admin service.
 				if (_fullDistRolesNodeAdminAddress == null)
-				{
-					string strDistRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxDistributionDistributionRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.Server);
-					_fullDistRolesNodeAdminAddress = new JabberID(AdminJID.Server, strDistRolesNodeAddress);
-				}
+					_fullDistRolesNodeAdminAddress = FullRolesNodeAddress;
 				return _fullDistRolesNodeAdminAddress;
 			}
 		}
@@ -164,10 +132,7 @@ namespace Raldatro.DrareTro.Administration.Roles
 			get
 			{
 				if (_fullRolesNodeAdminAddress == null)
-				{
-					string strRolesNodeAddress = DraretroAdministrationConstants.fmtNodeSyntaxAdministrationRoles.Replace(DraretroAdministrationConstants.phFriendlyDomainName, AdminServiceJID.Server);
-					_fullRolesNodeAdminAddress = new JabberID(AdminJID.Server, strRolesNodeAddress);
-				}
+					_fullRolesNodeAdminAddress = new JabberID("roles", AdminServiceJID.Server, string.Empty);
 				return _fullRolesNodeAdminAddress;
 			}
 		}
@@ -186,7 +151,7 @@ namespace Raldatro.DrareTro.Administration.Roles
                     throw new DraretroSecurityException();
 
                 DataSet ds = DoOperationImpl(Command_EnumerateAllDistributionRoles, null, FullDistributionRolesNodeAddress);
-				_distributionRoles = new Roles(this, ds, DraretroAdministrationConstants.DataTableName, Command_EnumerateAllDistributionRoles, CommonDataColumns.MetaFieldRoleName, FullDistributionRolesNodeAddress);
+				_distributionRoles = new Roles(this, ds, "distribution-roles", Command_EnumerateAllDistributionRoles, CommonDataColumns.MetaFieldRoleName, FullDistributionRolesNodeAddress);
 			}
 			return _distributionRoles;
 		}
@@ -199,7 +164,7 @@ namespace Raldatro.DrareTro.Administration.Roles
                     throw new DraretroSecurityException();
 
 				DataSet ds = DoOperationImpl(Command_EnumerateAllSecurityRoles, null, FullRolesNodeAddress);
-				_securityRoles = new Roles(this, ds, DraretroAdministrationConstants.DataTableName, Command_EnumerateAllSecurityRoles, CommonDataColumns.MetaFieldRoleName, FullRolesNodeAddress);
+				_securityRoles = new Roles(this, ds, "security-roles", Command_EnumerateAllSecurityRoles, CommonDataColumns.MetaFieldRoleName, FullRolesNodeAddress);
 			}
 			return _securityRoles;
 		}

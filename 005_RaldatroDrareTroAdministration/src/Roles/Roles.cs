@@ -14,8 +14,15 @@ namespace Raldatro.DrareTro.Administration.Roles
         {
         }
 
+        /// <summary>
+        /// The roles the user belongs to, as the server lists them.
+        /// </summary>
         public Roles(Users.User user, Users.UserFactory userFactory)
         {
+            System.Data.DataSet ds = userFactory.GetUserRoles(user.JabberID);
+            if (ds != null && ds.Tables.Count > 0)
+                foreach (System.Data.DataRow row in ds.Tables[0].Rows)
+                    this.Add(new Role(null, System.Convert.ToString(row["RoleTypeName"]), null), true);
         }
 
         /// <summary>
@@ -23,8 +30,10 @@ namespace Raldatro.DrareTro.Administration.Roles
         /// </summary>
         public Roles(ConnectedAdminBase factory, System.Data.DataSet ds, string tableName, string command, string nameColumn, Base.JabberID nodeAddress)
         {
-            foreach (System.Data.DataRow row in ds.Tables[tableName].Rows)
-                this.Add(new Role(row), true);
+            // A table without rows does not come through in the command's result.
+            if (ds != null && ds.Tables.Contains(tableName))
+                foreach (System.Data.DataRow row in ds.Tables[tableName].Rows)
+                    this.Add(new Role(row), true);
         }
 
         public delegate void RoleAddedEventHandler(Role r);

@@ -71,12 +71,15 @@ namespace Raldatro.DrareTro.Administration.Users
 		}
 
 		/// <summary>
-		/// Holds whatever GetRolesForUser last built, and is null until that has run.
+		/// The user's roles, read from the server on first use; adding or removing a role changes
+		/// the user's roles on the server.
 		/// </summary>
 		public Roles.Roles Roles
 		{
 			get
 			{
+				if (_roles == null)
+					GetRolesForUser();
 				return _roles;
 			}
 		}
@@ -84,14 +87,18 @@ namespace Raldatro.DrareTro.Administration.Users
 		private void GetRolesForUser()
 		{
 			_roles = new Roles.Roles(this, _userFactory);
+			_roles.RoleAdded += _roles_RoleAdded;
+			_roles.RoleRemoved += _roles_RoleRemoved;
 		}
 
 		private void _roles_RoleAdded(Role r)
 		{
+			_userFactory.AddRoleToUser(_jid, r.Name);
 		}
 		
 		private void _roles_RoleRemoved(Role r)
 		{
+			_userFactory.RemoveRoleFromUser(_jid, r.Name);
 		}
 
 		/// <summary>

@@ -8,6 +8,9 @@ using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
 using Raldatro.DrareTro.Core.Extensions.Data.Fields;
+using Raldatro.DrareTro.Core.IQ.Commands;
+using Raldatro.DrareTro.Core.IQ.Disco;
+using Raldatro.DrareTro.Core.IQ.Search;
 
 namespace Raldatro.DrareTro.Administration.Users
 {
@@ -128,7 +131,18 @@ namespace Raldatro.DrareTro.Administration.Users
 		public UserFactory(Session connection)
 			: base(null, null, null, null, null)
 		{
- 
+			Cnn = connection;
+			_pendingAsyncCreateRequests = new Dictionary<IAsyncResult, JabberID>();
+		}
+
+		/// <summary>
+		/// Reads a permission flag, checking the permissions first if that has not been done.
+		/// </summary>
+		private bool Permission(ref bool flag)
+		{
+			if (!_hasCheckedPermissions)
+				CheckPermissions();
+			return flag;
 		}
 
 		/// <summary>
@@ -138,7 +152,7 @@ namespace Raldatro.DrareTro.Administration.Users
 		{ 
 			get 
 			{ 
-				return false; 
+				return Permission(ref _canEnumerateUsers); 
 			} 
 		}
 
@@ -149,39 +163,39 @@ namespace Raldatro.DrareTro.Administration.Users
 		{ 
 			get 
 			{ 
-				return false;
+				return Permission(ref _canEditLogging);
 			} 
 		}
 
 		/// <summary>
 		/// Whether we can enumerate user roles.
 		/// </summary>
-		public bool CanEnumerateUserRoles { get { return false; } }
+		public bool CanEnumerateUserRoles { get { return Permission(ref _canEnumerateRoles); } }
 
 		/// <summary>
 		/// Whether we can add roles to a user.
 		/// </summary>
-		public bool CanAddRolesToUser { get { return false; } }
+		public bool CanAddRolesToUser { get { return Permission(ref _canAddRolesToUser); } }
 
 		/// <summary>
 		/// Whether we can delete roles from a user.
 		/// </summary>
-		public bool CanDeleteRolesFromUser { get { return false; } }
+		public bool CanDeleteRolesFromUser { get { return Permission(ref _canDeleteRolesFromUser); } }
 
 		/// <summary>
 		/// Whether we can create users.
 		/// </summary>
-		public bool CanCreateUser { get { return false; } }
+		public bool CanCreateUser { get { return Permission(ref _canCreateUsers); } }
 
 		/// <summary>
 		/// Whether we can delete users.
 		/// </summary>
-		public bool CanDeleteUser { get { return false; } }
+		public bool CanDeleteUser { get { return Permission(ref _canDeleteUsers); } }
 
 		/// <summary>
 		/// Whether we can change a user's password.
 		/// </summary>
-		public bool CanChangePassword { get { return false; } }
+		public bool CanChangePassword { get { return Permission(ref _canChangePassword); } }
 
 		#region Directory Addresses
 
@@ -192,7 +206,35 @@ namespace Raldatro.DrareTro.Administration.Users
 		{
 			get
 			{
-				return null;
+				// The directory is the server's item that answers user searches (jabber:iq:search).
+				if (_userDirectoryAddress == null)
+				{
+					DiscoveryItemsResponse items = XMPPConnection.Send(new DiscoveryItemsRequest(new JabberID(XMPPConnection.Domain))) as DiscoveryItemsResponse;
+					if (items != null)
+						foreach (DiscoveryItem item in items.Items)
+						{
+							DiscoveryInfoResponse info = XMPPConnection.Send(new DiscoveryInfoRequest(item.JID)) as DiscoveryInfoResponse;
+							if (info != null && info.Features.Contains(RegisteredJabberNamespaces.Search))
+							{
+								_userDirectoryAddress = item.JID;
+								break;
+							}
+						}
+				}
+				return _userDirectoryAddress;
+			}
+		}
+
+		/// <summary>
+		/// The administrative address of the users node: users@ the admin gateway.
+		/// </summary>
+		private JabberID FullUsersNodeAdminAddress
+		{
+			get
+			{
+				if (_fullUsersNodeAdminAddress == null)
+					_fullUsersNodeAdminAddress = new JabberID("users", AdminGatewayAddress.Server, string.Empty);
+				return _fullUsersNodeAdminAddress;
 			}
 		}
 
@@ -201,8 +243,8 @@ namespace Raldatro.DrareTro.Administration.Users
 		/// </summary>
 		public int TotalDatasetUserCount
 		{
-			get { return 0; }
-			set { }
+			get { return _totalDatasetUserCount; }
+			set { _totalDatasetUserCount = value; }
 		}
 
 		#endregion
@@ -212,7 +254,19 @@ namespace Raldatro.DrareTro.Administration.Users
 		/// </summary>
 		public override void CheckPermissions()
 		{
-			
+			DiscoveryInfoResponse info = XMPPConnection.Send(new DiscoveryInfoRequest(FullUsersNodeAdminAddress)) as DiscoveryInfoResponse;
+			if (info == null)
+				throw new NullReferenceException("Unable to read component info for address: " + FullUsersNodeAdminAddress);
+
+			_canEnumerateUsers = info.Features.Contains(AdministrativeDrareTroNamespaces.GetUsers);
+			_canEnumerateRoles = info.Features.Contains(AdministrativeDrareTroNamespaces.EnumerateUserRoles);
+			_canEditLogging = info.Features.Contains(AdministrativeDrareTroNamespaces.ChangeUserLoggingSettings);
+			_canCreateUsers = info.Features.Contains(AdministrativeDrareTroNamespaces.CreateUsers);
+			_canDeleteUsers = info.Features.Contains(AdministrativeDrareTroNamespaces.DeleteUsers);
+			_canAddRolesToUser = info.Features.Contains(AdministrativeDrareTroNamespaces.AddRoleToUser);
+			_canDeleteRolesFromUser = info.Features.Contains(AdministrativeDrareTroNamespaces.RemoveRoleFromUser);
+			_canChangePassword = info.Features.Contains(AdministrativeDrareTroNamespaces.ChangeUserPassword);
+			_hasCheckedPermissions = true;
 		}
 
 		#region Create User
@@ -223,7 +277,8 @@ namespace Raldatro.DrareTro.Administration.Users
 		/// </summary>
 		public User CreateUser(string userName, string password)
 		{
-			return null;
+			ExecuteCommandImpl(CreateUserCommand, FullUsersNodeAdminAddress, "username", userName, "password", password);
+			return new User(this, new JabberID(userName, XMPPConnection.Domain, string.Empty));
 		}
 
 		/// <summary>
@@ -232,12 +287,25 @@ namespace Raldatro.DrareTro.Administration.Users
 		/// </summary>
 		public IAsyncResult BeginCreateUser(string userName, string password, AsyncCallback callback, object state)
 		{
-			return null;
+			ExecuteCommandRequest request = new ExecuteCommandRequest(CreateUserCommand, FullUsersNodeAdminAddress);
+			request.Package.Add("username", userName);
+			request.Package.Add("password", password);
+			IAsyncResult ar = XMPPConnection.BeginSend(request, XMPPConnection.DefaultTimeoutMS, callback, state);
+			lock (_pendingAsyncCreateRequests)
+				_pendingAsyncCreateRequests.Add(ar, new JabberID(userName, XMPPConnection.Domain, string.Empty));
+			return ar;
 		}
 
 		public User EndCreateUser(IAsyncResult ar)
 		{
-			return null;
+			JabberID jid;
+			lock (_pendingAsyncCreateRequests)
+			{
+				jid = _pendingAsyncCreateRequests[ar];
+				_pendingAsyncCreateRequests.Remove(ar);
+			}
+			XMPPConnection.EndSend(ar);
+			return new User(this, jid);
 		}
 
 		#endregion
@@ -246,12 +314,33 @@ namespace Raldatro.DrareTro.Administration.Users
 
 		public void DeleteUser(JabberID jid)
 		{
-			
+			ExecuteCommandImpl(DeleteUserCommand, FullUsersNodeAdminAddress, "username", jid.UserName);
 		}
 
 		public void DeleteUser(User u)
 		{
-			
+			DeleteUser(u.JabberID);
+		}
+
+		/// <summary>
+		/// The roles the user belongs to, by name.
+		/// </summary>
+		internal DataSet GetUserRoles(JabberID jid)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement parms = doc.CreateElement("parameters");
+			parms.AppendChild(doc.CreateElement("username")).InnerText = jid.UserName;
+			return DoOperationImpl(GetRolesForUser, parms, FullUsersNodeAdminAddress);
+		}
+
+		internal void AddRoleToUser(JabberID jid, string roleName)
+		{
+			ExecuteCommandImpl(AddRoleToUserCommand, FullUsersNodeAdminAddress, "username", jid.UserName, "rolename", roleName);
+		}
+
+		internal void RemoveRoleFromUser(JabberID jid, string roleName)
+		{
+			ExecuteCommandImpl(RemoveRoleFromUserCommand, FullUsersNodeAdminAddress, "username", jid.UserName, "rolename", roleName);
 		}
 
 		#endregion
@@ -260,22 +349,51 @@ namespace Raldatro.DrareTro.Administration.Users
 
 		public DataForm GetUserSearchForm()
 		{
-			return null;
+			SearchInfoResponse response = SendAndReceive(new SearchInfoRequest(UserDirectory)) as SearchInfoResponse;
+			if (response == null || !response.Extensions.Contains(typeof(DataForm)))
+				throw new AdminServiceBadResultException(RegisteredJabberNamespaces.Search);
+			return (DataForm)response.Extensions[typeof(DataForm)];
 		}
 
 		public User GetUser(JabberID bareJID)
 		{
-			return null;
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement parms = doc.CreateElement("parameters");
+			parms.AppendChild(doc.CreateElement("username")).InnerText = bareJID.UserName;
+			DataSet ds = DoOperationImpl(GetUserCommand, parms, FullUsersNodeAdminAddress);
+			if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+				return null;
+			return CreateUserFromDatarow(ds.Tables[0].Rows[0]);
 		}
 		
 		public Users GetUsers(Raldatro.DrareTro.Core.Extensions.Data.Forms.DataSubmit dataSubmit, int maxRecords, int pageSize, int pageNumber)
 		{
-			return null;
+			SearchRequest request = new SearchRequest(UserDirectory);
+			request.AddExtension(dataSubmit);
+			request.AddExtension(new RecordLimitAndPagingExtension(maxRecords, pageSize, pageNumber));
+			SearchResponse response = SendAndReceive(request) as SearchResponse;
+			if (response == null)
+				throw new AdminServiceBadResultException(RegisteredJabberNamespaces.Search);
+
+			Users users = new Users();
+			_totalDatasetUserCount = 0;
+			if (response.Extensions.Contains(typeof(DataResult)))
+			{
+				DataTable table = Data.DataResultHelper.AsDataSet((DataResult)response.Extensions[typeof(DataResult)]).Tables[0];
+				foreach (DataRow row in table.Rows)
+					users.Add(CreateUserFromDatarow(row));
+				// Each row carries the number of users the search found in all.
+				_totalDatasetUserCount = table.Rows.Count > 0 && table.Columns.Contains("ActualMaxRecords")
+					? Convert.ToInt32(table.Rows[0]["ActualMaxRecords"]) : table.Rows.Count;
+			}
+			return users;
 		}
 
 		private User CreateUserFromDatarow(DataRow dr)
 		{
-			return null;
+			string jid = Convert.ToString(dr[dr.Table.Columns.Contains("jid") ? "jid" : "UserJID"]);
+			bool logging = dr.Table.Columns.Contains("MessageLogging") && Convert.ToString(dr["MessageLogging"]).ToLower() == "true";
+			return new User(this, new JabberID(jid), logging);
 		}
 
 		public const string Command_EnumerateAllAlerters = GetUserCommand;
@@ -294,7 +412,7 @@ namespace Raldatro.DrareTro.Administration.Users
 
 		public Users GetUsers(int maxRecords, int pageSize, int pageNumber)
 		{
-			return null;
+			return GetUsers(GetUserSearchForm().CreateSubmitForm(), maxRecords, pageSize, pageNumber);
 		}
 		#endregion
 

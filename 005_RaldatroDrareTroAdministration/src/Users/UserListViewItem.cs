@@ -14,22 +14,28 @@ namespace Raldatro.DrareTro.Administration.Users
 		
 		public UserListViewItem(User u)
 		{
-			
+			_user = u;
+			SubItems.Add(string.Empty);
+			Refresh();
 		}
 
+		/// <summary>
+		/// Shows the user's name and address in the list's two columns.
+		/// </summary>
 		public void Refresh()
 		{
-			
+			Text = string.IsNullOrEmpty(_user.FriendlyName) ? _user.JabberID.UserName : _user.FriendlyName;
+			SubItems[1].Text = _user.JabberID.ToString();
 		}
 
 		public User User
 		{
-			get { return null; }
+			get { return _user; }
 		}
 
 		public override string ToString()
 		{
-			return null;
+			return _user.ToString();
 		}
 		
 	}

@@ -31,22 +31,25 @@ namespace Raldatro.DrareTro.Administration.Users
 
 		public void Add(User u)
 		{
-			
+			this[u.JabberID.ToString()] = u;
 		}
 
 		public bool Contains(JabberID jid)
 		{
-			return false;
+			return base.Contains(jid.ToString());
 		}
 
 		public User Item(JabberID jid)
 		{
-			return null;
+			return (User)base[jid.ToString()];
 		}
 
 		public JabberIDCollection GetCollection()
 		{
-			return null;
+			JabberIDCollection jids = new JabberIDCollection();
+			foreach (User u in Values)
+				jids.Add(u.JabberID);
+			return jids;
 		}
 	}
 }

@@ -45,18 +45,18 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Policies
 			// caller can see any subset of the three.
 			if (_sm.CanUserPerformPolicy(domain, "policies_enumerate", p.SocketID))
 			{
-				f.Add(new DiscoveryInfoFeature("http://admin-protocol.example/protocol/administration/policies/Enumerate"));
+				f.Add(new DiscoveryInfoFeature("http://mividor.com/protocol/administration/policies/Enumerate"));
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "policies_addrole", p.SocketID))
 			{
-				f.Add(new DiscoveryInfoFeature("http://admin-protocol.example/protocol/administration/policies/AddRole"));
+				f.Add(new DiscoveryInfoFeature("http://mividor.com/protocol/administration/policies/AddRole"));
 				
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "policies_removerole", p.SocketID))
 			{
-				f.Add(new DiscoveryInfoFeature("http://admin-protocol.example/protocol/administration/policies/RemoveRole"));
+				f.Add(new DiscoveryInfoFeature("http://mividor.com/protocol/administration/policies/RemoveRole"));
 			}
 			
 			return f;

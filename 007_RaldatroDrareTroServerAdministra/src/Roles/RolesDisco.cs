@@ -39,15 +39,15 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             UserManagerConfig cfg = _sm.GetUserManagerConfig(p.SocketID);
             if(cfg.SupportsRoleManagement) {
                 if(_sm.CanUserPerformPolicy(domain, "roles_create", p.SocketID)) {
-                    dif.Add("http://im-admin.example/protocol/administration/roles/create");
+                    dif.Add("http://mividor.com/protocol/administration/roles/create");
                 }
                 if(_sm.CanUserPerformPolicy(domain, "roles_delete", p.SocketID)) {
-                    dif.Add("http://im-admin.example/protocol/administration/roles/delete");
+                    dif.Add("http://mividor.com/protocol/administration/roles/delete");
                 }
             }
 
             if(_sm.CanUserPerformPolicy(domain, "roles_enumerate", p.SocketID)) {
-                dif.Add("http://im-admin.example/protocol/administration/roles/enumerate");
+                dif.Add("http://mividor.com/protocol/administration/roles/enumerate");
             }
             return dif;
         }

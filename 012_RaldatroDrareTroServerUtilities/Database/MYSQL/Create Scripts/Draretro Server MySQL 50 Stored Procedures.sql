@@ -1652,7 +1652,7 @@ BEGIN
     SET vCount = LEAST(vCount, GREATEST(pMaxRecordsReturned - vOffset, 0));
   END IF;
   SET pReturnVal = 0;
-  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate FROM TBL_USERS u WHERE u.UserJIDDomain = pDomain ORDER BY u.UserJID LIMIT vOffset, vCount;
+  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate, COUNT(*) OVER () AS ActualMaxRecords FROM TBL_USERS u WHERE u.UserJIDDomain = pDomain ORDER BY u.UserJID LIMIT vOffset, vCount;
 END$$
 
 DROP PROCEDURE IF EXISTS PRC_ReadUsersByDomainNode$$
@@ -1668,7 +1668,7 @@ BEGIN
     SET vCount = LEAST(vCount, GREATEST(pMaxRecordsReturned - vOffset, 0));
   END IF;
   SET pReturnVal = 0;
-  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate FROM TBL_USERS u WHERE u.UserJIDDomain = pDomain AND u.UserJIDNode LIKE pNode ORDER BY u.UserJID LIMIT vOffset, vCount;
+  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate, COUNT(*) OVER () AS ActualMaxRecords FROM TBL_USERS u WHERE u.UserJIDDomain = pDomain AND u.UserJIDNode LIKE pNode ORDER BY u.UserJID LIMIT vOffset, vCount;
 END$$
 
 DROP PROCEDURE IF EXISTS PRC_ReadUsersByDomainNodeRoleType$$
@@ -1684,7 +1684,7 @@ BEGIN
     SET vCount = LEAST(vCount, GREATEST(pMaxRecordsReturned - vOffset, 0));
   END IF;
   SET pReturnVal = 0;
-  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate FROM TBL_USERS u
+  SELECT u.UserID, u.UserJID, u.UserJIDDomain, u.UserJIDNode, u.LastLoginDate, u.LastLogoffDate, COUNT(*) OVER () AS ActualMaxRecords FROM TBL_USERS u
     WHERE u.UserJIDDomain = pDomain AND u.UserJIDNode LIKE pNode
       AND EXISTS (SELECT 1 FROM TBL_XMPP_USER_ROLES xr WHERE xr.UserJID = u.UserJID AND xr.RoleTypeID = pRoleTypeID)
     ORDER BY u.UserJID LIMIT vOffset, vCount;
