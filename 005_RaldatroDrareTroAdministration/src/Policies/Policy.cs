@@ -38,9 +38,18 @@ namespace Raldatro.DrareTro.Administration.Policies
 			get{return _policyFactory;}
 		}
 		
+		/// <summary>
+		/// The policy's roles, read from the server on first use; adding or removing a role changes
+		/// the policy on the server.
+		/// </summary>
 		public Roles.Roles Roles
 		{
-			get{return _roles;}
+			get
+			{
+				if (_roles == null)
+					RefreshRoles();
+				return _roles;
+			}
 		}
 
 		public string Name
@@ -73,14 +82,19 @@ namespace Raldatro.DrareTro.Administration.Policies
 
 		public void RefreshRoles()
 		{
+			_roles = _policyFactory.GetRoles(_name);
+			_roles.RoleAdded += _roles_RoleAdded;
+			_roles.RoleRemoved += _roles_RoleRemoved;
 		}
 		
 		private void _roles_RoleAdded(Role r)
 		{
+			_policyFactory.AddRoleToPolicy(_name, r.Name);
 		}
 		
 		private void _roles_RoleRemoved(Role r)
 		{
+			_policyFactory.RemoveRoleFromPolicy(_name, r.Name);
 		}
 	}
 }

@@ -69,11 +69,12 @@ namespace Raldatro.DrareTro.Administration.Policies
 
     private void CheckPermissions()
     {
+      // The policies node lists, as its features, the policy commands the account may run.
       JabberID policyServiceAddress = this.FullPoliciesNodeAddress;
 
-      this._canEnumeratePolicies = CheckPermissionImpl(Command_EnumeratePolicies, policyServiceAddress);
-      this._canAddRoleToPolicy = CheckPermissionImpl(Command_AddRoleToPolicy, policyServiceAddress);
-      this._canRemoveRoleFromPolicy = CheckPermissionImpl(Command_RemoveRoleFromPolicy, policyServiceAddress);
+      this._canEnumeratePolicies = CheckPermissionImpl(AdministrativeDrareTroNamespaces.EnumeratePolicies, policyServiceAddress);
+      this._canAddRoleToPolicy = CheckPermissionImpl(AdministrativeDrareTroNamespaces.AddRoleToPolicy, policyServiceAddress);
+      this._canRemoveRoleFromPolicy = CheckPermissionImpl(AdministrativeDrareTroNamespaces.RemoveRoleFromPolicy, policyServiceAddress);
       this._hasCheckedPermissions = true;
     }
 
@@ -81,8 +82,33 @@ namespace Raldatro.DrareTro.Administration.Policies
     {
       get 
       {
-        return AdminServiceJID;
+        return new JabberID("policies", AdminServiceJID.Server, string.Empty);
       }
+    }
+
+    /// <summary>
+    /// The roles of a policy: the items of the policy's node (the policy's name as the resource of
+    /// the policies node), each named after a role.
+    /// </summary>
+    internal Roles.Roles GetRoles(string policyName)
+    {
+      Roles.Roles roles = new Roles.Roles();
+      JabberID policyAddress = new JabberID("policies", AdminServiceJID.Server, policyName);
+      Core.IQ.Disco.DiscoveryItemsResponse items = SendAndReceive(new Core.IQ.Disco.DiscoveryItemsRequest(policyAddress)) as Core.IQ.Disco.DiscoveryItemsResponse;
+      if (items != null)
+        foreach (Core.IQ.Disco.DiscoveryItem item in items.Items)
+          roles.Add(new Roles.Role(null, item.Name, null), true);
+      return roles;
+    }
+
+    internal void AddRoleToPolicy(string policyName, string roleName)
+    {
+      ExecuteCommandImpl(Command_AddRoleToPolicy, FullPoliciesNodeAddress, "policy", policyName, "role", roleName);
+    }
+
+    internal void RemoveRoleFromPolicy(string policyName, string roleName)
+    {
+      ExecuteCommandImpl(Command_RemoveRoleFromPolicy, FullPoliciesNodeAddress, "policy", policyName, "role", roleName);
     }
 
     public Policies GetPolicies()

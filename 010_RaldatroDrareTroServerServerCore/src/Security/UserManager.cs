@@ -648,7 +648,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 			// Strips the role from every cached user's role list so no cached user keeps a deleted
 			// role.
-			foreach (string userKey in this.userRolesCache)
+			foreach (string userKey in this.userRolesCache.Keys)
 			{
 				if (this.userRolesCache.Contains(userKey) && this.userRolesCache[userKey].Roles.ContainsKey(roleKey))
 					this.userRolesCache[userKey].Roles.Remove(roleKey);
