@@ -18,8 +18,10 @@ namespace AdminClient.Tests
     /// </summary>
     public sealed class AdminServer : IDisposable
     {
-        public const int Port = 26400;
-        public const string Database = "draretro_admin", Admin = "DrareTroAdmin", Password = "adm-pw", Role = "Administrator";
+        // ADMIN_TESTS_PORT and ADMIN_TESTS_DATABASE let two checkouts on one machine run these tests side by side.
+        public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("ADMIN_TESTS_PORT") ?? "26400");
+        public static readonly string Database = Environment.GetEnvironmentVariable("ADMIN_TESTS_DATABASE") ?? "draretro_admin";
+        public const string Admin = "DrareTroAdmin", Password = "adm-pw", Role = "Administrator";
         public readonly TestServer Server;
 
         public AdminServer()
