@@ -80,7 +80,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
 
     static Session Login(string resource = "test")
     {
-        return Session.Login("administrator", "password", resource, false, new ConnectionOptions("localhost", Port));
+        return Session.Login("administrator", "password", resource, false, TestServer.Options(Port));
     }
 
     // Behind the checks: reads the typical configuration, starts the server, runs the test and closes the harness.
@@ -175,7 +175,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
         {
             Assert.Empty(Click(form, "ButtonPause"));
             Assert.Equal("Paused", Status(form));
-            using (var refused = new Session(new ConnectionOptions("localhost", Port)) { DefaultTimeoutMS = 3000 })
+            using (var refused = new Session(TestServer.Options(Port)) { DefaultTimeoutMS = 3000 })
                 Assert.Throws<OpenStreamTimeoutException>(() => refused.Login(new JabberID("administrator", "localhost", "paused"), "password"));
 
             Assert.Empty(Click(form, "ButtonResume"));

@@ -58,7 +58,10 @@ public class CompressionTests : IClassFixture<EnterpriseServer>
     [Fact]
     public void CompressedStreamCarriesAMessage()
     {
-        var options = new ConnectionOptions("localhost", _server.Port) { EnableStartTLS = false, EnableCompression = true, RequireCompression = true };
+        var options = TestServer.Options(_server.Port);
+        options.EnableStartTLS = false;
+        options.EnableCompression = true;
+        options.RequireCompression = true;
         string suffix = Guid.NewGuid().ToString("N").Substring(0, 6);
         using (Session alice = NewUser("zalice" + suffix, options, CultureInfo.GetCultureInfo("en-US")))
         using (Session bob = NewUser("zbob" + suffix, options, CultureInfo.GetCultureInfo("en-US")))
@@ -76,7 +79,8 @@ public class CompressionTests : IClassFixture<EnterpriseServer>
     [Fact]
     public void MessageBodyIsTranslatedIntoTheRecipientsStreamLanguage()
     {
-        var options = new ConnectionOptions("localhost", _server.Port) { EnableStartTLS = false };
+        var options = TestServer.Options(_server.Port);
+        options.EnableStartTLS = false;
         string suffix = Guid.NewGuid().ToString("N").Substring(0, 6);
         using (Session alice = NewUser("talice" + suffix, options, CultureInfo.GetCultureInfo("en-US")))
         using (Session bob = NewUser("tbob" + suffix, options, CultureInfo.GetCultureInfo("de-DE")))

@@ -37,7 +37,7 @@ public sealed class S2SServers : IDisposable
         }
     }
 
-    public ConnectionOptions PeerOptions() { return new ConnectionOptions("localhost", PeerPort) { XMPPDomain = PeerDomain }; }
+    public ConnectionOptions PeerOptions() { return TestServer.Options(PeerPort, PeerDomain); }
 
     public void Dispose()
     {

@@ -37,7 +37,9 @@ public class TlsTests : IClassFixture<TlsServer>
     [Fact]
     public void StartTlsOnTheClientPortThenLogin()
     {
-        var options = new ConnectionOptions("localhost", TlsServer.Port) { EnableStartTLS = true, RequireStartTLS = true };
+        var options = TestServer.Options(TlsServer.Port);
+        options.EnableStartTLS = true;
+        options.RequireStartTLS = true;
         using (Session session = Session.Login("tls", "secret", "starttls", false, options))
         {
             Assert.True(session.IsAuthenticated);
@@ -48,7 +50,7 @@ public class TlsTests : IClassFixture<TlsServer>
     [Fact]
     public void SslOnTheLegacyPortThenLogin()
     {
-        var options = new ConnectionOptions("localhost", TlsServer.SslPort, SupportedSecureProtocol.Tls1);
+        var options = new ConnectionOptions(System.Net.IPAddress.Loopback, TlsServer.SslPort, SupportedSecureProtocol.Tls1) { XMPPDomain = "localhost" };
         using (Session session = Session.Login("tls", "secret", "ssl", false, options))
         {
             Assert.True(session.IsAuthenticated);

@@ -45,7 +45,7 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
     // Sends a request and waits for its answer; an error answer throws its exception.
     static Packet Ask(Session session, Packet request) { return session.EndSend(session.BeginSend(request)); }
 
-    ConnectionOptions Options() { return new ConnectionOptions("localhost", server.Port); }
+    ConnectionOptions Options() { return TestServer.Options(server.Port); }
 
     [Fact]
     public void InBandRegistrationCreatesAccountsAndRefusesATakenOrEmptyName()

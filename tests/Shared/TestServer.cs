@@ -93,7 +93,7 @@ public sealed class TestServer : IDisposable
     /// <summary>Registers a user in-band (XEP-0077) on a stream of its own, as a new user does; an error answer throws its exception.</summary>
     public Packet Register(string user, string password)
     {
-        using (var session = new Session(new ConnectionOptions("localhost", Port)))
+        using (var session = new Session(Options(Port)))
         {
             session.OpenStreamSynchronous();
             return session.EndSend(session.BeginSend(new RegisterRequest(new JabberID("localhost"), user, password, null)));
@@ -103,7 +103,13 @@ public sealed class TestServer : IDisposable
     /// <summary>Logs a user in with the client Session (SASL, resource binding, session).</summary>
     public Session Login(string user, string password, string resource = "test")
     {
-        return Session.Login(user, password, resource, false, new ConnectionOptions("localhost", Port));
+        return Session.Login(user, password, resource, false, Options(Port));
+    }
+
+    /// <summary>Options for a client of the server on this machine: the address, not a name, so nothing is looked up in DNS.</summary>
+    public static ConnectionOptions Options(int port, string domain = "localhost")
+    {
+        return new ConnectionOptions("127.0.0.1", domain) { Port = port };
     }
 
     public static bool Accepts(int port)
