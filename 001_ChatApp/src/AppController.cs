@@ -91,7 +91,9 @@ namespace ChatApp
         {
             ResetSession();
             currentUser = new JabberID(jid);
-            Session newSession = Session.Login(currentUser.UserName, password, currentUser.Resource, server);
+            ConnectionOptions options = new ConnectionOptions(server, currentUser.Server);
+            options.Port = Settings.Default.ServerPort;
+            Session newSession = Session.Login(currentUser.UserName, password, currentUser.Resource, true, options);
             if (newSession == null || !newSession.IsAuthenticated)
                 return false;
             session = newSession;

@@ -79,9 +79,14 @@ namespace ChatApp.Properties {
             set { this["ProxyPassword"] = value; }
         }
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("localhost")]
+        [global::System.Configuration.DefaultSettingValueAttribute("127.0.0.1")]
         public string Server {
             get { return ((string)(this["Server"])); }
+        }
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("5222")]
+        public int ServerPort {
+            get { return ((int)(this["ServerPort"])); }
         }
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("TordaVel")]

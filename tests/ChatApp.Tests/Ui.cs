@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace ChatApp.Tests
+{
+    /// <summary>Drives the client's windows as a user does: finds controls, answers windows as they open, waits.</summary>
+    static class Ui
+    {
+        static bool isolated;
+
+        /// <summary>Keeps the client's saved settings, registry and downloads in a home folder of the test run's own.</summary>
+        public static void Isolate()
+        {
+            if (isolated) return;
+            isolated = true;
+            string home = Path.Combine(Path.GetTempPath(), "chat-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+        }
+
+        /// <summary>
+        /// The client's settings (ChatApp.Properties.Settings.Default), as its config file would give them. Under Mono a
+        /// process without an entry assembly (the test host) reads no application settings from a config file.
+        /// </summary>
+        public static System.Configuration.ApplicationSettingsBase Settings
+        {
+            get { return (System.Configuration.ApplicationSettingsBase)typeof(AppController).Assembly.GetType("ChatApp.Properties.Settings").GetProperty("Default").GetValue(null); }
+        }
+
+        /// <summary>Runs the windows' events until done or the time is up; returns done.</summary>
+        public static bool Pump(Func<bool> done, int seconds = 20)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return done();
+        }
+
+        public static T Find<T>(Control parent, string name) where T : Control
+        {
+            return (T)parent.Controls.Find(name, true).Single();
+        }
+
+        /// <summary>Acts once on the first open window of type T (that which picks), as a user answering it.</summary>
+        public static void WhenShown<T>(Action<T> act, Func<T, bool> which = null) where T : Form
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (which == null || which(f)));
+                if (form == null) return;
+                timer.Stop();
+                act(form);
+            };
+            timer.Start();
+        }
+
+        /// <summary>Answers every message box of the client that opens with its first button (OK, Yes), collecting the text.</summary>
+        public static List<string> AnswerBoxes()
+        {
+            List<string> shown = new List<string>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Name == "TKMessageBox" && f.Visible).ToList())
+                {
+                    lock (shown)
+                        shown.Add(box.Controls.OfType<Label>().Single().Text);
+                    ((Button)box.AcceptButton).PerformClick();
+                    box.Close();
+                }
+            };
+            timer.Start();
+            return shown;
+        }
+
+        /// <summary>Types into a box as a user does: clicks into it (its Enter handler clears a hint), then the text.</summary>
+        public static void Type(TextBox box, string text)
+        {
+            box.Focus();
+            box.Text = text;
+        }
+
+        /// <summary>Presses Enter in a box: the key press the box raises for it.</summary>
+        public static void PressEnter(TextBox box)
+        {
+            typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+        }
+
+        public static void ClickMenu(ToolStrip menu, string text)
+        {
+            foreach (ToolStripItem item in menu.Items)
+            {
+                if (item.Text == text) { item.PerformClick(); return; }
+                ToolStripDropDownItem drop = item as ToolStripDropDownItem;
+                if (drop != null && drop.DropDownItems.Cast<ToolStripItem>().Any(i => i.Text == text))
+                {
+                    drop.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+                    return;
+                }
+            }
+            throw new ArgumentException("No menu item " + text);
+        }
+    }
+}
