@@ -2,7 +2,9 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using ChatApp.DLL;
+using ChatApp.Utils;
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.IQ.vCard;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.Presence;
 using Xunit;
@@ -13,13 +15,20 @@ namespace ChatApp.Tests
     /// The chat client run in the test's process behind the checks, its windows driven as a user does, against the
     /// server started behind the checks and the members web service stand-in (see ChatFixture).
     /// </summary>
-    public class ChatClientTests : IClassFixture<ChatFixture>
+    public class ChatClientTests : IClassFixture<ChatFixture>, IDisposable
     {
         readonly ChatFixture chat;
 
         public ChatClientTests(ChatFixture chat)
         {
             this.chat = chat;
+        }
+
+        /// <summary>The user closes the conversations a test left open.</summary>
+        public void Dispose()
+        {
+            foreach (MessagingWindow window in Application.OpenForms.OfType<MessagingWindow>().ToList())
+                window.Close();
         }
 
         static MainWindow Main
@@ -51,6 +60,48 @@ namespace ChatApp.Tests
         {
             Ui.Type(window.tbMessages, text);
             Ui.PressEnter(window.tbMessages);
+        }
+
+        /// <summary>Signs out from the main window's menu; the login window that opens is handled by the user.</summary>
+        static void SignOutAndIn(Action<LoginWindow> user)
+        {
+            Ui.WhenShown(user);
+            Ui.ClickMenu(Main.MainMenuStrip, "Sign Out");
+        }
+
+        [Fact]
+        public void LoginCachesTheMemberIdRemembersThePasswordAndRefusesAWrongOne()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                // First start (the fixture): the member id was looked up at the web service and cached, and the
+                // password, hashed as the client hashes it, is the one the server holds.
+                Assert.Equal(chat.Ids["alice"], new UserCredentialsDLL().GetId("alice"));
+                Assert.Equal(chat.Jid("alice"), AppController.Instance.CurrentUser);
+                Assert.Equal("alice-pw", Cryptography.Decrypt3DESString((string)Ui.Settings["Password"]));
+
+                SignOutAndIn(login =>
+                {
+                    Assert.Equal("alice", Ui.Find<TextBox>(login, "UserNameTextBox").Text);
+                    Ui.Find<Button>(login, "LoginButton").PerformClick();
+                });
+                Assert.True(Main.Visible);
+                Assert.True(AppController.Instance.SessionManager.IsAuthenticated);
+
+                int boxes = chat.Boxes.Count;
+                SignOutAndIn(login =>
+                {
+                    Ui.Type(Ui.Find<TextBox>(login, "PasswordTextBox"), "wrong");
+                    Ui.Find<Button>(login, "LoginButton").PerformClick();
+                    Assert.True(Ui.Pump(() => chat.Boxes.Count > boxes));
+                    Assert.Equal("Unable to Login: not-authorized", chat.Boxes.Last());
+                    Assert.Null(AppController.Instance.SessionManager);
+
+                    Ui.Type(Ui.Find<TextBox>(login, "PasswordTextBox"), "alice-pw");
+                    Ui.Find<Button>(login, "LoginButton").PerformClick();
+                });
+                Assert.True(AppController.Instance.SessionManager.IsAuthenticated);
+            }
         }
 
         [Fact]
@@ -94,6 +145,90 @@ namespace ChatApp.Tests
                 string shown = new MessageHistoryDLL().GetMessageHistory(chat.Jid("bob")).Last(h => h.Message.Contains("hi alice")).Message;
                 Assert.Contains("smile-face.gif", shown);
                 Assert.Contains("Bob Jones", shown);
+            }
+        }
+
+        [Fact]
+        public void AwayUserRepliesAutomatically()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User bob = chat.Contact("bob");
+                ComboBox status = Main.Controls.OfType<ComboBox>().Single();
+                Ui.WhenShown<preference>(p =>
+                {
+                    p.Controls.OfType<CheckBox>().Single(c => c.Text == "Reply automatically when I am").Checked = true;
+                    p.Controls.OfType<ComboBox>().Single().SelectedItem = LoginState.Away;
+                    Ui.Type(p.Controls.OfType<TextBox>().First(), "Back in ten minutes");
+                    ((Button)p.AcceptButton).PerformClick();
+                });
+                Ui.ClickMenu(Main.MainMenuStrip, "Preferences...");
+                try
+                {
+                    Ui.Choose(status, LoginState.Away);
+                    bob.Session.SendAndForget(new ChatMessagePacket(chat.Jid("alice"), "are you there?"));
+                    MessagePacket reply = bob.Next();
+
+                    Assert.Equal("Back in ten minutes", reply.Body);
+                    Assert.Equal(chat.Jid("alice"), reply.From);
+                }
+                finally
+                {
+                    Ui.Settings["AutoReply"] = false;
+                    Ui.Choose(status, LoginState.Online);
+                }
+            }
+        }
+
+        [Fact]
+        public void ContactDetailsComeFromTheContactsVCard()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User bob = chat.Contact("bob");
+                vCardUpdateRequest update = new vCardUpdateRequest();
+                update.VCard.FirstName = "Bob Jones";
+                update.VCard.Company = "Initech";
+                update.VCard.Country = "France";
+                update.VCard.Membership = "1";
+                bob.Session.Send(update);
+                string[] shown = null;
+                Ui.WhenShown<ContactDetails>(d =>
+                {
+                    shown = new[] { "lblTitle", "lblVCardName", "lblVCardCompany", "lblVCardCountry", "lblVCardIndustry", "lblVCardMembership" }.Select(n => Ui.Find<Label>(d, n).Text).ToArray();
+                    d.Close();
+                });
+
+                Main.ContactTree.SelectedNode = Node(chat.Ids["bob"]);
+                Ui.ClickMenu(Main.ContactTree.ContextMenuStrip, "Details");
+
+                Assert.Equal(new[] { "Bob Jones", "Initech", "France", "Not Specifed", "Gold Key Member" }, shown.Skip(1));
+                Assert.Contains("Bob Jones", shown[0]);
+            }
+        }
+
+        [Fact]
+        public void MessageHistoryIsWrittenAndReadBackAndCleared()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User carol = chat.Contact("carol");
+                Say(OpenChat("carol"), "see you at 5");
+                carol.Next();
+                carol.Session.SendAndForget(new ChatMessagePacket(chat.Jid("alice"), "ok, at 5") { Subject = "Carol" });
+                Assert.True(Ui.Pump(() => new MessageHistoryDLL().GetMessageHistory(chat.Jid("carol")).Count >= 2));
+
+                Main.ContactTree.SelectedNode = Node(chat.Ids["carol"]);
+                Ui.ClickMenu(Main.ContactTree.ContextMenuStrip, "Message History");
+                frmMessageHistory history = Application.OpenForms.OfType<frmMessageHistory>().Single();
+                Ui.Pump(() => history.HistoryText.Length > 0);
+                string[] lines = history.HistoryText.Replace('\u00A0', ' ').Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+
+                Assert.Contains(lines, l => l.EndsWith("Me: see you at 5"));
+                Assert.Contains(lines, l => l.EndsWith("Carol: ok, at 5"));
+                history.Controls.OfType<Button>().Single(b => b.Text == "Clear").PerformClick();
+                Assert.Empty(new MessageHistoryDLL().GetMessageHistory(chat.Jid("carol")));
+                history.Close();
             }
         }
     }

@@ -111,8 +111,8 @@ namespace ChatApp.Tests
             {
                 user.Session.Send(new RosterAdd(Jid("alice").BareJID, "Alice"));
                 user.Session.SendAndForget(new SubscribeRequest(Jid("alice").BareJID, ""));
-                Assert.True(Ui.Pump(() => AppController.Instance.Contacts[Ids[name]] != null && AppController.Instance.Contacts[Ids[name]].UserStatus == LoginState.Online), "No " + name + " online in the list: " + string.Join(" | ", Boxes));
             }
+            Assert.True(Ui.Pump(() => AppController.Instance.Contacts[Ids[name]] != null && AppController.Instance.Contacts[Ids[name]].UserStatus == LoginState.Online), "No " + name + " online in the list: " + string.Join(" | ", Boxes));
             return user;
         }
 
@@ -158,13 +158,12 @@ namespace ChatApp.Tests
             session.AddHandler(typeof(SubscribeRequest), p => session.SendAndForget(new SubscribedResponse(p.From.BareJID)));
         }
 
-        /// <summary>The next message with a body, within 20 seconds.</summary>
+        /// <summary>The next message with a body, within 20 seconds, the client's windows running meanwhile.</summary>
         public Raldatro.DrareTro.Core.Message.MessagePacket Next()
         {
-            Raldatro.DrareTro.Core.Message.MessagePacket m;
-            while (Messages.TryTake(out m, 20000))
-                if (!string.IsNullOrEmpty(m.Body))
-                    return m;
+            Raldatro.DrareTro.Core.Message.MessagePacket m = null;
+            if (Ui.Pump(() => Messages.TryTake(out m) && !string.IsNullOrEmpty(m.Body)))
+                return m;
             throw new System.TimeoutException("No message came.");
         }
     }

@@ -37,12 +37,13 @@ namespace ChatApp.Tests
         public static bool Pump(Func<bool> done, int seconds = 20)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end)
+            bool ok;
+            while (!(ok = done()) && DateTime.Now < end)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
-            return done();
+            return ok;
         }
 
         public static T Find<T>(Control parent, string name) where T : Control
@@ -94,6 +95,29 @@ namespace ChatApp.Tests
         public static void PressEnter(TextBox box)
         {
             typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyPressEventArgs('\r') });
+        }
+
+        /// <summary>Clicks a tool bar button of a window, found by its name.</summary>
+        public static void ClickTool(Form form, string name)
+        {
+            Controls(form).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == name).PerformClick();
+        }
+
+        /// <summary>Picks an item of a drop-down list as a user does: the selection, then the commit the list raises for it.</summary>
+        public static void Choose(ComboBox list, object item)
+        {
+            list.SelectedItem = item;
+            typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+        }
+
+        public static IEnumerable<Control> Controls(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in Controls(c))
+                    yield return d;
+            }
         }
 
         public static void ClickMenu(ToolStrip menu, string text)
