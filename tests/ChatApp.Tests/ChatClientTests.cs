@@ -1,9 +1,18 @@
 using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Linq;
 using System.Windows.Forms;
+using ChatApp.Controllers;
 using ChatApp.DLL;
+using ChatApp.Model;
 using ChatApp.Utils;
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.IQ.FileTransfer;
+using Raldatro.DrareTro.Core.IQ.Roster;
 using Raldatro.DrareTro.Core.IQ.vCard;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.Presence;
@@ -229,6 +238,147 @@ namespace ChatApp.Tests
                 history.Controls.OfType<Button>().Single(b => b.Text == "Clear").PerformClick();
                 Assert.Empty(new MessageHistoryDLL().GetMessageHistory(chat.Jid("carol")));
                 history.Close();
+            }
+        }
+
+        [Fact]
+        public void GroupConversationGoesThroughTheMulticastService()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User bob = chat.Contact("bob"), carol = chat.Contact("carol");
+                MessagingWindow window = OpenChat("bob");
+                Ui.WhenShown<Invite>(invite =>
+                {
+                    string name = AppController.Instance.Contacts[chat.Ids["carol"]].FullName;
+                    invite.ContactsList.SetItemChecked(invite.ContactsList.Items.Cast<object>().ToList().FindIndex(i => i.ToString() == name), true);
+                    ((Button)invite.AcceptButton).PerformClick();
+                });
+                Ui.ClickTool(window, "tsInviteContacts");
+
+                foreach (User user in new[] { bob, carol })
+                    Assert.EndsWith("have been added in to this conversation by alice", user.Next().Body);
+                Say(window, "hello both");
+                foreach (User user in new[] { bob, carol })
+                {
+                    MessagePacket got = user.Next();
+                    Assert.Equal("hello both", got.Body);
+                    Assert.Equal(chat.Jid("alice"), got.From);
+                    Assert.Equal(window.MessageThreadID, got.Thread);
+                    Assert.Contains(chat.Ids["carol"] + ";", got.AccountCCList);
+                }
+            }
+        }
+
+        [Fact]
+        public void MemberFoundThroughTheWebServiceIsInvitedAndAdded()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User erin = chat.Online("erin");
+                Ui.WhenShown<AddContact>(add =>
+                {
+                    Ui.Type(add.Controls.OfType<TextBox>().Single(), "erin");
+                    ((Button)add.AcceptButton).PerformClick();
+                    ListView found = add.Controls.OfType<ListView>().Single();
+                    Assert.Equal(new[] { "Erin Green", "erin", "Hooli", "US" }, found.Items.Cast<ListViewItem>().Single().SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+                    found.Items[0].Selected = true;
+                    add.Controls.OfType<Button>().Single(b => b.Text == "Invite").PerformClick();
+                    add.Controls.OfType<Button>().Single(b => b.Text == "Add").PerformClick();
+                });
+                Ui.ClickMenu(Main.MainMenuStrip, "Add Contact...");
+
+                Assert.Contains("from=\"" + chat.Ids["alice"] + "\" to=\"" + chat.Ids["erin"] + "\"", System.IO.File.ReadAllText(chat.Store));
+                Assert.True(Ui.Pump(() => erin.AskedBy.Contains(chat.Jid("alice").BareJID)));
+                Assert.Equal("Erin Green", Node(chat.Ids["erin"]).Text);
+                RosterItem item = ((RosterResponse)AppController.Instance.SessionManager.Send(new RosterRequest())).Items.Item(chat.Jid("erin").BareJID);
+                Assert.Equal("Erin Green", item.Name);
+                Assert.True(Ui.Pump(() => ((RosterResponse)AppController.Instance.SessionManager.Send(new RosterRequest())).Items.Item(chat.Jid("erin").BareJID).Subscription == "to"));
+            }
+        }
+
+        /// <summary>
+        /// The client keeps the blocked contacts in the user's privacy list (XEP-0016) and sends it to the server, which
+        /// has no privacy lists: it neither keeps the list nor holds the blocked contact's messages back (README).
+        /// </summary>
+        [Fact]
+        public void BlockAndAllowChangeThePrivacyListAndTheContactsMarks()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                chat.Contact("bob");
+                string name = AppController.Instance.Contacts[chat.Ids["bob"]].FullName;
+                Main.ContactTree.SelectedNode = Node(chat.Ids["bob"]);
+                Ui.ClickMenu(Main.ContactTree.ContextMenuStrip, "Block / Allow");
+
+                Assert.Equal(name + " (blocked)", Node(chat.Ids["bob"]).Text);
+                TKPrivacyListItem denied = AppController.Instance.PrivacyList.Items.Single();
+                Assert.Equal(En_Privacy_List_Action.DENY, denied.Action);
+                Assert.Equal(chat.Jid("bob").BareJID, denied.Value);
+                MessagingWindow window = OpenChat("bob");
+                Assert.False(window.tbMessages.Enabled);
+
+                Ui.ClickTool(window, "tsBtnAllow");
+                Assert.True(window.tbMessages.Enabled);
+                Assert.Empty(AppController.Instance.PrivacyList.Items);
+                Assert.Equal(name, Node(chat.Ids["bob"]).Text);
+            }
+        }
+
+        [Fact]
+        public void FileDroppedOnTheConversationReachesTheOtherClient()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                User bob = chat.Contact("bob");
+                BlockingCollection<FileTransferRequest> offers = new BlockingCollection<FileTransferRequest>();
+                bob.Session.AddHandler(typeof(FileTransferRequest), p => offers.Add((FileTransferRequest)p));
+                byte[] content = new byte[20000];
+                new Random(7).NextBytes(content);
+                string path = Path.Combine(Path.GetTempPath(), "report-" + Guid.NewGuid().ToString("N") + ".bin");
+                File.WriteAllBytes(path, content);
+                MessagingWindow window = OpenChat("bob");
+
+                DataObject drop = new DataObject(DataFormats.FileDrop, new[] { path });
+                typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window.tbMessages, new object[] { new DragEventArgs(drop, 0, 0, 0, DragDropEffects.Link, DragDropEffects.Link) });
+                FileTransferRequest offer = null;
+                Assert.True(Ui.Pump(() => offers.TryTake(out offer)));
+                Assert.Equal(Path.GetFileName(path), offer.FileName);
+                Assert.Equal(content.Length, offer.FileSize);
+
+                // Bob's client: accepts, takes the chunks over UDP and confirms at the end of the session.
+                byte[] received = new byte[content.Length];
+                using (UdpClient udp = new UdpClient(new IPEndPoint(IPAddress.Loopback, ChatFixture.Port + 2)))
+                {
+                    udp.Client.ReceiveTimeout = 50;
+                    FileTransferResponse accept = new FileTransferResponse(offer.From);
+                    accept.SessionId = offer.SessionId;
+                    accept.MessageType = En_Message_Type.FILE_TRANSFER_ACCEPTED;
+                    accept.IPAddress = "127.0.0.1";
+                    accept.IPPort = ChatFixture.Port + 2;
+                    bob.Session.SendAndForget(accept);
+                    MessageProcessor wire = new MessageProcessor();
+                    Assert.True(Ui.Pump(() =>
+                    {
+                        IPEndPoint from = null;
+                        byte[] data;
+                        try { data = udp.Receive(ref from); }
+                        catch (SocketException) { return false; }
+                        MessagePacketInfo packet = wire.Deserialize(data);
+                        if (packet.EnRequestType == En_Message_Type.ChunkTransfer)
+                            Array.Copy(packet.Data, 0, received, packet.Id * 8164, packet.Data.Length);
+                        if (packet.EnRequestType != En_Message_Type.EndSession)
+                            return false;
+                        byte[] verified = wire.Serialize(new MessagePacketInfo(packet.Id, null, offer.SessionId, En_Message_Type.TransferVerified));
+                        udp.Send(verified, verified.Length, new IPEndPoint(IPAddress.Parse(offer.IpAddress), offer.Port));
+                        return true;
+                    }));
+                }
+
+                Assert.Equal(content, received);
+                ListViewItem row = FileTransferWindow.getInstance().Transfers.Items[offer.SessionId.ToString()];
+                Assert.True(Ui.Pump(() => row.SubItems[2].Text == "Completed"), row.SubItems[2].Text);
+                File.Delete(path);
             }
         }
     }

@@ -18,7 +18,7 @@ namespace ChatApp.Tests
 {
     /// <summary>
     /// The server started behind the checks on the client's port (26600, its settings in App.config), the members web
-    /// service stand-in on 8090 with alice, bob, carol and dave, each of them registered on the server under their member id
+    /// service stand-in on 8090 with alice, bob, carol, dave and erin, each of them registered on the server under their member id
     /// with the password hashed as the client hashes it; the chat client started as its start does (the main window,
     /// whose load shows the login) and signed in as alice through the first-start screens.
     /// </summary>
@@ -39,7 +39,7 @@ namespace ChatApp.Tests
             Ui.Settings["DefaultFileReceivePort"] = Port + 1;
             File.Delete(Path.Combine(Dir, "TordaVel.sdf"));
             Server = new TestServer(Port, "draretro_chat", edit: x => x.Replace("enabletrace=\"False\" tracelevel=\"2\"", "enabletrace=\"True\" tracelevel=\"5\""));
-            foreach (string[] m in new[] { new[] { "alice", "Alice Smith", "Acme", "DE" }, new[] { "bob", "Bob Jones", "Initech", "FR" }, new[] { "carol", "Carol White", "Globex", "IT" }, new[] { "dave", "Dave Brown", "Umbrella", "ES" } })
+            foreach (string[] m in new[] { new[] { "alice", "Alice Smith", "Acme", "DE" }, new[] { "bob", "Bob Jones", "Initech", "FR" }, new[] { "carol", "Carol White", "Globex", "IT" }, new[] { "dave", "Dave Brown", "Umbrella", "ES" }, new[] { "erin", "Erin Green", "Hooli", "US" } })
             {
                 Ids[m[0]] = Members("add " + m[0] + " " + m[0] + "-pw \"" + m[1] + "\" " + m[2] + " " + m[3]).StandardOutput.ReadToEnd().Trim();
                 Account(Ids[m[0]], XmppPassword(m[0] + "-pw"));
@@ -151,11 +151,17 @@ namespace ChatApp.Tests
         public readonly Session Session;
         public readonly System.Collections.Concurrent.BlockingCollection<Raldatro.DrareTro.Core.Message.MessagePacket> Messages = new System.Collections.Concurrent.BlockingCollection<Raldatro.DrareTro.Core.Message.MessagePacket>();
 
+        public readonly System.Collections.Concurrent.ConcurrentBag<JabberID> AskedBy = new System.Collections.Concurrent.ConcurrentBag<JabberID>();
+
         public User(Session session)
         {
             Session = session;
             session.AddHandler(null, typeof(Raldatro.DrareTro.Core.Message.MessagePacket), p => Messages.Add((Raldatro.DrareTro.Core.Message.MessagePacket)p), true);
-            session.AddHandler(typeof(SubscribeRequest), p => session.SendAndForget(new SubscribedResponse(p.From.BareJID)));
+            session.AddHandler(typeof(SubscribeRequest), p =>
+            {
+                AskedBy.Add(p.From.BareJID);
+                session.SendAndForget(new SubscribedResponse(p.From.BareJID));
+            });
         }
 
         /// <summary>The next message with a body, within 20 seconds, the client's windows running meanwhile.</summary>

@@ -186,6 +186,11 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 			}
 		}
 
+		// StreamInitiationResponse makes instances of itself; a parsed answer must stay a FileTransferResponse.
+		public override Packet CreateInstance() {
+			return new FileTransferResponse();
+		}
+
 		public override void GetProperties(XmlNode properties) {
 			base.GetProperties(properties);
 
