@@ -17,7 +17,7 @@ using Xunit;
 namespace ChatApp.Tests
 {
     /// <summary>
-    /// The server started behind the checks on the client's port (26600, its settings in App.config), the members web
+    /// The server started behind the checks on the port the client's settings are given (26600), the members web
     /// service stand-in on 8090 with alice, bob, carol, dave and erin, each of them registered on the server under their member id
     /// with the password hashed as the client hashes it; the chat client started as its start does (the main window,
     /// whose load shows the login) and signed in as alice through the first-start screens.
@@ -30,7 +30,7 @@ namespace ChatApp.Tests
         public readonly string Store = Path.Combine(Path.GetTempPath(), "chat-members-" + Guid.NewGuid().ToString("N") + ".xml");
         public readonly Dictionary<string, string> Ids = new Dictionary<string, string>();
         readonly Process members;
-        public System.Collections.Generic.List<string> Boxes;
+        public readonly Ui.Boxes Boxes = new Ui.Boxes();
 
         public ChatFixture()
         {
@@ -38,18 +38,14 @@ namespace ChatApp.Tests
             Ui.Settings["ServerPort"] = Port;
             Ui.Settings["DefaultFileReceivePort"] = Port + 1;
             File.Delete(Path.Combine(Dir, "TordaVel.sdf"));
-            Server = new TestServer(Port, "draretro_chat", edit: x => x.Replace("enabletrace=\"False\" tracelevel=\"2\"", "enabletrace=\"True\" tracelevel=\"5\""));
+            Server = new TestServer(Port, "draretro_chat");
             foreach (string[] m in new[] { new[] { "alice", "Alice Smith", "Acme", "DE" }, new[] { "bob", "Bob Jones", "Initech", "FR" }, new[] { "carol", "Carol White", "Globex", "IT" }, new[] { "dave", "Dave Brown", "Umbrella", "ES" }, new[] { "erin", "Erin Green", "Hooli", "US" } })
             {
-                Ids[m[0]] = Members("add " + m[0] + " " + m[0] + "-pw \"" + m[1] + "\" " + m[2] + " " + m[3]).StandardOutput.ReadToEnd().Trim();
+                Ids[m[0]] = Members(Store, "add " + m[0] + " " + m[0] + "-pw \"" + m[1] + "\" " + m[2] + " " + m[3]).StandardOutput.ReadToEnd().Trim();
                 Account(Ids[m[0]], XmppPassword(m[0] + "-pw"));
             }
-            members = Members(string.Empty);
-            for (int i = 0; i < 50 && !Accepts(8090); i++)
-                Thread.Sleep(200);
+            members = Members(Store, string.Empty);
 
-            log4net.Config.BasicConfigurator.Configure(new log4net.Appender.FileAppender(new log4net.Layout.PatternLayout("%date %thread %logger %message%newline"), "/tmp/chatdbg.log"));
-            Boxes = Ui.AnswerBoxes();
             Ui.WhenShown<WelcomeScreen>(w => w.AcceptButton.PerformClick());
             Ui.WhenShown<Finish>(f =>
             {
@@ -58,8 +54,8 @@ namespace ChatApp.Tests
                 f.AcceptButton.PerformClick();
             });
             DateTime giveUp = DateTime.Now.AddSeconds(60);
-            Ui.WhenShown<LoginWindow>(l => l.Close(), l => DateTime.Now > giveUp);
-            AppController.Instance.MainWindow.Show();
+            using (Ui.WhenShown<LoginWindow>(l => l.Close(), l => DateTime.Now > giveUp))
+                AppController.Instance.MainWindow.Show();
             if (AppController.Instance.SessionManager == null)
                 throw new InvalidOperationException("The chat client did not sign in: " + string.Join(" | ", Boxes));
         }
@@ -95,7 +91,10 @@ namespace ChatApp.Tests
             User user;
             if (users.TryGetValue(name, out user) && user.Session.IsAuthenticated)
                 return user;
-            users[name] = user = new User(Server.Login(Ids[name], XmppPassword(name + "-pw"), "TordaVel"));
+            // As the client connects: to the address, for the domain (a host name would have the library ask the name server).
+            ConnectionOptions options = new ConnectionOptions("127.0.0.1", "localhost");
+            options.Port = Port;
+            users[name] = user = new User(Session.Login(Ids[name], XmppPassword(name + "-pw"), "TordaVel", false, options));
             user.Session.SendAndForget(new AvailableRequest());
             return user;
         }
@@ -116,14 +115,17 @@ namespace ChatApp.Tests
             return user;
         }
 
-        Process Members(string args)
+        /// <summary>Runs the members web service stand-in on its store: a command, or (no arguments) the service, once it listens.</summary>
+        public static Process Members(string store, string args)
         {
-            ProcessStartInfo info = new ProcessStartInfo("sh", "-c 'exec mono \"" + Path.Combine(Dir, "MembersSearch.exe") + "\" --store \"" + Store + "\" " + args + " 2>>/tmp/chatdbg3.log'");
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "MembersSearch.exe") + "\" --store \"" + store + "\" " + args);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
             Process p = Process.Start(info);
             if (args.Length > 0)
                 p.WaitForExit();
+            for (int i = 0; i < 50 && args.Length == 0 && !p.HasExited && !Accepts(8090); i++)
+                Thread.Sleep(200);
             return p;
         }
 
@@ -138,6 +140,7 @@ namespace ChatApp.Tests
             foreach (User u in users.Values)
                 try { u.Session.Dispose(); } catch (Exception) { }
             AppController.Instance.MainWindow.Close();
+            Boxes.Dispose();
             if (!members.HasExited)
                 members.Kill();
             File.Delete(Store);

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 namespace ChatApp.Tests
 {
     /// <summary>Drives the client's windows as a user does: finds controls, answers windows as they open, waits.</summary>
-    static class Ui
+    public static class Ui
     {
         static bool isolated;
 
@@ -51,8 +51,8 @@ namespace ChatApp.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        /// <summary>Acts once on the first open window of type T (that which picks), as a user answering it.</summary>
-        public static void WhenShown<T>(Action<T> act, Func<T, bool> which = null) where T : Form
+        /// <summary>Acts once on the first open window of type T (that which picks), as a user answering it; disposing the timer gives up.</summary>
+        public static System.Windows.Forms.Timer WhenShown<T>(Action<T> act, Func<T, bool> which = null) where T : Form
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += delegate
@@ -63,25 +63,32 @@ namespace ChatApp.Tests
                 act(form);
             };
             timer.Start();
+            return timer;
         }
 
-        /// <summary>Answers every message box of the client that opens with its first button (OK, Yes), collecting the text.</summary>
-        public static List<string> AnswerBoxes()
+        /// <summary>The client's message boxes, answered with their first button (OK, Yes) as they open, until disposed.</summary>
+        public sealed class Boxes : List<string>, IDisposable
         {
-            List<string> shown = new List<string>();
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += delegate
+            readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+
+            public Boxes()
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Name == "TKMessageBox" && f.Visible).ToList())
+                timer.Tick += delegate
                 {
-                    lock (shown)
-                        shown.Add(box.Controls.OfType<Label>().Single().Text);
-                    ((Button)box.AcceptButton).PerformClick();
-                    box.Close();
-                }
-            };
-            timer.Start();
-            return shown;
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Name == "TKMessageBox" && f.Visible).ToList())
+                    {
+                        Add(box.Controls.OfType<Label>().Single().Text);
+                        ((Button)box.AcceptButton).PerformClick();
+                        box.Close();
+                    }
+                };
+                timer.Start();
+            }
+
+            public void Dispose()
+            {
+                timer.Dispose();
+            }
         }
 
         /// <summary>Types into a box as a user does: clicks into it (its Enter handler clears a hint), then the text.</summary>
