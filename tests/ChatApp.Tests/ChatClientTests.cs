@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using Microsoft.Win32;
 using ChatApp.Controllers;
 using ChatApp.DLL;
 using ChatApp.Model;
@@ -380,6 +382,47 @@ namespace ChatApp.Tests
                 Assert.True(Ui.Pump(() => row.SubItems[2].Text == "Completed"), row.SubItems[2].Text);
                 File.Delete(path);
             }
+        }
+
+        /// <summary>
+        /// An update newer than the client's version 7 (not required): at login the update manager fetches the update
+        /// list and marks the update for the next start in the registry. Its files are kept under Windows paths
+        /// (StartupPath + "\\Updater\\Temp\\..."), which are not inside that folder on this machine, so none is
+        /// downloaded (README).
+        /// </summary>
+        [Fact]
+        public void UpdateCheckMarksANewerVersionForTheNextStart()
+        {
+            using (BehindTheChecks.Pass())
+            {
+                chat.EditMembers(doc =>
+                {
+                    doc.Root.SetAttributeValue("latestVersion", 8);
+                    doc.Root.Add(new XElement("update", new XElement("file", new XAttribute("url", "localhost:26603/"), new XAttribute("name", "TordaVel.exe"))));
+                });
+                try
+                {
+                    SignOutAndIn(login => Ui.Find<Button>(login, "LoginButton").PerformClick());
+
+                    Assert.True(Ui.Pump(() => UpdateMark() == "true"));
+                    Assert.True(AppController.Instance.SessionManager.IsAuthenticated);
+                }
+                finally
+                {
+                    chat.EditMembers(doc =>
+                    {
+                        doc.Root.SetAttributeValue("latestVersion", 7);
+                        doc.Root.Element("update").Remove();
+                    });
+                    Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\RalviRel", false);
+                }
+            }
+        }
+
+        static string UpdateMark()
+        {
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\RalviRel\TordaVel"))
+                return key == null ? null : key.GetValue("TordaVelUpdate") as string;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace ChatApp.Tests
         public readonly TestServer Server;
         public readonly string Store = Path.Combine(Path.GetTempPath(), "chat-members-" + Guid.NewGuid().ToString("N") + ".xml");
         public readonly Dictionary<string, string> Ids = new Dictionary<string, string>();
-        readonly Process members;
+        Process members;
         public readonly Ui.Boxes Boxes = new Ui.Boxes();
 
         public ChatFixture()
@@ -113,6 +113,17 @@ namespace ChatApp.Tests
             }
             Assert.True(Ui.Pump(() => AppController.Instance.Contacts[Ids[name]] != null && AppController.Instance.Contacts[Ids[name]].UserStatus == LoginState.Online), "No " + name + " online in the list: " + string.Join(" | ", Boxes));
             return user;
+        }
+
+        /// <summary>Changes the members' store as their site would; the service reads it at its start.</summary>
+        public void EditMembers(Action<System.Xml.Linq.XDocument> edit)
+        {
+            members.Kill();
+            members.WaitForExit();
+            System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(Store);
+            edit(doc);
+            doc.Save(Store);
+            members = Members(Store, string.Empty);
         }
 
         /// <summary>Runs the members web service stand-in on its store: a command, or (no arguments) the service, once it listens.</summary>

@@ -12,16 +12,18 @@ namespace ChatApp.Tests
     {
         static bool isolated;
 
-        /// <summary>Keeps the client's saved settings, registry and downloads in a home folder of the test run's own.</summary>
+        /// <summary>
+        /// Keeps the client's saved settings and the machine part of Mono's registry in a folder of the test run's own
+        /// (Mono reads both places when first used; the home folder it keeps from the start, so the first start's
+        /// per-user registry entry goes to the user's ~/.mono/registry as when the program runs).
+        /// </summary>
         public static void Isolate()
         {
             if (isolated) return;
             isolated = true;
             string home = Path.Combine(Path.GetTempPath(), "chat-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "share"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(home, "registry"));
         }
 
         /// <summary>
