@@ -94,6 +94,7 @@ namespace ChatApp.Tests
                 SignOutAndIn(login =>
                 {
                     Assert.Equal("alice", Ui.Find<TextBox>(login, "UserNameTextBox").Text);
+                    Assert.Equal(Ui.Settings["Password"], Ui.Find<TextBox>(login, "PasswordTextBox").Text);
                     Ui.Find<Button>(login, "LoginButton").PerformClick();
                 });
                 Assert.True(Main.Visible);
@@ -387,7 +388,7 @@ namespace ChatApp.Tests
         /// <summary>
         /// An update newer than the client's version 7 (not required): at login the update manager fetches the update
         /// list and marks the update for the next start in the registry. Its files are kept under Windows paths
-        /// (StartupPath + "\\Updater\\Temp\\..."), which are not inside that folder on this machine, so none is
+        /// (StartupPath + @"\Updater\Temp\..."), which are not inside that folder on this machine, so none is
         /// downloaded (README).
         /// </summary>
         [Fact]
