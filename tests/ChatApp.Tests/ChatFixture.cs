@@ -91,10 +91,7 @@ namespace ChatApp.Tests
             User user;
             if (users.TryGetValue(name, out user) && user.Session.IsAuthenticated)
                 return user;
-            // As the client connects: to the address, for the domain (a host name would have the library ask the name server).
-            ConnectionOptions options = new ConnectionOptions("127.0.0.1", "localhost");
-            options.Port = Port;
-            users[name] = user = new User(Session.Login(Ids[name], XmppPassword(name + "-pw"), "TordaVel", false, options));
+            users[name] = user = new User(Session.Login(Ids[name], XmppPassword(name + "-pw"), "TordaVel", false, TestServer.Options(Port)));
             user.Session.SendAndForget(new AvailableRequest());
             return user;
         }
