@@ -21,9 +21,15 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 
 		#region Public Methods
 
+		/// <summary>
+		/// The rooms the component lists by discovery.
+		/// </summary>
 		public MultiUserChatRoomDictionary GetMultiUserChatRooms(JabberID mucComponent)
 		{
-			return null;
+			DiscoveryItemsResponse items = SendAndReceive(new DiscoveryItemsRequest(mucComponent)) as DiscoveryItemsResponse;
+			if (items == null)
+				throw new AdminServiceBadResultException(RegisteredJabberNamespaces.DiscoveryItems);
+			return new MultiUserChatRoomDictionary(items.Items, XMPPConnection);
 		}
 
 		#endregion

@@ -62,9 +62,8 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             retVal._name = FieldText(config, "muc#roomconfig_roomname");
             retVal._description = FieldText(config, "muc#roomconfig_roomdesc");
             retVal._lang = FieldText(config, "muc#roomconfig_lang");
-            // Throws if the occupants field is missing or not an integer, so the form must carry
-            // muc#roominfo_occupants.
-            retVal._occupants = int.Parse(FieldText(config, "muc#roominfo_occupants"));
+            // A configuration form carries no occupant count (a room just made has none).
+            int.TryParse(FieldText(config, "muc#roominfo_occupants"), out retVal._occupants);
             retVal._subject = FieldText(config, "muc#roominfo_subject");
             return retVal;
         }

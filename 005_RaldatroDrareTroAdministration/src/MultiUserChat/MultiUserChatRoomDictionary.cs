@@ -18,6 +18,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// <param name="connection">Current Session object this collection is a part of</param>
 		public MultiUserChatRoomDictionary(Session connection)
 		{
+			_connection = connection;
 		}
 
 		/// <summary>
@@ -26,7 +27,10 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// the rooms.
 		/// </summary>
 		public MultiUserChatRoomDictionary(DiscoveryItems items, Session connection)
+			: this(connection)
 		{
+			foreach (DiscoveryItem item in items)
+				Add(item.JID);
 		}
 
 		/// <summary>
@@ -34,6 +38,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// </summary>
 		public void Add(MultiUserChatRoom item)
 		{
+			AddJabberIDItem(item.RoomJID, item);
 		}
 
 		/// <summary>
@@ -43,6 +48,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// <param name="roomJID">Room in the form of 'room@conference.jabber.org'</param>
 		public void Add(JabberID roomJID)
 		{
+			Add(new MultiUserChatRoom(roomJID, _connection));
 		}
 
 		/// <summary>
@@ -51,6 +57,8 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// </summary>
 		public	 void GetDetails()
 		{
+			foreach (MultiUserChatRoom room in Values)
+				room.GetDetails();
 		}
 
 		/// <summary>
@@ -58,9 +66,10 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 		/// </summary>
 		public MultiUserChatRoom this[JabberID roomJID]
 		{
-			get { return null; }
+			get { return (MultiUserChatRoom)GetJabberIDItem(roomJID); }
 			set 
 			{
+				SetJabberIDItem(roomJID, value);
 			}
 		}
 	}

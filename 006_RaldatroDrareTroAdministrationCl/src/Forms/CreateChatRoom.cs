@@ -1,28 +1,36 @@
 using System;
 using System.Drawing;
+using System.Threading;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
+using Raldatro.DrareTro.Core.MultiUserChat.IQ;
+using Raldatro.DrareTro.Core.MultiUserChat.Presence;
 using Raldatro.DrareTro.Administration.MultiUserChat;
 
 namespace Raldatro.DrareTro.Administration.Client.Forms
 {
     /// <summary>
     /// Asks the name of a new room of a conference component and lets the room configuration
-    /// form be edited; the name must not be one of the component's rooms already.
+    /// form be edited; the name must not be one of the component's rooms already. OK creates the
+    /// room as a user does: the administrator enters it, submits the form and leaves it.
     /// </summary>
     public class CreateChatRoom : GradientForm
     {
         private JabberID _component;
         private MultiUserChatRoomDictionary _rooms;
         private JabberID _roomJID;
+        private DataForm _configuration;
+        private Session _connection;
         internal TextBox RoomNameTextBox = new TextBox();
 
         public CreateChatRoom(JabberID component, MultiUserChatRoomDictionary rooms, DataForm configuration, Session connection)
         {
             _component = component;
             _rooms = rooms;
+            _configuration = configuration;
+            _connection = connection;
             Text = "New Conference Room";
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
@@ -66,14 +74,34 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
                     MessageBox.Show(this, "A room with this name already exists.", Text);
                 else
                 {
+                    createRoom(jid);
                     _roomJID = jid;
                     DialogResult = DialogResult.OK;
                 }
             }
             catch (Exception ex)
             {
-                MessageHandler.ShowError(this, "The room name is not valid.", ex);
+                MessageHandler.ShowError(this, "Unable to create the room.", ex);
             }
+        }
+
+        /// <summary>
+        /// Enters the room under the administrator's name, which creates it, waits for the room's
+        /// presence, submits the configuration and leaves.
+        /// </summary>
+        private void createRoom(JabberID room)
+        {
+            JabberID occupant = new JabberID(room.UserName, room.Server, _connection.ClientJID.UserName);
+            using (ManualResetEvent entered = new ManualResetEvent(false))
+            {
+                PacketFactory.PacketReceivedDelegate onPresence = delegate { entered.Set(); };
+                _connection.AddHandler(occupant, typeof(OccupantAvailableResponse), onPresence, null, false, true);
+                _connection.SendAndForget(new JoinRoomRequest(occupant));
+                if (!entered.WaitOne(_connection.DefaultTimeoutMS))
+                    throw new Raldatro.DrareTro.Base.TimeoutException();
+            }
+            _connection.EndSend(_connection.BeginSend(new RoomConfigurationRequest(room, _configuration.CreateSubmitForm())));
+            _connection.SendAndForget(new LeaveRoomRequest(occupant));
         }
     }
 }
