@@ -32,10 +32,6 @@ namespace Raldatro.DrareTro.Administration
 			_discoAuthorizedFeature = discoAuthorizedFeature;
 
 			_notAuthorizedDescription = notAuthorizedDescription;
-
-			// Discovery always targets the bare "administration" address, whatever the session
-			// host is.
-			_fullComponentAddress = new JabberID("administration");
 		}
 
 		#endregion
@@ -68,7 +64,7 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		public JabberID FullComponentAddress
 		{
-			get{return _fullComponentAddress;}
+			get{return AdminGatewayAddress;}
 		}
 		
 		/// <summary>
@@ -125,7 +121,7 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		protected virtual DiscoveryInfoResponse ReadComponentInfo()
 		{
-			DiscoveryInfoResponse infoResult = this.XMPPConnection.Send(new DiscoveryInfoRequest(_fullComponentAddress)) as DiscoveryInfoResponse;
+			DiscoveryInfoResponse infoResult = this.XMPPConnection.Send(new DiscoveryInfoRequest(FullComponentAddress)) as DiscoveryInfoResponse;
 
 			return infoResult;
 		}
@@ -197,7 +193,6 @@ namespace Raldatro.DrareTro.Administration
 
 		private bool _hasCheckedPermissions;
 		private bool _isAuthorized;
-		private JabberID _fullComponentAddress;
 		private DiscoveryInfoResponse _componentInfo;
 
 		private string _discoCategory;

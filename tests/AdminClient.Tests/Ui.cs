@@ -46,14 +46,14 @@ namespace AdminClient.Tests
         }
 
         /// <summary>Acts once on the first open form of type T, as a user answering a modal window.</summary>
-        public static void WhenShown<T>(Action<T> act, Func<T, bool> which = null) where T : Form
+        public static void WhenShown<T>(Action<T> act, Func<T, bool> which = null, Func<T, bool> ready = null) where T : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             Timers.Add(timer);
             timer.Tick += delegate
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => !(f is AdministrationForm) && (which == null || which(f)));
-                if (form == null) return;
+                if (form == null || ready != null && !ready(form)) return;
                 timer.Stop();
                 try
                 {
@@ -140,6 +140,8 @@ namespace AdminClient.Tests
             data.Servers.AddServersRow(row);
             data.WriteXml(ServersTreeNode.RegisteredServersFileName);
 
+            // The client's background work reports back on the UI thread, as under its Main (xunit's own context would run it on the pool).
+            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             form = new AdministrationForm();
             form.Show();
             ServersTreeNode servers = (ServersTreeNode)Find<AdministrationTreeView>(form).Nodes[0];
@@ -169,6 +171,12 @@ namespace AdminClient.Tests
             if (control != null)
                 WaitBound(control);
             return node;
+        }
+
+        /// <summary>Whether the control has bound its data (for a window that binds its page while the test waits to act on it).</summary>
+        public static bool Bound(AdminUserControlBase control)
+        {
+            return control != null && !control.IsDataBinding && control.IsDataBound && control.Enabled;
         }
 
         /// <summary>Waits until a display control has fetched and bound its data (after a DataBindAsync).</summary>
@@ -212,20 +220,31 @@ namespace AdminClient.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        /// <summary>Clicks the tool strip button or menu item with the given text below the parent.</summary>
+        /// <summary>Clicks the tool strip button or menu item (or sub-item) with the given text in the control's tool strips and context menus.</summary>
         public static void Click(Control parent, string text)
         {
-            foreach (ToolStrip strip in All<ToolStrip>(parent))
-                foreach (ToolStripItem item in strip.Items)
-                    if (item.Text == text) { item.PerformClick(); return; }
+            var strips = new List<ToolStrip>(All<ToolStrip>(parent));
             foreach (var field in parent.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
+                if (field.GetValue(parent) is ContextMenuStrip)
+                    strips.Add((ContextMenuStrip)field.GetValue(parent));
+            foreach (ToolStrip strip in strips)
             {
-                var strip = field.GetValue(parent) as ContextMenuStrip;
-                if (strip != null)
-                    foreach (ToolStripItem item in strip.Items)
-                        if (item.Text == text) { item.PerformClick(); return; }
+                ToolStripItem item = Item(strip.Items, text);
+                if (item != null) { item.PerformClick(); return; }
             }
             throw new InvalidOperationException("No item " + text);
+        }
+
+        static ToolStripItem Item(ToolStripItemCollection items, string text)
+        {
+            foreach (ToolStripItem item in items)
+            {
+                if (item.Text == text) return item;
+                var drop = item as ToolStripDropDownItem;
+                ToolStripItem found = drop == null ? null : Item(drop.DropDownItems, text);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         static IEnumerable<T> All<T>(Control parent) where T : Control

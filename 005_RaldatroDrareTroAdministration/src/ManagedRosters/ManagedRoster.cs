@@ -684,6 +684,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
         df.Fields.Add(dfParentGroupJID);
         df.Fields.Add(dfChildGroupJID);
+        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupID, false, this._id.ToString(), string.Empty));
 
         // Uses the field rather than the property, so no server fetch happens before the new
         // server item is recorded.
@@ -762,6 +763,13 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         itemIDField.Value = mri.ID.ToString();
 
         df.Fields.Add(itemIDField);
+
+        // The server finds the member in the group by its address, or a role member by its name.
+        string itemName = mri is ManagedRosterRoleItem ? ((ManagedRosterRoleItem)mri).Role.Name : mri.JID.ToString();
+        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupJID, false, this._name.ToString(), string.Empty));
+        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupItemPackageGroupItemJID, false, itemName, string.Empty));
+        if (mri is ManagedRosterRoleItem)
+            df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageRoleName, false, itemName, string.Empty));
         sbrm.removeGroupItem(ds);
 
         mri.SetID(NewOrUpdatedPackets.NEW_ITEM);

@@ -8,7 +8,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <summary>
 		/// The fields of the user template that a managed roster fills.
 		/// </summary>
-		private static readonly string[] RosterTemplateFields = { "jid", "header", "description", "delivered", "delivered_offline", "disco_local_type", "is_prioritized" };
+		private static readonly string[] RosterTemplateFields = { "jid", "is_internal", "header", "description", "delivered", "delivered_offline", "disco_local_type", "is_prioritized" };
 
 		/// <summary>
 		/// The connection the roster management requests of this factory's rosters go through.
@@ -23,15 +23,21 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		public DataForm NewUserTemplate
 		{
-			get { return GetCommandForm(Command_GetNewUserTemplate, AdminGatewayAddress); }
+			get { return GetCommandForm(Command_GetNewUserTemplate, FullManagedRostersNodeAddress); }
 		}
 
 		/// <summary>
-		/// The server's form of the global managed roster settings, fetched on every read.
+		/// The server's form of the global managed roster settings, kept until the template cache
+		/// is cleared.
 		/// </summary>
 		public DataForm GlobalSettingsTemplate
 		{
-			get { return GetCommandForm(Command_GetGlobalSettingsInfo, AdminGatewayAddress); }
+			get
+			{
+				if (!_templateCacheValid)
+					PopulateTemplateCache();
+				return _globalSettingsTemplate;
+			}
 		}
 
 		/// <summary>

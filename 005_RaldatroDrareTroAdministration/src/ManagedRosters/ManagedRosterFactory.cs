@@ -105,14 +105,30 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 			base.CheckPermissions();
 
-			// The address is built from the session host on every check; it is not cached.
-			DiscoveryInfoRequest discoInfo = new DiscoveryInfoRequest(new JabberID(XMPPConnection.Domain), "administration.managedrosters");
+			// The managed rosters node lists, as its features, the roster commands the account may
+			// run.
+			DiscoveryInfoRequest discoInfo = new DiscoveryInfoRequest(FullManagedRostersNodeAddress);
 
 			DiscoveryInfoResponse dicoResponse = (DiscoveryInfoResponse)this.XMPPConnection.Send(discoInfo);
 
 			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.EnumerateRosterGroups))
 			{
 				_canEnumerateManagedRosters = true;
+			}
+
+			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.CreateRosterGroups))
+			{
+				_canCreateManagedRosters = true;
+			}
+
+			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.DeleteRosterGroups))
+			{
+				_canDeleteManagedRosters = true;
+			}
+
+			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyRosterGroups))
+			{
+				_canModifyManagedRosters = true;
 			}
 			
 			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyManagedRosterOwnerGroupMembers))
@@ -148,8 +164,53 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		#region Public Methods
 		#region ADMLDataform Methods anre Fields
 		
+		/// <summary>
+		/// Reads the global settings form and builds the settings control of the type the server
+		/// names for its user manager.
+		/// </summary>
 		private void PopulateTemplateCache()
 		{
+			ExecuteCommandResponse response = ExecuteCommandImpl(Command_GetGlobalSettingsInfo, FullManagedRostersNodeAddress);
+			DataForm form = new DataForm();
+			System.Xml.XmlElement x = response.Package.ItemByNameAsXml("x");
+			if (x != null)
+				form.ReadFormFromXML(x);
+			_globalSettingsTemplate = form;
+
+			string typeName = response.Package.ItemByNameAsText("TypeName", null);
+			Type controlType = typeName == null ? null : Type.GetType(typeName + ", " + response.Package.ItemByNameAsText("AssemblyName", string.Empty), false);
+			if (_globalSettingsControl == null || controlType != _globalSettingsControl.GetType())
+				_globalSettingsControl = controlType == null ? new ManagedRosterGlobalSettingsControlBase() : (ManagedRosterGlobalSettingsControlBase)Activator.CreateInstance(controlType);
+			_templateCacheValid = true;
+		}
+
+		/// <summary>
+		/// Runs one of the managed roster commands at the managed rosters node with the named text
+		/// values, and the form, if one is given, as its data.
+		/// </summary>
+		internal ExecuteCommandResponse RunCommand(string command, DataSubmit form, params string[] namesAndValues)
+		{
+			ExecuteCommandRequest request = new ExecuteCommandRequest(command, FullManagedRostersNodeAddress);
+			for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+				request.Package.Add(namesAndValues[i], namesAndValues[i + 1]);
+			if (form != null)
+				request.AddExtension(form);
+			ExecuteCommandResponse response = SendAndReceive(request) as ExecuteCommandResponse;
+			if (response == null)
+				throw new AdminServiceBadResultException(command);
+			return response;
+		}
+
+		/// <summary>
+		/// Runs one of the managed roster commands that answer with a dataset.
+		/// </summary>
+		internal System.Data.DataSet RunDatasetCommand(string command, params string[] namesAndValues)
+		{
+			System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+			System.Xml.XmlElement parms = doc.CreateElement("parameters");
+			for (int i = 0; i + 1 < namesAndValues.Length; i += 2)
+				parms.AppendChild(doc.CreateElement(namesAndValues[i])).InnerText = namesAndValues[i + 1];
+			return DoOperationImpl(command, parms, FullManagedRostersNodeAddress);
 		}
 		
 		public const string UserTemplateTitle = "UserTemplate";
@@ -199,7 +260,12 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		public ManagedRosterGlobalSettingsControlBase GlobalSettingsControl
 		{
-			get{return _globalSettingsControl;}
+			get
+			{
+				if (!_templateCacheValid)
+					PopulateTemplateCache();
+				return _globalSettingsControl;
+			}
 		}
 		#endregion
 
@@ -207,12 +273,16 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		
 		internal JabberID FullManagedRostersNodeAddress
 		{
-			get{return null;}
+			get{return new JabberID("managedrosters", AdminGatewayAddress.Server, string.Empty);}
 		}
 		#endregion
 		
 		public void SetGloablSettings(DataForm frm)
 		{
+			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_SetGlobalSettings, FullManagedRostersNodeAddress);
+			request.AddExtension(frm);
+			SendAndReceive(request);
+			_templateCacheValid = false;
 		}
 
 
@@ -284,20 +354,29 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		
 		public void DeleteManagedRoster(ManagedRoster mr)
 		{
+			DeleteManagedRoster(mr.Name);
 		}
 		
 		public void DeleteManagedRoster(JabberID managedRosterName)
 		{
+			RunCommand(Command_DeleteRosterGroup, null, ManagedRoster.RosterGroupPackageName, managedRosterName.ToString());
+			_cacheValid = false;
 		}
 		
+		/// <summary>
+		/// The managed rosters of the domain, as the server lists them.
+		/// </summary>
 		public ManagedRosters GetManagedRosters()
 		{
-			return null;
+			_managedRosters = new ManagedRosters(this, RunDatasetCommand(Command_EnumerateAllRosterGroups));
+			_cacheValid = true;
+			return _managedRosters;
 		}
 		#endregion
 
 		#region global settings
 		private ManagedRosterGlobalSettingsControlBase _globalSettingsControl;
+		private DataForm _globalSettingsTemplate;
 		#endregion
 	}
 }

@@ -73,11 +73,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 		}
 		/// <summary>
-		/// The base never validates and always reports false.
+		/// The base has no settings of its own to check, so it reports them valid.
 		/// </summary>
 		public virtual bool ForceValidate()
 		{
-			return false;
+			return true;
 		}
 	}
 }

@@ -71,7 +71,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <param name="aJID">A Jabber identification.</param>
 		public ManagedRosterItem(JabberID aJID)
         {
-			
+			// A new item, which the server does not have yet.
+			_jid = aJID;
+			_id = NewOrUpdatedPackets.NEW_ITEM;
 		}
 
 		/// <summary>
@@ -81,7 +83,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 		    get 
 			{ 
-				return null;
+				return _jid;
 			}
 		}
 	}

@@ -20,7 +20,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
         public ManagedRosterItems(ManagedRoster roster)
         {
+            _roster = roster;
         }
+
+        private ManagedRoster _roster;
 
         public ManagedRosterItems GetItems()
         {
@@ -55,7 +58,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         {
 			// Index-based access. CollectionBase keeps items in insertion order and does not
 			// reject duplicates by itself.
-			return null;
+			return (ManagedRosterItem)InnerList[index];
 		}
 
         /// <summary>
@@ -63,8 +66,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         /// The ManagedRosterItem with the specified JabberID.
 		/// </summary>
         public ManagedRosterItem Item(JabberID jid) 
-        { 
-			return null; 
+        {
+			foreach (ManagedRosterItem item in InnerList)
+				if (item.JID != null && item.JID.Equals(jid))
+					return item;
+			return null;
 		}
 		
         /// <summary>
@@ -74,8 +80,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
         /// <param name="jid">The JabberID to check for.</param>
         public bool Contains(JabberID jid)
-		{ 
-			return false; 
+		{
+			return Item(jid) != null;
 		}
 
         /// <summary>
@@ -84,7 +90,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <param name="mri">The <see cref="ManagedRosterItem"/> to add.</param>
         public void Add(ManagedRosterItem mri)
 		{
-			
+			// An item the server does not have yet is added to the roster on the server.
+			if (_roster != null && mri.ID == NewOrUpdatedPackets.NEW_ITEM)
+				new DrareTroRosterMgmt(_roster.ManagedRosterFactory.SBConnection).addGroupMember(_roster, mri);
+			InnerList.Add(mri);
 		}
 	    
         /// <summary>
@@ -93,7 +102,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         /// <param name="mri">The ManagedRosterItem to remove.</param>
 	    public void Remove(ManagedRosterItem mri) 
 		{
-			
+			InnerList.Remove(mri);
 		}
 	}
 }

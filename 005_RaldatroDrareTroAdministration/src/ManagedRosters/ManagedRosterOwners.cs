@@ -18,7 +18,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
 		public ManagedRosterOwners(ManagedRoster roster)
 		{
+			_roster = roster;
 		}
+
+		private ManagedRoster _roster;
 
 		public ManagedRosterOwners GetOwners(bool load)
 		{
@@ -27,6 +30,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
 		public bool Contains(JabberID jid)
 		{
+			foreach (ManagedRosterOwner owner in InnerList)
+				if (owner.OwnerJID != null && owner.OwnerJID.Equals(jid))
+					return true;
 			return false;
 		}
 
@@ -34,18 +40,21 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 			get
 			{
-				return null;
+				return (ManagedRosterOwner)InnerList[index];
 			}
 		}
 
 		public void Add(ManagedRosterOwner mro)
 		{
-			
+			// An owner the server does not have yet is added to the roster on the server.
+			if (_roster != null && mro.ManagedGroupOwnerID == NewOrUpdatedPackets.NEW_ITEM)
+				new DrareTroRosterMgmt(_roster.ManagedRosterFactory.SBConnection).addGroupOwner(_roster, mro);
+			InnerList.Add(mro);
 		}
 
 		public void Remove(ManagedRosterOwner mro)
 		{
-			
+			InnerList.Remove(mro);
 		}
 	}
 }

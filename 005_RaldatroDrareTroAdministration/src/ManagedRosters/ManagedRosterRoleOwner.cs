@@ -14,7 +14,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
 		public ManagedRosterRoleOwner(
 			int id,
-			Role role) : base(0, null)
+			Role role) : base(id, null)
 		{
 			_role = role;
 		}

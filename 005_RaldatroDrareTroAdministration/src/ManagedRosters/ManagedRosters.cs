@@ -25,9 +25,6 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		#endregion Assorted Types
 
 		#region Fields
-		/// <summary>
-		/// Neither constructor assigns this field, so it stays null.
-		/// </summary>
 		private	ManagedRosterFactory _managedRosterFactory;
 		#endregion Fields
 
@@ -47,6 +44,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <param name="mrf"></param> - ManagedRosterFactory instantiating this ManagedRosters collection
 		public ManagedRosters(ManagedRosterFactory mrf)
 		{
+			_managedRosterFactory = mrf;
 		}
 
 		/// <summary>
@@ -54,8 +52,34 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		/// <param name="ds"></param> Draretro Managed Roster rowset
 		/// <param name="mrf"></param> ManagedRosterFactory instantiating this ManagedRosters collection
-		public ManagedRosters(ManagedRosterFactory mrf, DataSet ds)
+		public ManagedRosters(ManagedRosterFactory mrf, DataSet ds) : this(mrf)
 		{
+			// A domain without rosters gives no table at all.
+			if (ds == null || ds.Tables.Count == 0)
+				return;
+			foreach (DataRow row in ds.Tables[0].Rows)
+				this.Add(new ManagedRoster(mrf,
+					System.Convert.ToInt32(row["ManagedGroupID"]),
+					new JabberID(System.Convert.ToString(row["ManagedGroupJID"])),
+					Text(row, "DisplayName"),
+					Text(row, "Description"),
+					Flag(row, "BroadcastEnabled"),
+					Flag(row, "BroadcastOffline"),
+					Flag(row, "PrioritizedGroup")), false);
+		}
+
+		/// <summary>
+		/// A column's text; a column that no row fills does not come through in the command's result.
+		/// </summary>
+		private static string Text(DataRow row, string column)
+		{
+			return row.Table.Columns.Contains(column) ? System.Convert.ToString(row[column]) : string.Empty;
+		}
+
+		private static bool Flag(DataRow row, string column)
+		{
+			string value = Text(row, column);
+			return value == "1" || value.ToLower() == "true";
 		}
 		#endregion Constructors
 
@@ -76,6 +100,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		///  to authorise an "add" on the bus
 		public void Add(ManagedRoster item, bool raiseAddEvent)
 		{
+			InnerList.Add(item);
+			if (raiseAddEvent && OnAfterAdd != null)
+				OnAfterAdd(item);
 		}
 
 		/// <summary>
@@ -83,6 +110,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		/// <param name="item"></param>
 		public void Add(ManagedRoster item){
+			Add(item, true);
 		}
 
 		/// <summary>
@@ -90,14 +118,22 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		/// <param name="item"></param> a ManagedRoster object
 		public void Remove(ManagedRoster item)
-		{}
+		{
+			InnerList.Remove(item);
+			if (OnAfterRemove != null)
+				OnAfterRemove(item);
+		}
 
 		/// <summary>
 		/// remove an item - overload
 		/// </summary>
 		/// <param name="managedRosterName"></param>
 		public void Remove(JabberID managedRosterName)
-		{}
+		{
+			ManagedRoster item = Item(managedRosterName);
+			if (item != null)
+				Remove(item);
+		}
 
 		/// <summary>
 		/// checks whether the collection holds an item
@@ -106,12 +142,11 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <returns></returns>
 		public bool Contains(int id)
 		{
-			// Both Contains overloads always return false, whatever the argument.
-			return false;
+			return Item(id) != null;
 		}
 		public bool Contains(JabberID jid)
 		{
-			return false;
+			return Item(jid) != null;
 		}
 
 		/// <summary>
@@ -122,7 +157,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <returns></returns>
 		public ManagedRoster Item(JabberID jid)
 		{
-			// Both Item lookups always return null, so callers must handle null.
+			foreach (ManagedRoster roster in InnerList)
+				if (roster.Name.Equals(jid))
+					return roster;
 			return null;
 		}
 
@@ -133,6 +170,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// <returns></returns>
 		public ManagedRoster Item(int id)
 		{
+			foreach (ManagedRoster roster in InnerList)
+				if (roster.ID == id)
+					return roster;
 			return null;
 		}
 		#endregion Methods

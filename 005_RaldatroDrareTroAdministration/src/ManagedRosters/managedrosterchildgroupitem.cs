@@ -11,14 +11,14 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		private ManagedRoster _mr;
 
 		public ManagedRosterChildGroupItem(ManagedRoster mr) :
-			base(null) 
+			base(mr.Name) 
 		{
-			
+			_mr = mr;
 		}
 
 		public ManagedRoster Roster
 		{
-			get { return null; }
+			get { return _mr; }
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
                 foreach (string name in UsersTextBox.Text.Split(new char[] { ';', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     if (name.Trim().Length == 0) continue;
-                    JabberID jid = name.Contains("@") ? new JabberID(name.Trim()) : new JabberID(name.Trim(), _connection.Domain, null);
+                    JabberID jid = name.Contains("@") ? new JabberID(name.Trim()) : new JabberID(name.Trim(), _connection.Domain, string.Empty);
                     string message;
                     if (CustomUserValidationMethod != null && !CustomUserValidationMethod(jid, out message))
                     {

@@ -45,32 +45,32 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_enumerate", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/enumerate");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/enumerate");
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_modify", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/modify");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/modify");
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_delete", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/delete");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/delete");
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_create", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/create");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/create");
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_modify_members", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/modifymembers");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/modifymembers");
 			}
 
 			if (_sm.CanUserPerformPolicy(domain, "rostergroup_modify_owners", p.SocketID))
 			{
-				f.Add("http://admin-protocol.example/protocol/administration/rostergroups/modifyowners");
+				f.Add("http://mividor.com/protocol/administration/rostergroups/modifyowners");
 			}
 
 			return f;

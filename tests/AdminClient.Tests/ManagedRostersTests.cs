@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Raldatro.DrareTro.Administration.Client.Controls;
+using Raldatro.DrareTro.Administration.Client.Forms;
+using Raldatro.DrareTro.Administration.Client.Tree;
+using Raldatro.DrareTro.Server.ServerCore.Data;
+using Xunit;
+
+namespace AdminClient.Tests
+{
+    public class ManagedRostersTests : AdminTest
+    {
+        public ManagedRostersTests(AdminServer server) : base(server) { }
+
+        static ListView RosterView(ManagedRosterList list)
+        {
+            return Ui.Find<ListView>(list);
+        }
+
+        static string[] Listed(ManagedRosterList list)
+        {
+            return RosterView(list).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+        }
+
+        static ManagedRosterList Rosters(ServerTreeNode server)
+        {
+            Control display;
+            Ui.Select<ManagedRostersTreeNode>(server, out display);
+            return (ManagedRosterList)display;
+        }
+
+        /// <summary>Creates a roster with the list's New button, as a user fills its properties.</summary>
+        static void NewRoster(ManagedRosterList list, string displayName)
+        {
+            Ui.WhenShown<PropertyDialog>(dialog =>
+            {
+                var page = Ui.Find<ManagedRosterPropertyPage>(dialog);
+                Ui.WaitBound(page);
+                Ui.Named<TextBox>(page, "DisplayNameTextBox").Text = displayName;
+                Ui.Named<TextBox>(page, "DescriptionTextBox").Text = "A roster for " + displayName;
+                dialog.OKButton.PerformClick();
+            });
+            Ui.Rebound(list, () => Ui.Click(list, "&New"));
+        }
+
+        static void Select(ManagedRosterList list, string displayName)
+        {
+            ListView view = RosterView(list);
+            view.SelectedItems.Clear();
+            view.Items.Cast<ListViewItem>().Single(i => i.Text == displayName).Selected = true;
+        }
+
+        static bool GroupExists(string jid)
+        {
+            return ManagedGroups.ReadManagedGroupByManagedGroupJID(jid).Tables[0].Rows.Count > 0;
+        }
+
+        [Fact]
+        public void RosterIsCreatedListedAndDeleted()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            ManagedRosterList list = Rosters(server);
+
+            NewRoster(list, "Sales Team");
+
+            Assert.Contains("Sales Team", Listed(list));
+            Assert.True(GroupExists("salesteam@localhost"));
+
+            Select(list, "Sales Team");
+            var messages = new List<string>();
+            Ui.AnswerMessage(messages, DialogResult.Yes);
+            Ui.Rebound(list, () => Ui.Click(list, "&Delete"));
+
+            Assert.Equal(new[] { "Are you sure you want to delete the roster: 'Sales Team (salesteam@localhost)' ?" }, messages);
+            Assert.DoesNotContain("Sales Team", Listed(list));
+            Assert.False(GroupExists("salesteam@localhost"));
+            Ui.Close(form);
+        }
+    
+        /// <summary>Answers the Add Users dialog with the user's name.</summary>
+        static void AddUser(string name)
+        {
+            Ui.WhenShown<AddUserDialog>(dialog =>
+            {
+                dialog.UsersTextBox.Text = name;
+                Ui.Find<Button>(dialog, b => b.Text == "&OK").PerformClick();
+            });
+        }
+
+        /// <summary>Answers the role choice with the role checked.</summary>
+        static void AddRole(string role)
+        {
+            Ui.WhenShown<Form>(dialog =>
+            {
+                var roles = Ui.Find<CheckedListBox>(dialog);
+                roles.SetItemChecked(roles.Items.Cast<object>().ToList().FindIndex(r => r.ToString() == role), true);
+                Ui.Find<Button>(dialog, b => b.Text == "OK").PerformClick();
+            }, f => f.Text == "Add Member Roles" || f.Text == "Add Owner Roles");
+        }
+
+        static string[] Members(ManagedRosterMembersViewer viewer)
+        {
+            return viewer.ManagedRosterMembersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterListViewItem>()
+                .Select(i => i.ManagedRosterItem is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem
+                    ? ((Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem)i.ManagedRosterItem).Role.Name
+                    : i.ManagedRosterItem.JID.ToString()).OrderBy(n => n).ToArray();
+        }
+
+        static string[] Owners(ManagedRosterOwnersViewer viewer)
+        {
+            return viewer.ManagedRosterOwnersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterOwnerListViewItem>()
+                .Select(i => i.ManagedRosterOwner is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner
+                    ? ((Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner)i.ManagedRosterOwner).Role.Name
+                    : i.ManagedRosterOwner.OwnerJID.ToString()).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>The group's members and owners as the server keeps them.</summary>
+        static string[] Stored(string jid)
+        {
+            DataSet tree = ManagedGroups.ReadManagedGroupTreeByManagedGroupJID(jid);
+            return tree.Tables["ManagedGroupMembers"].Rows.Cast<DataRow>().Select(r => "member " + r["ContainedInternalUserJID"] + r["ContainedRoleName"])
+                .Concat(tree.Tables["ManagedGroupOwners"].Rows.Cast<DataRow>().Select(r => "owner " + r["OwnerUserJID"] + r["OwnerRoleName"])).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void MembersAndOwnersAreAddedAndRemoved()
+        {
+            AdminServer.CreateUser("memberone", "pw");
+            AdminServer.CreateUser("ownerone", "pw");
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            ManagedRosterList list = Rosters(server);
+            NewRoster(list, "Support");
+            Select(list, "Support");
+
+            Ui.WhenShown<PropertyDialog>(dialog =>
+            {
+                var members = Ui.Show(Ui.Find<ManagedRosterMembersPropertyPage>(dialog));
+                var viewer = Ui.Find<ManagedRosterMembersViewer>(members);
+                Ui.WaitBound(members);
+                Ui.WaitBound(viewer);
+                AddUser("memberone");
+                Ui.Rebound(viewer, () => Ui.Click(members, "Add &User(s)"));
+                AddRole(AdminServer.Role);
+                Ui.Rebound(viewer, () => Ui.Click(members, "Add &Role(s)"));
+                Assert.Equal(new[] { AdminServer.Role, "memberone@localhost" }, Members(viewer));
+
+                var owners = Ui.Show(Ui.Find<ManagedRosterOwnersPropertyPage>(dialog));
+                var ownersViewer = Ui.Find<ManagedRosterOwnersViewer>(owners);
+                Ui.WaitBound(ownersViewer);
+                AddUser("ownerone");
+                Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add User(s)"));
+                AddRole(AdminServer.Role);
+                Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add Role(s)"));
+                Assert.Equal(new[] { AdminServer.Role, "ownerone@localhost" }, Owners(ownersViewer));
+                Assert.Equal(new[] { "member " + AdminServer.Role, "member memberone@localhost", "owner " + AdminServer.Role, "owner ownerone@localhost" }, Stored("support@localhost"));
+
+                foreach (var item in ownersViewer.ManagedRosterOwnersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterOwnerListViewItem>())
+                    item.Selected = !(item.ManagedRosterOwner is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner);
+                Ui.Rebound(ownersViewer, Ui.Named<Button>(owners, "RemoveButton").PerformClick);
+                Assert.Equal(new[] { AdminServer.Role }, Owners(ownersViewer));
+
+                Ui.Show(members);
+                Ui.Named<RadioButton>(viewer, "_listViewRadio").Checked = true;
+                foreach (var item in viewer.ManagedRosterMembersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterListViewItem>())
+                    item.Selected = item.ManagedRosterItem is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem;
+                Ui.Rebound(viewer, Ui.Named<Button>(members, "RemoveButton").PerformClick);
+                Assert.Equal(new[] { "memberone@localhost" }, Members(viewer));
+                Assert.Equal(new[] { "member memberone@localhost", "owner " + AdminServer.Role }, Stored("support@localhost"));
+                dialog.OKButton.PerformClick();
+            });
+            Ui.Click(list, "P&roperties");
+            Ui.Close(form);
+        }
+    
+        /// <summary>Sets the global managed roster settings through the Managed Roster Groups node's properties.</summary>
+        static void GlobalSettings(ServerTreeNode server, bool unmanaged)
+        {
+            // The page pumps its window's messages while it binds, so it is acted on once bound.
+            Ui.WhenShown<PropertyDialog>(dialog =>
+            {
+                var page = Ui.Find<ManagedRosterGlobalPropertyPage>(dialog);
+                Assert.True(page.EnableManagedCheckBox.Checked);
+                Assert.Equal(!unmanaged, page.EnableUnmanagedCheckBox.Checked);
+                page.EnableUnmanagedCheckBox.Checked = unmanaged;
+                dialog.OKButton.PerformClick();
+            }, ready: dialog => Ui.Bound(Ui.Find<ManagedRosterGlobalPropertyPage>(dialog)));
+            Ui.MenuItem(server.Nodes.OfType<ManagedRostersTreeNode>().Single(), "P&roperties").PerformClick();
+        }
+
+        [Fact]
+        public void GlobalSettingsAreChangedAndWrittenToTheConfiguration()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            Rosters(server);
+
+            GlobalSettings(server, false);
+
+            Assert.False(Raldatro.DrareTro.Server.ServerCore.SessionManager.Instance.GetDomainProperties("localhost").AllowUnManagedRosters);
+            Assert.Contains("allowunmanagedrosters=\"False\"", System.IO.File.ReadAllText("Configuration.xml"));
+
+            GlobalSettings(server, true);
+
+            Assert.True(Raldatro.DrareTro.Server.ServerCore.SessionManager.Instance.GetDomainProperties("localhost").AllowUnManagedRosters);
+            Ui.Close(form);
+        }
+    
+        [Fact]
+        public void BroadcastReachesTheRostersMembers()
+        {
+            AdminServer.CreateUser("listener", "pw");
+            using (var listener = Server.Server.Login("listener", "pw"))
+            {
+                var inbox = new Inbox(listener, typeof(Raldatro.DrareTro.Core.Message.MessagePacket));
+                listener.SendAndForget(new Raldatro.DrareTro.Core.Presence.AvailableRequest());
+                AdministrationForm form;
+                ServerTreeNode server = Ui.Connected(out form);
+                ManagedRosterList list = Rosters(server);
+                NewRoster(list, "Announcements");
+                Select(list, "Announcements");
+                Ui.WhenShown<PropertyDialog>(dialog =>
+                {
+                    var members = Ui.Show(Ui.Find<ManagedRosterMembersPropertyPage>(dialog));
+                    var viewer = Ui.Find<ManagedRosterMembersViewer>(members);
+                    Ui.WaitBound(viewer);
+                    AddUser("listener");
+                    Ui.Rebound(viewer, () => Ui.Click(members, "Add &User(s)"));
+                    dialog.OKButton.PerformClick();
+                });
+                Ui.Click(list, "P&roperties");
+
+                Ui.WhenShown<PropertyDialog>(dialog =>
+                {
+                    var page = Ui.Find<BroadcastMessagePropertyPage>(dialog);
+                    Ui.Named<RichTextBox>(page, "SubjectRichTextBox").Text = "Notice";
+                    Ui.Named<RichTextBox>(page, "MessageRichTextBox").Text = "The server restarts at noon.";
+                    dialog.OKButton.PerformClick();
+                });
+                Ui.Click(list, "&Broadcast");
+
+                var message = inbox.Next<Raldatro.DrareTro.Core.Message.MessagePacket>(m => m.Body == "The server restarts at noon.");
+                Assert.Equal("Notice", message.Subject);
+                Ui.Close(form);
+            }
+        }
+    }
+}
