@@ -78,7 +78,8 @@ namespace AdminClient.Tests
                 Ui.Click(viewer, "&Delete");
                 Assert.Equal(new[] { "Are you sure sure you want to delete the selected chat room(s)?" }, messages);
                 Assert.DoesNotContain("adminroom@conference.localhost", Listed(viewer));
-                Assert.DoesNotContain("adminroom@conference.localhost", RoomsOnTheServer(owner));
+                // The component answers before it drops the room.
+                Assert.True(Ui.Pump(() => !RoomsOnTheServer(owner).Contains("adminroom@conference.localhost"), 5));
                 Ui.Close(form);
             }
         }

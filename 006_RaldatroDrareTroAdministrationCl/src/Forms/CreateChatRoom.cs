@@ -1,12 +1,9 @@
 using System;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
-using Raldatro.DrareTro.Core.MultiUserChat.IQ;
-using Raldatro.DrareTro.Core.MultiUserChat.Presence;
 using Raldatro.DrareTro.Administration.MultiUserChat;
 
 namespace Raldatro.DrareTro.Administration.Client.Forms
@@ -14,7 +11,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
     /// <summary>
     /// Asks the name of a new room of a conference component and lets the room configuration
     /// form be edited; the name must not be one of the component's rooms already. OK creates the
-    /// room as a user does: the administrator enters it, submits the form and leaves it.
+    /// room with the form.
     /// </summary>
     public class CreateChatRoom : GradientForm
     {
@@ -67,7 +64,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
         {
             try
             {
-                JabberID jid = new JabberID(RoomNameTextBox.Text.Trim(), _component.Server, null);
+                JabberID jid = new JabberID(RoomNameTextBox.Text.Trim(), _component.Server, string.Empty);
                 if (string.IsNullOrEmpty(jid.UserName))
                     MessageBox.Show(this, "Please enter a room name.", Text);
                 else if (_rooms.Contains(jid))
@@ -86,22 +83,12 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
         }
 
         /// <summary>
-        /// Enters the room under the administrator's name, which creates it, waits for the room's
-        /// presence, submits the configuration and leaves.
+        /// Submits the configuration to the new room's JID; the component creates a room that is
+        /// not there yet, with the sender as its owner.
         /// </summary>
         private void createRoom(JabberID room)
         {
-            JabberID occupant = new JabberID(room.UserName, room.Server, _connection.ClientJID.UserName);
-            using (ManualResetEvent entered = new ManualResetEvent(false))
-            {
-                PacketFactory.PacketReceivedDelegate onPresence = delegate { entered.Set(); };
-                _connection.AddHandler(occupant, typeof(OccupantAvailableResponse), onPresence, null, false, true);
-                _connection.SendAndForget(new JoinRoomRequest(occupant));
-                if (!entered.WaitOne(_connection.DefaultTimeoutMS))
-                    throw new Raldatro.DrareTro.Base.TimeoutException();
-            }
-            _connection.EndSend(_connection.BeginSend(new RoomConfigurationRequest(room, _configuration.CreateSubmitForm())));
-            _connection.SendAndForget(new LeaveRoomRequest(occupant));
+            new MultiUserChatRoom(room, _connection).SetConfiguration(_configuration.CreateSubmitForm());
         }
     }
 }
