@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
@@ -80,6 +81,89 @@ namespace AdminClient.Tests
                 Assert.DoesNotContain("adminroom@conference.localhost", Listed(viewer));
                 // The component answers before it drops the room.
                 Assert.True(Ui.Pump(() => !RoomsOnTheServer(owner).Contains("adminroom@conference.localhost"), 5));
+                Ui.Close(form);
+            }
+        }
+
+        /// <summary>Opens the conference rooms of the component in the admin client.</summary>
+        static MUCRoomsViewer Rooms(out AdministrationForm form)
+        {
+            ServerTreeNode server = Ui.Connected(out form);
+            Control display;
+            Ui.Select<MultiUserChatComponentTreeNode>(server, out display);
+            return (MUCRoomsViewer)display;
+        }
+
+        static TextSingleFieldTextBox FieldBox(Control dialog, string var)
+        {
+            return Ui.Find<TextSingleFieldTextBox>(dialog, b => b.DataSource.Var == var);
+        }
+
+        [Fact]
+        public void DefaultRoomSettingsAreSavedAndReadBack()
+        {
+            AdministrationForm form;
+            MUCRoomsViewer viewer = Rooms(out form);
+            Ui.WhenShown<XDataRichDialog>(dialog =>
+            {
+                FieldBox(dialog, RoomConfigurationFields.RoomDescription).Text = "Set by the administrator";
+                Ui.Find<Button>(dialog, b => b.Text == "&OK").PerformClick();
+            });
+            Ui.Click(viewer, "Default &Room");
+            string read = null;
+            Ui.WhenShown<XDataRichDialog>(dialog =>
+            {
+                read = FieldBox(dialog, RoomConfigurationFields.RoomDescription).Text;
+                dialog.DialogResult = DialogResult.Cancel;
+            });
+            Ui.Click(viewer, "Default &Room");
+            Assert.Equal("Set by the administrator", read);
+            Ui.Close(form);
+        }
+
+        [Fact]
+        public void ARoomsOccupantsAndAffiliatesAreListedAndChanged()
+        {
+            var room = new JabberID("props@conference.localhost");
+            using (Session owner = Owner("propsowner", room, "Props Room"))
+            {
+                AdminServer.CreateUser("propsguest", "pw");
+                Session guest = Server.Server.Login("propsguest", "pw");
+                var inbox = new Inbox(guest, typeof(OccupantAvailableResponse));
+                var nick = new JabberID(room.UserName, room.Server, "guestnick");
+                guest.SendAndForget(new JoinRoomRequest(nick));
+                inbox.Next<OccupantAvailableResponse>(p => p.From.Equals(nick));
+
+                AdministrationForm form;
+                MUCRoomsViewer viewer = Rooms(out form);
+                viewer.lvChatRooms.Items.Cast<MUCRoomListViewItem>().Single(i => i.ChatRoom.RoomJID.Equals(room)).Selected = true;
+                Ui.WhenShown<PropertyDialog>(dialog =>
+                {
+                    var occupants = Ui.Find<MUCOccupantEditor>(dialog);
+                    var affiliates = Ui.Find<MUCAffiliateEditor>(dialog);
+                    Ui.WaitBound(occupants);
+                    Ui.WaitBound(affiliates);
+                    Func<string[]> shownOccupants = () => occupants.OccupantsListView.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text).ToArray();
+                    Assert.Equal(new[] { "guestnick" }, shownOccupants());
+                    Assert.Equal(new[] { "propsowner@localhost" }, affiliates.AffiliatesListView.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
+
+                    Ui.Show(occupants).OccupantsListView.Items[0].Selected = true;
+                    Ui.Rebound(occupants, () => Ui.Click(Ui.Find<MUCOccupantPropertyPage>(dialog), "&Visitor"));
+                    Assert.Equal(MUCRoleEnum.Visitor, inbox.Next<OccupantAvailableResponse>(p => p.From.Equals(nick)).Role);
+                    Assert.Empty(shownOccupants());
+
+                    Ui.WhenShown<AddUserDialog>(add =>
+                    {
+                        add.UsersTextBox.Text = "propsguest";
+                        Ui.Find<Button>(add, b => b.Text == "&OK").PerformClick();
+                    });
+                    Ui.Rebound(affiliates, () => Ui.Click(Ui.Find<MUCAffiliatePropertyPage>(dialog), "As &Member"));
+                    var members = (AdminResultResponse)owner.Send(new AdminGetRequest { To = room, Items = { new AdminItem(MUCAffiliationEnum.Member) } });
+                    Assert.Equal(new[] { "propsguest@localhost" }, members.Items.Cast<AdminItem>().Select(i => i.ItemJID.ToString()).ToArray());
+                    dialog.DialogResult = DialogResult.Cancel;
+                });
+                viewer.ShowPropertiesDialog();
+                guest.Dispose();
                 Ui.Close(form);
             }
         }

@@ -61,7 +61,11 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             try
             {
-                _room.ChangeRole(newRole, selectedJabberIDs());
+                // A role is changed by nickname, which the room takes from each JID's resource.
+                JabberIDCollection occupants = new JabberIDCollection();
+                foreach (ListViewItem item in OccupantsListView.SelectedItems)
+                    occupants.Add(new JabberID(_room.RoomJID.UserName, _room.RoomJID.Server, ((AdminItem)item.Tag).NickName));
+                _room.ChangeRole(newRole, occupants);
             }
             catch (Exception x)
             {
