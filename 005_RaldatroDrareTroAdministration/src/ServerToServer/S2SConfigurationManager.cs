@@ -51,6 +51,20 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
 
 		
+		/// <summary>
+		/// The admin gateway answers for its S2S administration, discovery and commands, under the
+		/// user part "s2s".
+		/// </summary>
+		private JabberID S2SAdminAddress
+		{
+			get { return new JabberID("s2s", AdminGatewayAddress.Server, string.Empty); }
+		}
+
+		protected override Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoResponse ReadComponentInfo()
+		{
+			return XMPPConnection.Send(new Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoRequest(S2SAdminAddress)) as Raldatro.DrareTro.Core.IQ.Disco.DiscoveryInfoResponse;
+		}
+
 		public bool CanEnumerateConnections
 		{
 			get { return _canEnumerateConnections; }
@@ -103,7 +117,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			if(!_canEnumerateFilters)
 				throw new InvalidOperationException("Cannot enumerate s2s filters");
 
-			ExecuteCommandResponse result = XMPPConnection.Send(new ExecuteCommandRequest(Command_EnumerateFilters, AdminGatewayAddress)) as ExecuteCommandResponse;
+			ExecuteCommandResponse result = XMPPConnection.Send(new ExecuteCommandRequest(Command_EnumerateFilters, S2SAdminAddress)) as ExecuteCommandResponse;
 
 			XmlElement filterNode = result == null ? null : result.Package.ItemByNameAsXml("filters");
 			if(filterNode == null)
@@ -132,7 +146,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			XmlElement fnode = doc.CreateElement("filters");
 			filters.WriteXml(fnode);
 
-			ExecuteCommandRequest setPacket = new ExecuteCommandRequest(Command_ModifyFilters, AdminGatewayAddress);
+			ExecuteCommandRequest setPacket = new ExecuteCommandRequest(Command_ModifyFilters, S2SAdminAddress);
 			setPacket.Package.Add(fnode);
 			// The action is written in lower case with the invariant culture, so the value does
 			// not depend on the machine's culture; for example Reject is sent as "reject".
@@ -146,7 +160,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		/// </summary>
 		public void ResetConnection(S2SDomainPairConnectionGroup connectionToReset)
 		{
-			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_ResetConnection, AdminGatewayAddress);
+			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_ResetConnection, S2SAdminAddress);
 			request.Package.Add("connectionId", connectionToReset.DiscoNode);
 			Packet cpacket = XMPPConnection.Send(request);
 		}

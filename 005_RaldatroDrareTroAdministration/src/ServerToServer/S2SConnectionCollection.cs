@@ -16,6 +16,8 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			JabberID gatewayJID,
 			Session xmppConnection)
 		{
+			_gatewayJID = gatewayJID;
+			_xmppConnection = xmppConnection;
 		}
 
 		/// <summary>
@@ -24,6 +26,8 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		/// </summary>
 		public void AddRange(DiscoveryItems items)
 		{
+			foreach (DiscoveryItem item in items)
+				Add(new S2SDomainPairConnectionGroup(item.Node, _gatewayJID, _xmppConnection));
 		}
 	}
 }

@@ -49,6 +49,10 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			{
 				return _s2sManager;
 			}
+			internal set
+			{
+				_s2sManager = value;
+			}
 		}
 
 		/// <summary>
@@ -118,6 +122,10 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
 					foreach (DataItem record in ((DataResult)b).Items)
 					{
+						// Each item repeats the group's state, category and domains.
+						_state = StateToEnum(record, ConnectionInfoFields.State, _state);
+						_category = StateToEnum(record, ConnectionInfoFields.Category, _category);
+						_domainPair = new S2SDomainPair(FieldText(record, ConnectionInfoFields.LocalDomain), FieldText(record, ConnectionInfoFields.RemoteDomain));
 						S2SConnection conn = new S2SConnection();
 
 						/* From/To are not collected because they aren't really

@@ -43,15 +43,15 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerToServer {
             DiscoveryInfoFeatures features = new DiscoveryInfoFeatures();
             string root_domain = _sm.GetRootDomainName(p.To.Server);
 
-            features.Add("http://im-admin.example/protocol/administration/s2s/gateway");
+            features.Add("http://raldatro.net/protocol/administration/s2s/gateway");
             if (_sm.CanUserPerformPolicy(root_domain, "s2sfilters_enumerate", p.SocketID))
-                features.Add("http://im-admin.example/protocol/administration/s2s/filters/enumerate");
+                features.Add("http://raldatro.net/protocol/administration/s2s/filters/enumerate");
             if (_sm.CanUserPerformPolicy(root_domain, "s2sfilters_modify", p.SocketID))
-                features.Add("http://im-admin.example/protocol/administration/s2s/filters/modify");
+                features.Add("http://raldatro.net/protocol/administration/s2s/filters/modify");
             if (_sm.CanUserPerformPolicy(root_domain, "s2sconnections_enumerate", p.SocketID))
-                features.Add("http://im-admin.example/protocol/administration/s2s/connections/enumerate");
+                features.Add("http://raldatro.net/protocol/administration/s2s/connections/enumerate");
             if (_sm.CanUserPerformPolicy(root_domain, "s2sconnections_reset", p.SocketID))
-                features.Add("http://im-admin.example/protocol/administration/s2s/connections/reset");
+                features.Add("http://raldatro.net/protocol/administration/s2s/connections/reset");
 
             return features;
         }
