@@ -77,10 +77,11 @@ namespace Raldatro.DrareTro.Administration
                 _compressed = (compressedNode != null && compressedNode.InnerText + "" == "true");
 
                 datasetNode = properties.SelectSingleNode("dataset");
-                // Replaced by null below when no dataset element is present.
+                // Replaced by null below when no dataset is present (the writer leaves the
+                // element empty then).
                 _dataset = new DataSet();
 
-                if (datasetNode != null)
+                if (datasetNode != null && datasetNode.HasChildNodes)
                 {
                     if (_compressed)
                     {

@@ -21,7 +21,9 @@ namespace Raldatro.Trace
         public XmlDocument Serialize(TraceMessage message)
         {
             XmlDocument doc = new XmlDocument();
-            XmlElement root = doc.CreateElement("message");
+            // Not named "message": a trace message travels inside a message stanza, and the stream
+            // reader ends a stanza at the first closing tag of its name.
+            XmlElement root = doc.CreateElement("traceMessage");
             doc.AppendChild(root);
             Add(root, "TimeStamp", message.TimeStamp.ToString("o", CultureInfo.InvariantCulture));
             Add(root, "Level", ((int)message.MessageLevel).ToString(CultureInfo.InvariantCulture));

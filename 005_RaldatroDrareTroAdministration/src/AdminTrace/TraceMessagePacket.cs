@@ -79,7 +79,9 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 		/// </summary>
 		public override void GetProperties(XmlNode properties)
 		{
-			XmlElement messages = properties.OwnerDocument.CreateElement("messages", AdministrativeDrareTroNamespaces.AdministrativeTrace);
+			base.GetProperties(properties);
+			XmlElement message = MessageElement(properties);
+			XmlElement messages = message.OwnerDocument.CreateElement("messages", AdministrativeDrareTroNamespaces.AdministrativeTrace);
 
 			TraceSerializer ser = new TraceSerializer(Formatter.Text);
 			TraceMessage[] items = _messages.ToArray();
@@ -87,14 +89,15 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 			{
 				XmlElement msg = ser.Serialize(items[i]).DocumentElement as XmlElement;
 				if(msg != null)
-					messages.AppendChild(properties.OwnerDocument.ImportNode(msg,true));
+					messages.AppendChild(message.OwnerDocument.ImportNode(msg,true));
 			}
 
-			properties.AppendChild(messages);
+			message.AppendChild(messages);
 		}
 
 		public override void SetProperties(XmlNode properties)
 		{
+			base.SetProperties(properties);
 			// The search covers the whole document, not only the given node.
 			XmlNode msgs = properties.SelectSingleNode("//*[local-name()='messages' and namespace-uri()='" + AdministrativeDrareTroNamespaces.AdministrativeTrace + "']");
 

@@ -99,7 +99,8 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
         #region Public Methods
         /// <summary>
         /// Starts the session on the server and returns the trace levels it reports; a running
-        /// session only returns the current levels.
+        /// session only returns the current levels. A refusal throws, and the session stays
+        /// stopped.
         /// </summary>
         public DataSet Begin(bool applyAdminFilter)
         {
@@ -107,12 +108,22 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 
             this.SetupHandlers();
 
-            this._started = true;
-
-            DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(TraceCommands.BeginSession, AdminGatewayAddress);
+            DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(TraceCommands.BeginSession, TraceAddress);
             request.Package.Add("filter", applyAdminFilter.ToString());
 
-            return DatasetOf(Cnn.Send(request));
+            DataSet levels;
+            try
+            {
+                levels = DatasetOf(SendAndReceive(request));
+            }
+            catch
+            {
+                this.TearDownHandlers();
+                throw;
+            }
+
+            this._started = true;
+            return levels;
         }
 
         public void End()
@@ -120,18 +131,26 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
             if (!this.Started) return;
 
             this.TearDownHandlers();
-            Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.EndSession, AdminGatewayAddress));
+            Cnn.Send(new Raldatro.DrareTro.Core.IQ.Commands.ExecuteCommandRequest(TraceCommands.EndSession, TraceAddress));
             this._started = false;
         }
 
         public void ChangeTraceLevels(DataSet levelsDataSet)
         {
-            Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.ChangeLevel, AdminGatewayAddress, levelsDataSet));
+            Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.ChangeLevel, TraceAddress, levelsDataSet));
         }
 
         public DataSet GetCurrentTraceLevels()
         {
-            return DatasetOf(Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.GetLevels, AdminGatewayAddress)));
+            return DatasetOf(Cnn.Send(new DatasetEnabledCommandRequest(TraceCommands.GetLevels, TraceAddress)));
+        }
+
+        /// <summary>
+        /// The admin service's trace node, where the trace commands are served.
+        /// </summary>
+        private JabberID TraceAddress
+        {
+            get { return new JabberID("trace", AdminGatewayAddress.Server, string.Empty); }
         }
 
         private static DataSet DatasetOf(Packet response)
