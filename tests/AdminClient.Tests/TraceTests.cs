@@ -51,6 +51,13 @@ namespace AdminClient.Tests
             }, f => f.GetType().Name == "DialogForm");
         }
 
+        /// <summary>Whether the control's data could not be had (its status tells why) and its bind has ended.</summary>
+        static bool Failed(AdminUserControlBase control)
+        {
+            object status = typeof(AdminUserControlBase).GetProperty("StatusDescription", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            return !control.IsDataBinding && !string.IsNullOrEmpty((string)status);
+        }
+
         static string[] Classes(TraceItem data)
         {
             return data.TraceItems.Rows.Cast<DataRow>().Select(r => Convert.ToString(r["Class Name"])).Distinct().ToArray();
@@ -132,12 +139,14 @@ namespace AdminClient.Tests
             TraceTreeNode node = Ui.Select<TraceTreeNode>(server, out display);
             var messages = new System.Collections.Generic.List<string>();
             Ui.AnswerMessage(messages, count: 3);
-            // The levels dialog opens after the start all the same; it is cancelled.
-            Ui.WhenShown<PropertyDialog>(dialog => dialog.CancelDialogButton.PerformClick());
+            // The levels dialog opens after the start all the same; it is cancelled once its page has read the levels.
+            Ui.WhenShown<PropertyDialog>(dialog => dialog.CancelDialogButton.PerformClick(),
+                ready: dialog => Failed(Ui.Find<TraceLevelsPropertyPage>(dialog)));
 
             StartWith((AdminTraceViewer)display, "With &More Output");
+            Ui.Pump(() => false, 2);
 
-            Assert.Equal(new string[0], messages);
+            Assert.Equal(new[] { "Unable to start trace session. Either you do not have permission, or the server does not support it." }, messages);
             Assert.False(node.TraceSession.Started);
             Assert.Empty(Server.TraceSessionFilters());
             Ui.Close(form);
