@@ -2,6 +2,7 @@ using Raldatro.DrareTro;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.IQ;
+using Raldatro.DrareTro.Core.IQ.Commands;
 using Raldatro.DrareTro.Core.Extensions.Data;
 using Raldatro.DrareTro.Core.Extensions;
 using Raldatro.DrareTro.Core.Extensions.Data.Forms;
@@ -177,7 +178,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public PacketLogManager(Session connection) : base(null, null, null, null, null)
 		{
-			
+			Cnn = connection;
 		}
 
 		/// <summary>
@@ -220,7 +221,12 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		private void GetLoggingSettings()
 		{
-			
+			ExecuteCommandResponse response = (ExecuteCommandResponse)SendAndReceive(new DatasetEnabledCommandRequest(EnumerateLogSettingsCommand, FullServerAdminNodeAddress));
+			_iqLoggingEnabled = response.Package.ItemByNameAsBoolean(IQLogging, false);
+			_presenceLoggingEnabled = response.Package.ItemByNameAsBoolean(PresenseLogging, false);
+			_messageLoggingEnabled = response.Package.ItemByNameAsBoolean(MessageLogging, false);
+			_componentLoggingEnabled = response.Package.ItemByNameAsBoolean(ComponentLogging, false);
+			_hasGottenSettings = true;
 		}
 
 		/// <summary>
@@ -230,7 +236,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false; 
+				if (!_hasGottenSettings) GetLoggingSettings();
+				return _iqLoggingEnabled; 
 			}
 		}
 
@@ -241,7 +248,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false; 
+				if (!_hasGottenSettings) GetLoggingSettings();
+				return _presenceLoggingEnabled; 
 			}
 		}
 
@@ -252,7 +260,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false; 
+				if (!_hasGottenSettings) GetLoggingSettings();
+				return _messageLoggingEnabled; 
 			}
 		}
 
@@ -263,7 +272,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false; 
+				if (!_hasGottenSettings) GetLoggingSettings();
+				return _componentLoggingEnabled; 
 			}
 		}
 
@@ -275,7 +285,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{
-				return false;
+				if (!_hasCheckedPermissions) CheckPermissions();
+				return _canGetLoggedData;
 			}
 		}
 
@@ -287,7 +298,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false;
+				if (!_hasCheckedPermissions) CheckPermissions();
+				return _canEnumeratePacketLoggingSettings;
 			}
 		}
 
@@ -299,7 +311,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			get
 			{ 
-				return false; 
+				if (!_hasCheckedPermissions) CheckPermissions();
+				return _canEditPacketLoggingSettings; 
 			}
 		}
 
@@ -309,7 +322,10 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		private void CheckPermissions()
 		{
-			
+			_canEnumeratePacketLoggingSettings = CheckPermissionImpl("http://www.imvendor.example/protocol/administration/packetlogging/EnumerateSetting", FullServerAdminNodeAddress);
+			_canEditPacketLoggingSettings = CheckPermissionImpl("http://www.imvendor.example/protocol/administration/packetlogging/EditSettings", FullServerAdminNodeAddress);
+			_canGetLoggedData = CheckPermissionImpl("http://www.mividor.com/protocol/administration/packetlogging/report", FullServerLoggingNodeAddress);
+			_hasCheckedPermissions = true;
 		}
 
 		/// <summary>
@@ -317,7 +333,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		internal JabberID FullServerLoggingNodeAddress
 		{
-			get { return null; }
+			get { return _fullServerloggingAddress ?? (_fullServerloggingAddress = new JabberID("logging", AdminGatewayAddress.Server, string.Empty)); }
 		}
 
 		/// <summary>
@@ -325,7 +341,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		internal JabberID FullServerAdminNodeAddress
 		{
-			get { return null; }
+			get { return _fullServerAdminAddress ?? (_fullServerAdminAddress = new JabberID("serverconfiguration", AdminGatewayAddress.Server, string.Empty)); }
 		}
 
 		/// <summary>
@@ -337,7 +353,13 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <param name="component">True: turn component packet logging on, False: turn component packet logging off</param>
 		public void SetPacketLoggingPermissions(bool iq, bool presence, bool message, bool component)
 		{
-			
+			DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(EditLogSettingsCommand, FullServerAdminNodeAddress);
+			request.Package.Add(IQLogging, iq);
+			request.Package.Add(PresenseLogging, presence);
+			request.Package.Add(MessageLogging, message);
+			request.Package.Add(ComponentLogging, component);
+			SendAndReceive(request);
+			_hasGottenSettings = false;
 		}
 		#endregion
 	}

@@ -1,0 +1,54 @@
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Raldatro.DrareTro.Administration.Client.Controls;
+using Raldatro.DrareTro.Administration.Client.Forms;
+using Raldatro.DrareTro.Administration.Client.Tree;
+using Xunit;
+
+namespace AdminClient.Tests
+{
+    public class SettingsTests : AdminTest
+    {
+        public SettingsTests(AdminServer server) : base(server) { }
+
+        /// <summary>The attribute of the localhost domain's element at the path, as the server wrote Configuration.xml.</summary>
+        static string Configured(string path, string attribute)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(File.ReadAllText("Configuration.xml"));
+            return ((XmlElement)doc.SelectSingleNode("//domain[@name='localhost']/" + path)).GetAttribute(attribute);
+        }
+
+        /// <summary>Opens the server's properties, reads the Archiving page's boxes (IQ, presence, messages, components), sets messages and components, and clicks OK.</summary>
+        static bool[] Archiving(ServerTreeNode server, bool messagesAndComponents)
+        {
+            bool[] shown = null;
+            Ui.WhenShown<PropertyDialog>(dialog =>
+            {
+                var page = Ui.Show(Ui.Find<LoggingPropertyPage>(dialog));
+                var boxes = new[] { page.LogIQCheckBox, page.LogPresenceCheckBox, page.LogMessagesCheckBox, page.LogComponentsCheckBox };
+                Assert.All(boxes, c => Assert.True(c.Enabled));
+                shown = boxes.Select(c => c.Checked).ToArray();
+                page.LogMessagesCheckBox.Checked = page.LogComponentsCheckBox.Checked = messagesAndComponents;
+                dialog.OKButton.PerformClick();
+            }, ready: dialog => Ui.Bound(Ui.Find<LoggingPropertyPage>(dialog)) && Ui.Bound(Ui.Find<ManagedRosterGlobalPropertyPage>(dialog)));
+            Ui.MenuItem(server, "P&roperties").PerformClick();
+            return shown;
+        }
+
+        [Fact]
+        public void LoggingSettingsAreReadAndChangedOnTheServersArchivingPage()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+
+            Assert.Equal(new[] { false, false, false, false }, Archiving(server, true));
+            Assert.Equal(new[] { "False", "False", "True", "True" },
+                new[] { "iq", "presence", "message", "components" }.Select(a => Configured("PacketLogging", a)).ToArray());
+            Assert.Equal(new[] { false, false, true, true }, Archiving(server, false));
+            Assert.Equal("False", Configured("PacketLogging", "message"));
+            Ui.Close(form);
+        }
+    }
+}
