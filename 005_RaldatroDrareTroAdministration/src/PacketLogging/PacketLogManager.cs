@@ -322,9 +322,9 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		private void CheckPermissions()
 		{
-			_canEnumeratePacketLoggingSettings = CheckPermissionImpl("http://www.imvendor.example/protocol/administration/packetlogging/EnumerateSetting", FullServerAdminNodeAddress);
-			_canEditPacketLoggingSettings = CheckPermissionImpl("http://www.imvendor.example/protocol/administration/packetlogging/EditSettings", FullServerAdminNodeAddress);
-			_canGetLoggedData = CheckPermissionImpl("http://www.mividor.com/protocol/administration/packetlogging/report", FullServerLoggingNodeAddress);
+			_canEnumeratePacketLoggingSettings = CheckPermissionImpl(AdministrativeDrareTroNamespaces.EnumerateServerLoggingSettings, FullServerAdminNodeAddress);
+			_canEditPacketLoggingSettings = CheckPermissionImpl(AdministrativeDrareTroNamespaces.EditServerLoggingSettings, FullServerAdminNodeAddress);
+			_canGetLoggedData = CheckPermissionImpl(AdministrativeDrareTroNamespaces.PacketLoggingReport, FullServerLoggingNodeAddress);
 			_hasCheckedPermissions = true;
 		}
 

@@ -28,5 +28,13 @@ namespace Raldatro.DrareTro.Administration.Reports
         {
             get { return _nodeName; }
         }
+
+        /// <summary>
+        /// Runs the report on the server and returns its data.
+        /// </summary>
+        public System.Data.DataSet Run()
+        {
+            return _reportFactory.RunReport(_nodeName);
+        }
     }
 }

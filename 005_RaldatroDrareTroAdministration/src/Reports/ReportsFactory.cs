@@ -14,6 +14,7 @@ namespace Raldatro.DrareTro.Administration.Reports
 
 		private Reports		_reports;
 		private bool		_cacheValid;
+		private bool		_canEnumerateReports;
 
 
 		#region Constructor & Permission determination
@@ -33,8 +34,16 @@ namespace Raldatro.DrareTro.Administration.Reports
 					CheckPermissions();
 					_cacheValid = true;
 				}
-				return IsAuthorized;
+				return _canEnumerateReports;
 			}
+		}
+
+		/// <summary>
+		/// Whether the reports node advertises the enumeration of reports to this account.
+		/// </summary>
+		public override void CheckPermissions()
+		{
+			_canEnumerateReports = CheckPermissionImpl(AdministrativeDrareTroNamespaces.EnumerateReports, FullReportsNodeAddress);
 		}
 		#endregion 
 
@@ -43,8 +52,7 @@ namespace Raldatro.DrareTro.Administration.Reports
 		{
 			get
 			{
-				// Reports are addressed to the administrator's own JID, not to a separate node.
-				return this.AdminJID;
+				return new JabberID("reports", AdminGatewayAddress.Server, string.Empty);
 			}
 		}
 		
@@ -61,10 +69,21 @@ namespace Raldatro.DrareTro.Administration.Reports
 				if (!CanEnumerateReports)
 					throw new DraretroSecurityException();
 
-				System.Data.DataSet ds = DoOperationImpl(Command_EnumerateAllReports, null, FullReportsNodeAddress);
-				_reports = new Reports(this, ds, DraretroAdministrationConstants.DataTableName, Command_EnumerateAllReports, CommonDataColumns.MetaFieldReportName, FullReportsNodeAddress);
+				// The reports node lists each report as an item: its name and its command node.
+				Core.IQ.Disco.DiscoveryItemsResponse items = (Core.IQ.Disco.DiscoveryItemsResponse)SendAndReceive(new Core.IQ.Disco.DiscoveryItemsRequest(FullReportsNodeAddress));
+				_reports = new Reports();
+				foreach (Core.IQ.Disco.DiscoveryItem item in items.Items)
+					_reports.Add(new Report(item.Name, item.Node, this));
 			}
 			return _reports;
+		}
+
+		/// <summary>
+		/// Runs the report's command at the reports node and returns its data.
+		/// </summary>
+		internal System.Data.DataSet RunReport(string nodeName)
+		{
+			return DoOperationImpl(nodeName, null, FullReportsNodeAddress);
 		}
 
 

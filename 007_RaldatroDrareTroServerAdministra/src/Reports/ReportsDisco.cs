@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 			// ItemsQuery checks.
 			if (_sm.CanUserPerformPolicy(domain, "reports_enumerate", p.SocketID))
 			{
-				f.Add(new DiscoveryInfoFeature("http://admin-protocol.example/protocol/administration/reports/enumerate"));
+				f.Add(new DiscoveryInfoFeature("http://mividor.com/protocol/administration/reports/enumerate"));
 			}
 			return f;
 		}

@@ -35,17 +35,17 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerConfiguration
             // features, including none.
             if (_sm.CanUserPerformPolicy(domain, "packet_logging_enumerate", p.SocketID))
             {
-                response.Add(new DiscoveryInfoFeature("http://www.imvendor.example/protocol/administration/packetlogging/EnumerateSetting"));
+                response.Add(new DiscoveryInfoFeature("http://www.mividor.com/protocol/administration/packetlogging/EnumerateSetting"));
             }
 
             if (_sm.CanUserPerformPolicy(domain, "packet_edit_enumerate", p.SocketID))
             {
-                response.Add(new DiscoveryInfoFeature("http://www.imvendor.example/protocol/administration/packetlogging/EditSettings"));
+                response.Add(new DiscoveryInfoFeature("http://www.mividor.com/protocol/administration/packetlogging/EditSettings"));
             }
 
             if (_sm.CanUserPerformPolicy(domain, "domain_edit_general_options", p.SocketID))
             {
-                response.Add(new DiscoveryInfoFeature("http://www.imvendor.example/protocol/administration/domain"));
+                response.Add(new DiscoveryInfoFeature("http://www.mividor.com/protocol/administration/domain"));
             }
 
             return response;
