@@ -1,9 +1,12 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
+using Raldatro.DrareTro.Administration.DomainGeneral;
+using Raldatro.Trace;
 using Xunit;
 
 namespace AdminClient.Tests
@@ -48,6 +51,34 @@ namespace AdminClient.Tests
                 new[] { "iq", "presence", "message", "components" }.Select(a => Configured("PacketLogging", a)).ToArray());
             Assert.Equal(new[] { false, false, true, true }, Archiving(server, false));
             Assert.Equal("False", Configured("PacketLogging", "message"));
+            Ui.Close(form);
+        }
+    
+        [Fact]
+        public void DomainSettingsAreReadAndChangedThroughTheDomainManager()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            var manager = new DomainGeneralManager(server.Session);
+
+            Assert.True(manager.TraceEnabled);
+            Assert.Equal(FileTraceListener.FileTraceLevel.Step, manager.TraceLevel);
+            Assert.Equal(TimeSpan.FromSeconds(30), manager.UserCacheTimespan);
+            Assert.Equal(TimeSpan.FromSeconds(30), manager.RoleCacheTimespan);
+            bool fileTransfer = manager.FileTransferEnabled;
+
+            manager.UserCacheTimespan = TimeSpan.FromMinutes(2);
+            manager.RoleCacheTimespan = TimeSpan.FromSeconds(90);
+            manager.FileTransferEnabled = !fileTransfer;
+            manager.SaveSettings();
+
+            Assert.Equal("00:02:00", Configured("..", "usercachetimespan"));
+            Assert.Equal("00:01:30", Configured("..", "rolecachetimespan"));
+            Assert.Equal("5", Configured("..", "tracelevel"));
+            var read = new DomainGeneralManager(server.Session);
+            Assert.Equal(TimeSpan.FromSeconds(90), read.RoleCacheTimespan);
+            Assert.Equal(!fileTransfer, read.FileTransferEnabled);
+            Assert.Equal(manager.AllowCompression, read.AllowCompression);
             Ui.Close(form);
         }
     }

@@ -39,32 +39,25 @@ namespace Raldatro.DrareTro.Administration.DomainGeneral
         }
 
         /// <summary>
-        /// forceRefresh discards the cache. Values are read from the first row of the first table.
+        /// forceRefresh discards the cache. Values are read from the reply's named items.
         /// </summary>
         public DatasetEnabledCommandResponse GetSettings(Boolean forceRefresh)
         {
             if (forceRefresh || !_cacheValid)
             {
-                _cmdCache = (DatasetEnabledCommandResponse)this.XMPPConnection.Send(new DatasetEnabledCommandRequest(EnumerateDomainSettingsCommand, this.AdminGatewayAddress));
+                _cmdCache = (DatasetEnabledCommandResponse)this.SendAndReceive(new DatasetEnabledCommandRequest(EnumerateDomainSettingsCommand, DomainSettingsAddress));
                 _cacheValid = true;
 
-                // Only the exact lowercase text "true" counts as enabled.
-                _allowCompression = _cmdCache.Dataset.Tables[0].Rows[0][AllowCompressionSetting].ToString() + "" == "true";
-                _traceEnabled = _cmdCache.Dataset.Tables[0].Rows[0][TraceEnabledSetting].ToString() + "" == "true";
-                // Any text other than the Verbose or Minimal names reads as Medium.
-                _traceLevel =
-                    _cmdCache.Dataset.Tables[0].Rows[0][TraceLevelSetting].ToString() == FileTraceLevel.Verbose.ToString()
-                        ? FileTraceLevel.Verbose
-                        : _cmdCache.Dataset.Tables[0].Rows[0][TraceLevelSetting].ToString() == FileTraceLevel.Minimal.ToString()
-                            ? FileTraceLevel.Minimal
-                            : FileTraceLevel.Medium;
+                _allowCompression = _cmdCache.Package.ItemByNameAsBoolean(AllowCompressionSetting, false);
+                _traceEnabled = _cmdCache.Package.ItemByNameAsBoolean(TraceEnabledSetting, false);
+                // The server gives the trace level as its number.
+                _traceLevel = (FileTraceLevel)_cmdCache.Package.ItemByNameAsInt32(TraceLevelSetting, (int)FileTraceLevel.Medium);
 
-                // The server gives cache times in whole minutes: 30 becomes 00:30:00.
-                _userCacheTimespan = TimeSpan.FromMinutes(Convert.ToInt64(_cmdCache.Dataset.Tables[0].Rows[0][UserCacheTimespanSetting]));
-                _roleCacheTimespan = TimeSpan.FromMinutes(Convert.ToInt64(_cmdCache.Dataset.Tables[0].Rows[0][RoleCacheTimespanSetting]));
-                // The file transfer column may be missing. Then the setting reads as disabled.
-                _fileTransferEnabled = _cmdCache.Dataset.Tables[0].Columns.Contains(FileTransferSetting) &&
-                    _cmdCache.Dataset.Tables[0].Rows[0][FileTransferSetting].ToString() + "" == "true";
+                // The server gives cache times as time spans: 00:00:30 is 30 seconds.
+                _userCacheTimespan = TimeSpan.Parse(_cmdCache.Package.ItemByNameAsText(UserCacheTimespanSetting, null));
+                _roleCacheTimespan = TimeSpan.Parse(_cmdCache.Package.ItemByNameAsText(RoleCacheTimespanSetting, null));
+                // The file transfer item may be missing. Then the setting reads as disabled.
+                _fileTransferEnabled = _cmdCache.Package.ItemByNameAsBoolean(FileTransferSetting, false);
             }
             return _cmdCache;
         }
@@ -108,20 +101,28 @@ namespace Raldatro.DrareTro.Administration.DomainGeneral
 
         /// <summary>
         /// Sends all six settings together, read through the properties, which fetch them first if
-        /// needed. Times go out as TotalMinutes: 1.5 hours is sent as "90".
+        /// needed. Times go out as time spans, the trace level as its number.
         /// </summary>
         public DatasetEnabledCommandResponse SaveSettings()
         {
-            DatasetEnabledCommandRequest resp = new DatasetEnabledCommandRequest(DomainGeneralManager.EditDomainSettingsCommand, this.AdminGatewayAddress);
+            DatasetEnabledCommandRequest resp = new DatasetEnabledCommandRequest(DomainGeneralManager.EditDomainSettingsCommand, DomainSettingsAddress);
 
             resp.Package.Add(AllowCompressionSetting, this.AllowCompression.ToString());
             resp.Package.Add(TraceEnabledSetting, this.TraceEnabled.ToString());
-            resp.Package.Add(TraceLevelSetting, this.TraceLevel.ToString());
-            resp.Package.Add(UserCacheTimespanSetting, this.UserCacheTimespan.TotalMinutes.ToString());
-            resp.Package.Add(RoleCacheTimespanSetting, this.RoleCacheTimespan.TotalMinutes.ToString());
+            resp.Package.Add(TraceLevelSetting, (int)this.TraceLevel);
+            resp.Package.Add(UserCacheTimespanSetting, this.UserCacheTimespan.ToString());
+            resp.Package.Add(RoleCacheTimespanSetting, this.RoleCacheTimespan.ToString());
             resp.Package.Add(FileTransferSetting, this.FileTransferEnabled.ToString());
 
-            return (DatasetEnabledCommandResponse)this.XMPPConnection.Send(resp);
+            return (DatasetEnabledCommandResponse)this.SendAndReceive(resp);
+        }
+
+        /// <summary>
+        /// The admin service's server configuration node, where the domain settings are served.
+        /// </summary>
+        private JabberID DomainSettingsAddress
+        {
+            get { return new JabberID("serverconfiguration", AdminGatewayAddress.Server, string.Empty); }
         }
     }
 }
