@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Linq;
+using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
 using Raldatro.DrareTro.Administration.Reports;
@@ -47,8 +48,23 @@ namespace AdminClient.Tests
                 Assert.Equal(new[] { admin }, Users(run("Users Currently Online")));
             }
             Assert.Equal(new[] { admin }, Users(run("Top Storage Users")));
-            Assert.Equal(new[] { admin }, Users(run("Top Inactive Users")));
+            Assert.Contains(admin, Users(run("Top Inactive Users")));
             Assert.Empty(Users(run("Top Active Users")));
+            Ui.Close(form);
+        }
+    
+        [Fact]
+        public void UserWithoutTheReportsPolicyIsRefusedTheReports()
+        {
+            AdminServer.CreateUser("plainreader", "plain-pw");
+            AdministrationForm form;
+            ServerTreeNode server = Ui.OpenServer(out form, "plain-pw");
+            ((RegisteredServersDataSet.ServersRow)((ServersTreeNode)server.Parent).RegisteredServers.Servers.Rows[0]).UserName = "plainreader";
+            Ui.Connect(server);
+            var factory = new ReportsFactory(server.Session);
+
+            Assert.False(factory.CanEnumerateReports);
+            Assert.Throws<DraretroSecurityException>(() => factory.GetReports());
             Ui.Close(form);
         }
     }
