@@ -1747,6 +1747,8 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				{
 					if(WTrace.TraceEnabled){WTrace.TraceWarning("User Login", _myType, "Exception while logging out user {0} on Socket ID {1}, the logout was forced. Error: {2}", JID,activeSocket,e);}
 				}
+				// A logout already under way on another thread ends (and leaves the cache) before this login is cached.
+				System.Threading.SpinWait.SpinUntil(() => !_activeUsersCache.Contains( JID ), 5000);
 			} //if the JID is already logged in
 
 			UserManagerConfig userManagerConfig = GetUserManagerConfig(socketID);
