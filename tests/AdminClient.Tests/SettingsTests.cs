@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml;
+using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
@@ -54,6 +56,34 @@ namespace AdminClient.Tests
             Ui.Close(form);
         }
     
+        [Fact]
+        public void UserWithoutTheLoggingPoliciesSeesTheArchivingFlagsDisabled()
+        {
+            AdminServer.CreateUser("plainsettings", "plain-pw");
+            AdministrationForm form;
+            ServerTreeNode server = Ui.OpenServer(out form, "plain-pw");
+            ((RegisteredServersDataSet.ServersRow)((ServersTreeNode)server.Parent).RegisteredServers.Servers.Rows[0]).UserName = "plainsettings";
+            Ui.Connect(server);
+            bool[] editable = null;
+            Ui.WhenShown<PropertyDialog>(dialog =>
+            {
+                var page = Ui.Show(Ui.Find<LoggingPropertyPage>(dialog));
+                editable = new[] { page.LogIQCheckBox, page.LogPresenceCheckBox, page.LogMessagesCheckBox, page.LogComponentsCheckBox }.Select(c => c.Enabled).ToArray();
+                dialog.CancelDialogButton.PerformClick();
+            }, ready: dialog => Ui.Bound(Ui.Find<LoggingPropertyPage>(dialog)) && Ended(Ui.Find<ManagedRosterGlobalPropertyPage>(dialog)));
+            Ui.MenuItem(server, "P&roperties").PerformClick();
+
+            Assert.Equal(new[] { false, false, false, false }, editable);
+            Ui.Close(form);
+        }
+
+        /// <summary>Whether the control's bind has ended, with its data or with the reason it could not be had.</summary>
+        static bool Ended(AdminUserControlBase control)
+        {
+            object status = typeof(AdminUserControlBase).GetProperty("StatusDescription", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(control);
+            return Ui.Bound(control) || !control.IsDataBinding && !string.IsNullOrEmpty((string)status);
+        }
+
         [Fact]
         public void DomainSettingsAreReadAndChangedThroughTheDomainManager()
         {
