@@ -16,7 +16,7 @@ namespace AdminClient.Tests
     /// postinstall creates: DrareTroAdmin@localhost with the role Administrator, the role mapped to every system policy
     /// that is not allowed by default (as PostInstallCommand does it).
     /// </summary>
-    public sealed class AdminServer : IDisposable
+    public class AdminServer : IDisposable
     {
         // ADMIN_TESTS_PORT and ADMIN_TESTS_DATABASE let two checkouts on one machine run these tests side by side.
         public static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("ADMIN_TESTS_PORT") ?? "26400");
@@ -24,9 +24,12 @@ namespace AdminClient.Tests
         public const string Admin = "DrareTroAdmin", Password = "adm-pw", Role = "Administrator";
         public readonly TestServer Server;
 
-        public AdminServer()
+        public AdminServer() : this(xml => xml) { }
+
+        /// <summary>The server with a further edit of its configuration.</summary>
+        protected AdminServer(Func<string, string> edit)
         {
-            Server = new TestServer(Port, Database, "Core", MapPoliciesToTheAdministratorRole);
+            Server = new TestServer(Port, Database, "Core", xml => edit(MapPoliciesToTheAdministratorRole(xml)));
             CreateAdministrator();
         }
 

@@ -61,9 +61,10 @@ namespace Raldatro.Net.Security
 			return action == FilterAction.AllowList ? matched : !matched;
 		}
 
+		/// <summary>Reads the "add" elements in any namespace: a command reply puts its payload in a namespace of its own.</summary>
 		public void ReadXml(XmlElement element)
 		{
-			foreach (XmlNode node in element.SelectNodes("add"))
+			foreach (XmlNode node in element.SelectNodes("*[local-name()='add']"))
 				if (node.InnerText.Trim().Length > 0)
 					Add(node.InnerText);
 		}
