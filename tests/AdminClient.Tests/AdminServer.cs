@@ -73,7 +73,7 @@ namespace AdminClient.Tests
                 XMPPUserRoles.CreateXMPPUserRole(jid.ToString(), Convert.ToInt32(role["RoleTypeID"]), DateTime.Now);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Server.Dispose();
         }

@@ -1,4 +1,9 @@
 using System;
+using System.IO;
+using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Base.Dns;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Message;
 using System.Linq;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Administration.Client.Controls;
@@ -8,22 +13,63 @@ using Xunit;
 
 namespace AdminClient.Tests
 {
-    /// <summary>The admin server with the S2S gateway (DNS asked of 127.0.0.1 only) and a deny filter list.</summary>
+    /// <summary>
+    /// The admin server with a server listener, the S2S gateway (DNS asked of 127.0.0.1 only) and a deny filter list, and a
+    /// second server for domain peer.test in an application domain of its own (the server core keeps one server a domain);
+    /// one DNS file (DrareTroDns.xml) points each domain at the other's S2S port on 127.0.0.1.
+    /// </summary>
     public sealed class CrossDomainServer : AdminServer
     {
-        public CrossDomainServer() : base(xml => xml
-            .Replace("</domain>", "<s2sfilters action=\"Deny\"></s2sfilters></domain>")
-            .Replace("<packetvalidation ", "<gateway prefix=\"s2s\" path=\"Raldatro.DrareTro.Server.ServerCore.dll\""
-                + " type=\"Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.S2SGateway\""
-                + " configurationtype=\"Raldatro.DrareTro.Server.ServerCore.Configuration.S2SGatewayConfig\""
-                + " enabled=\"True\" dnsserver=\"127.0.0.1\" dnsretries=\"1\" connectretries=\"1\" connecttimeoutseconds=\"5\" win32dns=\"False\">"
-                + "<dialback enabled=\"True\" secret=\"localhost secret\" /></gateway>\n<packetvalidation "))
-        { }
+        public const string PeerDomain = "peer.test";
+        static readonly int S2SPort = Port + 1, PeerPort = Port + 2, PeerS2SPort = Port + 3;
+        readonly AppDomain _domain;
+        readonly Peer _peer;
+
+        public CrossDomainServer() : base(xml =>
+        {
+            S2SConfig.PointAt(new[] { PeerDomain, "localhost" }, new[] { PeerS2SPort, S2SPort });
+            return S2SConfig.Edit(xml, "localhost", S2SPort, "<s2sfilters action=\"Deny\"></s2sfilters>");
+        })
+        {
+            AppDomainSetup setup = AppDomain.CurrentDomain.SetupInformation;
+            _domain = AppDomain.CreateDomain("peer server", null,
+                new AppDomainSetup { ApplicationBase = setup.ApplicationBase, ConfigurationFile = setup.ConfigurationFile });
+            _peer = (Peer)_domain.CreateInstanceAndUnwrap(typeof(Peer).Assembly.FullName, typeof(Peer).FullName);
+        }
+
+        public override void Dispose()
+        {
+            _peer.Dispose();
+            AppDomain.Unload(_domain);
+            base.Dispose();
+        }
+
+        public sealed class Peer : MarshalByRefObject, IDisposable
+        {
+            readonly TestServer _server;
+
+            public Peer()
+            {
+                FileDns.DnsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DrareTroDns.xml");
+                _server = new TestServer(PeerPort, Database + "_peer", "Core", xml => S2SConfig.Edit(xml, PeerDomain, PeerS2SPort));
+            }
+
+            public void Dispose()
+            {
+                _server.Dispose();
+            }
+
+            public override object InitializeLifetimeService()
+            {
+                return null;
+            }
+        }
     }
 
     public class CrossDomainTests : IClassFixture<CrossDomainServer>, IDisposable
     {
-        public CrossDomainTests(CrossDomainServer server) { }
+        readonly CrossDomainServer _server;
+        public CrossDomainTests(CrossDomainServer server) { _server = server; }
 
         public void Dispose()
         {
@@ -78,6 +124,45 @@ namespace AdminClient.Tests
             Filters(server, (dialog, list) => read = Listed(list));
             Assert.Equal(new[] { "10.1.2.3", "192.168.5.0/255.255.255.0", "blocked.test" }.OrderBy(s => s), read.OrderBy(s => s));
             Ui.Close(form);
+        }
+    
+
+        /// <summary>The rows of the connection list, refreshed through its menu until they are as awaited (or 20 times).</summary>
+        static string[] Rows(S2SActiveConnectionList list, Func<string[], bool> until)
+        {
+            ListView view = Ui.Named<ListView>(list, "ConnectionListView");
+            for (int i = 0; ; i++)
+            {
+                string[] rows = view.Items.Cast<ListViewItem>()
+                    .Select(r => string.Join(" ", r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray();
+                if (until(rows) || i == 20) return rows;
+                Ui.Pump(() => false, 1);
+                Ui.Rebound(list, () => Ui.Click(list, "R&efresh"));
+            }
+        }
+
+        [Fact]
+        public void AConnectionToTheOtherServerIsListedAndReset()
+        {
+            AdminServer.CreateUser("crossuser", "pw");
+            using (Session user = _server.Server.Login("crossuser", "pw"))
+            {
+                user.SendAndForget(new MessagePacket(new JabberID("nobody@" + CrossDomainServer.PeerDomain)) { Body = "across" });
+                AdministrationForm form;
+                ServerTreeNode server = Ui.Connected(out form);
+                Control display;
+                Ui.Select<S2SActiveConnectionsTreeNode>(server, out display);
+                var list = (S2SActiveConnectionList)display;
+                string[] rows = Rows(list, r => r.Any(x => x.Contains(CrossDomainServer.PeerDomain)));
+                Assert.Contains("localhost " + CrossDomainServer.PeerDomain + " In Use", rows);
+
+                Ui.Named<ListView>(list, "ConnectionListView").Items[0].Selected = true;
+                Ui.AnswerMessage(new System.Collections.Generic.List<string>(), DialogResult.Yes);
+                Ui.Rebound(list, () => Ui.Click(list, "Reset &Connection"));
+                rows = Rows(list, r => !r.Any(x => x.Contains(CrossDomainServer.PeerDomain)));
+                Assert.DoesNotContain(rows, x => x.Contains(CrossDomainServer.PeerDomain));
+                Ui.Close(form);
+            }
         }
     }
 }

@@ -156,12 +156,13 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		}
 
 		/// <summary>
-		/// Sends the reset command for the group's discovery node; the reply is not checked.
+		/// Sends the reset command for the group's domain pair, as "local/remote" (the discovery node
+		/// names the remote domain only); the reply is not checked.
 		/// </summary>
 		public void ResetConnection(S2SDomainPairConnectionGroup connectionToReset)
 		{
 			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_ResetConnection, S2SAdminAddress);
-			request.Package.Add("connectionId", connectionToReset.DiscoNode);
+			request.Package.Add("connectionId", connectionToReset.LocalDomain + "/" + connectionToReset.RemoteDomain);
 			Packet cpacket = XMPPConnection.Send(request);
 		}
 

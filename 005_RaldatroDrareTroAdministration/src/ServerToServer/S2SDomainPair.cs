@@ -33,9 +33,9 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
             this._localDomain = new JabberIDDomain(localDomain);
             this._remoteDomain = new JabberIDDomain(remoteDomain);
 
-            // The domain JIDs have a null user and hold only the domain.
-            this._localDomainJID = new JabberID(null, localDomain);
-            this._remoteDomainJID = new JabberID(null, remoteDomain);
+            // The domain JIDs have no user and hold only the domain.
+            this._localDomainJID = new JabberID(localDomain, string.Empty);
+            this._remoteDomainJID = new JabberID(remoteDomain, string.Empty);
         }
 
         public S2SDomainPair(JabberIDDomain localDomain, JabberIDDomain remoteDomain)

@@ -122,6 +122,9 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
 					foreach (DataItem record in ((DataResult)b).Items)
 					{
+						// A form without connections reads as one item without fields; it adds nothing.
+						if (FieldText(record, ConnectionInfoFields.LocalDomain) == null)
+							continue;
 						// Each item repeats the group's state, category and domains.
 						_state = StateToEnum(record, ConnectionInfoFields.State, _state);
 						_category = StateToEnum(record, ConnectionInfoFields.Category, _category);
