@@ -191,7 +191,12 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 			get
 			{
-				return null;
+				// The history command's information carries its search form and its paging.
+				Core.IQ.Disco.DiscoveryInfoResponse info = (Core.IQ.Disco.DiscoveryInfoResponse)SendAndReceive(new Core.IQ.Disco.DiscoveryInfoRequest(FullServerLoggingNodeAddress, GetLoggedDataCommand));
+				if (!info.Extensions.Contains(typeof(DataForm)))
+					throw new AdminServiceBadResultException(GetLoggedDataCommand);
+				_paging = (RecordLimitAndPagingExtension)info.Extensions[typeof(RecordLimitAndPagingExtension)];
+				return (DataForm)info.Extensions[typeof(DataForm)];
 			}
 		}
 
@@ -200,7 +205,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// </summary>
 		private void GetExtensions()
 		{
-			
+			Core.IQ.Disco.DiscoveryInfoResponse info = (Core.IQ.Disco.DiscoveryInfoResponse)SendAndReceive(new Core.IQ.Disco.DiscoveryInfoRequest(FullServerLoggingNodeAddress, GetLoggedDataCommand));
+			_paging = (RecordLimitAndPagingExtension)info.Extensions[typeof(RecordLimitAndPagingExtension)] ?? new RecordLimitAndPagingExtension();
 		}
 
 
@@ -211,7 +217,9 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <returns></returns>
 		public PacketLogSearcher Search(DataSubmit ds)
 		{
-			return null;
+			if (_paging == null)
+				GetExtensions();
+			return new PacketLogSearcher(this, ds, (RecordLimitAndPagingExtension)_paging.Clone());
 		}
 
 		#region Logging Methods

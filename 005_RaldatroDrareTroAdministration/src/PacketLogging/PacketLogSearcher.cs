@@ -21,7 +21,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		private RecordLimitAndPagingExtension	_paging;
 		private	PacketLogManager		_packetLogManager;
 		/// <summary>
-		/// Paging bounds and the first-search flag are declared but not set anywhere in this class.
+		/// Paging bounds, the number of packets found, and whether the first page has been read.
 		/// </summary>
 		private int						_maxPage;
 		private int						_minPage;
@@ -79,9 +79,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <returns></returns>
 		public System.Data.DataSet MoveFirst()
 		{
-			// All move methods return null, and Page stays null because nothing assigns
-			// _currentPage.
-			return null;
+			_paging.PageNumber = 1;
+			return GetPage();
 		}
 
 		/// <summary>
@@ -90,7 +89,9 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <returns></returns>
 		public System.Data.DataSet MovePrevious()
 		{
-			return null;
+			if (_paging.PageNumber > _minPage)
+				_paging.PageNumber--;
+			return GetPage();
 		}
 
 		/// <summary>
@@ -99,7 +100,9 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <returns></returns>
 		public System.Data.DataSet MoveNext()
 		{
-			return null;
+			if (_paging.PageNumber < _maxPage)
+				_paging.PageNumber++;
+			return GetPage();
 		}
 
 		/// <summary>
@@ -108,18 +111,39 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <returns></returns>
 		public System.Data.DataSet MoveLast()
 		{
-			return null;
+			_paging.PageNumber = _maxPage;
+			return GetPage();
 		}
 
-		System.Type GetPage_pagingtype;
+		System.Type GetPage_pagingtype = typeof(RecordLimitAndPagingExtension);
 		/// <summary>
 		/// GetPage()
 		/// </summary>
 		/// <returns></returns>
 		private System.Data.DataSet GetPage()
 		{
-			// GetPage always returns null.
-			return null;
+			// The search form and the paging (with the page number) go to the history command; the
+			// server answers with the page and echoes the paging with its page size and maximum.
+			DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(PacketLogManager.GetLoggedDataCommand, _packetLogManager.FullServerLoggingNodeAddress);
+			request.AddExtension(_searchForm);
+			request.AddExtension(_paging);
+			DatasetEnabledCommandResponse response = (DatasetEnabledCommandResponse)XMPPSession.EndSend(XMPPSession.BeginSend(request));
+			_currentPage = response.Dataset;
+			if (response.Extensions.Contains(GetPage_pagingtype))
+				_paging = (RecordLimitAndPagingExtension)response.Extensions[GetPage_pagingtype];
+			if (!_firstSearchComplete)
+			{
+				// Each row carries the number of packets the search found in all (a page without
+				// rows comes back without its table).
+				DataTable table = _currentPage != null && _currentPage.Tables.Count > 0 ? _currentPage.Tables[0] : null;
+				_actualMaxRecords = table != null && table.Rows.Count > 0 ? Convert.ToInt32(table.Rows[0]["ActualMaxRecords"]) : 0;
+				if (_paging.MaxRecords > 0)
+					_actualMaxRecords = Math.Min(_actualMaxRecords, _paging.MaxRecords);
+				_minPage = 1;
+				_maxPage = _paging.PageSize > 0 ? Math.Max(1, (_actualMaxRecords + _paging.PageSize - 1) / _paging.PageSize) : 1;
+				_firstSearchComplete = true;
+			}
+			return _currentPage;
 		}
 
 		public int MaxPage

@@ -209,9 +209,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
                 pageNumber = rlpe.PageNumber;
             }
 
-            int receivedOnly = 1;
-
-            DataSet packetHistory = PacketLogging.ReadPacketLogging(-1, conversationThreadID, primaryUserDomain, primaryUserName, primaryUserResource, secondaryUserDomain, secondaryUserName, secondaryUserResource, startDate, endDate, minSeconds, maxSeconds, maxPacketsReturned, receivedOnly, pageNumber);
+            DataSet packetHistory = PacketLogging.ReadPacketLogging(-1, conversationThreadID, primaryUserDomain, primaryUserName, primaryUserResource, secondaryUserDomain, secondaryUserName, secondaryUserResource, startDate, endDate, minSeconds, maxSeconds, maxPacketsReturned, pageSize, pageNumber);
 
             responsePacket.Dataset = packetHistory;
             responsePacket.Extensions.Add(rlpe);

@@ -1204,7 +1204,7 @@ BEGIN
     SET vCount = LEAST(vCount, GREATEST(pMaxPacketsReturned - vOffset, 0));
   END IF;
   SET pReturnVal = 0;
-  SELECT * FROM TBL_PACKET_LOGGING
+  SELECT *, COUNT(*) OVER () AS ActualMaxRecords FROM TBL_PACKET_LOGGING
     WHERE (pPacketTypeID IS NULL OR pPacketTypeID <= 0 OR PacketTypeID = pPacketTypeID)
       AND (pThreadID IS NULL OR pThreadID = '' OR ThreadID = pThreadID)
       AND (pDatePacketSentStartDate IS NULL OR DatePacketSent >= pDatePacketSentStartDate)
