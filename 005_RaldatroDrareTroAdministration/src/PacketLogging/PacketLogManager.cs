@@ -192,21 +192,21 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 			get
 			{
 				// The history command's information carries its search form and its paging.
-				Core.IQ.Disco.DiscoveryInfoResponse info = (Core.IQ.Disco.DiscoveryInfoResponse)SendAndReceive(new Core.IQ.Disco.DiscoveryInfoRequest(FullServerLoggingNodeAddress, GetLoggedDataCommand));
+				Core.IQ.Disco.DiscoveryInfoResponse info = GetExtensions();
 				if (!info.Extensions.Contains(typeof(DataForm)))
 					throw new AdminServiceBadResultException(GetLoggedDataCommand);
-				_paging = (RecordLimitAndPagingExtension)info.Extensions[typeof(RecordLimitAndPagingExtension)];
 				return (DataForm)info.Extensions[typeof(DataForm)];
 			}
 		}
 
 		/// <summary>
-		/// Requests the <see cref="RecordLimitAndPagingExtension"/> extension from the component
+		/// Requests the <see cref="RecordLimitAndPagingExtension"/> extension from the component, with the command's information it came in
 		/// </summary>
-		private void GetExtensions()
+		private Core.IQ.Disco.DiscoveryInfoResponse GetExtensions()
 		{
 			Core.IQ.Disco.DiscoveryInfoResponse info = (Core.IQ.Disco.DiscoveryInfoResponse)SendAndReceive(new Core.IQ.Disco.DiscoveryInfoRequest(FullServerLoggingNodeAddress, GetLoggedDataCommand));
 			_paging = (RecordLimitAndPagingExtension)info.Extensions[typeof(RecordLimitAndPagingExtension)] ?? new RecordLimitAndPagingExtension();
+			return info;
 		}
 
 
