@@ -169,6 +169,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // between packets.
             using (ArchiveEntities context = new ArchiveEntities(ConnectionString))
             {
+                // GetPresentity looks for a domain's users and a user's resources among those already stored.
+                context.ContextOptions.LazyLoadingEnabled = true;
                 archivePacket.TimeStamp = packetSendDate;
                 SetPacketType(packet, archivePacket, context);
                 archivePacket.PacketXML = GetPacketXML(packet);
@@ -205,7 +207,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                               where d.DomainName == domain
                               select d;
             PresentityDomain archiveDomain;
-            if (possDomains.Count() > 0)
+            // A domain added for the packet's other address is not stored yet.
+            var addedDomains = context.ObjectStateManager.GetObjectStateEntries(System.Data.EntityState.Added)
+                .Select(e => e.Entity).OfType<PresentityDomain>().Where(d => d.DomainName == domain);
+            if (addedDomains.Any())
+            {
+                archiveDomain = addedDomains.First();
+            }
+            else if (possDomains.Count() > 0)
             {
                 archiveDomain = possDomains.First();
             }
