@@ -159,7 +159,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				// When scanning is on, extensions are detected against the prototype set first, so
 				// the extension loop below sees them; with scanning off, only extensions already
 				// on the packet are archived.
+				// Reading extensions found there reloads the packet from its XML as received, which lacks the
+				// From that the server set from the session: kept for the archive and for the packet's delivery.
+				JabberID from = packet.From;
 				packet.ScanForPacketExtensions(PrototypePacketExtensions);
+				packet.From = from;
 			}
 
             EntityModels.Packet archivePacket = new EntityModels.Packet();
