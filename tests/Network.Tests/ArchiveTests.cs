@@ -1,18 +1,31 @@
 using System;
-using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using MySql.Data.MySqlClient;
+using Raldatro.DrareTro.Administration;
+using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Extensions;
+using Raldatro.DrareTro.Core.Extensions.Data.Forms;
+using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.Presence;
-using Raldatro.DrareTro.Server.ServerCore;
+using Raldatro.DrareTro.Core.SASL.DigestMD5;
 using Raldatro.DrareTro.Server.ServerCore.Data;
-using Raldatro.DrareTro.Server.ServerCore.Data.EntityModels;
 using Xunit;
 
-/// <summary>The server with message logging on for its domain.</summary>
+/// <summary>
+/// The server with message logging on for its domain; the reports policy is mapped to the role Auditor and the
+/// DisableLogging policy to the role Unlogged.
+/// </summary>
 public sealed class LoggingServer : IDisposable
 {
-    public readonly TestServer Server = new TestServer(26040, "draretro_net", "Core", xml => xml
-        .Replace("<PacketLogging message=\"False\"", "<PacketLogging message=\"True\""));
+    public const string Database = "draretro_net";
+    public readonly TestServer Server = new TestServer(26040, Database, "Core", xml => xml
+        .Replace("<PacketLogging message=\"False\"", "<PacketLogging message=\"True\"")
+        .Replace("<UserManager ", "<policy name=\"reports_run\"><role name=\"Auditor\" /></policy>"
+            + "<policy name=\"DisableLogging\"><role name=\"Unlogged\" /></policy><UserManager "));
 
     public void Dispose() { Server.Dispose(); }
 }
@@ -22,37 +35,140 @@ public class ArchiveTests : IClassFixture<LoggingServer>
     readonly TestServer _server;
     public ArchiveTests(LoggingServer fixture) { _server = fixture.Server; }
 
-    // Logging runs up to the archive's Entity Framework context: no Entity Framework provider for MySQL that runs on
-    // .NET's System.Data.Entity is served here, so the context can't open its store (see the README).
-    [Fact]
-    public void LoggedMessageReachesTheArchiveWhoseStoreProviderIsMissing()
+    /// <summary>Creates a user's account, and gives it a role, through the data layer calls PostInstallCommand makes.</summary>
+    static void CreateUser(string user, string role = null)
     {
-        var logged = new BlockingCollection<string>();
-        PacketLogger.OnAfterShouldLogPacketEventHandler seen = (pt, sm, shouldLog) => { if (shouldLog) logged.Add(pt.Packet.GetXML()); };
-        PacketLogger.OnAfterShouldLogPacket += seen;
-        try
-        {
-            string suffix = Guid.NewGuid().ToString("N").Substring(0, 6);
-            _server.Register("arca" + suffix, "pw");
-            _server.Register("arcb" + suffix, "pw");
-            using (Session alice = _server.Login("arca" + suffix, "pw"))
-            using (Session bob = _server.Login("arcb" + suffix, "pw"))
-            {
-                var inbox = new Inbox(bob, typeof(MessagePacket));
-                bob.SendAndForget(new AvailableRequest());
-                alice.SendAndForget(new MessagePacket(bob.ClientJID) { Body = "archived " + suffix });
-                inbox.Next<MessagePacket>(m => m.Body == "archived " + suffix);
-            }
-            string xml;
-            while (logged.TryTake(out xml, 10000) && !xml.Contains("archived " + suffix)) { }
-            Assert.Contains("archived " + suffix, xml);
+        string jid = user + "@localhost";
+        DateTime never = Raldatro.DrareTro.Server.ServerCore.Constants.NullDateValue;
+        GatewayXMPPUsers.RegisterGatewayXMPPUserAccount(jid, "localhost", user, user, "pw",
+            DigestMD5AuthMechanism.CreateUserRealmSecretHashAsHexString(user, "localhost", "pw"), string.Empty, never, never);
+        if (role == null) return;
+        if (Types.ReadRoleTypeByName(role, "localhost").Tables[0].Rows.Count == 0) Types.CreateRoleType(role, "localhost", true);
+        DataRow roleType = Types.ReadRoleTypeByName(role, "localhost").Tables[0].Rows[0];
+        XMPPUserRoles.CreateXMPPUserRole(jid, Convert.ToInt32(roleType["RoleTypeID"]), DateTime.Now);
+    }
 
-            var refused = Assert.Throws<ArgumentException>(() => new ArchiveEntities(PacketArchiveManager.ConnectionString));
-            Assert.Contains("store provider", refused.Message);
-        }
-        finally
+    /// <summary>Sends each message from one session to the other and waits for it to arrive from the sender.</summary>
+    static void Send(Session from, Session to, params MessagePacket[] messages)
+    {
+        var inbox = new Inbox(to, typeof(MessagePacket));
+        foreach (MessagePacket message in messages)
         {
-            PacketLogger.OnAfterShouldLogPacket -= seen;
+            from.SendAndForget(message);
+            inbox.Next<MessagePacket>(m => m.Body == message.Body && m.From.ToString() == from.ClientJID.ToString());
+        }
+    }
+
+    static MessagePacket Broadcast(Session to, string body)
+    {
+        var message = new MessagePacket(to.ClientJID) { Body = body };
+        message.Extensions.Add(new BroadcastExtension { Id = "id " + body, TemplateNodeID = "template " + body, Silent = true, Confirmation = false, CancelationRequest = false });
+        return message;
+    }
+
+    static List<object[]> Rows(string sql, params object[] values)
+    {
+        var rows = new List<object[]>();
+        using (var connection = new MySqlConnection("Server=localhost;Database=" + LoggingServer.Database + ";Uid=draretro;Pwd=draretro"))
+        using (var command = new MySqlCommand(sql, connection))
+        {
+            for (int i = 0; i < values.Length; i++) command.Parameters.AddWithValue("@p" + i, values[i]);
+            connection.Open();
+            using (MySqlDataReader reader = command.ExecuteReader())
+                while (reader.Read())
+                {
+                    var row = new object[reader.FieldCount];
+                    reader.GetValues(row);
+                    rows.Add(row);
+                }
+        }
+        return rows;
+    }
+
+    // The packet's row with its type, thread, XML and from/to addresses, found by its body.
+    const string PacketByBody = "SELECT p.PacketID, t.Name, p.Thread, x.XML, fb.PresentityName, f.Resource, tb.PresentityName, o.Resource, d.DomainName"
+        + " FROM Packets p JOIN PacketTypes t ON t.PacketTypeID = p.PacketTypeID JOIN PacketXML x ON x.PacketID = p.PacketID"
+        + " JOIN Presentities f ON f.PresentityID = p.FromPresentityID JOIN PresentityBase fb ON fb.PresentityBaseID = f.PresentityBaseID"
+        + " JOIN Presentities o ON o.PresentityID = p.ToPresentityID JOIN PresentityBase tb ON tb.PresentityBaseID = o.PresentityBaseID"
+        + " JOIN PresentityDomains d ON d.DomainID = tb.DomainID WHERE x.XML LIKE CONCAT('%<body>', @p0, '</body>%')";
+
+    [Fact]
+    public void LoggedMessagesLandInTheArchiveWithTheirAddressesAndExtensions()
+    {
+        string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, u = "arcu" + s;
+        CreateUser(a);
+        CreateUser(b);
+        CreateUser(u, "Unlogged");
+        DateTime stamp = DateTime.Now.AddMinutes(-5);
+        using (Session alice = _server.Login(a, "pw"))
+        using (Session bob = _server.Login(b, "pw"))
+        using (Session unlogged = _server.Login(u, "pw"))
+        {
+            bob.SendAndForget(new AvailableRequest());
+            var delayed = new MessagePacket(bob.ClientJID) { Body = "delayed " + s };
+            delayed.Extensions.Add(new PacketDelayProperties { From = alice.ClientJID, Stamp = stamp, Reason = "composed offline" });
+            Send(alice, bob, new MessagePacket(bob.ClientJID) { Body = "plain " + s, Thread = "thread " + s }, Broadcast(bob, "broadcast " + s), delayed);
+            Send(unlogged, bob, new MessagePacket(bob.ClientJID) { Body = "unlogged " + s });
+        }
+
+        object[] plain = Assert.Single(Rows(PacketByBody, "plain " + s));
+        Assert.Equal(new object[] { "message", "thread " + s, a, "test", b, "test", "localhost" },
+            new[] { plain[1], plain[2], plain[4], plain[5], plain[6], plain[7], plain[8] });
+        // The three packets share their from and to presentities.
+        Assert.Equal(3, Rows("SELECT p.PacketID FROM Packets p JOIN Presentities f ON f.PresentityID = p.FromPresentityID"
+            + " WHERE f.PresentityID = (SELECT FromPresentityID FROM Packets WHERE PacketID = @p0)", plain[0]).Count);
+        Assert.Single(Rows("SELECT PresentityBaseID FROM PresentityBase WHERE PresentityName = @p0", a));
+        Assert.Single(Rows("SELECT DomainID FROM PresentityDomains WHERE DomainName = 'localhost'"));
+
+        object[] broadcast = Assert.Single(Rows(PacketByBody, "broadcast " + s));
+        object[] extension = Assert.Single(Rows("SELECT t.Name, e.PacketExtensionIDAttribute, b.TemplateNodeID, b.Silent FROM PacketExtensions e"
+            + " JOIN PacketExtensionTypes t ON t.PacketExtensionTypeID = e.PacketExtensionTypeID"
+            + " JOIN PacketExtensionBroadcast b ON b.PacketExtensionID = e.PacketExtensionID WHERE e.PacketID = @p0", broadcast[0]));
+        Assert.Equal(new object[] { "broadcast", "id broadcast " + s, "template broadcast " + s, true }, extension);
+
+        object[] delay = Assert.Single(Rows("SELECT d.FromAddress, d.Reason, d.Stamp FROM PacketExtensions e"
+            + " JOIN PacketExtensionDelay d ON d.PacketExtensionID = e.PacketExtensionID WHERE e.PacketID = @p0", Assert.Single(Rows(PacketByBody, "delayed " + s))[0]));
+        Assert.Equal(new object[] { a + "@localhost/test", "composed offline" }, new[] { delay[0], delay[1] });
+        Assert.Equal(stamp.ToString("yyyy-MM-dd HH:mm:ss"), ((DateTime)delay[2]).ToString("yyyy-MM-dd HH:mm:ss"));
+
+        Assert.Empty(Rows(PacketByBody, "unlogged " + s));
+    }
+
+    [Fact]
+    public void AdminGatewayAnswersTheBroadcastHistoryAndAPacketsXml()
+    {
+        string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, auditor = "arcz" + s;
+        CreateUser(a);
+        CreateUser(b);
+        CreateUser(auditor, "Auditor");
+        using (Session alice = _server.Login(a, "pw"))
+        using (Session bob = _server.Login(b, "pw"))
+        {
+            bob.SendAndForget(new AvailableRequest());
+            Send(alice, bob, Broadcast(bob, "history " + s), new MessagePacket(bob.ClientJID) { Body = "not a broadcast " + s });
+        }
+
+        using (Session admin = _server.Login(auditor, "pw"))
+        {
+            // The history's search form and paging, as the admin library asks them of the logging node, for this template.
+            var logging = new JabberID("logging", "administration.localhost", string.Empty);
+            const string history = "administration.logging.history.get.ex";
+            var info = (DiscoveryInfoResponse)admin.EndSend(admin.BeginSend(new DiscoveryInfoRequest(logging, history)));
+            var form = (DataForm)info.Extensions[typeof(DataForm)];
+            form.Fields["broadcastTemplateNodeID"].Value = "template history " + s;
+            var request = new DatasetEnabledCommandRequest(history, logging);
+            request.AddExtension(form.CreateSubmitForm());
+            request.AddExtension(info.Extensions[typeof(RecordLimitAndPagingExtension)]);
+            DataTable found = ((DatasetEnabledCommandResponse)admin.EndSend(admin.BeginSend(request))).Dataset.Tables[0];
+
+            DataRow row = Assert.Single(found.Rows.Cast<DataRow>());
+            Assert.Equal(new object[] { "Broadcast", a, b, true }, new[] { row["PacketType"], row["From"], row["To"], Convert.ToBoolean(row["Silent"]) });
+
+            var xml = new DatasetEnabledCommandRequest("administration.logging.history.getpacketxml", logging);
+            xml.Package.Add("packetid", Convert.ToInt32(row["PacketID"]));
+            DataRow packet = Assert.Single(((DatasetEnabledCommandResponse)admin.EndSend(admin.BeginSend(xml))).Dataset.Tables[0].Rows.Cast<DataRow>());
+            Assert.Equal(row["PacketID"], packet["PacketID"]);
+            Assert.Contains("<body>history " + s + "</body>", (string)packet["XML"]);
         }
     }
 }
