@@ -159,7 +159,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				// When scanning is on, extensions are detected against the prototype set first, so
 				// the extension loop below sees them; with scanning off, only extensions already
 				// on the packet are archived.
+				// Reading extensions found there reloads the packet from its XML as received, which lacks the
+				// From that the server set from the session: kept for the archive and for the packet's delivery.
+				JabberID from = packet.From;
 				packet.ScanForPacketExtensions(PrototypePacketExtensions);
+				packet.From = from;
 			}
 
             EntityModels.Packet archivePacket = new EntityModels.Packet();
@@ -169,6 +173,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // between packets.
             using (ArchiveEntities context = new ArchiveEntities(ConnectionString))
             {
+                // GetPresentity looks for a domain's users and a user's resources among those already stored.
+                context.ContextOptions.LazyLoadingEnabled = true;
                 archivePacket.TimeStamp = packetSendDate;
                 SetPacketType(packet, archivePacket, context);
                 archivePacket.PacketXML = GetPacketXML(packet);
@@ -205,7 +211,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                               where d.DomainName == domain
                               select d;
             PresentityDomain archiveDomain;
-            if (possDomains.Count() > 0)
+            // A domain added for the packet's other address is not stored yet.
+            var addedDomains = context.ObjectStateManager.GetObjectStateEntries(System.Data.EntityState.Added)
+                .Select(e => e.Entity).OfType<PresentityDomain>().Where(d => d.DomainName == domain);
+            if (addedDomains.Any())
+            {
+                archiveDomain = addedDomains.First();
+            }
+            else if (possDomains.Count() > 0)
             {
                 archiveDomain = possDomains.First();
             }
