@@ -142,6 +142,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 				XMPPRequest = new OpenStreamRequest(boshSocket.SocketID, 
 					JabberID.Parse(bp.To), 
 					StreamNamespaceEnum.Client).GetXMLFragment();
+				sessionInfo.SessionState = BOSHSessionState.StreamOpening;
 			}
 			//REQUEST THAT CAN RESUME OR ADVANCE SESSION
 			else if (bp.Content != null && bp.Content.Length >= 1)
