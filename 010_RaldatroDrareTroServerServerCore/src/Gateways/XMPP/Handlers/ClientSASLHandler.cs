@@ -268,17 +268,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                     return;
                 }
 
-                // The login is recorded before the final packet is sent and before the stream
-                // feature is marked applied.
+                // The login is recorded and the stream feature marked applied before the final packet
+                // is sent: the client restarts its stream as soon as it reads the success.
                 SessionManager.LoginUserNoResource(result.BareJabberID, result.Principal, result.SocketID, result.Anonymous);
-                if (result.FinalPacketToSend != null)
-                {
-                    SendAndForget(result.FinalPacketToSend);
-                }
                 SessionManager.RemoveActiveSession(result.SocketID);
                 _loginSuccessPerSecondCounter.Increment();
                 _loginSuccessCounter.Increment();
                 SessionManager.StreamFeatureApplied(result.SocketID, AuthMechanismsStreamFeature.Name);
+                if (result.FinalPacketToSend != null)
+                {
+                    SendAndForget(result.FinalPacketToSend);
+                }
             }
             else
             {
