@@ -132,6 +132,8 @@ public class ArchiveTests : IClassFixture<LoggingServer>
         Assert.Equal(stamp.ToString("yyyy-MM-dd HH:mm:ss"), ((DateTime)delay[2]).ToString("yyyy-MM-dd HH:mm:ss"));
 
         Assert.Empty(Rows(PacketByBody, "unlogged " + s));
+        // Archiving leaves the process's configuration in place: a server started next still reads its connection strings.
+        Assert.NotNull(System.Configuration.ConfigurationManager.ConnectionStrings["ArchiveEntities"]);
     }
 
     [Fact]
