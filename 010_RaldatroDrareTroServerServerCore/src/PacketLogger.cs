@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.Threading;
@@ -147,7 +148,7 @@ namespace Raldatro.DrareTro.Server.ServerCore {
 			if( _onBeforeLogPacket != null ) {
 				_onBeforeLogPacket(pt, ref cancel);
 			}
-			// wasLogged is never set to true here, so after-handlers always receive false.
+			// After-handlers receive whether the packet was written to the packet log.
 			bool wasLogged = false;
 			try {
 				if( cancel ) {
@@ -171,6 +172,13 @@ namespace Raldatro.DrareTro.Server.ServerCore {
 				}
 
 				if( pType != Data.PacketLogging.PacketTypeEnum.Other ) {
+					// The packet log (TBL_PACKET_LOGGING), which the admin gateway's history command searches,
+					// is written before the archive, so a failing archive does not keep it from being written.
+					string xml = p.GetXML();
+					MessagePacket mp = p as MessagePacket;
+					Data.PacketLogging.CreatePacketLogging( (int)pType, mp == null ? null : mp.Thread, p.From.ToString(), p.From.Server, p.From.UserName, p.From.Resource,
+						p.To.ToString(), p.To.Server, p.To.UserName, p.To.Resource, DateTime.Now, xml.Length, xml );
+					wasLogged = true;
 					PacketArchiveManager.Archive(p);
 				}
 			}

@@ -65,10 +65,15 @@ namespace AdminClient.Tests
         /// <summary>Creates the administrator and gives it its role, through the data layer calls PostInstallCommand makes.</summary>
         static void CreateAdministrator()
         {
-            JabberID jid = CreateUser(Admin, Password);
-            if (Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows.Count == 0)
-                Types.CreateRoleType(Role, jid.Server, true);
-            DataRow role = Types.ReadRoleTypeByName(Role, jid.Server).Tables[0].Rows[0];
+            GiveRole(CreateUser(Admin, Password), Role);
+        }
+
+        /// <summary>Gives a user without roles the role (created if missing), through the data layer calls PostInstallCommand makes.</summary>
+        public static void GiveRole(JabberID jid, string roleName)
+        {
+            if (Types.ReadRoleTypeByName(roleName, jid.Server).Tables[0].Rows.Count == 0)
+                Types.CreateRoleType(roleName, jid.Server, true);
+            DataRow role = Types.ReadRoleTypeByName(roleName, jid.Server).Tables[0].Rows[0];
             if (XMPPUserRoles.ReadXMPPUserRolesByUserJID(jid.ToString()).Tables[0].Rows.Count == 0)
                 XMPPUserRoles.CreateXMPPUserRole(jid.ToString(), Convert.ToInt32(role["RoleTypeID"]), DateTime.Now);
         }

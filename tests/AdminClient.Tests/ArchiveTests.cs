@@ -1,25 +1,42 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Administration;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
-using Raldatro.DrareTro.Server.ServerCore.Data;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Message;
 using Xunit;
 
 namespace AdminClient.Tests
 {
-    public class ArchiveTests : AdminTest
+    /// <summary>The admin server with message logging on for its domain, and the DisableLogging policy mapped to a role.</summary>
+    public sealed class LoggingServer : AdminServer
     {
-        public ArchiveTests(AdminServer server) : base(server) { }
+        public const string Unlogged = "Unlogged";
 
-        // The server's own archiving stops at the archive's Entity Framework context (see the README), and nothing else
-        // writes the packet log table the history command searches; so the packets are logged through the data layer's call.
-        static void Log(string from, string to, DateTime sent, string body)
+        public LoggingServer() : base(xml => xml.Replace("<PacketLogging message=\"False\"",
+            "<policy name=\"DisableLogging\"><role name=\"" + Unlogged + "\" /></policy><PacketLogging message=\"True\"")) { }
+    }
+
+    public class ArchiveTests : IClassFixture<LoggingServer>, IDisposable
+    {
+        readonly LoggingServer Server;
+        public ArchiveTests(LoggingServer server) { Server = server; }
+
+        public void Dispose()
         {
-            string xml = string.Format("<message from='{0}@localhost/r' to='{1}@localhost/r' type='chat'><body>{2}</body></message>", from, to, body);
-            PacketLogging.CreatePacketLogging(101, from + "@localhost/r", "localhost", from, "r", to + "@localhost/r", "localhost", to, "r", sent, xml.Length, xml);
+            Ui.CloseAll();
+        }
+
+        /// <summary>Sends a chat message from one client to another through the server and waits until it arrives.</summary>
+        static void Send(Session from, Session to, string body)
+        {
+            var inbox = new Inbox(to, typeof(MessagePacket));
+            from.SendAndForget(new ChatMessagePacket(to.ClientJID, body));
+            inbox.Next<MessagePacket>(m => m.Body == body);
         }
 
         static string[] Bodies(LoggingControl archive)
@@ -42,13 +59,21 @@ namespace AdminClient.Tests
         [Fact]
         public void ArchiveIsSearchedByUserAndDateAndPagedWithItsXml()
         {
-            string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s;
-            DateTime now = DateTime.Now;
-            Log(a, b, now.AddMinutes(-3), "one " + s);
-            Log(b, a, now.AddMinutes(-2), "two " + s);
-            Log(a, b, now.AddMinutes(-1), "three " + s);
-            Log("arcc" + s, "arcd" + s, now.AddMinutes(-1), "other " + s);
-            Log(a, b, now.AddDays(-3), "old " + s);
+            string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, x = "arcx" + s;
+            AdminServer.CreateUser(a, "pw");
+            AdminServer.CreateUser(b, "pw");
+            AdminServer.GiveRole(AdminServer.CreateUser(x, "pw"), LoggingServer.Unlogged);
+            DateTime later;
+            using (Session alice = Server.Server.Login(a, "pw"), bob = Server.Server.Login(b, "pw"), xavier = Server.Server.Login(x, "pw"))
+            {
+                Send(alice, bob, "one " + s);
+                Send(bob, alice, "two " + s);
+                Send(bob, xavier, "other " + s);
+                Send(xavier, alice, "unlogged " + s); // its sender's policy keeps it out of the log
+                Thread.Sleep(1100); // the log keeps whole seconds
+                later = DateTime.Now;
+                Send(alice, bob, "three " + s);
+            }
 
             AdministrationForm form;
             ServerTreeNode server = Ui.Connected(out form);
@@ -67,8 +92,8 @@ namespace AdminClient.Tests
             Assert.Equal("Page 2 of 2", archive.lblActivePage.Text);
             Assert.False(archive.cmdNextPage.Enabled);
 
-            Filter(archive, "startDate", now.AddDays(-4));
-            Assert.Equal(new[] { "old " + s, "one " + s }, Bodies(archive));
+            Filter(archive, "startDate", later);
+            Assert.Equal(new[] { "three " + s }, Bodies(archive));
             Ui.Close(form);
         }
 
