@@ -36,7 +36,7 @@ namespace AdminClient.Tests
                 filter.GetType().GetProperty("_" + field).SetValue(filter, value);
                 dialog.OKButton.PerformClick();
             }, ready: dialog => Ui.Find<PropertyGrid>(dialog) != null && Ui.Find<PropertyGrid>(dialog).SelectedObject != null);
-            Ui.Rebound(archive, () => Ui.Click(archive, "&Search Filter"));
+            Ui.Rebound(archive, () => Ui.Click(archive.FindForm(), "&Search Filter"));
         }
 
         [Fact]

@@ -69,14 +69,14 @@ namespace AdminClient.Tests
                     dialog.RoomNameTextBox.Text = "adminroom";
                     Assert.Empty(MessageBoxes.During(Ui.Find<Button>(dialog, b => b.Text == "&OK").PerformClick));
                 });
-                Ui.Click(viewer, "&New");
+                Ui.Click(form, "&New");
                 Assert.Contains("adminroom@conference.localhost", Listed(viewer));
                 Assert.Contains("adminroom@conference.localhost", RoomsOnTheServer(owner));
 
                 viewer.lvChatRooms.Items.Cast<MUCRoomListViewItem>().Single(i => i.ChatRoom.RoomJID.UserName == "adminroom").Selected = true;
                 var messages = new List<string>();
                 Ui.AnswerMessage(messages, DialogResult.Yes);
-                Ui.Click(viewer, "&Delete");
+                Ui.Click(form, "&Delete");
                 Assert.Equal(new[] { "Are you sure sure you want to delete the selected chat room(s)?" }, messages);
                 Assert.DoesNotContain("adminroom@conference.localhost", Listed(viewer));
                 // The component answers before it drops the room.
@@ -109,14 +109,14 @@ namespace AdminClient.Tests
                 FieldBox(dialog, RoomConfigurationFields.RoomDescription).Text = "Set by the administrator";
                 Ui.Find<Button>(dialog, b => b.Text == "&OK").PerformClick();
             });
-            Ui.Click(viewer, "Default &Room");
+            Ui.Click(form, "Default &Room");
             string read = null;
             Ui.WhenShown<XDataRichDialog>(dialog =>
             {
                 read = FieldBox(dialog, RoomConfigurationFields.RoomDescription).Text;
                 dialog.DialogResult = DialogResult.Cancel;
             });
-            Ui.Click(viewer, "Default &Room");
+            Ui.Click(form, "Default &Room");
             Assert.Equal("Set by the administrator", read);
             Ui.Close(form);
         }
@@ -157,7 +157,7 @@ namespace AdminClient.Tests
                         add.UsersTextBox.Text = "propsguest";
                         Ui.Find<Button>(add, b => b.Text == "&OK").PerformClick();
                     });
-                    Ui.Rebound(affiliates, () => Ui.Click(Ui.Find<MUCAffiliatePropertyPage>(dialog), "As &Member"));
+                    Ui.Rebound(affiliates, () => Ui.Click(Ui.Show(Ui.Find<MUCAffiliatePropertyPage>(dialog)), "As &Member"));
                     var members = (AdminResultResponse)owner.Send(new AdminGetRequest { To = room, Items = { new AdminItem(MUCAffiliationEnum.Member) } });
                     Assert.Equal(new[] { "propsguest@localhost" }, members.Items.Cast<AdminItem>().Select(i => i.ItemJID.ToString()).ToArray());
                     dialog.DialogResult = DialogResult.Cancel;

@@ -43,7 +43,7 @@ namespace AdminClient.Tests
                 Ui.Named<TextBox>(page, "DescriptionTextBox").Text = "A roster for " + displayName;
                 dialog.OKButton.PerformClick();
             });
-            Ui.Rebound(list, () => Ui.Click(list, "&New"));
+            Ui.Rebound(list, () => Ui.Click(list.FindForm(), "&New"));
         }
 
         static void Select(ManagedRosterList list, string displayName)
@@ -73,7 +73,7 @@ namespace AdminClient.Tests
             Select(list, "Sales Team");
             var messages = new List<string>();
             Ui.AnswerMessage(messages, DialogResult.Yes);
-            Ui.Rebound(list, () => Ui.Click(list, "&Delete"));
+            Ui.Rebound(list, () => Ui.Click(form, "&Delete"));
 
             Assert.Equal(new[] { "Are you sure you want to delete the roster: 'Sales Team (salesteam@localhost)' ?" }, messages);
             Assert.DoesNotContain("Sales Team", Listed(list));
@@ -241,7 +241,7 @@ namespace AdminClient.Tests
                     Ui.Named<RichTextBox>(page, "MessageRichTextBox").Text = "The server restarts at noon.";
                     dialog.OKButton.PerformClick();
                 });
-                Ui.Click(list, "&Broadcast");
+                Ui.Click(form, "&Broadcast");
 
                 var message = inbox.Next<Raldatro.DrareTro.Core.Message.MessagePacket>(m => m.Body == "The server restarts at noon.");
                 Assert.Equal("Notice", message.Subject);

@@ -32,13 +32,6 @@ namespace AdminClient.Tests
             Raldatro.DrareTro.Core.Session.Login(AdminServer.Admin, AdminServer.Password, resource, false, TestServer.Options(AdminServer.Port)).Dispose();
         }
 
-        /// <summary>Clicks an item of the Start button's drop-down on the trace viewer's tool strip.</summary>
-        static void StartWith(AdminTraceViewer viewer, string text)
-        {
-            var start = Ui.Find<ToolStrip>(viewer).Items.OfType<ToolStripDropDownButton>().Single();
-            start.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
-        }
-
         /// <summary>Answers the next file dialog (Mono's own window) with the file name, as a user types it and clicks Save or Open.</summary>
         static void AnswerFileDialog(string fileName)
         {
@@ -85,19 +78,19 @@ namespace AdminClient.Tests
                 Ui.Click(page, "&Off");
                 dialog.OKButton.PerformClick();
             });
-            StartWith(viewer, "With &More Output");
+            Ui.Click(form, "With &More Output");
             Assert.True(node.TraceSession.Started);
             Assert.Equal(new[] { false }, Server.TraceSessionFilters());
             Assert.Equal(TraceLevel.Off, Server.TraceLevelOf(typeof(Raldatro.DrareTro.Core.IQ.IQPacketFactory).AssemblyQualifiedName));
 
-            Ui.Click(viewer, "&Clear");
+            Ui.Click(form, "&Clear");
             Assert.Empty(node.TraceData.TraceItems.Rows);
             Login("full");
             Ui.Pump(() => Classes(node.TraceData).Contains("Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers.ClientStreamHandler"));
             Assert.Contains("Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers.ClientStreamHandler", Classes(node.TraceData));
             Assert.DoesNotContain(Quiet, Classes(node.TraceData));
 
-            Ui.Click(viewer, "Sto&p");
+            Ui.Click(form, "Sto&p");
             Assert.False(node.TraceSession.Started);
             Assert.Empty(Server.TraceSessionFilters());
             Ui.Pump(() => false, 1);
@@ -106,24 +99,24 @@ namespace AdminClient.Tests
             string file = Path.Combine(Path.GetTempPath(), "trace-" + Guid.NewGuid() + ".xml");
             int saved = node.TraceData.TraceItems.Rows.Count;
             AnswerFileDialog(file);
-            Ui.Click(viewer, "&Save");
+            Ui.Click(form, "&Save");
             Assert.True(File.Exists(file));
-            Ui.Click(viewer, "&Clear");
+            Ui.Click(form, "&Clear");
             AnswerFileDialog(file);
-            Ui.Click(viewer, "&Open");
+            Ui.Click(form, "&Open");
             Assert.Equal(saved, node.TraceData.TraceItems.Rows.Count);
             File.Delete(file);
 
             // Limited class set: only the classes traced for administrators.
-            Ui.Click(viewer, "&Clear");
+            Ui.Click(form, "&Clear");
             Ui.WhenShown<PropertyDialog>(dialog => dialog.OKButton.PerformClick());
-            StartWith(viewer, "With &Less Output");
+            Ui.Click(form, "With &Less Output");
             Assert.Equal(new[] { true }, Server.TraceSessionFilters());
             Login("limited");
             Ui.Pump(() => Classes(node.TraceData).Contains("Raldatro.DrareTro.Core.Stream.StreamPacketFactory"));
             Assert.Contains("Raldatro.DrareTro.Core.Stream.StreamPacketFactory", Classes(node.TraceData));
             Assert.DoesNotContain("Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers.ClientStreamHandler", Classes(node.TraceData));
-            Ui.Click(viewer, "Sto&p");
+            Ui.Click(form, "Sto&p");
             Ui.Close(form);
         }
 
@@ -143,7 +136,7 @@ namespace AdminClient.Tests
             Ui.WhenShown<PropertyDialog>(dialog => dialog.CancelDialogButton.PerformClick(),
                 ready: dialog => Failed(Ui.Find<TraceLevelsPropertyPage>(dialog)));
 
-            StartWith((AdminTraceViewer)display, "With &More Output");
+            Ui.Click(form, "With &More Output");
             Ui.Pump(() => false, 2);
 
             Assert.Equal(new[] { "Unable to start trace session. Either you do not have permission, or the server does not support it." }, messages);

@@ -220,12 +220,15 @@ namespace AdminClient.Tests
             return (T)parent.Controls.Find(name, true).Single();
         }
 
-        /// <summary>Clicks the tool strip button or menu item (or sub-item) with the given text in the control's tool strips and context menus.</summary>
+        /// <summary>
+        /// Clicks the enabled tool strip button or menu item (or sub-item of an enabled drop-down) with the given text in the
+        /// control's shown tool strips, or in its context menus when the control is shown.
+        /// </summary>
         public static void Click(Control parent, string text)
         {
-            var strips = new List<ToolStrip>(All<ToolStrip>(parent));
+            var strips = new List<ToolStrip>(All<ToolStrip>(parent).Where(Shown));
             foreach (var field in parent.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-                if (field.GetValue(parent) is ContextMenuStrip)
+                if (field.GetValue(parent) is ContextMenuStrip && Shown(parent))
                     strips.Add((ContextMenuStrip)field.GetValue(parent));
             foreach (ToolStrip strip in strips)
             {
@@ -239,12 +242,22 @@ namespace AdminClient.Tests
         {
             foreach (ToolStripItem item in items)
             {
+                if (!item.Available || !item.Enabled) continue;
                 if (item.Text == text) return item;
                 var drop = item as ToolStripDropDownItem;
                 ToolStripItem found = drop == null ? null : Item(drop.DropDownItems, text);
                 if (found != null) return found;
             }
             return null;
+        }
+
+        /// <summary>Whether a user sees the control and can use it: it and each parent up to a shown window are visible and enabled.</summary>
+        static bool Shown(Control control)
+        {
+            for (Control c = control; c != null; c = c.Parent)
+                if (!c.Visible || !c.Enabled) return false;
+                else if (c is Form) return true;
+            return false;
         }
 
         static IEnumerable<T> All<T>(Control parent) where T : Control

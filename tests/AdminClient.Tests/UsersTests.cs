@@ -64,7 +64,7 @@ namespace AdminClient.Tests
                 Ui.Named<TextBox>(page, "ConfirmTextBox").Text = password;
                 dialog.OKButton.PerformClick();
             });
-            Ui.Click(list, "&New");
+            Ui.Click(list.FindForm(), "&New");
         }
 
         [Fact]
@@ -90,7 +90,7 @@ namespace AdminClient.Tests
             Select(list, "newuser");
             messages.Clear();
             Ui.AnswerMessage(messages, DialogResult.Yes);
-            Ui.Click(list, "&Delete");
+            Ui.Click(form, "&Delete");
 
             Assert.Equal(new[] { "Are you sure you wish to delete the user 'newuser@localhost'?" }, messages);
             Assert.DoesNotContain("newuser", Listed(list));
@@ -114,7 +114,7 @@ namespace AdminClient.Tests
                 dialog.PasswordTextBox.Text = dialog.ConfirmTextBox.Text = "reset-pw";
                 Ui.Find<Button>(dialog, b => b.Text == "&OK").PerformClick();
             });
-            Ui.Click(list, "Reset &Password");
+            Ui.Click(form, "Reset &Password");
             Server.Server.Login("roleuser", "reset-pw").Dispose();
 
             Ui.WhenShown<PropertyDialog>(dialog =>

@@ -8,7 +8,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 {
     /// <summary>
     /// The main window: the tree of registered servers on the left, the selected node's display
-    /// control on the right, and an Action menu holding the selected node's commands.
+    /// control (under its tool strip) on the right, and an Action menu holding the selected node's commands.
     /// </summary>
     public class AdministrationForm : Form
     {
@@ -71,6 +71,14 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
                 if (display == null || display.IsDisposed) return;
                 display.Dock = DockStyle.Fill;
                 _split.Panel2.Controls.Add(display);
+                // The page's tool strip of commands is shown above it (added after it, so docked first); the
+                // next page's Clear takes it away again.
+                AdministrationDisplayControl page = display as AdministrationDisplayControl;
+                if (page != null && page.ContextualToolStrip != null)
+                {
+                    _split.Panel2.Controls.Add(page.ContextualToolStrip);
+                    page.ContextualToolStrip.Visible = true;
+                }
                 if (display is AdminUserControlBase) ((AdminUserControlBase)display).ContextChanged += onDisplayContextChanged;
             }
             AdminUserControlBase control = display as AdminUserControlBase;
