@@ -102,20 +102,16 @@ namespace AdminClient.Tests
             }, f => f.Text == "Add Member Roles" || f.Text == "Add Owner Roles");
         }
 
+        /// <summary>The rows' text in the Roster tab's list view, as the user reads them.</summary>
         static string[] Members(ManagedRosterMembersViewer viewer)
         {
-            return viewer.ManagedRosterMembersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterListViewItem>()
-                .Select(i => i.ManagedRosterItem is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem
-                    ? ((Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem)i.ManagedRosterItem).Role.Name
-                    : i.ManagedRosterItem.JID.ToString()).OrderBy(n => n).ToArray();
+            return viewer.ManagedRosterMembersListView.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray();
         }
 
+        /// <summary>The rows' text in the Subscribers list, as the user reads them.</summary>
         static string[] Owners(ManagedRosterOwnersViewer viewer)
         {
-            return viewer.ManagedRosterOwnersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterOwnerListViewItem>()
-                .Select(i => i.ManagedRosterOwner is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner
-                    ? ((Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner)i.ManagedRosterOwner).Role.Name
-                    : i.ManagedRosterOwner.OwnerJID.ToString()).OrderBy(n => n).ToArray();
+            return viewer.ManagedRosterOwnersListView.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(n => n).ToArray();
         }
 
         /// <summary>The group's members and owners as the server keeps them.</summary>
@@ -147,7 +143,7 @@ namespace AdminClient.Tests
                 Ui.Rebound(viewer, () => Ui.Click(members, "Add &User(s)"));
                 AddRole(AdminServer.Role);
                 Ui.Rebound(viewer, () => Ui.Click(members, "Add &Role(s)"));
-                Assert.Equal(new[] { AdminServer.Role, "memberone@localhost" }, Members(viewer));
+                Assert.Equal(new[] { AdminServer.Role, "memberone" }, Members(viewer));
 
                 var owners = Ui.Show(Ui.Find<ManagedRosterOwnersPropertyPage>(dialog));
                 var ownersViewer = Ui.Find<ManagedRosterOwnersViewer>(owners);
@@ -156,20 +152,20 @@ namespace AdminClient.Tests
                 Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add User(s)"));
                 AddRole(AdminServer.Role);
                 Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add Role(s)"));
-                Assert.Equal(new[] { AdminServer.Role, "ownerone@localhost" }, Owners(ownersViewer));
+                Assert.Equal(new[] { AdminServer.Role, "ownerone" }, Owners(ownersViewer));
                 Assert.Equal(new[] { "member " + AdminServer.Role, "member memberone@localhost", "owner " + AdminServer.Role, "owner ownerone@localhost" }, Stored("support@localhost"));
 
-                foreach (var item in ownersViewer.ManagedRosterOwnersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterOwnerListViewItem>())
-                    item.Selected = !(item.ManagedRosterOwner is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleOwner);
+                foreach (ListViewItem item in ownersViewer.ManagedRosterOwnersListView.Items)
+                    item.Selected = item.Text == "ownerone";
                 Ui.Rebound(ownersViewer, Ui.Named<Button>(owners, "RemoveButton").PerformClick);
                 Assert.Equal(new[] { AdminServer.Role }, Owners(ownersViewer));
 
                 Ui.Show(members);
                 Ui.Named<RadioButton>(viewer, "_listViewRadio").Checked = true;
-                foreach (var item in viewer.ManagedRosterMembersListView.Items.Cast<Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterListViewItem>())
-                    item.Selected = item.ManagedRosterItem is Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterRoleItem;
+                foreach (ListViewItem item in viewer.ManagedRosterMembersListView.Items)
+                    item.Selected = item.Text == AdminServer.Role;
                 Ui.Rebound(viewer, Ui.Named<Button>(members, "RemoveButton").PerformClick);
-                Assert.Equal(new[] { "memberone@localhost" }, Members(viewer));
+                Assert.Equal(new[] { "memberone" }, Members(viewer));
                 Assert.Equal(new[] { "member memberone@localhost", "owner " + AdminServer.Role }, Stored("support@localhost"));
                 dialog.OKButton.PerformClick();
             });

@@ -32,6 +32,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 				if(_managedRosterItem == value)return;
 				
 				_managedRosterItem = value;
+				Text = DisplayName;
+				ImageIndex = (int)DisplayImage;
 			}
 		}
 

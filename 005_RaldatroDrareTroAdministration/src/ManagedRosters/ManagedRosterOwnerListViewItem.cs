@@ -35,6 +35,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 				if(_managedRosterOwner == value)return;
 				
 				_managedRosterOwner = value;
+				Text = DisplayName;
+				ImageIndex = (int)DisplayImage;
 			}
 		}
 		#endregion

@@ -31,8 +31,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			get
 			{
 				
-				// Shows the full node of the owner's ID and throws if no owner is set.
-				return ManagedRosterOwner.OwnerJID.UserName;
+				// A role owner has no ID; its role's name is shown. Throws if no owner is set.
+				return ((ManagedRosterRoleOwner)ManagedRosterOwner).Role.Name;
 			}
 		}
 		#endregion

@@ -40,8 +40,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 			get
 			{
-				// The full node is shown, while JabberID returns the whole ID string.
-				return ManagedRosterItem.JID.UserName;
+				// A role item has no ID; its role's name is shown.
+				return ((ManagedRosterRoleItem)ManagedRosterItem).Role.Name;
 			}
 		}
 		#endregion
