@@ -120,6 +120,36 @@ namespace AdminClient.Tests
             Ui.Close(form);
         }
 
+        /// <summary>Presses a key in the control, as the message loop hands a key press to the focused control.</summary>
+        static void Press(Control control, Keys key)
+        {
+            Message down = Message.Create(control.Handle, 0x100 /* WM_KEYDOWN */, (IntPtr)key, IntPtr.Zero);
+            control.PreProcessMessage(ref down);
+        }
+
+        [Fact]
+        public void TheMessageOfTheRowSelectedInALiveTraceIsShownUnderTheGrid()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            Control display;
+            TraceTreeNode node = Ui.Select<TraceTreeNode>(server, out display);
+            var viewer = (AdminTraceViewer)display;
+            Ui.WhenShown<PropertyDialog>(dialog => dialog.OKButton.PerformClick());
+            Ui.Click(form, "With &Less Output");
+            Login("detail");
+            Assert.True(Ui.Pump(() => node.TraceData.TraceItems.Rows.Count > 2));
+
+            Press(viewer.dgTraceMessages, Keys.Down);
+            Press(viewer.dgTraceMessages, Keys.Down);
+            Ui.Pump(() => false, 1);
+
+            Assert.Equal(2, viewer.dgTraceMessages.CurrentRowIndex);
+            Assert.Equal(node.TraceData.TraceItems.Rows[2]["Message"], viewer.txtDetail.Text);
+            Ui.Click(form, "Sto&p");
+            Ui.Close(form);
+        }
+
         [Fact]
         public void UserWithoutTheTracePolicyIsRefusedAndTheTraceStaysStopped()
         {

@@ -144,6 +144,11 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
 				try
 				{
 					TraceItem.TraceItemsDataTable traceData = _traceData.TraceItems;
+					// Into an empty table the rows go with the grid unbound: Mono's DataGrid, bound to an
+					// empty list, fails when its first rows come and never moves its current row again,
+					// which leaves the detail box empty (see the README).
+					bool empty = traceData.Rows.Count == 0;
+					if( empty ) _adminTrace.dgTraceMessages.DataSource = null;
 					// Suspends notifications and index upkeep while importing, so the bound grid
 					// refreshes once per batch instead of once per row.
 					traceData.BeginLoadData();
@@ -162,6 +167,7 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
 						// Always re-enables loading, so a failed import does not leave the shared
 						// table stuck in load mode.
 						traceData.EndLoadData();
+						if( empty ) _adminTrace.dgTraceMessages.DataSource = traceData;
 					}	
 				}
 				catch( Exception Err )
@@ -324,9 +330,13 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
 						settings.XmlResolver = null;
 						using( XmlReader reader = XmlReader.Create( ofd.FileName, settings ) )
 						{
+							// Into an empty table with the grid unbound, as in CopyDataToGrid.
+							bool empty = _traceData.TraceItems.Rows.Count == 0;
+							if( empty ) _adminTrace.dgTraceMessages.DataSource = null;
 							// ReadXml merges into the current log rather than replacing it; clear
 							// first to view only the file's contents.
 							_traceData.ReadXml( reader );
+							if( empty ) _adminTrace.dgTraceMessages.DataSource = _traceData.TraceItems;
 						}
 
 						// True only when a file was chosen and read; a cancelled dialog or a read
