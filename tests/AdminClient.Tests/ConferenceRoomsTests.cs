@@ -148,7 +148,9 @@ namespace AdminClient.Tests
                     Assert.Equal(new[] { "propsowner@localhost" }, affiliates.AffiliatesListView.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray());
 
                     Ui.Show(occupants).OccupantsListView.Items[0].Selected = true;
-                    Ui.Rebound(occupants, () => Ui.Click(Ui.Find<MUCOccupantPropertyPage>(dialog), "&Visitor"));
+                    var occupantsPage = Ui.Find<MUCOccupantPropertyPage>(dialog);
+                    Ui.OpenMenu(Ui.Named<Button>(occupantsPage, "_roleButton"));
+                    Ui.Rebound(occupants, () => Ui.Click(occupantsPage, "&Visitor"));
                     Assert.Equal(MUCRoleEnum.Visitor, inbox.Next<OccupantAvailableResponse>(p => p.From.Equals(nick)).Role);
                     Assert.Empty(shownOccupants());
 
@@ -157,7 +159,9 @@ namespace AdminClient.Tests
                         add.UsersTextBox.Text = "propsguest";
                         Ui.Find<Button>(add, b => b.Text == "&OK").PerformClick();
                     });
-                    Ui.Rebound(affiliates, () => Ui.Click(Ui.Show(Ui.Find<MUCAffiliatePropertyPage>(dialog)), "As &Member"));
+                    var affiliatesPage = Ui.Show(Ui.Find<MUCAffiliatePropertyPage>(dialog));
+                    Ui.OpenMenu(Ui.Named<Button>(affiliatesPage, "_addButton"));
+                    Ui.Rebound(affiliates, () => Ui.Click(affiliatesPage, "As &Member"));
                     var members = (AdminResultResponse)owner.Send(new AdminGetRequest { To = room, Items = { new AdminItem(MUCAffiliationEnum.Member) } });
                     Assert.Equal(new[] { "propsguest@localhost" }, members.Items.Cast<AdminItem>().Select(i => i.ItemJID.ToString()).ToArray());
                     dialog.DialogResult = DialogResult.Cancel;

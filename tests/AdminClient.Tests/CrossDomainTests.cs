@@ -106,6 +106,7 @@ namespace AdminClient.Tests
                     Ui.Named<TextBox>(page, boxesAndTexts[i]).Text = boxesAndTexts[i + 1];
                 dialog.OKButton.PerformClick();
             }, d => Ui.Find<S2SFilterPropertyPage>(d) != null);
+            Ui.OpenMenu(Ui.Named<Button>(list, "_addButton"));
             Ui.Rebound(list, () => Ui.Click(list, menu));
         }
 
@@ -137,6 +138,7 @@ namespace AdminClient.Tests
                     .Select(r => string.Join(" ", r.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text))).ToArray();
                 if (until(rows) || i == 20) return rows;
                 Ui.Pump(() => false, 1);
+                Ui.OpenMenu(Ui.Named<ListView>(list, "ConnectionListView"));
                 Ui.Rebound(list, () => Ui.Click(list, "R&efresh"));
             }
         }
@@ -158,6 +160,7 @@ namespace AdminClient.Tests
 
                 Ui.Named<ListView>(list, "ConnectionListView").Items[0].Selected = true;
                 Ui.AnswerMessage(new System.Collections.Generic.List<string>(), DialogResult.Yes);
+                Ui.OpenMenu(Ui.Named<ListView>(list, "ConnectionListView"));
                 Ui.Rebound(list, () => Ui.Click(list, "Reset &Connection"));
                 rows = Rows(list, r => !r.Any(x => x.Contains(CrossDomainServer.PeerDomain)));
                 Assert.DoesNotContain(rows, x => x.Contains(CrossDomainServer.PeerDomain));

@@ -140,8 +140,10 @@ namespace AdminClient.Tests
                 Ui.WaitBound(members);
                 Ui.WaitBound(viewer);
                 AddUser("memberone");
+                Ui.OpenMenu(Ui.Named<Button>(members, "AddButton"));
                 Ui.Rebound(viewer, () => Ui.Click(members, "Add &User(s)"));
                 AddRole(AdminServer.Role);
+                Ui.OpenMenu(Ui.Named<Button>(members, "AddButton"));
                 Ui.Rebound(viewer, () => Ui.Click(members, "Add &Role(s)"));
                 Assert.Equal(new[] { AdminServer.Role, "memberone" }, Members(viewer));
 
@@ -149,8 +151,10 @@ namespace AdminClient.Tests
                 var ownersViewer = Ui.Find<ManagedRosterOwnersViewer>(owners);
                 Ui.WaitBound(ownersViewer);
                 AddUser("ownerone");
+                Ui.OpenMenu(Ui.Named<Button>(owners, "AddButton"));
                 Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add User(s)"));
                 AddRole(AdminServer.Role);
+                Ui.OpenMenu(Ui.Named<Button>(owners, "AddButton"));
                 Ui.Rebound(ownersViewer, () => Ui.Click(owners, "Add Role(s)"));
                 Assert.Equal(new[] { AdminServer.Role, "ownerone" }, Owners(ownersViewer));
                 Assert.Equal(new[] { "member " + AdminServer.Role, "member memberone@localhost", "owner " + AdminServer.Role, "owner ownerone@localhost" }, Stored("support@localhost"));
@@ -169,6 +173,7 @@ namespace AdminClient.Tests
                 Assert.Equal(new[] { "member memberone@localhost", "owner " + AdminServer.Role }, Stored("support@localhost"));
                 dialog.OKButton.PerformClick();
             });
+            Ui.OpenMenu(Ui.Named<ListView>(list, "_managedRostersList"));
             Ui.Click(list, "P&roperties");
             Ui.Close(form);
         }
@@ -225,9 +230,11 @@ namespace AdminClient.Tests
                     var viewer = Ui.Find<ManagedRosterMembersViewer>(members);
                     Ui.WaitBound(viewer);
                     AddUser("listener");
+                    Ui.OpenMenu(Ui.Named<Button>(members, "AddButton"));
                     Ui.Rebound(viewer, () => Ui.Click(members, "Add &User(s)"));
                     dialog.OKButton.PerformClick();
                 });
+                Ui.OpenMenu(Ui.Named<ListView>(list, "_managedRostersList"));
                 Ui.Click(list, "P&roperties");
 
                 Ui.WhenShown<PropertyDialog>(dialog =>

@@ -75,6 +75,7 @@ namespace AdminClient.Tests
                 foreach (DataGridViewRow row in grid.Rows)
                     row.Selected = Convert.ToString(row.Cells[0].Value) == Quiet;
                 Assert.Single(grid.SelectedRows);
+                Ui.OpenMenu(grid);
                 Ui.Click(page, "&Off");
                 dialog.OKButton.PerformClick();
             });

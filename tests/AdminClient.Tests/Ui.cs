@@ -222,20 +222,35 @@ namespace AdminClient.Tests
 
         /// <summary>
         /// Clicks the enabled tool strip button or menu item (or sub-item of an enabled drop-down) with the given text in the
-        /// control's shown tool strips, or in its context menus when the control is shown.
+        /// control's shown tool strips, or in its context menu that a user has opened (see OpenMenu), which closes as the
+        /// item is clicked.
         /// </summary>
         public static void Click(Control parent, string text)
         {
             var strips = new List<ToolStrip>(All<ToolStrip>(parent).Where(Shown));
             foreach (var field in parent.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance))
-                if (field.GetValue(parent) is ContextMenuStrip && Shown(parent))
+                if (field.GetValue(parent) is ContextMenuStrip && ((ContextMenuStrip)field.GetValue(parent)).Visible)
                     strips.Add((ContextMenuStrip)field.GetValue(parent));
             foreach (ToolStrip strip in strips)
             {
                 ToolStripItem item = Item(strip.Items, text);
-                if (item != null) { item.PerformClick(); return; }
+                if (item == null) continue;
+                if (strip is ContextMenuStrip) ((ContextMenuStrip)strip).Close(ToolStripDropDownCloseReason.ItemClicked);
+                item.PerformClick();
+                return;
             }
             throw new InvalidOperationException("No item " + text);
+        }
+
+        /// <summary>
+        /// Opens a menu as a user does: clicks the shown, enabled button that drops it down, or right-clicks the shown, enabled
+        /// control that carries it.
+        /// </summary>
+        public static void OpenMenu(Control control)
+        {
+            if (!Shown(control)) throw new InvalidOperationException(control.Name + " is not shown");
+            if (control is Button) ((Button)control).PerformClick();
+            else control.ContextMenuStrip.Show(control, new System.Drawing.Point(1, 1));
         }
 
         static ToolStripItem Item(ToolStripItemCollection items, string text)
