@@ -71,7 +71,11 @@ namespace Raldatro.DrareTro.Administration
 				if (property == null)
 					continue;
 				if (field is ListSingleField)
-					property.SetValue(_instance, ((ListSingleField)field).SelectedText ?? string.Empty, null);
+				{
+					// The grid shows the selected option's text: its label, or its value when it has none.
+					ListOption selected = ((ListSingleField)field).Options.FindByValue(Convert.ToString(field.Value));
+					property.SetValue(_instance, selected == null ? string.Empty : selected.FixedLabel, null);
+				}
 				else if (field is BooleanField)
 					property.SetValue(_instance, ((BooleanField)field).BoolValue, null);
 				else if (field is DateTimeField)
@@ -97,9 +101,9 @@ namespace Raldatro.DrareTro.Administration
 				object value = property.GetValue(_instance, null);
 				if (field is ListSingleField)
 				{
-					// The grid shows an option's label; the form holds its value.
+					// The grid shows an option's text (its label, or its value when it has none); the form holds its value.
 					foreach (ListOption option in ((ListSingleField)field).Options)
-						if (option.Label == (string)value)
+						if (option.FixedLabel == (string)value)
 							field.Value = option.Value;
 				}
 				else if (field is BooleanField)
@@ -268,7 +272,7 @@ namespace Raldatro.DrareTro.Administration
 
 		public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
 		{
-			// The labels of the options of the list field the property stands for.
+			// The shown texts (label, or value when it has none) of the options of the list field the property stands for.
 			System.Collections.ArrayList labels = new System.Collections.ArrayList();
 			DataForm form;
 			if (context != null && context.Instance != null && context.PropertyDescriptor != null
@@ -276,7 +280,7 @@ namespace Raldatro.DrareTro.Administration
 				foreach (DataField field in form.Fields)
 					if (field is ListSingleField && DynamicXDataEmitter.rootName(field) == context.PropertyDescriptor.Name)
 						foreach (ListOption option in ((ListSingleField)field).Options)
-							labels.Add(option.Label);
+							labels.Add(option.FixedLabel);
 			return new TypeConverter.StandardValuesCollection(labels);
 		}
 

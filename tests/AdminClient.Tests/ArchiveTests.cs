@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -44,13 +45,26 @@ namespace AdminClient.Tests
             return archive.lvLoggedPackets.Items.Cast<ListViewItem>().Select(i => i.SubItems[i.SubItems.Count - 1].Text).ToArray();
         }
 
-        /// <summary>Sets the search filter's fields in the filter dialog's grid, clicks OK and waits for the new search.</summary>
-        static void Filter(LoggingControl archive, string field, object value)
+        /// <summary>The values a row of the grid offers in its drop-down, as the grid asks the row's converter for them.</summary>
+        static string[] DropDown(PropertyGrid grid, string label)
+        {
+            GridItem root = grid.SelectedGridItem;
+            while (root.Parent != null)
+                root = root.Parent;
+            Func<GridItem, System.Collections.Generic.IEnumerable<GridItem>> all = null;
+            all = i => new[] { i }.Concat(i.GridItems.Cast<GridItem>().SelectMany(all));
+            GridItem row = all(root).First(i => i.Label == label);
+            return row.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)row).Cast<string>().ToArray();
+        }
+
+        /// <summary>Sets a search filter's field (none when null) in the filter dialog's grid, clicks OK and waits for the new search.</summary>
+        static void Filter(LoggingControl archive, string field, Func<PropertyGrid, object> value)
         {
             Ui.WhenShown<PropertyDialog>(dialog =>
             {
-                object filter = Ui.Find<PropertyGrid>(dialog).SelectedObject;
-                filter.GetType().GetProperty("_" + field).SetValue(filter, value);
+                PropertyGrid grid = Ui.Find<PropertyGrid>(dialog);
+                if (field != null)
+                    grid.SelectedObject.GetType().GetProperty("_" + field).SetValue(grid.SelectedObject, value(grid));
                 dialog.OKButton.PerformClick();
             }, ready: dialog => Ui.Find<PropertyGrid>(dialog) != null && Ui.Find<PropertyGrid>(dialog).SelectedObject != null);
             Ui.Rebound(archive, () => Ui.Click(archive.FindForm(), "&Search Filter"));
@@ -73,6 +87,8 @@ namespace AdminClient.Tests
                 Thread.Sleep(1100); // the log keeps whole seconds
                 later = DateTime.Now;
                 Send(alice, bob, "three " + s);
+                // To a user of another domain: the server logs it as it arrives.
+                alice.SendAndForget(new ChatMessagePacket(new Raldatro.DrareTro.Base.JabberID("carol", "peer.test", string.Empty), "far " + s));
             }
 
             AdministrationForm form;
@@ -81,19 +97,29 @@ namespace AdminClient.Tests
             Ui.Select<LoggingTreeNode>(server, out display);
             var archive = (LoggingControl)display;
 
-            Filter(archive, "primaryUserName", a);
-            Filter(archive, "pageSize", 2);
+            // Every field left empty: the search lists the messages to both domains.
+            Filter(archive, null, null);
+            Assert.Equal(new[] { "far", "one", "other", "three", "two" }.Select(b => b + " " + s), Bodies(archive).OrderBy(b => b));
+
+            Filter(archive, "primaryUserName", grid => a);
+            Filter(archive, "pageSize", grid => 2);
             Assert.Equal(new[] { "one " + s, "two " + s }, Bodies(archive));
             Assert.Equal("Page 1 of 2", archive.lblActivePage.Text);
             Assert.Contains("<body>two " + s + "</body>", archive.txtRawXML.Text);
 
             archive.cmdNextPage.PerformClick();
-            Assert.Equal(new[] { "three " + s }, Bodies(archive));
+            Assert.Equal(new[] { "three " + s, "far " + s }, Bodies(archive));
             Assert.Equal("Page 2 of 2", archive.lblActivePage.Text);
             Assert.False(archive.cmdNextPage.Enabled);
 
-            Filter(archive, "startDate", later);
-            Assert.Equal(new[] { "three " + s }, Bodies(archive));
+            Filter(archive, "startDate", grid => later);
+            Assert.Equal(new[] { "three " + s, "far " + s }, Bodies(archive));
+
+            // A domain chosen among the drop-down's values narrows the search.
+            string[] offered = null;
+            Filter(archive, "secondaryUserDomain", grid => (offered = DropDown(grid, "SecondaryUserDomain")).FirstOrDefault(d => d == "peer.test"));
+            Assert.Equal(new[] { "localhost", "peer.test" }, offered.OrderBy(d => d));
+            Assert.Equal(new[] { "far " + s }, Bodies(archive));
             Ui.Close(form);
         }
 

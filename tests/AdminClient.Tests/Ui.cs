@@ -93,6 +93,8 @@ namespace AdminClient.Tests
             Failures.Clear();
             foreach (AdministrationForm form in Application.OpenForms.OfType<AdministrationForm>().ToArray())
                 form.Close();
+            // Answers still on their way call into this thread; left waiting, they keep the test run from ending.
+            Pump(() => false, 3);
         }
 
         /// <summary>The text of a message box (Mono's MessageBoxForm keeps it in a private field).</summary>

@@ -7,10 +7,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
     public class LoggingDisplayFilter
     {
         /// <summary>
-        /// Custom pattern with zero-padded parts, so most-significant-first text order matches time
-        /// order within one day half; hh is the 12-hour clock without an AM/PM marker.
+        /// Custom pattern with zero-padded parts and the 24-hour clock, so most-significant-first text
+        /// order matches time order.
         /// </summary>
-        public const string SortableDateFormat = "yyyy-MM-dd hh:mm:ss";
+        public const string SortableDateFormat = "yyyy-MM-dd HH:mm:ss";
         /// <summary>
         /// Standard .NET format strings: "g" general short date and time, "f" full date with short
         /// time, "F" full date with long time.
