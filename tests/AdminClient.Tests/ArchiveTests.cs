@@ -51,9 +51,8 @@ namespace AdminClient.Tests
             GridItem root = grid.SelectedGridItem;
             while (root.Parent != null)
                 root = root.Parent;
-            Func<GridItem, System.Collections.Generic.IEnumerable<GridItem>> all = null;
-            all = i => new[] { i }.Concat(i.GridItems.Cast<GridItem>().SelectMany(all));
-            GridItem row = all(root).First(i => i.Label == label);
+            // The grid's rows stand in its categories.
+            GridItem row = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).First(i => i.Label == label);
             return row.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)row).Cast<string>().ToArray();
         }
 
