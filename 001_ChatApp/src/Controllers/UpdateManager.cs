@@ -68,7 +68,7 @@ namespace ChatApp.Controllers
                         wc.Proxy = Utility.GetProxy();
                         foreach (XmlNode node in xmlDocument.ChildNodes[0].ChildNodes)
                         {
-                            if (!node.Attributes[0].Value.ToString().Contains("http://"))
+                            if (!node.Attributes[0].Value.ToString().Contains("http://") && !node.Attributes[0].Value.ToString().Contains("https://"))
                             {
                                 node.Attributes[0].Value = "http://" + node.Attributes[0].Value;
                             }
