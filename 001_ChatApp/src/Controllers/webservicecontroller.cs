@@ -694,7 +694,7 @@ namespace ChatApp.Controllers
                 string timeToHash = DateTime.Now.ToUniversalTime().ToString("dd-MM-yyyy HH:mm:ss");
                 string encrypted_date = Cryptography.Encrypt3DESString(timeToHash);
                 xmlstring = membersSearch.UpdateTordavel(Cryptography.Encrypt3DESString(AppController.Instance.Username),
-                    Cryptography.Encrypt3DESString(Cryptography.MD5(HashPassword + System.Text.RegularExpressions.Regex.Unescape(Cryptography.Decrypt3DESString(AppController.Instance.Password))).ToLower()), encrypted_date);
+                    Cryptography.Encrypt3DESString(Cryptography.MD5(HashPassword + System.Text.RegularExpressions.Regex.Unescape(AppController.Instance.Password)).ToLower()), encrypted_date);
             }
             return xmlstring;
         }
