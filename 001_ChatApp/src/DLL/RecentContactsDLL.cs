@@ -26,7 +26,7 @@ namespace ChatApp.DLL
         /// Removes the rows whose contacted_on equals the oldest contact time found for the current
         /// user.
         /// </summary>
-        string DELETE_OLD_RECORD = "DELETE FROM tbl_ContactList WHERE contacted_on = (SELECT contacted_on FROM tbl_ContactList WHERE username = @username ORDER BY contacted_on asc limit 1);";
+        string DELETE_OLD_RECORD = "DELETE FROM tbl_ContactList WHERE contacted_on = (SELECT MIN(contacted_on) FROM tbl_ContactList WHERE username = @username);";
         string SELECT_CONTACT_BY_USERNAME_CMD = "SELECT * FROM tbl_ContactList WHERE username = @username AND contact_id = @contact_id;";
         string INSERT_CMD = "INSERT INTO tbl_ContactList (contact_id, username, fullname, contacted_on) VALUES (@contact_id,@username,@fullname,@contacted_on);";
         string UPDATE_CMD = "UPDATE tbl_ContactList SET contacted_on = @contacted_on WHERE username = @username AND contact_id = @contact_id;";
@@ -84,7 +84,7 @@ namespace ChatApp.DLL
                     // Keeps the @username and @contact_id parameters from the lookup and only adds
                     // the new time.
                     cmd.CommandText = UPDATE_CMD;
-                    cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now.ToString("MM/dd/yyyy H:mm:ss tt"));
+                    cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now);
                     cmd.ExecuteNonQuery();
                 }
                 else
@@ -111,7 +111,7 @@ namespace ChatApp.DLL
                     cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID.ToString());
                     cmd.Parameters.AddWithValue("@username", AppController.Instance.CurrentUser.BareJID.ToString());
                     cmd.Parameters.AddWithValue("@fullname", vCard.FirstName ?? string.Empty);
-                    cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now.ToString("MM/dd/yyyy H:mm:ss tt"));
+                    cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now);
                     int rows_inserted = cmd.ExecuteNonQuery();
                 }
                 cn.Close();
