@@ -101,6 +101,8 @@ namespace ChatApp
             UdpClient listener = new UdpClient(port);
             listener.Client.ReceiveBufferSize = 104857600;
 
+            try
+            {
             while (true)
             {
                 try
@@ -113,7 +115,7 @@ namespace ChatApp
                     log.Info("Parsing Received Packet From IP : " + ip.Address.ToString());
                     
                     //Prevent Parsing Packets from other sessions.
-                    if (messagePacketInfo.Id >= 0 && activeTransfers[messagePacketInfo.SessionId.ToString()] == null)
+                    if (messagePacketInfo != null && messagePacketInfo.Id >= 0 && activeTransfers[messagePacketInfo.SessionId.ToString()] == null)
                     {
                         continue;
                     }
@@ -191,6 +193,11 @@ namespace ChatApp
                 }
                 catch (IOException ex){ }
                 catch (SocketException ex){ }
+            }
+            }
+            finally
+            {
+                listener.Close();
             }
         }
 
@@ -508,6 +515,7 @@ namespace ChatApp
             FileTransferInfo fileTransferInfo = (FileTransferInfo)activeTransfers[sessionId.ToString()];
             TimerCallback timeCallBack = new TimerCallback(ResendTimer);
             TimerObject stateObj = new TimerObject();
+            Timer resendTimer = null;
             String downloadFolderPath = Utility.GetDownloadFolderPath();
             if (fileTransferInfo != null)
             {
@@ -567,7 +575,7 @@ namespace ChatApp
                             {
                                 stateObj.Started = true;
                                 stateObj.SessionId = (Guid)sessionId;
-                                new Timer(timeCallBack, stateObj, 10000, Timeout.Infinite);
+                                resendTimer = new Timer(timeCallBack, stateObj, 10000, Timeout.Infinite);
                             }
                         }
                         else if (packetsIdReceived.Count <= 0 && fileTransferInfo != null && fileTransferInfo.DataPackets.Count <= 0)
@@ -585,6 +593,7 @@ namespace ChatApp
                 }
 
                 fileStream.Close();
+                GC.KeepAlive(resendTimer);
             }
         }
 
