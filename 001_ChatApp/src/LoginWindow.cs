@@ -152,7 +152,7 @@ namespace ChatApp
 			{
 				log.Info("Worker thread started.");
 				string text = sender.ToString().Split(';')[0];
-				string pswd = sender.ToString().Split(';')[1];
+				string pswd = sender.ToString().Split(new char[] { ';' }, 2)[1];
 
 				UserCredentialsDLL userCredentialsDLL = new UserCredentialsDLL();
 				string id = userCredentialsDLL.GetId(text);
@@ -345,13 +345,35 @@ namespace ChatApp
 					Settings.Default.Password = PasswordTextBox.Text;
 				}
 
-				Settings.Default.Save();
+				SavePasswordSetting();
 			});
 
 			if (UserNameTextBox.IsHandleCreated)
 				UserNameTextBox.Invoke(m1);
 
 			return !IsError;
+		}
+
+		private void SavePasswordSetting()
+		{
+			string password = Settings.Default.Password;
+			if (!checkBoxRemember.Checked)
+			{
+				Settings.Default.Password = string.Empty;
+			}
+			else
+			{
+				try
+				{
+					Cryptography.Decrypt3DESString(password);
+				}
+				catch (Exception)
+				{
+					Settings.Default.Password = Cryptography.Encrypt3DESString(password);
+				}
+			}
+			Settings.Default.Save();
+			Settings.Default.Password = password;
 		}
 
 		private void ShowError(string ErrorContext, Control FocusControl)
@@ -465,7 +487,7 @@ namespace ChatApp
 					encryptedPassword = Cryptography.Encrypt3DESString(PasswordTextBox.Text);
 
 					Settings.Default.Password = encryptedPassword;
-					Settings.Default.Save();
+					SavePasswordSetting();
 
 					log.Info("Starting worker thread for login.");
 				}
