@@ -19,8 +19,14 @@ namespace ChatApp
         private En_Message_Type enRequestType;
 
         /// <summary>
-        /// There is no parameterless constructor, and XmlSerializer needs one to deserialize this
-        /// type.
+        /// Parameterless constructor; XmlSerializer needs one to deserialize this type.
+        /// </summary>
+        public MessagePacketInfo()
+        {
+        }
+
+        /// <summary>
+        /// Creates a packet with the given id, payload, session and message type.
         /// </summary>
         public MessagePacketInfo(int Id, Byte[] data, Guid sessionId, En_Message_Type enMessageType)
         {
