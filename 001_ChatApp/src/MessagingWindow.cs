@@ -509,7 +509,7 @@ namespace ChatApp
                     //If translation available
                     if (translateMessage != message)
                     {
-                        msgHistoryWindow.Document.InvokeScript("TranslatedMessage", new String[] { translateMessage + " (" + message + ")", lineCount });
+                        msgHistoryWindow.Document.InvokeScript("TranslatedMessage", new String[] { HttpUtility.HtmlEncode(translateMessage) + " (" + message + ")", lineCount });
                     }
                     else
                     {
