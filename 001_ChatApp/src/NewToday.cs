@@ -52,7 +52,8 @@ namespace ChatApp
         private void LinkClicked(Object sender, EventArgs e)
         {
             HtmlElement link = brToday.Document.ActiveElement;
-            Utility.OpenBrowser(link.GetAttribute("href") + "?referer=tordavel");
+            string href = link.GetAttribute("href");
+            Utility.OpenBrowser(href + (href.Contains("?") ? "&" : "?") + "referer=tordavel");
         }
       
         private void brToday_NewWindow(object sender, CancelEventArgs e)
