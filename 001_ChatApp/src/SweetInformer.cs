@@ -91,7 +91,7 @@ namespace ChatApp
                         ShowWindow(Handle,4);
                         this.Visible = true;
 
-                        this.Invalidate();
+                        this.Invalidate(true);
 
                     };
                     // BeginInvoke needs a live window handle, so ticks before creation or after
