@@ -21,7 +21,7 @@ namespace Raldatro.Caching
             {
                 if (_rwLock == null)
                 {
-                    _rwLock = new ReaderWriterLock();
+                    Interlocked.CompareExchange(ref _rwLock, new ReaderWriterLock(), null);
                 }
                 return _rwLock;
             }
@@ -177,7 +177,7 @@ namespace Raldatro.Caching
                 RWLock.AcquireReaderLock(-1);
                 try
                 {
-                    return _cache.Values;
+                    return new List<T>(_cache.Values);
                 }
                 finally
                 {
@@ -196,7 +196,7 @@ namespace Raldatro.Caching
                 RWLock.AcquireReaderLock(-1);
                 try
                 {
-                    return _cache.Keys;
+                    return new List<string>(_cache.Keys);
                 }
                 finally
                 {
@@ -260,18 +260,26 @@ namespace Raldatro.Caching
         /// <param name="items">Cache items to add.</param>
         public void AddOrUpdate(IEnumerable<T> items)
         {
-            foreach (T item in items)
+            RWLock.AcquireWriterLock(-1);
+            try
             {
-                // Existing keys go through the indexer, which keeps the item's own CreateTime. New
-                // keys go through Add, which stamps the current time.
-                if (Contains(item.Key))
+                foreach (T item in items)
                 {
-                    this[item.Key] = item;
+                    // Existing keys go through the indexer, which keeps the item's own CreateTime. New
+                    // keys go through Add, which stamps the current time.
+                    if (Contains(item.Key))
+                    {
+                        this[item.Key] = item;
+                    }
+                    else
+                    {
+                        Add(item.Key, item);
+                    }
                 }
-                else
-                {
-                    Add(item.Key, item);
-                }
+            }
+            finally
+            {
+                RWLock.ReleaseWriterLock();
             }
         }
 
@@ -282,7 +290,15 @@ namespace Raldatro.Caching
         /// <returns>True/False if the item is in cache or not.</returns>
         public bool Contains(string key)
         {
-            return _cache.ContainsKey(key);
+            RWLock.AcquireReaderLock(-1);
+            try
+            {
+                return _cache.ContainsKey(key);
+            }
+            finally
+            {
+                RWLock.ReleaseReaderLock();
+            }
         }
         /// <summary>
         /// Method to retreive a cache entry.
@@ -312,7 +328,15 @@ namespace Raldatro.Caching
         /// <returns>True/False if key exists.</returns>
         public bool Exists(string key)
         {
-            return _cache.ContainsKey(key);
+            RWLock.AcquireReaderLock(-1);
+            try
+            {
+                return _cache.ContainsKey(key);
+            }
+            finally
+            {
+                RWLock.ReleaseReaderLock();
+            }
         }
         /// <summary>
         /// Method to retrieve the cache enumerator to loop through all entries.
