@@ -105,9 +105,26 @@ namespace Raldatro.Trace
             // Skips formatting work on the ETW side when no session has enabled the provider.
             if (_eventProvider.IsEnabled())
             {
-                // The TraceEventType value is cast to a byte and sent as the ETW level; the
+                // The TraceEventType value is mapped to the matching ETW level; the
                 // keyword is zero.
-                _eventProvider.WriteMessageEvent(eventText, (byte)entryType, 0);
+                _eventProvider.WriteMessageEvent(eventText, ToEtwLevel(entryType), 0);
+            }
+        }
+
+        private static byte ToEtwLevel(TraceEventType entryType)
+        {
+            switch (entryType)
+            {
+                case TraceEventType.Critical:
+                    return 1;
+                case TraceEventType.Error:
+                    return 2;
+                case TraceEventType.Warning:
+                    return 3;
+                case TraceEventType.Information:
+                    return 4;
+                default:
+                    return 5;
             }
         }
 
