@@ -346,10 +346,9 @@ namespace Raldatro.Server.Multicast.PacketHandlers
                 // invalidLocalJIDFound once any call sees a non-root domain.
                 List<Address> locallyDeliverableAddresses = extension.Addresses.FindAll(delegate(Address address)
                 {
-                    // The domain tested comes from the packet's To address, not from the address
-                    // being filtered, so every call gives the same answer; with an empty address
+                    // The domain tested comes from the address being filtered; with an empty address
                     // list the callback never runs and the flag stays false.
-                    string rootDomain = SessionManager.GetRootDomainName(multicastPacket.To.Server);
+                    string rootDomain = SessionManager.GetRootDomainName(address.Jid.Server);
                     bool isRootDomain = SessionManager.IsRootDomain(rootDomain);
                     invalidLocalJIDFound = invalidLocalJIDFound || !isRootDomain;
                     return SessionManager.IsJIDLocalToCluster(address.Jid);
@@ -446,8 +445,8 @@ namespace Raldatro.Server.Multicast.PacketHandlers
         /// </summary>        
         protected void MulticastStanza(Packet multicastStanzaTemplate, List<Address> locallyDeliverableAddresses, Address[] bccAddresses, ExtendedStanzaAddressingExtension outgoingAddressingTemplate, bool enableOfflineMessageStorage)
         {
-            // One template is shared across iterations, so Delivered flags and added Bcc entries
-            // build up: each later recipient's copy carries the marks made for earlier ones.
+            // Each recipient's Delivered flag or Bcc entry is set on its own copy of the template,
+            // so no copy carries the marks made for other recipients.
             locallyDeliverableAddresses.ForEach(delegate(Address address)
             {
                 try
@@ -458,7 +457,8 @@ namespace Raldatro.Server.Multicast.PacketHandlers
                     {
                         // update delivery info
                         // add the bcc field or mark jid as delived
-                        ExtendedStanzaAddressingExtension multicastExtension = multicastStanzaTemplate.Extensions[ExtendedStanzaAddressingExtension.CachedType] as ExtendedStanzaAddressingExtension;
+                        Packet stanza = multicastStanzaTemplate.CloneAsPacket();
+                        ExtendedStanzaAddressingExtension multicastExtension = stanza.Extensions[ExtendedStanzaAddressingExtension.CachedType] as ExtendedStanzaAddressingExtension;
                         if (address.AddressType == AddressTypeEnum.BccAddress)
                         {
                             // A Bcc recipient gets an empty Bcc entry, so it sees that a blind
@@ -480,7 +480,6 @@ namespace Raldatro.Server.Multicast.PacketHandlers
 
                         // Each recipient gets its own clone with To replaced, so routing one copy
                         // cannot change the template or another copy.
-                        Packet stanza = multicastStanzaTemplate.CloneAsPacket();
                         stanza.To = address.Jid.CloneAsJID();
 
                         if (multicastStanzaTemplate.TypeOfPacket == Packet.TypeOfPacketEnum.Message)
