@@ -248,7 +248,15 @@ namespace Raldatro.DrareTro.Base.BOSH
 				isPartialPacket = boshPacket.Header.HeaderType == HTTPHeaderType.Post;
 				return false;
 			}
-			reader.Read();
+			try
+			{
+				reader.Read();
+			}
+			catch (XmlException)
+			{
+				isPartialPacket = boshPacket.Header.HeaderType == HTTPHeaderType.Post;
+				return false;
+			}
 
 			if (reader.AttributeCount > 0)
 			{
@@ -336,14 +344,19 @@ namespace Raldatro.DrareTro.Base.BOSH
 
 				// Moves past the body element (and any nested body tags) to the first payload
 				// node.
-				do
-				{
-				} while (reader.Read() && body_tag.Equals(reader.Name.ToLower()));
-
 				try
 				{
+					do
+					{
+					} while (reader.Read() && body_tag.Equals(reader.Name.ToLower()));
+
 					// ReadOuterXml throws on truncated XML, which is read here as a partial POST.
-					boshPacket.Content = reader.ReadOuterXml();
+					StringBuilder content = new StringBuilder();
+					while (!reader.EOF && reader.NodeType != XmlNodeType.EndElement)
+					{
+						content.Append(reader.ReadOuterXml());
+					}
+					boshPacket.Content = content.ToString();
 				}
 				catch (System.Exception)
 				{
