@@ -62,7 +62,7 @@ namespace Raldatro.DrareTro.Base
 		///	</remarks>
 		/// <param name="p">The packet that caused the error.</param>
 		/// <param name="message">Human understandable error message describing the cause.</param>
-		public BadRequestPacketException(Packet p, string message) : base(p, message) {}
+		public BadRequestPacketException(Packet p, string message) : base(p, message) { ErrorType = PacketExceptionTypeEnum.BadRequest; }
 
 		/// <summary>
 		///		Deserialization Constructor.
@@ -95,7 +95,11 @@ namespace Raldatro.DrareTro.Base
 		/// <param name="innerException">The exception that is the inner exception.</param>
 		public BadRequestPacketException(string description, 
 														  System.Exception innerException) : 
-			base(description, innerException) {}
+			base(description, innerException)
+		{
+			ErrorType = PacketExceptionTypeEnum.BadRequest;
+			ActionType = PacketExceptionActionTypeEnum.Modify;
+		}
 
 		/// <summary>
 		///		Constructs an exception with a packet (that was received in
