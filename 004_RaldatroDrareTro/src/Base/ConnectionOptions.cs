@@ -419,9 +419,8 @@ public ConnectionOptions(string host, string domain) : this()
 					}
 					
 				}
-				// With SkipDNS set, even an IP literal goes through the lookup and may have its
-				// address and port replaced by the result.
-				if(!isValidIP || SkipDNS)
+				// With SkipDNS set, no lookup is made, whether or not the value is an IP literal.
+				if(!isValidIP && !SkipDNS)
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceVerbose("Session HostName", typeof(ConnectionOptions), "The specified host name was not an IP address.  Trying DNS.");
@@ -451,13 +450,22 @@ public ConnectionOptions(string host, string domain) : this()
 									}
 								}
 								// was able to find host record, but not SRV record
-								_IPAddress = GetIPFromIPList(_globalDnsResults[0].HostIPAddresses);
-								_endPoint = new IPEndPoint(_IPAddress, _serverPort);
-								if (WTrace.TraceEnabled)
-									WTrace.TraceVerbose("Session HostName", typeof(ConnectionOptions), "Found host record for {0}. Remote IP: {1}. Using Port {2} ", value, _IPAddress, _serverPort);
-								// Leaves the retry loop once any result is found; an empty or null
-								// result lets the next attempt run instead.
-								break;
+								int hostIndex = -1;
+								for (int j = _globalDnsResults.Length, k = 0; k < j && hostIndex < 0; k++)
+								{
+									if (_globalDnsResults[k].HostIPAddresses != null)
+										hostIndex = k;
+								}
+								if (hostIndex >= 0)
+								{
+									_IPAddress = GetIPFromIPList(_globalDnsResults[hostIndex].HostIPAddresses);
+									_endPoint = new IPEndPoint(_IPAddress, _serverPort);
+									if (WTrace.TraceEnabled)
+										WTrace.TraceVerbose("Session HostName", typeof(ConnectionOptions), "Found host record for {0}. Remote IP: {1}. Using Port {2} ", value, _IPAddress, _serverPort);
+									// Leaves the retry loop once a result with host addresses is
+									// found; otherwise the next attempt runs instead.
+									break;
+								}
 							}
 						}
 						catch(TimeoutException)
