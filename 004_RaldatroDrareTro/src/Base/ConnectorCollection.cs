@@ -24,6 +24,10 @@ namespace Raldatro.DrareTro.Base
         /// </summary>
         private Dictionary<string, ConnectorCollection> _packetCollectionCache = new Dictionary<string, ConnectorCollection>();
         private ReaderWriterLock _rwLock = new ReaderWriterLock();
+        /// <summary>
+        /// Incremented whenever the subset cache is cleared.
+        /// </summary>
+        private int _cacheVersion;
 		#endregion
 
         /// <summary>
@@ -50,6 +54,7 @@ namespace Raldatro.DrareTro.Base
                 }
 
                 ConnectorCollection returnValue = new ConnectorCollection();
+                int version = _cacheVersion;
 
                 if (WTrace.TraceEnabled)
                     WTrace.TraceInfo(_mytype, "Determining Observers for PacketType: {0}", PacketType);
@@ -66,7 +71,7 @@ namespace Raldatro.DrareTro.Base
                 LockCookie lc = _rwLock.UpgradeToWriterLock(-1);
                 try
                 {
-                    if (!_packetCollectionCache.ContainsKey(PacketType))
+                    if (version == _cacheVersion && !_packetCollectionCache.ContainsKey(PacketType))
                     {
                         _packetCollectionCache.Add(PacketType, returnValue);
                     }
@@ -95,6 +100,9 @@ namespace Raldatro.DrareTro.Base
             try
             {
                 base.ClearItems();
+
+                _packetCollectionCache.Clear();
+                _cacheVersion++;
             }
             finally
             {
@@ -119,6 +127,7 @@ namespace Raldatro.DrareTro.Base
                 base.InsertItem(index, item);
 
                 _packetCollectionCache.Clear();
+                _cacheVersion++;
             }
             finally
             {
@@ -139,6 +148,7 @@ namespace Raldatro.DrareTro.Base
                 base.RemoveItem(index);
 
                 _packetCollectionCache.Clear();
+                _cacheVersion++;
             }
             finally
             {
@@ -147,8 +157,7 @@ namespace Raldatro.DrareTro.Base
 		}
 
 		/// <summary>
-		/// Replacing an item does not clear the subset cache, so cached subsets can still hold the
-		/// old connector.
+		/// Replacing an item clears the subset cache, so no cached subset holds the old connector.
 		/// </summary>
 		protected override void SetItem(int index, IncomingDataConnector item)
 		{
@@ -156,6 +165,9 @@ namespace Raldatro.DrareTro.Base
             try
             {
                 base.SetItem(index, item);
+
+                _packetCollectionCache.Clear();
+                _cacheVersion++;
             }
             finally
             {
