@@ -53,10 +53,10 @@ namespace Raldatro.DrareTro.Base.Dns
 		/// <returns>
 		/// A description of the object - "Name: " and "IP: "
 		/// </returns>
-		public string ToString()
+		public override string ToString()
 		{
-			// This hides rather than overrides object.ToString, so a call through an object or
-			// interface reference gets the default text.
+			// This overrides object.ToString, so a call through an object or
+			// interface reference gets this text.
 			return "Name: " + Name + ", IP: " + IP;
 		}
 		#endregion
