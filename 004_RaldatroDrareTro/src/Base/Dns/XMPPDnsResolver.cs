@@ -18,7 +18,7 @@ namespace Raldatro.DrareTro.Base.Dns
 	{	  
 		#region Constants
         /// <summary>
-        /// An SRV query that throws is retried through a full InternalLookup up to this many times
+        /// An SRV query that throws is retried up to this many times
         /// before falling back to A records.
         /// </summary>
         private const int SRV_RETRIES = 3; 
@@ -45,14 +45,26 @@ namespace Raldatro.DrareTro.Base.Dns
 						recordLookupHosts.Add( combinedResult.SRVRecord.TargetHost );
 			}				
 	
-			// A host with no addresses makes ParseARecords throw, so one bad host stops the
-			// remaining lookups.
+			// A host with no addresses makes ParseARecords throw; such a host is skipped and the
+			// error is rethrown only when no host resolved.
+			Exception lastError = null;
+			int resolvedCount = 0;
 			foreach ( string host in recordLookupHosts )
             {
-                //The Dns class will handle resolving the hostnames that are not valid Internet hosts, ie, localhost.
-				IPHostEntry aResult = System.Net.Dns.GetHostEntry( host );
-				ParseARecords(s, aResult);
+                try
+                {
+                    //The Dns class will handle resolving the hostnames that are not valid Internet hosts, ie, localhost.
+                    IPHostEntry aResult = System.Net.Dns.GetHostEntry( host );
+                    ParseARecords(s, aResult);
+                    resolvedCount++;
+                }
+                catch (Exception e)
+                {
+                    lastError = e;
+                }
 		    }
+			if ( lastError != null && resolvedCount == 0 )
+				throw lastError;
 
 			return recordLookupHosts.Count == 0;
 		}
@@ -100,12 +112,11 @@ namespace Raldatro.DrareTro.Base.Dns
             }
             catch (Exception)
             {
-                // A retry restarts at InternalLookup, so the file lookup runs again before the
-                // next SRV attempt.
+                // A retry repeats the same SRV query.
                 if (s.SRVRetriesPerformed < SRV_RETRIES)
                 {
                     s.SRVRetriesPerformed++;
-                    InternalLookup(s);
+                    DoSRVQuery(s);
                     return;
                 }
                 else
@@ -115,6 +126,7 @@ namespace Raldatro.DrareTro.Base.Dns
                     s.Status = XMPPDnsLookupStatusEnum.LookingUpARecord;                    
                     if (DoARecordLookups(s))
                         throw;
+                    return;
                 }
             }
 
@@ -170,6 +182,8 @@ namespace Raldatro.DrareTro.Base.Dns
 				string tmpString = null;
                 foreach (CombinedDnsResult combinedResult in s.DnsResults)
                 {
+					if ( combinedResult.SRVRecord == null )
+						continue;
 					tmpString = combinedResult.SRVRecord.TargetHost.ToLower();
                     if (tmpString.Equals(aResult.HostName.ToLower()))
                     {																		
@@ -187,9 +201,9 @@ namespace Raldatro.DrareTro.Base.Dns
 								combinedResult.HostIPAddresses = aResult.AddressList;
 								break;
 							}
-						// Only the first result whose name differs from the answer has its aliases
-						// checked; the loop stops there whether or not an alias matched.
-						break;
+						// The loop stops once an alias matched.
+						if ( found )
+							break;
 					}
 				}
 			}
