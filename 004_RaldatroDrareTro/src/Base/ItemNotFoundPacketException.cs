@@ -38,6 +38,7 @@ namespace Raldatro.DrareTro.Base
         public ItemNotFoundPacketException(Packet p, string message)
             : base(p, message)
         {
+            ErrorType = PacketExceptionTypeEnum.ItemNotFound;
         }
 
         /// <summary>
