@@ -53,7 +53,10 @@ namespace Raldatro.DrareTro.Base
         /// <param name="p">The original packet</param>
         /// <param name="message">The reason the exception was thrown</param>
         public JIDMalformedPacketException(Packet p, string message) : base(p, message)
-		{ }
+		{
+			base.ErrorType = PacketExceptionTypeEnum.JIDMalformed;
+			base.ActionType = PacketExceptionActionTypeEnum.Modify;
+		}
 
         /// <summary>
         /// Used only for serializable purposes
