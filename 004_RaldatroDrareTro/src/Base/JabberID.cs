@@ -493,16 +493,17 @@ namespace Raldatro.DrareTro.Base {
 		{
 			_cacheValid = false;
 
-			// The user name is the text before the first "@". Example: "a@b/r" gives user "a",
+			// The user name is the text before the first "@" ahead of the first "/". Example: "a@b/r" gives user "a",
 			// server "b", resource "r".
-			int position = value.IndexOf("@");
+			int resourceOffset = value.IndexOf("/");
+			int position = (resourceOffset > -1) ? value.IndexOf("@", 0, resourceOffset) : value.IndexOf("@");
 
 			if (position > -1)
 				SetUserName(value.Substring(0, position), doStringprep);
+			else
+				_UserName = string.Empty;
 
-			// The first "/" is found in the whole string, so a "/" before the "@" would make the
-			// server substring length negative and throw.
-			int resourceOffset = value.IndexOf("/");
+			// An "@" after the first "/" belongs to the resource.
 
 			if (resourceOffset > -1)
 			{
@@ -823,8 +824,8 @@ namespace Raldatro.DrareTro.Base {
 			[DebuggerStepThrough]
 			set
 			{
-				// The setter always applies stringprep and does not clear the old user name, so a
-				// value without "@" keeps the previous user name.
+				// The setter always applies stringprep, and a value without "@" clears the user
+				// name.
 				ParseStringtoJID(value, true);
 			}
 		}
