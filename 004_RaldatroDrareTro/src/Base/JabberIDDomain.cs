@@ -226,6 +226,20 @@ namespace Raldatro.DrareTro.Base
 			return DomainName.ToLower().GetHashCode();
 		}
 
+		/// <summary>
+		/// <see cref="object.Equals( object)"/>
+		/// </summary>
+		/// <param name="obj">Object to match.</param>
+		/// <returns>True if it is a domain with the same name; otherwise, False.</returns>
+		public override bool Equals( object obj )
+		{
+			JabberIDDomain other = obj as JabberIDDomain;
+			if ( other == null )
+				return false;
+
+			return Equals( other );
+		}
+
 		#endregion
 
 		#region Utility Methods
