@@ -70,7 +70,7 @@ namespace Raldatro.DrareTro.Base
 			if (_disposed)
 				throw new ObjectDisposedException ("ObjectPoolBase");
 
-			_growthOperationsCounter.Increment ();
+			if (_growthOperationsCounter != null) _growthOperationsCounter.Increment ();
 
 			if (_gc) 
 			{
@@ -86,7 +86,7 @@ namespace Raldatro.DrareTro.Base
 				_queue.Enqueue (o);
 			}
 
-			_totalItemsManagedCounter.IncrementBy (count);
+			if (_totalItemsManagedCounter != null) _totalItemsManagedCounter.IncrementBy (count);
 
 			if (_gc) 
 			{
@@ -110,8 +110,8 @@ namespace Raldatro.DrareTro.Base
 				_queue.Enqueue (o);
 			}
 			
-			_checkInsCounter.Increment ();
-			_checkInsPerSecondCounter.Increment();
+			if (_checkInsCounter != null) _checkInsCounter.Increment ();
+			if (_checkInsPerSecondCounter != null) _checkInsPerSecondCounter.Increment();
 		}
 
 		/// <summary>
@@ -145,8 +145,8 @@ namespace Raldatro.DrareTro.Base
 				GC.WaitForPendingFinalizers();
 			}
 			
-			_checkOutsCounter.Increment();
-			_checkOutsPerSecondCounter.Increment();
+			if (_checkOutsCounter != null) _checkOutsCounter.Increment();
+			if (_checkOutsPerSecondCounter != null) _checkOutsPerSecondCounter.Increment();
 
 			return o;
 		}
