@@ -1131,12 +1131,15 @@ namespace Raldatro.DrareTro.Base
                 ErrorCode = errElem.GetAttribute( "code" );
             }
 
-            // The loop variable is typed XmlElement, so a text node or whitespace node directly
-            // under the error element makes the implicit cast fail with an InvalidCastException.
-            // Only element children can be processed here, unlike the element-type check in
+            // Text, whitespace and comment nodes directly under the error element are skipped,
+            // so only element children are processed here, like the element-type check in
             // GetPacketErrorExceptionFromErrorPacket.
-            foreach ( XmlElement errorPacket in errElem.ChildNodes )
+            foreach ( XmlNode errorPacket in errElem.ChildNodes )
             {
+                if ( errorPacket.NodeType != XmlNodeType.Element )
+                {
+                    continue;
+                }
                 if ( errorPacket.Name.Equals( "text" ) )
                 {
                     this.SetMessage( errorPacket.InnerText );
