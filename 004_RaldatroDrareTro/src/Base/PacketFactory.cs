@@ -91,7 +91,7 @@ namespace Raldatro.DrareTro.Base
 
 			/// <summary>
 			/// The exception is stored before completion is signalled so waiters can observe it.
-			/// EndSend does not rethrow it.
+			/// EndSend rethrows it.
 			/// </summary>
 			public void SetComplete(Exception ex)
 			{
@@ -541,7 +541,38 @@ namespace Raldatro.DrareTro.Base
 			{
 				// Only failures complete a tracked send here; on success it stays pending until
 				// the response or the timeout.
-				instance.SetComplete(ex);
+				if (PendingOutgoingPackets.Remove<SendPacketDelegateInvokeHelper>(instance.ID) != null)
+				{
+					RemoveWaitingPacket(instance.Packet);
+					instance.SetComplete(ex);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Removes a packet from the waiting list and decrements the waiting counter if it was present.
+		/// </summary>
+		/// <param name="p">The packet to remove.</param>
+		private void RemoveWaitingPacket(Packet p)
+		{
+			bool removed = false;
+			_waitingPacketLock.AcquireWriterLock(-1);
+			try
+			{
+				if (_waitingPackets.Contains(p))
+				{
+					removed = true;
+					_waitingPackets.Remove(p);
+				}
+			}
+			finally
+			{
+				_waitingPacketLock.ReleaseWriterLock();
+			}
+
+			if (removed)
+			{
+				_totalWaitingPackets.Decrement();
 			}
 		}
 
@@ -559,6 +590,7 @@ namespace Raldatro.DrareTro.Base
 				// because that path completes the result itself.
 				if (reason == CacheItemRemovedReason.Expired)
 				{
+					RemoveWaitingPacket(value.Packet);
 					// Notify the IAsyncResult instance that it has timed out
 					value.TimedOut = true;
 					value.SetComplete();
@@ -630,6 +662,11 @@ namespace Raldatro.DrareTro.Base
 				if (bh.TimedOut)
 				{
 					throw new TimeoutException("Timeout waiting for response packet.");
+				}
+
+				if (bh.AsyncException != null)
+				{
+					throw bh.AsyncException;
 				}
 
 				// If the packet returned an IErrorPacket, throw its encapsulated exception
