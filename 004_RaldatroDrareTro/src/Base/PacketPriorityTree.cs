@@ -238,7 +238,7 @@ namespace Raldatro.DrareTro.Base
 			currentDepth -= 1;	// Decrement depth...
 		}
 
-		private void MatchPacketToResponse( XmlDocument responseXML, Packet parentPacket, ref int currentDepth, ref int lastMatchingDepth, Packet lastMatchingPacket )
+		private void MatchPacketToResponse( XmlDocument responseXML, Packet parentPacket, ref int currentDepth, ref int lastMatchingDepth, ref Packet lastMatchingPacket )
 		{
 			// Never ever ever forget to switch this back off!
 			currentDepth += 1;	// Increment depth...
@@ -266,7 +266,7 @@ namespace Raldatro.DrareTro.Base
 					{
 						// call ourself here...
 						childPacket	= (Packet) child;
-						MatchPacketToResponse( responseXML, childPacket, ref currentDepth, ref lastMatchingDepth, lastMatchingPacket );
+						MatchPacketToResponse( responseXML, childPacket, ref currentDepth, ref lastMatchingDepth, ref lastMatchingPacket );
 					}
 				}
 			}
@@ -335,7 +335,7 @@ namespace Raldatro.DrareTro.Base
 				int		currentDepth		= 0;
 				foreach( Packet p in this._rootPackets )
 				{
-					MatchPacketToResponse( responseXML, p, ref currentDepth, ref lastMatchingDepth, lastMatchingPacket );
+					MatchPacketToResponse( responseXML, p, ref currentDepth, ref lastMatchingDepth, ref lastMatchingPacket );
 					if ( lastMatchingDepth > 0 )
 					{
 						matchingPacket		= lastMatchingPacket;
