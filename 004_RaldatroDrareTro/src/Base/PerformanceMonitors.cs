@@ -188,53 +188,53 @@ namespace Raldatro.DrareTro.Base
 			// is returned.
 			try
 			{
-				// Every counter is declared with the same counter type, whatever its name or
-				// description suggests.
-				CounterCreationData counterPacketsReceived	= new CounterCreationData(PacketsReceivedCounter, "Number of XML Packets Received", PerformanceCounterType.AverageBase );
-				CounterCreationData counterPacketsSent		= new CounterCreationData(PacketsSentCounter, "Number of XML Packets Sent", PerformanceCounterType.AverageBase );
+				// Each counter is declared with the counter type that matches its name and
+				// description.
+				CounterCreationData counterPacketsReceived	= new CounterCreationData(PacketsReceivedCounter, "Number of XML Packets Received", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterPacketsSent		= new CounterCreationData(PacketsSentCounter, "Number of XML Packets Sent", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterBytesReceived	= new CounterCreationData(BytesReceivedCounter, "Number of Bytes Received", PerformanceCounterType.AverageBase );
-				CounterCreationData counterBytesSent		= new CounterCreationData(BytesSentCounter, "Number of Bytes Sent", PerformanceCounterType.AverageBase );
+				CounterCreationData counterBytesReceived	= new CounterCreationData(BytesReceivedCounter, "Number of Bytes Received", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterBytesSent		= new CounterCreationData(BytesSentCounter, "Number of Bytes Sent", PerformanceCounterType.NumberOfItems64 );
 
 				// The "[10x]" in the name suggests values are written scaled by ten, so a ratio of
 				// 2.5 would be stored as 25.
-				CounterCreationData counterCompressionRatio		= new CounterCreationData(AverageCompressionRationCounter, "Compression Ration over Compressed Stream [10x]", PerformanceCounterType.AverageBase);
+				CounterCreationData counterCompressionRatio		= new CounterCreationData(AverageCompressionRationCounter, "Compression Ration over Compressed Stream [10x]", PerformanceCounterType.AverageCount64);
 				CounterCreationData counterCompressionRatioBase	= new CounterCreationData(AverageCompressionRationCounterBase, "Compression Ration over Compressed Stream Base", PerformanceCounterType.AverageBase);
 
-				CounterCreationData counterUptime			= new CounterCreationData(UptimeCounter, "Total Up Time for DrareTro Framework", PerformanceCounterType.AverageBase );
+				CounterCreationData counterUptime			= new CounterCreationData(UptimeCounter, "Total Up Time for DrareTro Framework", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterException		= new CounterCreationData(ExceptionCounter, "Total Exceptions Inside Core", PerformanceCounterType.AverageBase );
+				CounterCreationData counterException		= new CounterCreationData(ExceptionCounter, "Total Exceptions Inside Core", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterPacketsSentPerSec		= new CounterCreationData(PacketsSentPerSecondCounter, "Number of XML Packets Sent / Sec", PerformanceCounterType.AverageBase );
-				CounterCreationData counterPacketsReceivedPerSec	= new CounterCreationData(PacketsReceivedPerSecondCounter, "Number of XML Packets Received / Sec", PerformanceCounterType.AverageBase );
-				CounterCreationData counterBytesSentPerSec			= new CounterCreationData(BytesSentPerSecondCounter, "Number of Bytes Sent / Sec", PerformanceCounterType.AverageBase );
-				CounterCreationData counterBytesReceivedPerSec		= new CounterCreationData(BytesReceivedPerSecondCounter, "Number of Bytes Received / Sec", PerformanceCounterType.AverageBase );
+				CounterCreationData counterPacketsSentPerSec		= new CounterCreationData(PacketsSentPerSecondCounter, "Number of XML Packets Sent / Sec", PerformanceCounterType.RateOfCountsPerSecond64 );
+				CounterCreationData counterPacketsReceivedPerSec	= new CounterCreationData(PacketsReceivedPerSecondCounter, "Number of XML Packets Received / Sec", PerformanceCounterType.RateOfCountsPerSecond64 );
+				CounterCreationData counterBytesSentPerSec			= new CounterCreationData(BytesSentPerSecondCounter, "Number of Bytes Sent / Sec", PerformanceCounterType.RateOfCountsPerSecond64 );
+				CounterCreationData counterBytesReceivedPerSec		= new CounterCreationData(BytesReceivedPerSecondCounter, "Number of Bytes Received / Sec", PerformanceCounterType.RateOfCountsPerSecond64 );
 
-				CounterCreationData counterLookingForPackets	= new CounterCreationData(AverageTimeSpentLookingForPacketCounter, "Length of Time Looking for an XML Packet", PerformanceCounterType.AverageBase );
+				CounterCreationData counterLookingForPackets	= new CounterCreationData(AverageTimeSpentLookingForPacketCounter, "Length of Time Looking for an XML Packet", PerformanceCounterType.AverageTimer32 );
 				CounterCreationData counterLookingForPacketsBase	= new CounterCreationData(AverageTimeSpentLookingForPacketCounterBase, "Length of Time Looking for an XML Packet Base", PerformanceCounterType.AverageBase );
 
-				CounterCreationData counterCBufReceiveLength	= new CounterCreationData(ReceiveBufferLength, "Length of Unprocessed Incoming Socket Buffer", PerformanceCounterType.AverageBase );
+				CounterCreationData counterCBufReceiveLength	= new CounterCreationData(ReceiveBufferLength, "Length of Unprocessed Incoming Socket Buffer", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterCGuaranteedQueueLength	= new CounterCreationData(GuaranteedQueueLength, "Number of Unsent Items in the Guaranteed Outgoing Queue", PerformanceCounterType.AverageBase );
+				CounterCreationData counterCGuaranteedQueueLength	= new CounterCreationData(GuaranteedQueueLength, "Number of Unsent Items in the Guaranteed Outgoing Queue", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterPacketsCloned		= new CounterCreationData(NumberOfClonedPacketsCounter, "Total Number of Packets Cloned", PerformanceCounterType.AverageBase );
+				CounterCreationData counterPacketsCloned		= new CounterCreationData(NumberOfClonedPacketsCounter, "Total Number of Packets Cloned", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterWaitingPackets			= new CounterCreationData(WaitingPacketsCounter, "Number of Packets Awaiting Responses", PerformanceCounterType.AverageBase );
+				CounterCreationData counterWaitingPackets			= new CounterCreationData(WaitingPacketsCounter, "Number of Packets Awaiting Responses", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterPacketsTimeout			= new CounterCreationData(PacketTimeoutCounter, "Number of Timeouts While Waiting for Packet Responses", PerformanceCounterType.AverageBase );
+				CounterCreationData counterPacketsTimeout			= new CounterCreationData(PacketTimeoutCounter, "Number of Timeouts While Waiting for Packet Responses", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterPacketsMatched			= new CounterCreationData(PacketMatchedCounter, "Number of XML Packets Matched to a Strongly Typed Class", PerformanceCounterType.AverageBase );
-				CounterCreationData counterPacketsNotMatched		= new CounterCreationData(PacketsNotMachedCounter, "Number of XML Packets That Did Not Match to a Strongly Typed Class", PerformanceCounterType.AverageBase );
+				CounterCreationData counterPacketsMatched			= new CounterCreationData(PacketMatchedCounter, "Number of XML Packets Matched to a Strongly Typed Class", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterPacketsNotMatched		= new CounterCreationData(PacketsNotMachedCounter, "Number of XML Packets That Did Not Match to a Strongly Typed Class", PerformanceCounterType.NumberOfItems64 );
 
-				CounterCreationData counterKeepAlives				= new CounterCreationData(KeepAlivesCounter, "Number of Whitespace keepalives detected", PerformanceCounterType.AverageBase );
-				CounterCreationData counterKeepAlivesPerSecond		= new CounterCreationData(KeepAlivesPerSecondCounter, "Number of Whitespace keepalives per second", PerformanceCounterType.AverageBase );
+				CounterCreationData counterKeepAlives				= new CounterCreationData(KeepAlivesCounter, "Number of Whitespace keepalives detected", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterKeepAlivesPerSecond		= new CounterCreationData(KeepAlivesPerSecondCounter, "Number of Whitespace keepalives per second", PerformanceCounterType.RateOfCountsPerSecond64 );
 
-				CounterCreationData counterObjectpoolCheckins				= new CounterCreationData(ObjectPoolCheckInsCounter, "Total Number of Check-In Operations on the Object Pool", PerformanceCounterType.AverageBase );
-				CounterCreationData counterObjectpoolCheckInsPerSecond		= new CounterCreationData(ObjectPoolCheckInsPerSecondCounter, "Number of Objects per second checked into the Object Pool", PerformanceCounterType.AverageBase );
-				CounterCreationData counterObjectpoolCheckOuts				= new CounterCreationData(ObjectPoolCheckOutsCounter, "Total Number of Check-Out Operations on the Object Pool", PerformanceCounterType.AverageBase );
-				CounterCreationData counterObjectpoolCheckOutsPerSecond		= new CounterCreationData(ObjectPoolCheckOutsPerSecondCounter, "Number of Objects per second checked out of the Object Pool", PerformanceCounterType.AverageBase );
-				CounterCreationData counterObjectpoolGrowthOperations		= new CounterCreationData(ObjectPoolGrowthOperations, "Total Number of times a Grow operation has been performed on an Object Pool", PerformanceCounterType.AverageBase );
-				CounterCreationData counterObjectpoolItemsCreated			= new CounterCreationData(ObjectPoolItemsCreated, "Total Number of items being managed by all Object Pools.", PerformanceCounterType.AverageBase );
+				CounterCreationData counterObjectpoolCheckins				= new CounterCreationData(ObjectPoolCheckInsCounter, "Total Number of Check-In Operations on the Object Pool", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterObjectpoolCheckInsPerSecond		= new CounterCreationData(ObjectPoolCheckInsPerSecondCounter, "Number of Objects per second checked into the Object Pool", PerformanceCounterType.RateOfCountsPerSecond64 );
+				CounterCreationData counterObjectpoolCheckOuts				= new CounterCreationData(ObjectPoolCheckOutsCounter, "Total Number of Check-Out Operations on the Object Pool", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterObjectpoolCheckOutsPerSecond		= new CounterCreationData(ObjectPoolCheckOutsPerSecondCounter, "Number of Objects per second checked out of the Object Pool", PerformanceCounterType.RateOfCountsPerSecond64 );
+				CounterCreationData counterObjectpoolGrowthOperations		= new CounterCreationData(ObjectPoolGrowthOperations, "Total Number of times a Grow operation has been performed on an Object Pool", PerformanceCounterType.NumberOfItems64 );
+				CounterCreationData counterObjectpoolItemsCreated			= new CounterCreationData(ObjectPoolItemsCreated, "Total Number of items being managed by all Object Pools.", PerformanceCounterType.NumberOfItems64 );
 
 				// The order of adding has no effect on lookup, since counters are found by name.
 				CounterCreationDataCollection colData = new CounterCreationDataCollection ();
