@@ -29,10 +29,12 @@ namespace Raldatro.DrareTro.Base
 		}
 
 		/// <summary>
-		/// This overload sets neither ErrorType nor ActionType, so both come from the base.
+		/// This overload assigns both ErrorType and ActionType after the base call.
 		/// </summary>
 		public RecipientUnavailablePacketException(Packet p, string message) : base(p, message)
 		{
+			this.ErrorType = PacketExceptionTypeEnum.RecipientUnavailable;
+			this.ActionType = DEFAULT_ACTION;
 		}
 
 		/// <summary>
