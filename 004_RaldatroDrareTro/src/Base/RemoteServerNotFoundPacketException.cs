@@ -45,6 +45,7 @@ namespace Raldatro.DrareTro.Base
 		/// <param name="message">A description of the exception.</param>
 		public RemoteServerNotFoundPacketException(Packet p, string message) : base(p, message)
 		{
+			this.ErrorType = PacketExceptionTypeEnum.RemoteServerNotFound;
 		}
 
 		/// <summary>
