@@ -53,7 +53,8 @@ namespace Raldatro.DrareTro.Base
 		/// <param name="message"></param>
 		public UnexpectedRequestPacketException ( Packet p, string message ) : base ( p, message )
 		{
-
+			this.ErrorType = PacketExceptionTypeEnum.UnexpectedRequest;
+			this.ActionType = PacketExceptionActionTypeEnum.Wait;
 		}
 
 		/// <summary>
