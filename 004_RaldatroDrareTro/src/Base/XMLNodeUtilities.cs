@@ -1,6 +1,7 @@
 namespace Raldatro.DrareTro.Base
 {
     using System;
+    using System.Globalization;
     using System.Xml;
 
     /// <summary>
@@ -33,9 +34,8 @@ namespace Raldatro.DrareTro.Base
             for (int i = StartIndex; i < length; i++)
             {
                 char c = DataToParse[i];
-                // Characters such as '-', '_' and '.' also end the name here, so a name containing
-                // them is cut short at that character.
-                if (!char.IsLetterOrDigit(c) && (!c.Equals(':') || (i <= 1)))
+                // Characters such as '-', '_' and '.' are part of the name as well.
+                if (!char.IsLetterOrDigit(c) && (c != '-') && (c != '_') && (c != '.') && (!c.Equals(':') || (i <= 1)))
                 {
                     return i;
                 }
@@ -301,9 +301,8 @@ namespace Raldatro.DrareTro.Base
                 {
                     startIndex = EndIndex;
                 }
-                // The first closing tag is used, so an element that has a same-named element
-                // nested inside is cut at the inner closing tag.
-                int num3 = DataString.IndexOf(str2, startIndex);
+                // Same-named elements nested inside are skipped, so the matching closing tag is used.
+                int num3 = FindMatchingClosingTag(DataString, nodeName, str2, startIndex);
                 if (num3 != -1)
                 {
                     EndIndex = num3 + str2.Length;
@@ -312,6 +311,39 @@ namespace Raldatro.DrareTro.Base
                 }
             }
             return false;
+        }
+
+        private static int FindMatchingClosingTag(string DataString, string nodeName, string closingTag, int searchIndex)
+        {
+            int depth = 0;
+            int close = DataString.IndexOf(closingTag, searchIndex);
+            while (close != -1)
+            {
+                int open = DataString.IndexOf("<" + nodeName, searchIndex);
+                if ((open != -1) && (open < close))
+                {
+                    searchIndex = open + 1 + nodeName.Length;
+                    if (FindEndOfNodeName(DataString, open + 1) == searchIndex)
+                    {
+                        int tagEnd = DataString.IndexOf(">", searchIndex);
+                        if (!DataString[tagEnd - 1].Equals('/'))
+                        {
+                            depth++;
+                        }
+                    }
+                }
+                else if (depth == 0)
+                {
+                    return close;
+                }
+                else
+                {
+                    depth--;
+                    searchIndex = close + closingTag.Length;
+                    close = DataString.IndexOf(closingTag, searchIndex);
+                }
+            }
+            return -1;
         }
 
         /// <summary>
@@ -462,8 +494,8 @@ namespace Raldatro.DrareTro.Base
         }
 
         /// <summary>
-        /// The lookup parent[elementName] is by qualified name only, but a newly created element
-        /// has no namespace. An empty value removes the existing child.
+        /// The lookup parent[elementName] is by qualified name only, and a newly created element
+        /// takes the parent's namespace. An empty value removes the existing child.
         /// </summary>
         public static void SetElementText(XmlElement parent, string elementName, string elementValue)
         {
@@ -472,7 +504,7 @@ namespace Raldatro.DrareTro.Base
             {
                 if (oldChild == null)
                 {
-                    oldChild = parent.OwnerDocument.CreateElement(elementName);
+                    oldChild = parent.OwnerDocument.CreateElement(elementName, parent.NamespaceURI);
                     parent.AppendChild(oldChild);
                 }
                 oldChild.InnerText = elementValue;
@@ -550,8 +582,8 @@ namespace Raldatro.DrareTro.Base
         }
 
         /// <summary>
-        /// These wrappers use the current culture, so decimal separators in doubles and floats
-        /// depend on the machine settings.
+        /// These wrappers use the current culture, except for doubles and floats, which are read
+        /// with the invariant culture whatever the machine settings.
         /// </summary>
         public static void GetCreateAndSetElement(this XmlElement parent, string elementName, string namespaceURI, string elementValue)
         {
@@ -602,12 +634,12 @@ namespace Raldatro.DrareTro.Base
 
         public static bool TryParseDouble(string stringVal, out double doubleVal)
         {
-            return double.TryParse(stringVal, out doubleVal);
+            return double.TryParse(stringVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleVal);
         }
 
         public static bool TryParseFloat(string stringVal, out float floatVal)
         {
-            return float.TryParse(stringVal, out floatVal);
+            return float.TryParse(stringVal, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out floatVal);
         }
 
         public static bool TryParseInt(string stringVal, out int intVal)
