@@ -162,8 +162,10 @@ namespace Raldatro.DrareTro.Base
 					// All that happens here is the found packet is resolved from the buffer.
 					if (FoundPacket)
 					{
-						_packetsReceivedCounter.Increment();
-						_packetsReceivedPerSecondCounter.Increment();
+						if (_packetsReceivedCounter != null)
+							_packetsReceivedCounter.Increment();
+						if (_packetsReceivedPerSecondCounter != null)
+							_packetsReceivedPerSecondCounter.Increment();
 						// Removes only the consumed prefix; e.g. with 120 chars buffered and
 						// EndIndex 80, 40 chars remain for the next pass.
 						dataToParse.Remove(0, EndIndex);
@@ -175,12 +177,15 @@ namespace Raldatro.DrareTro.Base
 						break;
 				
 					// Timing is recorded only for found packets; the break paths skip it.
-					_timeSearchingForPacketCounter.IncrementBy(PerformanceMonitors.QueryPerformanceCounter() - startTime);
-					_timeSearchingForPacketCounterBase.Increment();
+					if (_timeSearchingForPacketCounter != null)
+						_timeSearchingForPacketCounter.IncrementBy(PerformanceMonitors.QueryPerformanceCounter() - startTime);
+					if (_timeSearchingForPacketCounterBase != null)
+						_timeSearchingForPacketCounterBase.Increment();
 				}
 				catch (XmlException ex)
 				{
-					_exceptionCounter.Increment();
+					if (_exceptionCounter != null)
+						_exceptionCounter.Increment();
 					
 					if (WTrace.TraceEnabled)
 						WTrace.TraceError(Category, _myType, "XML Exception while checking for an XML Packet: {0}", ex);
@@ -192,7 +197,8 @@ namespace Raldatro.DrareTro.Base
 				}
 				catch (Exception ex)
 				{
-					_exceptionCounter.Increment();
+					if (_exceptionCounter != null)
+						_exceptionCounter.Increment();
 					
 					if (WTrace.TraceEnabled)
 						WTrace.TraceError(Category, _myType, "Exception while checking for an XML Packet: {0}", ex);
@@ -206,7 +212,7 @@ namespace Raldatro.DrareTro.Base
 		private void CheckForXMLPacketNesting(long socketID, ref string ResultingXMLNode, string DataString, ref int EndIndex, int StartIndex, ref bool FoundPacket)
 		{
 			// Up to 10 tries; each XmlException retries the same input, and if all fail
-			// FoundPacket remains true with whatever EndIndex was last set.
+			// the last XmlException is rethrown.
 			for (int Attempts=1; Attempts <= 10; Attempts++)
 			{
 				try
@@ -245,6 +251,8 @@ namespace Raldatro.DrareTro.Base
 						WTrace.TraceVerbose("XML Parser", _myType, "Ignored XML Exception while parsing for element on iteration {0}: {1}", Attempts.ToString(), ex);
 				
 					// Try again until the attempts run out.
+					if (Attempts == 10)
+						throw;
 					continue;
 				}
 
