@@ -36,7 +36,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
                 }
                 toCancel = _streamState[parentStreamID];
             }
-            if (toCancel != null) {
+            if (toCancel != null && toCancel.Stream != null) {
                 toCancel.Stream.Close();
             }
         }
@@ -55,8 +55,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
                 if (state.SendActive) {
                     state.CancelSend = true;
                 }
-                state.Stream.Close();
-                OnStatus(this, new BytestreamEventArgs(state.Stream, null, BytestreamStatus.Closed));
+                if (state.Stream != null) {
+                    state.Stream.Close();
+                    OnStatus(this, new BytestreamEventArgs(state.Stream, null, BytestreamStatus.Closed));
+                }
             }
         }
 
@@ -387,6 +389,8 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
 
         private void SendPacketThread() {
             StreamState state;
+            bool sendMore = false;
+            bool released = false;
 
             lock (_stateQueue) {
                 if (_stateQueue.Count == 0) {
@@ -426,7 +430,9 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
                     
                     state.Stream.Write(data, 0, data.Length);
                     //dequeue this packet.
-                    outgoingPacketWrapper = state.PacketQueue.Dequeue();
+                    lock (this) {
+                        outgoingPacketWrapper = state.PacketQueue.Dequeue();
+                    }
                     
                     if (state.ExpectedSendSize == state.DataSent) {
                         OnAfterPacketSend(new BytestreamPacketEventArgs(state.LocalJID, state.RemoteJID, state.Stream, null, BytestreamStatus.Open, outgoingPacket, BytestreamPacketStatus.Completed));
@@ -438,18 +444,26 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
                     return;
                 }
                 lock (this) {
-                    if (0 < state.PacketQueue.Count) {
+                    released = true;
+                    sendMore = 0 < state.PacketQueue.Count;
+                    if (sendMore) {
                         lock (_stateQueue) {
                             _stateQueue.Enqueue(state);
                         }
-                        SendPacketThread();
+                    } else {
+                        state.SendActive = false;
                     }
+                }
+                if (sendMore) {
+                    SendPacketThread();
                 }
                     
             }
             catch (Exception) {
             } finally {
-                state.SendActive = false;
+                if (!released) {
+                    state.SendActive = false;
+                }
             }
         }
 
