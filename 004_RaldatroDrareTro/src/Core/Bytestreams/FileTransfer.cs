@@ -59,8 +59,6 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 
 	    #region Properties
 	    public FileTransferOptions FileOptions => Options as FileTransferOptions;
-        static long CacheByteCount { get; set; }
-        static byte[] CachedSendBuffer { get; set; }
         #endregion
 
         #region Overrides
@@ -130,8 +128,19 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 
 	    void EndSendNextBlock(IAsyncResult result)
 	    {
-	        Stream.EndWrite(result);
-	        BeginSendNextBlock();
+	        try
+	        {
+	            Stream.EndWrite(result);
+	            BeginSendNextBlock();
+	        }
+	        catch (Exception ex)
+	        {
+	            if (_sourceFile != null)
+	                _sourceFile.Close();
+	            if (Stream != null)
+	                Stream.Close();
+	            OnTransferFailed(ex);
+	        }
 	    }
 
 	    public override void Execute(StreamInitiationManager siManager, JabberID to)
@@ -145,16 +154,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 					InitTransferState();
 
 					var bytesRead = 0;
-					if (CachedSendBuffer == null)
-					{
-					    CacheByteCount = bytesRead = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
-                        CachedSendBuffer = _sendbuffer;
-					}
-                    else
-					{
-					    _sendbuffer = CachedSendBuffer;
-					    bytesRead = (int)CacheByteCount;
-					}
+					bytesRead = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
 
 			        while (bytesRead > 0)
 			        {
