@@ -169,7 +169,9 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                     new FileTransferInitiationEventArgs(_siManager, ftr);
                 // Listeners run asynchronously so the packet handler does not wait on user input;
                 // the callback answers the request once they return.
-                FileTransferRequested.BeginInvoke(_siManager, args, InitiationRequestedCallback, args);
+                EventHandler<FileTransferInitiationEventArgs> handlers = FileTransferRequested;
+                EventHandler<FileTransferInitiationEventArgs> invokeAll = (s, a) => handlers(s, a);
+                invokeAll.BeginInvoke(_siManager, args, InitiationRequestedCallback, args);
             }
             else
             {
@@ -183,13 +185,19 @@ namespace Raldatro.DrareTro.Core.Bytestreams
         }
 
         /// <summary>
-        /// EndInvoke must be called to finish the asynchronous delegate call and raise any
-        /// exception a listener threw, before the request is answered with the listener's choices.
+        /// EndInvoke must be called to finish the asynchronous delegate call; an exception a
+        /// listener threw is caught, and the request is then answered with the listener's choices.
         /// </summary>
         internal void InitiationRequestedCallback(IAsyncResult ar)
         {
             AsyncResult async = (AsyncResult)ar;
-            ((EventHandler<FileTransferInitiationEventArgs>)async.AsyncDelegate).EndInvoke(ar);
+            try
+            {
+                ((EventHandler<FileTransferInitiationEventArgs>)async.AsyncDelegate).EndInvoke(ar);
+            }
+            catch (Exception)
+            {
+            }
             StreamInitiationEventArgs e = ar.AsyncState as StreamInitiationEventArgs;
 
             _siManager.HandleInitiationRequest(e);
