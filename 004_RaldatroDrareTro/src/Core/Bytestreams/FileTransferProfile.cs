@@ -91,7 +91,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
             if (ftopts.RangeOffset > 0 || ftopts.RangeLength > 0)
             {
                 result =
-                    new FileTransferResponse(ftrequest, "http://jabber.org/protocol/ibb")
+                    new FileTransferResponse(ftrequest, method)
                         {
                             Offset = Math.Max(ftopts.RangeOffset, 0L),
                             Length = Math.Max(ftopts.RangeLength, -1L)
@@ -99,7 +99,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
             }
             else
                 result =
-                    new StreamInitiationResponse(request, "http://jabber.org/protocol/ibb");
+                    new StreamInitiationResponse(request, method);
 
             
             return result;
