@@ -586,6 +586,11 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                                     tmpOffset = offset;
                                     _outgoingSequence = savedSeq;
                                 }
+                                else
+                                {
+                                    Close(false);
+                                    throw;
+                                }
                             }
                             catch (Exception)
                             {
@@ -608,8 +613,8 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 
                         } while (resendQueue.Count > 0);
 
-                        // From this point, timeouts only lengthen the wait; they no longer cause a
-                        // switch to message chunks.
+                        // From this point, a timeout no longer causes a switch to message chunks;
+                        // it closes the stream and is rethrown.
                         atFirstAttempt = false;
                     }
                 }
