@@ -73,7 +73,7 @@ namespace Raldatro.DrareTro.Core
 
 		#region builders
 		/// <summary>
-		/// Builds creation data for all 24 counters, each of type AverageBase. When construction
+		/// Builds creation data for all 24 counters, each of type NumberOfItems64. When construction
 		/// throws, it turns counters off locally and through SafePerformanceCounter, then returns
 		/// null.
 		/// </summary>
@@ -85,110 +85,110 @@ namespace Raldatro.DrareTro.Core
 				CounterCreationData	IQReceived = new CounterCreationData
 					(IQReceivedCounter,
 					"Number of IQ Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	IQSent = new CounterCreationData
 					(IQSentCounter,
 					"Number of IQ Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	IQErrorReceived = new CounterCreationData
 					(IQErrorReceivedCounter,
 					"Number of IQ Error Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	IQErrorSent = new CounterCreationData
 					(IQErrorSentCounter,
 					"Number of IQ Error Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	MessageReceived = new CounterCreationData
 					(MessageReceivedCounter,
 					"Number of Message Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	MessageSent = new CounterCreationData
 					(MessageSentCounter,
 					"Number of Message Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	MessageErrorReceived = new CounterCreationData
 					(MessageErrorReceivedCounter,
 					"Number of Message Error Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	MessageErrorSent = new CounterCreationData
 					(MessageErrorSentCounter,
 					"Number of Message Error Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	PresenceReceived = new CounterCreationData
 					(PresenceReceivedCounter,
 					"Number of Presence Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	PresenceSent = new CounterCreationData
 					(PresenceSentCounter,
 					"Number of Presence Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	PresenceErrorReceived = new CounterCreationData
 					(PresenceErrorReceivedCounter,
 					"Number of Presence Error Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	PresenceErrorSent = new CounterCreationData
 					(PresenceErrorSentCounter,
 					"Number of Presence Error Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	TLSReceived = new CounterCreationData
 					(TLSReceivedCounter,
 					"Number of TLS Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	TLSSent = new CounterCreationData
 					(TLSSentCounter,
 					"Number of TLS Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	SASLReceived = new CounterCreationData
 					(SASLReceivedCounter,
 					"Number of SASL Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	SASLSent = new CounterCreationData
 					(SASLSentCounter,
 					"Number of SASL Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	SASLErrorReceived = new CounterCreationData
 					(SASLErrorReceivedCounter,
 					"Number of SASL Error Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	SASLErrorSent = new CounterCreationData
 					(SASLErrorSentCounter,
 					"Number of SASL Error Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	DialbackReceived = new CounterCreationData
 					(DialbackReceivedCounter,
 					"Number of Dialback Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	DialbackSent = new CounterCreationData
 					(DialbackSentCounter,
 					"Number of Dialback Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	StreamReceived = new CounterCreationData
 					(StreamReceivedCounter,
 					"Number of Stream Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	StreamSent = new CounterCreationData
 					(StreamSentCounter,
 					"Number of Stream Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				CounterCreationData	StreamErrorReceived = new CounterCreationData
 					(StreamErrorReceivedCounter,
 					"Number of Stream Error Packets Received",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 				CounterCreationData	StreamErrorSent = new CounterCreationData
 					(StreamErrorSentCounter,
 					"Number of Stream Error Packets Sent",
-					PerformanceCounterType.AverageBase);
+					PerformanceCounterType.NumberOfItems64);
 
 				// The array decides which counters exist in the category; a counter left out here
 				// cannot be found under its name after install.
