@@ -404,8 +404,12 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
 
                         // create the field from its type attribute
                         f = CreateField(e.GetAttribute("type"));
-                        // A type string that CreateField does not recognise leaves f null, and
-                        // this call then throws.
+                        // A type string that CreateField does not recognise is read as an
+                        // untyped field.
+                        if(f == null)
+                        {
+                            f = CreateField(DataFieldTypeEnum.UnTyped);
+                        }
                         f.SetProperties(node);
                         Add(f);
                     }
