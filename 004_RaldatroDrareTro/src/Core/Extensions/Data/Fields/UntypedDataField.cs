@@ -120,6 +120,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
 		public override void ReadFieldValue(System.Xml.XmlNode properties)
 		{
 			StringBuilder valueBuilder = new StringBuilder();
+			bool firstValue = true;
 
 			// Each value element is joined with the separator. For example, value elements "a" and
 			// "b" give "a\r\nb".
@@ -131,15 +132,16 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
 				{
 					if (propChild.Name == "value")
 					{
-						// Skip adding the new line for the last value.
-						if (i == properties.ChildNodes.Count - 1)
+						// Skip adding the new line before the first value.
+						if (firstValue)
 						{
 							valueBuilder.Append(propChild.InnerText);
+							firstValue = false;
 						}
 						else
 						{
-							valueBuilder.Append(propChild.InnerText);
 							valueBuilder.Append(this._newLine);
+							valueBuilder.Append(propChild.InnerText);
 						}
 					}
 				}
