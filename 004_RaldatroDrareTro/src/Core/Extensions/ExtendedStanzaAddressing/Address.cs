@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 		{
 			Address addressClone = new Address()
 			{
-				AddressType = this.AddressType,
+				Type = this.Type,
 				Uri = this.Uri,
 				Description = this.Description,
 				Node = this.Node,
@@ -178,12 +178,11 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 
 				return this._addressType;
 			} // get
-			// Assigning the value that is already cached changes no flags, so a pending
-			// string-to-enum refresh still takes place.
+			// Assigning the value that is already current changes no flags.
 			set
 			{
 				// If we are assingining and actual new value.
-				if (this._addressType != value)
+				if (this._enumRequiresRefresh || this._addressType != value)
 				{
 					// Save the value.
 					this._addressType = value;
@@ -257,7 +256,7 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 			set
 			{
 				// If this is not the same value as the one we are setting currently...
-				if (!string.Equals(this._type, value, StringComparison.OrdinalIgnoreCase))
+				if (this._typeRequiresRefresh || !string.Equals(this._type, value, StringComparison.OrdinalIgnoreCase))
 				{
 					// Set the new value...
 					this._type = value;
