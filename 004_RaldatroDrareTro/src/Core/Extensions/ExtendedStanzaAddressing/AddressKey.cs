@@ -25,11 +25,13 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 		{
 			// A null JID equals null, so a key with no JID compares equal to a null object.
 			if (this.jid == null && obj == null) return true;
-			else if (this.jid == null || obj == null) return false;
+			else if (obj == null) return false;
 
 			// Type and JID must both match; JID equality is delegated to JabberID.Equals.
 			if (!(obj is AddressKey)) return false;
 			AddressKey keysToCompare = (AddressKey) obj;
+			if (this.jid == null)
+				return keysToCompare.type == this.type && keysToCompare.jid == null;
 			if (keysToCompare.type == this.type &&
 				this.jid.Equals(keysToCompare.jid))
 				return true;
