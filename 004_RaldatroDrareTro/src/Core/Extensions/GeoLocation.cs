@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using Raldatro.DrareTro.Base;
 
@@ -308,12 +309,14 @@ namespace Raldatro.DrareTro.Core.Extensions
 				Speed = XMLNodeUtilities.TryGetElementValueAsDouble(geoloc, "speed", "http://jabber.org/protocol/geoloc", double.NaN);
 				Street = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "street", "http://jabber.org/protocol/geoloc", string.Empty);
 				Text = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "text", "http://jabber.org/protocol/geoloc", string.Empty);
-				TimeStamp = XMLNodeUtilities.TryGetElementValueAsDateTime(geoloc, "timestamp", "http://jabber.org/protocol/geoloc", DateTime.MinValue);
+				DateTime stamp;
+				TimeStamp = DateTime.TryParse(geoloc.GetAttribute("timestamp"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out stamp) ? stamp : XMLNodeUtilities.TryGetElementValueAsDateTime(geoloc, "timestamp", "http://jabber.org/protocol/geoloc", DateTime.MinValue);
 				string linky = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "uri", "http://jabber.org/protocol/geoloc", string.Empty);
-				// new Uri throws UriFormatException on a malformed, non-empty uri value.
-				if (!string.IsNullOrEmpty(linky))
+				// A malformed or relative uri value leaves Link unset.
+				Uri parsedLink;
+				if (!string.IsNullOrEmpty(linky) && Uri.TryCreate(linky, UriKind.Absolute, out parsedLink))
 				{
-					Link = new Uri(linky);
+					Link = parsedLink;
 				}
 			}
 		}
