@@ -66,7 +66,8 @@ namespace Raldatro.DrareTro.Core.Extensions
 		public override System.Object Clone()
 		{
 			LanguageTranslationExtension newPacket = new LanguageTranslationExtension();
-			// The clone gets a fresh id from the constructor, not this packet's id.
+			// The clone keeps this packet's id.
+			newPacket._id = this._id;
 			newPacket._translationItems = this._translationItems.Clone() as LanguageExtensionTranslationItemCollection;
 
 			return newPacket;
