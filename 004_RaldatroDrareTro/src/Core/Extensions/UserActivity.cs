@@ -118,6 +118,8 @@ namespace Raldatro.DrareTro.Core.Extensions
 			{
 				GeneralActivity = this.GeneralActivity,
 				SpecificActivity = this.SpecificActivity,
+				SpecificActivityText = this.SpecificActivityText,
+				SpecificActivityNameSpace = this.SpecificActivityNameSpace,
 				Text = this.Text,
 				Priority = this.Priority
 			};
@@ -158,8 +160,8 @@ namespace Raldatro.DrareTro.Core.Extensions
 				specificActivity = XMLNodeUtilities.GetCreateElement(activity, Enum.GetName(GENERAL_ACTIVITY_TYPE, this.GeneralActivity), "http://jabber.org/protocol/activity", true);
 			}
 			// A specific element is written only under a general element and only for a value
-			// other than unused.
-			if ((specificActivity != null) && (this.SpecificActivity != SpecificActivityType.unused))
+			// other than unused or for custom text.
+			if ((specificActivity != null) && ((this.SpecificActivity != SpecificActivityType.unused) || !string.IsNullOrEmpty(_specificActivityText)))
 			{
 				string specificNS = (this.SpecificActivity == SpecificActivityType.unused) ? this.SpecificActivityNameSpace : "http://jabber.org/protocol/activity";
 				XMLNodeUtilities.GetCreateElement(specificActivity, this.SpecificActivityText, specificNS, true);
