@@ -103,7 +103,7 @@ namespace Raldatro.DrareTro.Core.Extensions
             // --
             // Looping throught to find last
             // --
-            if (xMoodElement.HasChildNodes)
+            if (xMoodElement != null && xMoodElement.HasChildNodes)
             {
                 // Every child is tried and the last one naming an enum member wins. A child such
                 // as text fails Enum.Parse with ArgumentException and is ignored. The match is
