@@ -59,10 +59,10 @@ namespace Raldatro.DrareTro.Core.IQ.Bookmarks
 					ci.Name = e.GetAttribute("name");
 					string autojoin = e.GetAttribute("autojoin");
 					// GetAttribute returns an empty string and not null for a missing attribute,
-					// so a missing autojoin ends up false; only "1" gives true.
+					// so a missing autojoin ends up false; only "1" or "true" gives true.
 					if (autojoin == null)
 						ci.AutoJoin = false;
-					else if (autojoin == "1")
+					else if (autojoin == "1" || autojoin == "true")
 						ci.AutoJoin = true;
 					else ci.AutoJoin = false;
 					string jid = e.GetAttribute("jid");
