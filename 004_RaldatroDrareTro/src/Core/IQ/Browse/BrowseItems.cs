@@ -103,10 +103,11 @@ namespace Raldatro.DrareTro.Core.IQ.Browse
 			{
 				//Set the beans!! (get it? ;)
 				BrowseItem browseItem;
-				foreach (System.Xml.XmlElement element in properties.ChildNodes)
+				foreach (System.Xml.XmlNode node in properties.ChildNodes)
 				{
+					System.Xml.XmlElement element = node as System.Xml.XmlElement;
 					// Child elements named "ns" are skipped rather than turned into items.
-					if (!element.Name.Equals("ns"))
+					if (element != null && !element.Name.Equals("ns"))
 					{
 						browseItem = new BrowseItem(element, isLegacy);
 						Add(browseItem);
