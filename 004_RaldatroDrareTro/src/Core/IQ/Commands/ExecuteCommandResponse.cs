@@ -189,7 +189,7 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
         if (note != null)
         {
           // Create the note node
-          XmlElement nodeNote = (XmlElement)command.AppendChild(command.OwnerDocument.CreateElement("note"));
+          XmlElement nodeNote = (XmlElement)command.AppendChild(command.OwnerDocument.CreateElement("note", "http://jabber.org/protocol/commands"));
           XMLNodeUtilities.SetAttribute(nodeNote, "type", CommandUtilities.ConvertCommandNoteTypeAttributeEnumToString(note.NoteType));
           nodeNote.InnerText = note.NoteDescription;
         }
@@ -205,11 +205,11 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
         {
           XmlElement newNode = (XmlElement)command.OwnerDocument.ImportNode(node, true);
           
-          // A payload element with no namespace is given an explicit xmlns attribute before it is
+          // A payload element with no namespace is placed in the package namespace before it is
           // appended.
           if(newNode.NamespaceURI == string.Empty)
           {
-            newNode.SetAttribute("xmlns","http://commands.example/commandpackage");
+            newNode = MoveToNamespace(newNode, "http://commands.example/commandpackage");
           }
 
           command.AppendChild(newNode);
@@ -238,6 +238,10 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
       this._status = CommandUtilities.ConvertCommandStatusAttributeStringToEnum(command.GetAttribute("status"));
 
       XmlElement nodeAction = (XmlElement)command["actions"];
+      if (nodeAction != null)
+      {
+        this._defaultAction = ConvertActionStringToEnum(nodeAction.GetAttribute("execute"));
+      }
 
       // get notes
       foreach (XmlElement node in command.GetElementsByTagName("note"))
@@ -254,6 +258,35 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
           this._package.Add(node);
         }
       }
+    }
+
+    private static XmlElement MoveToNamespace(XmlElement element, string namespaceURI)
+    {
+      XmlElement moved = element.OwnerDocument.CreateElement(element.LocalName, namespaceURI);
+      foreach (XmlAttribute attribute in element.Attributes)
+      {
+        if (!attribute.Name.Equals("xmlns"))
+        {
+          moved.SetAttributeNode((XmlAttribute)attribute.Clone());
+        }
+      }
+      while (element.HasChildNodes)
+      {
+        moved.AppendChild(element.FirstChild);
+      }
+      return moved;
+    }
+
+    private static CommandAllowableActionElementsEnum ConvertActionStringToEnum(string action)
+    {
+      foreach (CommandAllowableActionElementsEnum value in Enum.GetValues(typeof(CommandAllowableActionElementsEnum)))
+      {
+        if (CommandUtilities.ConvertCommandAllowableActionElementsEnumToString(value) == action)
+        {
+          return value;
+        }
+      }
+      return default(CommandAllowableActionElementsEnum);
     }
     #endregion
   }
