@@ -232,8 +232,8 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 
 				XmlElement range;
 				// GetElementsByTagName finds range at any depth under file, in any namespace, and
-				// the last one found wins. An empty offset or length reads as 0, not the -1 used
-				// for unset.
+				// the last one found wins. An empty offset reads as 0; an empty length reads as the
+				// -1 used for unset.
 				foreach (XmlNode node in file.GetElementsByTagName("range")) {
 					range = (XmlElement)node;
 					if (range.GetAttribute("offset").Equals(string.Empty))
@@ -242,7 +242,7 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer {
 						_offset = Convert.ToInt64(range.GetAttribute("offset"));
 
 					if (range.GetAttribute("length").Equals(string.Empty))
-						_length = 0;
+						_length = -1;
 					else
 						_length = Convert.ToInt64(range.GetAttribute("length"));
 				}
