@@ -140,9 +140,9 @@ namespace Raldatro.DrareTro.Core.IQ
         private void PopulateFromIQPacket(IQPacket req)
         {
             // The JIDs are cloned so that changing this reply never alters the request's
-            // addresses. A request with a null From or To throws here.
-            To   = WConvert.ToJabberID(req.From.Clone());
-            From = WConvert.ToJabberID(req.To.Clone());
+            // addresses. A null From or To on the request leaves the matching address null here.
+            To   = req.From == null ? null : WConvert.ToJabberID(req.From.Clone());
+            From = req.To == null ? null : WConvert.ToJabberID(req.To.Clone());
             
             // Culture is copied only when it differs from the default, so a default-culture
             // request leaves this packet's own culture untouched.
