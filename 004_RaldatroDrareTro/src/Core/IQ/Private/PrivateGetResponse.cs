@@ -63,15 +63,16 @@ namespace Raldatro.DrareTro.Core.IQ.Private
 
 
     /// <summary>
-    /// Gets or sets the package which must have its own namespace.
+    /// Gets the query element that holds the package (the server writes the stored package into
+    /// it), or sets the package, which must have its own namespace.
     /// </summary>
     public XmlElement Package
     {
       get
       {
         XmlElement nodePayload = Payload;
-        // Passing false means the query element is not created here, so this can return null; the
-        // two properties below check for that.
+        // Passing false means the query element is not created here, so this can return null;
+        // StoredPackage checks for that.
         return XMLNodeUtilities.GetCreateElement(nodePayload, "query", "jabber:iq:private", false);
       }
       set
@@ -95,15 +96,39 @@ namespace Raldatro.DrareTro.Core.IQ.Private
     }
 
 
+    /// <summary>
+    /// The stored package: the first child element of the query, or null.
+    /// </summary>
+    private XmlElement StoredPackage
+    {
+      get
+      {
+        XmlElement nodeQuery = this.Package;
+        if (nodeQuery == null)
+        {
+          return null;
+        }
+        foreach (XmlNode child in nodeQuery.ChildNodes)
+        {
+          if (child is XmlElement)
+          {
+            return (XmlElement)child;
+          }
+        }
+        return null;
+      }
+    }
+
+
     public string PackageNamespaceURI
     {
       get
       {
-        if (this.Package == null)
+        if (this.StoredPackage == null)
         {
           return string.Empty;
         }
-        return this.Package.NamespaceURI;
+        return this.StoredPackage.NamespaceURI;
       }
     }
 
@@ -112,11 +137,11 @@ namespace Raldatro.DrareTro.Core.IQ.Private
     {
       get
       {
-        if (this.Package == null)
+        if (this.StoredPackage == null)
         {
           return string.Empty;
         }
-        return this.Package.Name;
+        return this.StoredPackage.Name;
       }
     }
   }
