@@ -19,9 +19,9 @@ namespace Raldatro.DrareTro.Core.IQ.Register
 
         public MUCRoomRegisterRequest(RegisterInfoResponse infoResponse) : base("jabber:iq:register", typeof(IQResultResponse))
         {
-            if(Extensions.Count == 1)
+            if(infoResponse.Extensions.Count == 1)
             {
-                PacketExtension pe = Extensions[0];
+                PacketExtension pe = infoResponse.Extensions[0];
                 DataForm df = pe as DataForm;
                 DataSubmit ds = new DataSubmit(df.Title, df.Instructions, df.Fields);
                 Extensions.Add(ds);
