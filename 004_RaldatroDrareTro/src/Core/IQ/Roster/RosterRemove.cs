@@ -48,7 +48,14 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 		public RosterRemove(RosterItems items) : base("jabber:iq:roster", typeof(IQResultResponse))
 		{
 			_items = new RosterItems();
-			_items = items;
+			foreach (RosterItem item in items)
+			{
+				RosterItem newItem = (RosterItem)item.Clone();
+				newItem.Subscription = "remove";
+				newItem.Ask = string.Empty;
+				newItem.Group = string.Empty;
+				_items.Add(newItem);
+			}
 		}
 
 		/// <summary>
