@@ -178,15 +178,17 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
 			// followed by CRLF for a home address with no box, extended part or region.
 			StringBuilder vCardStringBuilder = new StringBuilder();
 
-			vCardStringBuilder.Append("ADR;");
+			vCardStringBuilder.Append("ADR");
 
 			foreach (AddressTypeAttributes att in this._addressAttributes)
 			{
+				vCardStringBuilder.Append(";");
+				// Each type is preceded by a semicolon; the colon follows the last type, or
+				// "ADR" alone when there are no types.
 				vCardStringBuilder.Append(att.ToString());
-				// Each type is followed by a colon, so with no types the line reads "ADR;" and
-				// then the parts with no colon.
-				vCardStringBuilder.Append(":");
 			}
+
+			vCardStringBuilder.Append(":");
 
 			// Null parts add nothing but their semicolon, keeping the seven positions fixed.
 			vCardStringBuilder.Append(this._postOfficeBox + ";");
