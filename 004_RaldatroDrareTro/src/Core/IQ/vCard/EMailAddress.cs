@@ -129,14 +129,14 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
         public override string ToString()
         {
             StringBuilder sb = new StringBuilder();
-            sb.Append("EMAIL;");
+            sb.Append("EMAIL");
 
             foreach (EMailAddressType ead in _emailTypeAttributes)
             {
-                sb.Append(ead.ToString() + ":");
+                sb.Append(";" + ead.ToString());
             }
 
-            sb.Append(_userID + "\r\n");
+            sb.Append(":" + _userID + "\r\n");
             return sb.ToString();
         }
 
