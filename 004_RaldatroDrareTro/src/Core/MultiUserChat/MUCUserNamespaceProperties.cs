@@ -226,7 +226,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 					}
 
 					// reason is optional
-					_reason = XMLNodeUtilities.GetNodeText(XMLNodeUtilities.GetElement(userElement, "reason", "http://jabber.org/protocol/muc#user"), String.Empty);
+					_reason = XMLNodeUtilities.GetNodeText(XMLNodeUtilities.GetElement(itemElement, "reason", "http://jabber.org/protocol/muc#user"), String.Empty);
 				}
 
 				// reset these parm's just in case
