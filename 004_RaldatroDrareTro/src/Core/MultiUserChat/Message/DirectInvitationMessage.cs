@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
             XmlElement xMessageElement = properties["message"];
 
             GetPropertiesForLangEnabledElement("body", xMessageElement, _bodiesByCulture);
-            XmlElement xInviteRootElement = xMessageElement.GetCreateElement("x", "http://jabber.org/protocol/muc#user", true);
+            XmlElement xInviteRootElement = xMessageElement.GetCreateElement("x", "jabber:x:conference", true);
             // InvitationFrom must be set, since ToString is called on it.
             XMLNodeUtilities.SetAttribute(xInviteRootElement, "jid", InvitationFrom.ToString());
             XMLNodeUtilities.SetAttribute(xInviteRootElement, "reason", Body);
