@@ -74,7 +74,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
             XMLNodeUtilities.SetElementText(xElement, "password", _password, "http://jabber.org/protocol/muc");
 
             // also add history if any
-            _messageHistory.GetProperties(p);
+            _messageHistory.GetProperties(xElement);
 		}
 
         /// <summary>
