@@ -55,7 +55,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
     {
       // The history element is fetched or created under Properties, so calling this more than once
       // updates a single element.
-      XmlElement node = ((XmlElement)Properties).GetCreateElement("history", "http://jabber.org/protocol/muc#user", true);
+      XmlElement node = ((XmlElement)Properties).GetCreateElement("history", "http://jabber.org/protocol/muc", true);
 
       // NOVALUE becomes an empty string; this code relies on SetAttribute treating an empty value
       // as no attribute.
