@@ -89,9 +89,9 @@ namespace Raldatro.DrareTro.Core
 
 				_socket.EndSend( ar );
 
-				// Reports the current position plus one; after a 16384 byte chunk from offset 0
-				// this reads 16385.
-				_bytesSent = _fileStream.Position + 1;
+				// Reports the current position; after a 16384 byte chunk from offset 0
+				// this reads 16384.
+				_bytesSent = _fileStream.Position;
 				SetState( FileSendStateEnum.SendingData );
 
 				// The last chunk leaves the position exactly at the end, so the file, socket and
@@ -178,6 +178,9 @@ namespace Raldatro.DrareTro.Core
 		{
 			// Records the error and completes the result before calling back, so EndSend inside
 			// the callback sees the exception.
+			_fileStream.Close();
+			_socket.Close();
+			_packetProcessor.SocketManager.RemoveXMPPSocket( _socket.SocketID );
 			SetState( FileSendStateEnum.ErrorOccurred );
 			ar.FileSendState.AsyncException = ex;
 			ar.SetComplete();
