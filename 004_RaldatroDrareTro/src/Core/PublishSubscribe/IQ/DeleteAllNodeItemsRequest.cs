@@ -10,7 +10,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		/// <summary>
 		/// Creates a new instance of the DeleteAllNodeItemsRequest class.
 		/// </summary>
-		public DeleteAllNodeItemsRequest() : base("purge", "http://jabber.org/protocol/pubsub")
+		public DeleteAllNodeItemsRequest() : base("purge", "http://jabber.org/protocol/pubsub#owner")
 		{}
 
 		/// <summary>
@@ -18,9 +18,9 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		/// </summary>
 		/// <param name="nodeID">The ID of the node we are deleting all items from.</param>
 		public DeleteAllNodeItemsRequest(string nodeID) : 
-			base("purge", "http://jabber.org/protocol/pubsub")
+			base("purge", "http://jabber.org/protocol/pubsub#owner")
 		{			
-			// The base has already set up the "purge" element in the pubsub namespace. Only the
+			// The base has already set up the "purge" element in the pubsub owner namespace. Only the
 			// node to empty is added here.
 			NodeID = nodeID;
 		}
@@ -31,7 +31,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		/// <param name="toJID">The JID to whom the request packet will be sent.</param>
 		/// <param name="nodeID">The ID of the node we are deleting all items from.</param>
 		public DeleteAllNodeItemsRequest(JabberID toJID, string nodeID) : 
-			base("purge", "http://jabber.org/protocol/pubsub", toJID)
+			base("purge", "http://jabber.org/protocol/pubsub#owner", toJID)
 		{			
 			// Same as the one-argument form, but the packet is also addressed to toJID.
 			NodeID = nodeID;		
