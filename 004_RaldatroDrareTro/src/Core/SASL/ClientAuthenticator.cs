@@ -54,9 +54,8 @@ namespace Raldatro.DrareTro.Core.SASL
             {
                 // A close after authentication has finished is ignored. A close while still
                 // waiting ends the operation with UnexpectedStreamCloseException. If BeginAuth has
-                // never been called, _asyncResult is null, and the resulting exception is routed
-                // back through HandleAsynchronousException.
-                if (!_asyncResult.OurWaitHandle.WaitOne(0, false))
+                // never been called, there is no operation to end and the close is ignored.
+                if (_asyncResult != null && !_asyncResult.OurWaitHandle.WaitOne(0, false))
                 {
                     // stream is closing while we're still waiting on auth to complete?!
                     throw new UnexpectedStreamCloseException();
@@ -210,6 +209,9 @@ namespace Raldatro.DrareTro.Core.SASL
                 throw new ArgumentNullException("realm");
             }
 
+            // get highest priority mechanism allowed by the server
+            _currentAuthMechanism = _mechanisms.GetHighestPriorityMechanismInStreamFeatures(receivedStreamFeatures);
+
             _requestedResource = requestedResource;
 
             _realm = realm;
@@ -221,9 +223,6 @@ namespace Raldatro.DrareTro.Core.SASL
             _session.AddHandler(typeof(SASLChallengeResponse), new PacketFactory.PacketReceivedDelegate(IncomingSASLChallenge));
             _session.AddHandler(typeof(SASLSuccessResponse), new PacketFactory.PacketReceivedDelegate(IncomingSASLSuccess));
             _session.AddHandler(typeof(SASLFailureResponse), new PacketFactory.PacketReceivedDelegate(IncomingSASLFailure));
-
-            // get highest priority mechanism allowed by the server
-            _currentAuthMechanism = _mechanisms.GetHighestPriorityMechanismInStreamFeatures(receivedStreamFeatures);
 
             SASLMechanismRequest submission = _currentAuthMechanism.GenerateMechanismRequest();
 
