@@ -70,7 +70,7 @@ namespace Raldatro.DrareTro.Core.SASL.External
 		/// <returns></returns>
 		public override AuthMechanism CreateInstance()
 		{
-			return new ExternalAuthMechanism();
+			return new ExternalAuthMechanism(this._isExternallyAuthenticated);
 		}
 
 		/// <summary>
