@@ -294,7 +294,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 			string cdata = string.Format("n={0},r={1}", _user.UserName, _nonce);
 			_authMessage = cdata;
 			cdata = ("n,," + cdata);
-			cdata = Convert.ToBase64String( Encoding.ASCII.GetBytes(cdata) );
+			cdata = Convert.ToBase64String( Encoding.UTF8.GetBytes(cdata) );
 			req.CData = cdata;
 			return req;
 		}
