@@ -188,6 +188,10 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 						else
 						{
 							_authState	= SSPIAuthState.Negotiating;
+							if(sspiChallenge.IsDone)
+							{
+								goto case SSPIAuthState.Negotiating;
+							}
 
 							serverResponse	= new SASLChallengeResponse(responsePacket.SocketID, sspiChallenge.Base64EncodedData);
 							break;						
@@ -195,7 +199,10 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 					}
 					case SSPIAuthState.Negotiating:
 					{
-						sspiChallenge	= GenerateServerSSPIChallenge(clientData);
+						if(sspiChallenge == null)
+						{
+							sspiChallenge	= GenerateServerSSPIChallenge(clientData);
+						}
 						if(sspiChallenge.LoginDenied)
 						{
 							if(Trace.WTrace.TraceEnabled)
