@@ -352,8 +352,8 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 // it is sent.
                 if (SEC_I_COMPLETE_NEEDED == ret || SEC_I_COMPLETE_AND_CONTINUE == ret)
                 {
-                    ret = CompleteAuthToken(_authState.hctxt, pBuffers);
-                    if (ret != SEC_E_OK)
+                    int completeRet = CompleteAuthToken(_authState.hctxt, pBuffers);
+                    if (completeRet != SEC_E_OK)
                     {
                         throw new InvalidOperationException("Complete Failed");
                     }
@@ -376,9 +376,9 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
             }
             finally
             {
-                // A nonzero size here marks a buffer that was allocated and now has to be
+                // A nonzero data pointer here marks a buffer that was allocated and now has to be
                 // released.
-                if (sb.size > 0)
+                if (sb.data != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(sb.data);
                 }
@@ -488,8 +488,8 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 // it is sent.
                 if (SEC_I_COMPLETE_NEEDED == ret || SEC_I_COMPLETE_AND_CONTINUE == ret)
                 {
-                    ret = CompleteAuthToken(_authState.hctxt, pBuffers);
-                    if (ret != SEC_E_OK)
+                    int completeRet = CompleteAuthToken(_authState.hctxt, pBuffers);
+                    if (completeRet != SEC_E_OK)
                     {
                         throw new InvalidOperationException("Complete Failed");
                     }
@@ -512,7 +512,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
             }
             finally
             {
-                if (sb.size > 0)
+                if (sb.data != IntPtr.Zero)
                 {
                     Marshal.FreeHGlobal(sb.data);
                 }
