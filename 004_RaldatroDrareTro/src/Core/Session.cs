@@ -370,7 +370,7 @@ namespace Raldatro.DrareTro.Core
 
 		public override void AddOneTimeHandler(JabberID fromJID, Type packetType, PacketReceivedDelegate handler, object state, bool matchSubclass)
 		{
-			AddHandler(fromJID, packetType, handler, state, false, true);
+			AddHandler(fromJID, packetType, handler, state, matchSubclass, true);
 		}
 
 		protected override void AsynchronousException(Exception ex)
