@@ -301,10 +301,10 @@ namespace Raldatro.DrareTro.Core.Stream
 
 		public ComponentOpenStreamResponse(long socketID, string id):this() 
 		{
-			// Both values were already set by this(). Adding "xmlns:stream" a second time to the
-			// same Hashtable throws ArgumentException.
+			// Both values were already set by this(), so "xmlns:stream" is assigned through the
+			// indexer rather than added a second time.
 			this.StreamType = StreamNamespaceEnum.ComponentAccept;
-			this.Namespaces.Add("xmlns:stream", "http://etherx.jabber.org/streams");
+			this.Namespaces["xmlns:stream"] = "http://etherx.jabber.org/streams";
 
 			this.SocketID = socketID;
 			this.ID = id;
