@@ -34,10 +34,10 @@ namespace Raldatro.DrareTro.Core.Stream
 			_rwLock.AcquireReaderLock(-1);
 			try
 			{
-				// Only the feature whose own name equals featureName, ignoring case, gains the
+				// Every feature except the one whose own name equals featureName, ignoring case, gains the
 				// dependency, and it is added at most once.
 				foreach (StreamFeature x_stream_feature1 in _ht.Values)
-					if (x_stream_feature1.Name.Equals(featureName, StringComparison.InvariantCultureIgnoreCase) && (!x_stream_feature1.Dependencies.Contains(featureName)))
+					if ((!x_stream_feature1.Name.Equals(featureName, StringComparison.InvariantCultureIgnoreCase)) && (!x_stream_feature1.Dependencies.Contains(featureName)))
 						x_stream_feature1.Dependencies.Add(featureName);
 			}
 			finally
