@@ -1886,10 +1886,10 @@ namespace Raldatro.DrareTro.Core
             ToJabberDate(
             DateTime localDate)
         {
-            // Unlike the time methods, this formats with the current culture instead of through
-            // XmlConvert. The time of day and the Kind are ignored; for example, 2004-03-01 23:30
+            // Like the time methods, this formats through XmlConvert, which uses the invariant
+            // culture. The time of day and the Kind are ignored; for example, 2004-03-01 23:30
             // gives "2004-03-01".
-            return localDate.ToString("yyyy-MM-dd");
+            return XmlConvert.ToString(localDate, "yyyy-MM-dd");
         }
 
         /// <summary>
