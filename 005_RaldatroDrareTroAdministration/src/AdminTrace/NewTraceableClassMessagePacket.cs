@@ -1,3 +1,4 @@
+using System;
 using System.Xml;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
@@ -92,10 +93,9 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
                             XmlElement arg;
 
                             arg = (XmlElement)element.AppendChild(doc.CreateElement("Name"));
-                            // The cast assumes string cells; a DBNull cell throws here rather than
-                            // reaching the empty check.
-                            arg.InnerText = (string)r[col];
-                            if ((string)r[col] != null && (string)r[col] != "")
+                            // The cell is converted to text; a DBNull cell gives an empty string.
+                            arg.InnerText = Convert.ToString(r[col]);
+                            if (arg.InnerText != "")
                             {
                                 XmlElement args = (XmlElement)element.AppendChild(doc.CreateElement("arguments"));
 
@@ -121,25 +121,26 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
                 {
                     if (arg.LocalName == "Name")
                     {
-                        // The path is taken from the parent element, so every Name child of the
-                        // same element gets all of its arguments.
-                        elements = element.SelectNodes("arguments/argument");
+                        // Only the arguments element that directly follows this Name belongs to it.
+                        elements = arg.SelectNodes("following-sibling::*[1][self::arguments]/argument");
                         if (elements.Count != 0)
                         {
                             DataTable dt;
 
                             // Each Name becomes a table whose columns are the argument names in
                             // document order; a Name with no arguments yields no table, and a
-                            // repeated name makes the table add throw.
-                            dt = new DataTable((string)arg.InnerText);
+                            // repeated name adds its columns to the existing table.
+                            dt = _ds.Tables.Contains(arg.InnerText) ? _ds.Tables[arg.InnerText] : new DataTable((string)arg.InnerText);
                             foreach (XmlElement el in elements)
                             {
                                 DataColumn col;
 
                                 col = new DataColumn(el.InnerText);
-                                dt.Columns.Add(col);
+                                if (!dt.Columns.Contains(col.ColumnName))
+                                    dt.Columns.Add(col);
                             }
-                            _ds.Tables.Add(dt);
+                            if (dt.DataSet == null)
+                                _ds.Tables.Add(dt);
                         }
                     }
                 }
@@ -162,9 +163,9 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
             tmp = new NewTraceableClassMessagePacket();
             if (_ds != null)
             {
-                // This replaces the current instance's dataset before it is iterated, so the loop
-                // below walks the new, empty dataset.
-                this._ds = new DataSet();
+                // The copy goes into a dataset of the new instance; the current one is kept, and
+                // the new instance is given it below.
+                tmp._ds = new DataSet();
                 foreach (DataTable table in _ds.Tables)
                 {
                     foreach (DataRow r in table.Rows)
@@ -183,17 +184,17 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
                             {
                                 if (col.DataType == typeof(bool))
                                 {
-                                    col.DefaultValue = bool.Parse((string)r[col]);
+                                    col.DefaultValue = bool.Parse(Convert.ToString(r[col]));
                                 }
                                 else if (col.DataType == typeof(int))
                                 {
-                                    col.DefaultValue = int.Parse((string)r[col]);
+                                    col.DefaultValue = int.Parse(Convert.ToString(r[col]));
                                 }
                                 else
                                 {
-                                    col.DefaultValue = (string)r[col];
+                                    col.DefaultValue = Convert.ToString(r[col]);
                                 }
-                                temp.Columns.Add(col);
+                                temp.Columns.Add(col.ColumnName, col.DataType).DefaultValue = col.DefaultValue;
                             }
                         }
                         tmp._ds.Tables.Add(temp);
