@@ -40,6 +40,14 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing )
+			{
+				if (components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
 			
 		}
 
