@@ -413,6 +413,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
             ParseManagedGroupOwners(dsOwners);
             ParseManagedGroupItems(dsItems);
+            this._itemCacheValid = true;
         }
         else
         {
@@ -511,8 +512,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
                 mri.SetID((int)row.ItemArray[0]);
                 _rosterGroupItems.Add(mri);
-                // The cache only becomes valid once an item row is parsed, so a group with no
-                // items is queried again on every read.
+                // The caller also marks the cache valid after parsing, so a group with no items
+                // is not queried again on every read.
                 this._itemCacheValid = true;
             }
         }
