@@ -181,7 +181,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <returns></returns>
         public override string ToString()
         {
-            return _name;
+            return Name;
         }
 
         /// <summary>
@@ -285,8 +285,12 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 // the exchange itself succeeded.
                 if ((roomInfo = discoResult.Extensions[typeof(DataResult)] as DataResult) != null && roomInfo.Items.Count > 0)
                 {
-                    // The name is not refreshed here, so after this call Name returns whatever
-                    // _name held, which is null for instances built with the constructor.
+                    // The name is not refreshed here; instances built with the constructor keep
+                    // the node part of the room JID as their name.
+                    if (_name == null)
+                    {
+                        _name = _jid.UserName;
+                    }
                     _hasDetails = true;
                     DataFields info = roomInfo.Items[0].Fields;
                     this._description = Convert.ToString(info[RoomInfoFields.Description].Value);
