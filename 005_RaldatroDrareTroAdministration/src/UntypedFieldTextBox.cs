@@ -78,8 +78,12 @@ namespace Raldatro.DrareTro.Administration
 
 		public void DataBind()
 		{
-			// Setting DataSource to null throws here, because _fld is dereferenced without a
-			// check.
+			// Setting DataSource to null clears the control.
+			if (_fld == null)
+			{
+				this.Text = string.Empty;
+				return;
+			}
 			this.Width = DraretroUtils.GetControlWidth(_fld);
 
 			// A field with a null value leaves the control's previous text in place, unlike the
