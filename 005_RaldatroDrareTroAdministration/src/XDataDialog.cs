@@ -48,6 +48,7 @@ namespace Raldatro.DrareTro.Administration
 			// the emitter's instance, not the DataForm itself.
 			XDataBoundPropertyGrid1.SelectedObject=new DynamicXDataEmitter(dForm).Instance;
 			this.Text = title;
+			this.Description = desc;
 			_dForm = dForm;
 
 			XDataBoundPropertyGrid1.ToolbarVisible = false;
