@@ -713,7 +713,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
                         presenceState += " - " + ur.Status;
                     }
                 }
-                this.SubItems.Add(presenceState);
+                this.SubItems[5].Text = presenceState;
                 // Icons are picked by index in PacketIconImages: 0 for a message, 1 for presence,
                 // 2 for IQ.
                 this.ImageIndex = 1;
