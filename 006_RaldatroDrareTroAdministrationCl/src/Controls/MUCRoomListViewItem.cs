@@ -65,8 +65,11 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
       sb.AppendFormat("Occupants: {0}{1}", _room.Occupants, Environment.NewLine);
       if (!string.IsNullOrEmpty(_room.Subject))
         sb.AppendFormat("Subject: {0}{1}", _room.Subject, Environment.NewLine);
-      // Lang must be a culture name CultureInfo accepts, or building the tooltip throws.
-      sb.AppendFormat("Language: {0}", new CultureInfo(_room.Lang).DisplayName);
+      // Lang may be unset or a culture name CultureInfo does not accept; the raw value is shown then.
+      string language = _room.Lang;
+      try { language = new CultureInfo(_room.Lang).DisplayName; }
+      catch (ArgumentException) { }
+      sb.AppendFormat("Language: {0}", language);
 
       ToolTipText = sb.ToString();
     } //UpdateSubItems
