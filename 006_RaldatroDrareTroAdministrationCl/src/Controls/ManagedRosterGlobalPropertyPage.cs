@@ -161,9 +161,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
 		public override void OnApply()
 		{
-			// Apply starts from a fresh clone of the server template, not the form cloned at bind
-			// time, so only the two checkbox fields are written over it here.
-			_form = (DataForm)_factory.GlobalSettingsTemplate.Clone();
+			// Apply writes the two checkbox fields over the form bound at load time, which
+			// already holds the settings control's values; a fresh clone is used only if none was bound.
+			if (_form == null)
+				_form = (DataForm)_factory.GlobalSettingsTemplate.Clone();
 
 			// The cache is cleared after cloning; clearing first could leave
 			// GlobalSettingsTemplate null and make the Clone call throw.
@@ -187,7 +188,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
 			// The designer-created control is replaced by the factory's instance, which is then
 			// bound to the same cloned form.
+			this.UserManagerSettingsGroupBox.Controls.Remove(this.ManagedRosterGlobalSettingsControl);
 			this.ManagedRosterGlobalSettingsControl = _factory.GlobalSettingsControl;
+			this.ManagedRosterGlobalSettingsControl.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.UserManagerSettingsGroupBox.Controls.Add(this.ManagedRosterGlobalSettingsControl);
 			this.ManagedRosterGlobalSettingsControl.EnableApply += new ManagedRosterGlobalSettingsControlBase.EnableApplyEventHandler(this.EnableApply);
 			// Pending UI messages are pumped before the form is read.
 			Application.DoEvents();
