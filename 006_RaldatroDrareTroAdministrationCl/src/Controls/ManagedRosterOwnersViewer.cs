@@ -71,6 +71,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
       // 
       this.ManagedRosterOwnersListView.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
         this.JabberIdColumnHeader});
+      this.ManagedRosterOwnersListView.ContextMenu = this.OwnerContextMenu;
       this.ManagedRosterOwnersListView.Dock = System.Windows.Forms.DockStyle.Fill;
       this.ManagedRosterOwnersListView.FullRowSelect = true;
       this.ManagedRosterOwnersListView.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
