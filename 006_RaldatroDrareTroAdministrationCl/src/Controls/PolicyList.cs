@@ -106,6 +106,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
             this.refreshToolStripMenuItem.Name = "refreshToolStripMenuItem";
             this.refreshToolStripMenuItem.Size = new Size(134, 22);
             this.refreshToolStripMenuItem.Text = "R&efresh";
+            this.refreshToolStripMenuItem.Click += new EventHandler(this.refreshToolStripMenuItem_Click);
             // 
             // toolStripSeparator1
             // 
@@ -117,6 +118,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
             this.propertiesToolStripMenuItem.Name = "propertiesToolStripMenuItem";
             this.propertiesToolStripMenuItem.Size = new Size(134, 22);
             this.propertiesToolStripMenuItem.Text = "P&roperties";
+            this.propertiesToolStripMenuItem.Click += new EventHandler(this.propertiesToolStripMenuItem_Click);
             // 
             // PolicyImageList
             // 
@@ -204,6 +206,16 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         }
 
         private void PoliciesListView_DoubleClick(object sender, EventArgs e)
+        {
+            this.ShowPropertiesDialog();
+        }
+
+        private void refreshToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.DataBindAsync(true);
+        }
+
+        private void propertiesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.ShowPropertiesDialog();
         }
