@@ -188,9 +188,9 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 				// There must exist at least one Role to a Policy in order to be valid
                 if (Policy.Roles.Count > 0)
 				{
-					// The Remove button follows the role count, so it is off whenever the policy
-					// has no roles.
-					RemoveGroupButton.Enabled =true;
+					// The Remove button follows the role count and the factory's permission, so it
+					// is off whenever the policy has no roles.
+					RemoveGroupButton.Enabled = Policy.PolicyFactory.CanRemoveRolesFromPolicy;
 					foreach( Role role in Policy.Roles)
 						GroupListBox.Items.Add(role);
 				}
