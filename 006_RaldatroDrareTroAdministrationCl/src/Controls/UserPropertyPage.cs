@@ -189,8 +189,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
             try
             {
                 // A user is created when the page has none yet, or when the factory no longer
-                // finds the shown user. Otherwise Apply changes nothing.
-                if ( User == null || UserFactory.GetUser( User.JabberID ) == null )
+                // finds the shown user and a password has been entered. Otherwise Apply changes nothing.
+                if ( User == null || ( UserFactory.GetUser( User.JabberID ) == null && !string.IsNullOrEmpty( PasswordTextBox.Text ) ) )
                 {
                     this.DataSource = this.UserFactory.CreateUser(UserNameTextBox.Text, PasswordTextBox.Text);
                 }
