@@ -177,7 +177,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 
         private void OKButton_Click(object sender, EventArgs e)
         {
-            if (RememberCheckBox.Checked)
+            if (RememberCheckBox.Checked || (_serverData != null && _serverData.RememberPassword))
             {
                 Save();   
             }
@@ -195,7 +195,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		{
 			if (e.KeyCode == Keys.Return)
 			{
-				if (RememberCheckBox.Checked)
+				if (RememberCheckBox.Checked || (_serverData != null && _serverData.RememberPassword))
 				{
 					Save();
 				}
@@ -209,8 +209,8 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
             if (_serverData != null)
             {
                 _serverData.UserName = UserNameTextBox.Text;
-                _serverData.Password = PasswordTextBox.Text;
-                _serverData.RememberPassword = true;
+                _serverData.Password = RememberCheckBox.Checked ? PasswordTextBox.Text : String.Empty;
+                _serverData.RememberPassword = RememberCheckBox.Checked;
                 _serverData.AcceptChanges();
                 _registeredServers.WriteXml(Raldatro.DrareTro.Administration.Client.Tree.ServersTreeNode.RegisteredServersFileName);
             }
