@@ -255,7 +255,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 
 		private void ApplyButton_Click( object sender, System.EventArgs e) {
 			this.Apply();
-			this.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.DialogResult = System.Windows.Forms.DialogResult.None;
 		}
 
 		#endregion
