@@ -119,6 +119,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
                 node.onBeforeSelect(this, e);
 
             base.OnBeforeSelect(e);
+
+            // A cancelled selection never reaches OnAfterSelect, so remove the node from the member field here
+            if (e.Cancel)
+                this._selectingNode = null;
         }
 
         /// <summary>
