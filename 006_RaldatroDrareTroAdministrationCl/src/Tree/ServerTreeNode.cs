@@ -81,10 +81,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
 
             // Prompt for a password only when neither Windows sign-in nor a saved password can
             // supply credentials. The && chain stops at the first failure, so handlers are added
-            // only after the login and the version check both succeed.
+            // once the login succeeds and before the version check, letting teardown run either way.
             bool connected = this.tryConnect(((!this._serverData.UseIntegratedWindowsAuth) && (!this._serverData.RememberPassword)))
-                && this.validateVersion()
-                && this.addHandlers();
+                && this.addHandlers()
+                && this.validateVersion();
 
             // The connect can run off the UI thread, so the node update is marshalled onto the
             // tree view's thread when needed.
