@@ -95,6 +95,21 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
 			base.OnGetData( e );
 			// A new session replaces any earlier one each time data is fetched, and the grid is
 			// rebound to the same shared table.
+			if( _traceSession != null )
+			{
+				_traceSession.TraceMessagesReceived -= new Raldatro.DrareTro.Administration.AdminTrace.TraceSession.TraceMessagesReceivedEventHandler(OnTraceMessagesReceived);
+				if( _traceSession.Started )
+				{
+					try
+					{
+						_traceSession.End();
+					}
+					catch( Exception Err )
+					{
+						MessageHandler.ShowError( "Error occured stopping the trace session.", Err );
+					}
+				}
+			}
 			_traceSession = new TraceSession( this.Session );
 			_traceSession.TraceMessagesReceived += new Raldatro.DrareTro.Administration.AdminTrace.TraceSession.TraceMessagesReceivedEventHandler(OnTraceMessagesReceived);
 			_adminTrace.dgTraceMessages.DataSource = _traceData.TraceItems;
