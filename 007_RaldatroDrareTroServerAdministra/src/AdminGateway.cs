@@ -72,6 +72,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway
 			this._adminTraceCommands.Clear();
 			this._loggingCommands.Clear();
 			this._serverCommands.Clear();
+			this._managedRosterCommands.Clear();
 
 
 			#region roles commands
@@ -194,6 +195,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway
 			this.PacketHandlers.ScanClassForPacketHandlers(new IQPingHandlers(this));
 
 
+			this._discoEntities = new DiscoveryEntityCollection();
 			this._discoEntities.Add(new PoliciesDisco(this.SessionManager, this));
 			this._discoEntities.Add(new PolicyDisco(this.SessionManager, this));
 			this._discoEntities.Add(new UsersDisco(this.SessionManager, this));
