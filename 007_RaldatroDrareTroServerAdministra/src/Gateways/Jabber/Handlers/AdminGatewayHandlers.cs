@@ -52,9 +52,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Gateways.Jabber.Handler
 
                 response = null;
 
-                // ToLower makes the node match case-insensitive. Only "gateways" gets an answer;
-                // for any other node the response stays null and is still handed to SendAndForget.
-                switch (p.Node.ToLower())
+                // ToLower makes the node match case-insensitive. Only "gateways" lists an item;
+                // any other node, or no node, gets an empty answer.
+                switch ((p.Node ?? string.Empty).ToLower())
                 {
                     case "gateways":
                         ditr = new DiscoveryItemsResponse(p.To);
@@ -66,7 +66,11 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Gateways.Jabber.Handler
                         ditr.Items.Add("admin." + p.To.Server, "Administrative Gateway");
                         response = ditr;
                         break;
-                    default: break;
+                    default:
+                        ditr = new DiscoveryItemsResponse(p.To);
+                        ditr.To = p.From;
+                        response = ditr;
+                        break;
                 }
 
                 SendAndForget(response);
