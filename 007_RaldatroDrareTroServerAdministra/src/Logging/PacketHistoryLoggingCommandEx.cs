@@ -263,8 +263,13 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
 						Automate = (item.pe as PacketBroadcast).AutoConfirm,
 						Silent = (item.pe as PacketBroadcast).Silent,
 						PacketID = item.pa.PacketID
-					})
-					.Take(pageSize);
+					});
+
+				// Zero or less for the page size acts as a wildcard.
+				if (pageSize > 0)
+				{
+					packets = packets.Take(pageSize);
+				}
 
 				// The array order sets the column order of the resulting table, so it must stay
 				// aligned with the projected fields above.
