@@ -355,7 +355,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
         /// <summary>
         /// Users in the session domain are internal: they are checked against the cache, may be
         /// auto-registered, and are stored with type 101. Any other domain is external and stored
-        /// with type 102, without a cache-duplicate check or a duplicate-key catch.
+        /// with type 102, after the same cache-duplicate check and with a duplicate-key catch.
         /// </summary>
         private int CreateUser(ExecuteCommandResponse returnToClient, DataSubmit submitForm, UserManager um, String domainName, int rosterGroupID, Packet originalPacket)
         {
@@ -426,7 +426,32 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             {
                 //  This is an external user
 
-                newMgItemId = ManagedGroups.CreateManagedGroupMember(102, rosterGroupID, userInfo.FriendlyName, String.Empty, userInfo.JID.ToString(), String.Empty, String.Empty);
+                try
+                {
+                    if (ManagedRosterCache.RosterContainsJID(rosterGroupID, userInfo.JID, _sessionManager))
+                    {
+                        _sessionManager.Server.HandleException(new ConflictPacketException("JID Already Exists for Managed Roster", originalPacket));
+
+                        return -1;
+                    }
+                }
+                catch (ArgumentOutOfRangeException)
+                {
+                    _sessionManager.Server.HandleException(new ConflictPacketException("Managed RosterID is unknown", originalPacket));
+
+                    return -1;
+                }
+
+                try
+                {
+                    newMgItemId = ManagedGroups.CreateManagedGroupMember(102, rosterGroupID, userInfo.FriendlyName, String.Empty, userInfo.JID.ToString(), String.Empty, String.Empty);
+                }
+                catch (DuplicateKeyException )
+                {
+                    _sessionManager.Server.HandleException(new ConflictPacketException("JID Already Exists for Managed Roster", originalPacket));
+
+                    return -1;
+                }
 
                 ManagedRosterCache.AddExternalUsertoCache(userInfo.JID, rosterGroupID, userInfo.FriendlyName, _sessionManager, domainName);
 
