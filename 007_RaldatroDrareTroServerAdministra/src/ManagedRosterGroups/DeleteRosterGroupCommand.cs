@@ -54,9 +54,13 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 return null;
             }
 
-            // This code expects the lookup to return at least one row; the first row supplies the
+            // A lookup that returns no row is rejected; otherwise the first row supplies the
             // ID and the domain.
             System.Data.DataSet managedGroup = ManagedGroups.ReadManagedGroupByManagedGroupJID(JID_MRG.ToString());
+            if (managedGroup == null || managedGroup.Tables.Count == 0 || managedGroup.Tables[0].Rows.Count == 0) {
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Managed Roster was not found.", p));
+                return null;
+            }
             int managedGroupID = System.Convert.ToInt32(managedGroup.Tables[0].Rows[0]["ManagedGroupID"]);
             string domainName = System.Convert.ToString(managedGroup.Tables[0].Rows[0]["DomainName"]);
             // A second domain check runs against the stored record, compared case-insensitively.
