@@ -113,6 +113,13 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 return null;
             }
 
+            // A group stored for another domain is refused like an unknown one.
+            if (!string.Equals(Convert.ToString(managedGroupDS.Tables[0].Rows[0]["DomainName"]), domain, StringComparison.OrdinalIgnoreCase)) {
+                _sessionManager.Server.HandleException(
+                    new BadRequestPacketException("Unknown Managed Roster JID", p));
+                return null;
+            }
+
             // Only the first matching group row is used.
             int groupID = Convert.ToInt32(managedGroupDS.Tables[0].Rows[0]["ManagedGroupID"]);
 
