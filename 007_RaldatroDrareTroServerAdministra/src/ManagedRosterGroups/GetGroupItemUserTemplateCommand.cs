@@ -66,7 +66,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 			// changes the manager's own form depends on that property.
 			df.Title = "UserTemplate";
 
-			ExecuteCommandResponse response = new ExecuteCommandResponse( p, CommandStatusAttributeEnum.execute );
+			ExecuteCommandResponse response = new ExecuteCommandResponse( p, CommandStatusAttributeEnum.completed );
 			response.Extensions.Add( df );
 			return response;
 		}
