@@ -138,9 +138,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
             lo.Add("Last Month", "5");
             lo.Add("Last Year", "6");
 
-            // The default label "Today" is shown, but only the submitted value codes reach the
+            // The default is the code for "Today", since only the submitted value codes reach the
             // switch.
-            ListSingleField field2 = new ListSingleField("RelativeDateRange", relativeDateRange, false, "Today", lo);
+            ListSingleField field2 = new ListSingleField("RelativeDateRange", relativeDateRange, false, "1", lo);
             field2.Description = "Date ranges, relative to today, against which to run the report.";
             reportParameters.Fields.Add(field2);
             // FIELD 5
