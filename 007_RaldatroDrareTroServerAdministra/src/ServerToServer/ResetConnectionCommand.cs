@@ -111,6 +111,20 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerToServer
 				// The incoming list is parsed before the lock is taken, so a parse failure leaves
 				// the current filters untouched.
 				incomingFilterCollection.ReadXml(p.Package.ItemByNameAsXml("filters"));
+
+				// A missing action falls back to the name of the enum's default value.
+				string actionText = p.Package.ItemByNameAsText("action", default(Raldatro.Net.Security.FilterAction).ToString());
+				try
+				{
+					// Parsing ignores case; an unrecognised action is rejected as a bad request
+					// before the filters or the action are changed.
+					domainProperties.S2SFilterAction = (Raldatro.Net.Security.FilterAction)Enum.Parse(typeof(Raldatro.Net.Security.FilterAction), actionText, true);
+				}
+				catch (ArgumentException)
+				{
+					throw new BadRequestPacketException("The action in the request was not recognised.", p, PacketExceptionActionTypeEnum.SendErrorAndLog);
+				}
+
 				// Clear and AddRange run under one writer lock so readers never see the list
 				// half-replaced.
 				domainProperties.S2SFilters.Lock.AcquireWriterLock(Timeout.Infinite);
@@ -122,19 +136,6 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerToServer
 				finally
 				{
 					domainProperties.S2SFilters.Lock.ReleaseWriterLock();
-				}
-
-				// A missing action falls back to the name of the enum's default value.
-				string actionText = p.Package.ItemByNameAsText("action", default(Raldatro.Net.Security.FilterAction).ToString());
-				try
-				{
-					// Parsing ignores case; an unrecognised action throws ArgumentException, which
-					// is ignored, so the previous action is kept while the new filters still
-					// apply.
-					domainProperties.S2SFilterAction = (Raldatro.Net.Security.FilterAction)Enum.Parse(typeof(Raldatro.Net.Security.FilterAction), actionText, true);
-				}
-				catch (ArgumentException)
-				{
 				}
 
 				// Configuration is written to disk before the filters are applied to the gateway.
