@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users
 			{
                 WTrace.TraceInfo("Users", _mytype, "Created User '{0}'. User Performing Action '{1}'", user, p.From);
 			}			
-			return new ExecuteCommandResponse( p, CommandStatusAttributeEnum.execute );
+			return new ExecuteCommandResponse( p, CommandStatusAttributeEnum.executed );
 		}
 
 		public override string PolicyName()
