@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Reflection;
 using System.Security.Principal;
 using Raldatro.DrareTro.Base;
@@ -322,10 +323,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
         }
 
         /// <summary>
-        /// Parsed with the current culture, so the result depends on the machine's date format and
-        /// may fail under cultures that do not read month/day/year.
+        /// Parsed with the invariant culture, so the result does not depend on the machine's date format.
         /// </summary>
-        public readonly DateTime NullDateValue = DateTime.Parse("12/31/1889");
+        public readonly DateTime NullDateValue = DateTime.Parse("12/31/1889", CultureInfo.InvariantCulture);
         public readonly DateTime NullTimeValue = DateTime.Parse("12:00:00 AM");    
 
         protected MUCDataAccessLibraryBase()
