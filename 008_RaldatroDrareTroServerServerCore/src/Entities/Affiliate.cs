@@ -57,16 +57,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 
 		/// <summary>
 		/// The ID is cleared and the affiliate saved before the nickname record is removed; the
-		/// cached ReservedNickName object is still passed to the factory.
+		/// ReservedNickName object is loaded before the ID is cleared and then passed to the factory.
 		/// </summary>
 		public void RemoveNickName()
 		{
+			ReservedNickName reservedNickInfo = ReservedNickInfo;
 			_reservedNickNameID = -1;
 			_reservedNick = string.Empty;
 
 			Save();
 
-			AffiliateFactory.RemoveReservedNickName(this._reservedNickName);
+			AffiliateFactory.RemoveReservedNickName(reservedNickInfo);
 		}
 
 		#endregion
