@@ -25,6 +25,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 				return false;
 			}
 
+			// Only an owner may grant the Admin or Owner affiliation.
+			if (!actorAffiliation.Equals(MUCAffiliationEnum.Owner) && ((newAffiliation.Equals(MUCAffiliationEnum.Admin)) || (newAffiliation.Equals(MUCAffiliationEnum.Owner))))
+			{
+				ph.SessionManager.Server.HandleException(new ForbiddenPacketException(String.Format("You do not have permission to change the affiliation of {0} to {1}", affiliateToChange.BareJID, newAffiliation), p, PacketExceptionActionTypeEnum.None));
+				return false;
+			}
 			// Users below Admin may only move non-admin, non-owner affiliates to Member or below.
 			if (!MUCEnumHelper.HasRequiredAffiliation(actorAffiliation, MUCAffiliationEnum.Admin))
 			{
