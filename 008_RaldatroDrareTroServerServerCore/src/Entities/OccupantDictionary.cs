@@ -127,8 +127,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			}
 			set
 			{
-				// If the occupant's full JID has changed, the old full-JID key is left in place
-				// and still maps to the earlier entry.
+				// If the occupant's full JID has changed, the old full-JID key is removed first
+				// so it no longer maps to the earlier entry.
+				Occupant old = (Occupant)_hashtableByOccupantJID[occupantJID];
+				if (old != null)
+				{
+					_hashtableByFullJID.Remove(old.FullJID);
+				}
 				_hashtableByOccupantJID[occupantJID] = value;
 				_hashtableByFullJID[value.FullJID] = value;
 			}
@@ -141,6 +146,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 
 		public void SetItemByFullJID(JabberID fullJID, Occupant Value)
 		{
+			Occupant old = (Occupant)_hashtableByFullJID[fullJID];
+			if (old != null)
+			{
+				_hashtableByOccupantJID.Remove(old.OccupantJID);
+			}
 			_hashtableByFullJID[fullJID] = Value;
 			_hashtableByOccupantJID[Value.OccupantJID] = Value;
 		}
