@@ -40,6 +40,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					WTrace.TraceWarning(TRACE_CATEGORY, MyType, "Request from {0} to configure a non existant room {1}", p.From, p.To);
 				}
 				SessionManager.Server.HandleException(new ItemNotFoundPacketException("The room does not exist.", p, PacketExceptionActionTypeEnum.AllowRetry));
+				return;
 			}
 			// The empty result confirms the request to the owner; the -1 is passed on to the
 			// response as given.
