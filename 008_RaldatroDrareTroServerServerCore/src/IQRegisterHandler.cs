@@ -99,9 +99,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				// muc#register_allow on their own reservation.
 				ParseFormToNickName(form, rn, false);
 				// Looks for an approved reservation of the same nickname in this room; a match
-				// rejects the request with a conflict.
+				// held by another affiliate rejects the request with a conflict.
 				Affiliate TakenNick = rm.Affiliates.GetByOccupantJIDWithApprovedNickName(new JabberID(rm.JID.ToString(), rn.NickName));
-				if (TakenNick != null)
+				if (TakenNick != null && TakenNick.AffiliateID != aff.AffiliateID)
 				{
 					this.SessionManager.Server.HandleException(new ConflictPacketException("The nick name is already reserved by another user.", rr, PacketExceptionActionTypeEnum.Modify));
 					return;
