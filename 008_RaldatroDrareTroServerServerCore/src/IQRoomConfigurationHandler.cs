@@ -64,9 +64,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				if (WTrace.TraceEnabled)
 					WTrace.TraceWarning(TRACE_CATEGORY, this.MyType, "Request from {0} to configure a non existant room {1}", rcr.From, rcr.To);
 				this.SessionManager.Server.HandleException(new ItemNotFoundPacketException("The room does not exist.", rcr, PacketExceptionActionTypeEnum.Modify));
+				return;
 			}
-			// The result is sent even after the item-not-found error, as the catch block does not
-			// return.
+			// The result is not sent after the item-not-found error, as the catch block
+			// returns.
 			IQResultResponse rr = new IQResultResponse(rcr.From, rcr.To, rcr.ID, -1);
 			SendAndForget(rr);
 			if (_gw.Configuration.ServiceMessages)
