@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 			if (rm.JustCreated == true && rm.Locked == true && p is OccupantAvailableResponse) {
 				// This branch applies only to the first available-presence of a new room that is
 				// still locked. It takes priority over any status code already on the packet.
-				codeToWrite = MUCStatusEnum.OccupantsMadeRoomNonAnonymous;
+				codeToWrite = MUCStatusEnum.RoomCreated;
 			} else if (p is Raldatro.DrareTro.Core.MultiUserChat.IMUCUserNamespace) {
 				codeToWrite = WConvert.ToIMUCUserNamespace (p).StatusCode;
 			}
