@@ -560,8 +560,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					// join a valid room that exists on disk.
 					rm = CreateRoom( joinRequest.To.BareJID, isMUCUser, joinRequest );
 
-					// Joins the room just created with the same request, and returns that result.
-					return JoinRoom( ref rm, isMUCUser, joinRequest );
+					// CreateRoom has already joined the room with the same request, so return that occupant.
+					return ( rm != null && rm.Occupants.ContainsByFullJID( joinRequest.From ) ) ?
+						rm.Occupants.GetItemByFullJID( joinRequest.From ) : null;
 				}
 			}
             catch( NickNameExistsException )
