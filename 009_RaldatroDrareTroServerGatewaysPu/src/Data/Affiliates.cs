@@ -38,8 +38,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
 			IDataParameter outputParameter1		= daHelper.GetOutputParameter("@pAffiliateID",	DbType.Int32);
 			
-			// The new ID comes back as the result of ExecuteNonQuery, which is taken as the signal
-			// that a row was inserted; zero is treated as failure.
+			// The new ID comes back in the output parameter; the result of ExecuteNonQuery is taken
+			// as the signal that a row was inserted; zero is treated as failure.
 			int affiliateID = daHelper.ExecuteNonQuery(GetStoredProcName("CreateAffiliate"),
 				returnParameter, inputParameter1, outputParameter1);
 			
@@ -47,7 +47,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			if( affiliateID == 0 ) {
 				throw new StoredProcedureArgumentException("CreateAffiliate");
 			}
-			return affiliateID;
+			return Convert.ToInt32(outputParameter1.Value);
 		}
 				
 		/// <summary>
