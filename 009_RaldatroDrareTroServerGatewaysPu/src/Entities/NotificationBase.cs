@@ -46,7 +46,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 
             //This is a hack. I need to replace the To attribute, however, the ToAddress prop generates a new JabberID, 
             //So, change the to manually before sending the packet to the Node's subscribers.
-            int indexOfTo = origXML.IndexOf("to=");
+            int endOfStartTag = origXML.IndexOf('>');
+            int indexOfTo = origXML.IndexOf(" to=", 0, endOfStartTag == -1 ? origXML.Length : endOfStartTag);
 
             //Write in the "To" ourselves
             if (indexOfTo == -1)
