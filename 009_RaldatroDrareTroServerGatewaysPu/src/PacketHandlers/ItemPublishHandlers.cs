@@ -77,12 +77,14 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 			{
 					//Anyone may publish, so long as they aren't an outcast
 				case PubSubNodePublicationModelEnum.Open:
-					// Under the open model a user with no affiliation on the node is refused; only
-					// a present, non-outcast affiliation allows publishing.
-					if (a != null && a.AffiliationType != PubSubNodeAffiliationsEnum.outcast)
+					// Under the open model any user who is not an outcast on the node may publish;
+					// a user with no affiliation has items stored under their JID.
+					if (a == null || a.AffiliationType != PubSubNodeAffiliationsEnum.outcast)
 					{
 						pubInfo.canPublishToNode = true;
 						pubInfo.affiliation = a;
+						if (a == null && pubInfo.jid == null)
+							pubInfo.jid = userJID.CloneAsJID();
 					}
 					break;
 				case PubSubNodePublicationModelEnum.Publishers:
