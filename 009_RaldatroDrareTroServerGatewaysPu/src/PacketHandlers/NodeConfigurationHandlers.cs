@@ -112,6 +112,14 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					return;
 				}
 
+				//security handling - only an owner of the node, or a global owner, gets its configuration form.
+				if (!n.IsJIDOwner(existingNodeFormConfigurationRequest.From) && !PubSubPolicies.IsGlobalOwner(existingNodeFormConfigurationRequest.From, rootDomain, SessionManager))
+				{
+					if (WTrace.TraceEnabled)
+						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Configuration Form request from non-owner '{0}' for node '{1}'", pt.Packet.From, existingNodeFormConfigurationRequest.NodeID);
+					this.SessionManager.Server.HandleException(new ForbiddenPacketException("You do not have permission to configure the node.", existingNodeFormConfigurationRequest));
+					return;
+				}
 
 				//node exists, return the data form.
 				if (WTrace.TraceEnabled)
