@@ -419,8 +419,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe
 
                 #region Add counters to collection
 
-                // Not every constant is added here. The two ItemsPublished counters are left out,
-                // so they do not exist in the installed category.
+                // Every counter created above is added here, so each exists in the installed category.
                 CounterCreationDataCollection collection        = new CounterCreationDataCollection();
 
                 collection.Add(nodesCreated);
@@ -437,6 +436,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe
                 collection.Add(nodesDeletedPerSecond);
                 collection.Add(nodesReconfigured);
                 collection.Add(nodesReconfiguredPerSecond);
+                collection.Add(nodeItemsPublished);
+                collection.Add(nodeItemsPublishedPerSecond);
                 collection.Add(nodeItemsRetracted);
                 collection.Add(nodeItemsRetractedPerSecond);
                 collection.Add(totalNotificationsSent);
