@@ -434,11 +434,20 @@ namespace Raldatro.DrareTro.Server.ServerCore
         /// </summary>
         public bool Remove(JabberID jid)
         {
-            if (this._jidIndex == null || this.JIDIndex.Count == 0 || !this.JIDIndex.ContainsKey(jid))
+            this.RWLock.AcquireWriterLock(-1);
+
+            try
             {
-                return false;
+                if (this._jidIndex == null || this.JIDIndex.Count == 0 || !this.JIDIndex.ContainsKey(jid))
+                {
+                    return false;
+                }
+                return this.Remove(this.JIDIndex[jid]);
             }
-            return this.Remove(this.JIDIndex[jid]);
+            finally
+            {
+                this.RWLock.ReleaseWriterLock();
+            }
         }
 
         /// <summary>
@@ -460,13 +469,18 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
                 try
                 {
-                    if (this.Contains(key) && this.SocketIndex.ContainsKey(this[key].SocketId))
+                    if (this.Contains(key) && this.SocketIndex.ContainsKey(this[key].SocketId) && this.SocketIndex[this[key].SocketId] == key)
                     {
                         this.SocketIndex.Remove(this[key].SocketId);
                     }
                     if (this.Contains(key) && this.JIDIndex.ContainsKey(this[key].JID))
                     {
                         this.JIDIndex.Remove(this[key].JID);
+                    }
+
+                    if (!this.Contains(key))
+                    {
+                        return false;
                     }
 
                     ActiveUser value = this[key];
