@@ -295,6 +295,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             trepElement9.SetAttribute("enabled", _jep92Enabled.ToString());
             trepElement9.SetAttribute("description", "iq:version handling");
 
+            XmlElement trepElement10 = element["jabbergateway"]["jep171"];
+
+            if (trepElement10 == null)
+            {
+                trepElement10 = element["jabbergateway"].OwnerDocument.CreateElement("jep171");
+
+                element["jabbergateway"].AppendChild(
+                    trepElement10);
+            }
+
+            trepElement10.SetAttribute("enabled", _jep171Enabled.ToString());
+
            // The element name and description written here are "jep199" and "iq:ping handling".
            XmlElement trepElement11 = element["jabbergateway"]["jep199"];
 
