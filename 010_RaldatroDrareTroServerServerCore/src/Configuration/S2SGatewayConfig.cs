@@ -387,6 +387,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 			element.SetAttribute("outgoingport", config.OutgoingPort.ToString());
 			element.SetAttribute("connectretries", config.ConnectRetries.ToString());
 			element.SetAttribute("win32dns", config.EnableWin32Dns.ToString());
+			element.SetAttribute("connecttimeoutseconds", config.ConnectTimeoutSeconds.ToString());
 			XmlElement dialbackNode = element["dialback"];
 			if(dialbackNode == null)
 			{
@@ -444,6 +445,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 			if(element.GetAttribute("connectretries").Length > 0)
 				config.ConnectRetries = Int32.Parse(element.GetAttribute("connectretries"));
 			config.EnableWin32Dns = XMLNodeUtilities.GetBooleanAttribute(element, "win32dns");
+			if(element.GetAttribute("connecttimeoutseconds").Length > 0)
+				config.ConnectTimeoutSeconds = Int32.Parse(element.GetAttribute("connecttimeoutseconds"));
 			if(element["dialback"] != null)
 			{
 				// Unlike SetProperties, this reads "enabled" through XMLNodeUtilities, so a blank
