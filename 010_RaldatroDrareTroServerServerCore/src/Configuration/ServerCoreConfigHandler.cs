@@ -207,6 +207,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 
 				//populate it
 				root.SetAttribute("name",scfg.ServerName);
+				if (scfg.ServerJabberID != null)
+				{
+					root.SetAttribute("serverjid", scfg.ServerJabberID.ToString());
+				}
 				root.SetAttribute("description",scfg.ServerDescription);
 				root.SetAttribute("cluster",scfg.ClusterName);
 				root.SetAttribute("allowmanagedrosters", scfg.AllowManagedRosters.ToString());
