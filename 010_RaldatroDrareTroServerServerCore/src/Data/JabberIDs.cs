@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
             int returnValue = daHelper.ExecuteNonQuery(GetStoredProcName("DoesJIDExist"),new IDataParameter[] { returnParam, jidParam });
 
-            return (returnValue == 1);
+            return (returnParam.Value != null && returnParam.Value != DBNull.Value && Convert.ToInt32(returnParam.Value) == 1);
         }
 
         private static string GetStoredProcName(string methodName)
