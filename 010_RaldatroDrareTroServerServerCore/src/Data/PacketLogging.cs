@@ -147,8 +147,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // one parameter without a size check here.
             IDataParameter inptPacketXML = daHelper.GetInputParameter("@pPacketXML", DbType.String, packetXML, true);
 
-            // Receives the new audit record ID from the procedure. Its value is never read back,
-            // and the method returns the ExecuteNonQuery result, not the new ID.
+            // Receives the new audit record ID from the procedure; the method returns this ID.
             IDataParameter outptPacketAuditID = daHelper.GetOutputParameter("@pPacketAuditID", DbType.Int32);
 
             // Execute Stored Procedure
@@ -176,7 +175,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                 throw new StoredProcedureArgumentException("CreatePacketLogging");
             }
 
-            return result;
+            return Convert.ToInt32(outptPacketAuditID.Value);
         }
         public static int CreatePacketLogging(
             int packetTypeID,
