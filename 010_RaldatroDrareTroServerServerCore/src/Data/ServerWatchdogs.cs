@@ -41,9 +41,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
       // interval unset; any other value, including 0, is stored as given.
       IDataParameter parmMaxDateIntervalMinutes  = daHelper.GetInputParameter("@pMaxDateIntervalMinutes", DbType.Int32,        maxDateIntervalMinutes.Equals(-1) ? System.DBNull.Value  : (object) maxDateIntervalMinutes );
 
-			// This output parameter is built but not passed to ExecuteNonQuery below, so the new
-			// watchdog ID is not returned to the caller.
-			daHelper.GetOutputParameter("@pServerWatchdogID",   DbType.Int32);
+			// This output parameter is passed to ExecuteNonQuery below and receives the new
+			// watchdog ID from the insert procedure.
+			IDataParameter parmServerWatchdogID = daHelper.GetOutputParameter("@pServerWatchdogID",   DbType.Int32);
 
 			// An unknown method name maps to an empty procedure name here, so a name must be added
 			// to both branches of GetStoredProcName before it can be called.
@@ -51,7 +51,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				parmReturn,
         parmServerID,
         parmLastCheckedInDate,
-        parmMaxDateIntervalMinutes
+        parmMaxDateIntervalMinutes,
+        parmServerWatchdogID
 				);
 
 			// Zero rows affected is treated as a failed call rather than a quiet no-op, so callers
