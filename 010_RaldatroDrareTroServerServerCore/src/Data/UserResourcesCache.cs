@@ -229,7 +229,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             if (userLoginInformationCache != null)
             {
                 if (userLoginInformationCache.Tables.Contains("UserResource"))
-                    SetResources(userJID, userLoginInformationCache.Tables["UserResource"]);
+                    SetResources((userJID.HasResource) ? userJID.BareJID : userJID, userLoginInformationCache.Tables["UserResource"]);
             }
             return ReadUserResourcesByUserJID(userJID);
         }
@@ -259,13 +259,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             if (!userResourceJID.HasResource)
                 throw new ArgumentException("userResourceJID has no resource");
 
-            // Only the one resource is dropped from the cached entry. The entry itself stays, so
-            // the read that follows is served from the cache and does not query the database.
+            // The one resource is dropped from the cached entry first. The database is then
+            // read again and the result replaces the cached entry.
             RemoveResourcesByResourceJID(userResourceJID);
 
-            // NOTE: this is basicall a readonly, since we won't hit the cache at all
-            // since we removed the resource from the cache.
-            ReadUserResourcesByUserJID(userResourceJID);
+            // NOTE: the database is queried directly so the cache is refreshed
+            // even though an entry for the user is still cached.
+            JabberID bareJID = userResourceJID.BareJID;
+            using (DataSet Results = Raldatro.DrareTro.Server.ServerCore.Data.UserResources.ReadUserResourcesByUserJIDAsDataset(bareJID))
+                SetResources(bareJID, Results);
         }
         #endregion
 
