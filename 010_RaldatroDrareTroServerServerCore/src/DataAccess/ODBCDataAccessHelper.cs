@@ -198,7 +198,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 
                     // If any error in the collection carries this code, the whole exception
                     // becomes a DuplicateKeyException with the original as its inner exception.
-                    if (errorNum == -2147217873) //primary key constraint
+                    if (e.SQLState == "23000") //primary key constraint
                         throw new DuplicateKeyException(ex.Message, ex);
                 }
             }
