@@ -393,9 +393,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                         if (p.OracleType == OracleType.NClob || p.OracleType == OracleType.Clob)
                         {
                             // Character LOBs of up to 16256 characters are bound inline. Longer
-                            // values go through a temporary LOB. A Clob parameter with a null
-                            // Value throws NullReferenceException here.
-                            if (p.Value.ToString().Length > 16256)
+                            // values go through a temporary LOB. A parameter with a null
+                            // Value is bound inline.
+                            if (p.Value != null && p.Value.ToString().Length > 16256)
                             {
                                 //convert big strings to CLOB
                                 cmd.Parameters.Add(this.GetLobParameter(cmd, p));
