@@ -292,20 +292,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 
             IDbConnection cn = this.GetConnection(connectionString);
             cn.Open();
-            // Each call runs inside its own transaction, which the finally block commits before
-            // the connection is disposed.
+            // Each call runs inside its own transaction, which is committed after a successful
+            // execution; the finally block disposes the connection.
             IDbTransaction transaction = cn.BeginTransaction();
 
             try
             {
-                return ExecuteDataset(transaction, cmdType, cmdText, ref returnValue, cmdParams);
-            }
-            finally
-            {
+                DataSet result = ExecuteDataset(transaction, cmdType, cmdText, ref returnValue, cmdParams);
                 if (transaction != null)
                 {
                     transaction.Commit();
                 }
+                return result;
+            }
+            finally
+            {
                 cn.Dispose();
             }
         }
