@@ -45,6 +45,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
             Dn = dn;
             ConnectionOptions = connectedEntry.ConnectionOptions;
             Connection = connectedEntry.Connection;
+            _connected = true;
         }
 
         /// <summary>
