@@ -240,6 +240,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
 		private DirectoryEntry GetEntryByDN(string distingushiedName, bool recursed)
 		{
 			DirectoryEntry entry=null;
+			var failoverAtStart=this._failover;
 			// The loop runs from 0 through maxRetries inclusive, so with maxRetries = 3 there are
 			// 4 bind attempts. Only the exception from the last attempt escapes to the outer
 			// catch.
@@ -289,7 +290,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
 				// rethrow if recursing
 				if(recursed) throw;
 				// toggle fail over
-				this._failover=!this._failover;
+				this._failover=!failoverAtStart;
 				// clear pool
 				this.Clear();
 				// trace
