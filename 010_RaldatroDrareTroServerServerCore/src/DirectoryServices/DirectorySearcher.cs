@@ -261,6 +261,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
             var cons = new LdapConstraints(SearchTimeout, true, 
                 (LdapReferralHandler) null, 0);
             var searchConstraints = new LdapSearchConstraints(cons);
+            // 0 tells the library not to cap the number of results.
+            searchConstraints.MaxResults = Math.Max(maxResults, 0);
 
             // The scope enum is cast straight to int, so its numeric values must equal the LDAP
             // scope codes the library expects.

@@ -157,6 +157,8 @@ namespace Novell.Directory.Ldap
             : base(cons.TimeLimit, cons.ReferralFollowing, null, cons.HopLimit)
         {
         }
+
+        public int MaxResults { get; set; }
     }
 
     public class LdapException : Exception
