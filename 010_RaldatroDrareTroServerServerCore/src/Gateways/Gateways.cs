@@ -316,6 +316,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 
             if (OnAfterPreProcessTransaction != null)
                 OnAfterPreProcessTransaction(pt);
+            if (pt.Handled && !pt.AllowOtherGatewaysToProcess)
+                return pt;
             // Only IQ, message and presence packets can go to a specialized gateway. Every other
             // packet type always goes through the default handlers.
             Packet.TypeOfPacketEnum packetType = pt.Packet.TypeOfPacket;
