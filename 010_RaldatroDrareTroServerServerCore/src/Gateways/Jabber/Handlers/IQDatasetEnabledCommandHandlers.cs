@@ -86,6 +86,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 					return null;
 				}
 
+				cmdRsp2.ID = p.ID;
 				return cmdRsp2;
 			}
 		}
