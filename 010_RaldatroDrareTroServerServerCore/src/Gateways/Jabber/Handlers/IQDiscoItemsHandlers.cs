@@ -62,11 +62,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
       DiscoveryEntityCollection entities =
         SessionManager.BuildDiscoEntityCollectionByJID(p.To);
 
-      // With no registered entities, the reply is a bare response with no From, To or ID copied
+      // With no registered entities, the reply is an empty response with From, To and ID taken
       // from the request.
       if (entities.Count == 0)
       {
-        return new DiscoveryItemsResponse();
+        response.From = p.To;
+        response.ID = p.ID;
+        response.To = p.From;
+        return response;
       }
 
       // A null node is treated as the root node, so entities are asked about String.Empty.
