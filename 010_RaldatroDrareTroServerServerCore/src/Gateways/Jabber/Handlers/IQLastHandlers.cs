@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
@@ -78,10 +79,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         }
       }
       TimeSpan up = DateTime.Now.Subtract(startup);
-      // TotalSeconds keeps the fraction, so 90.5 seconds goes out as "90.5" in the local culture's
-      // number format.
+      // Only whole seconds are sent, in invariant format, so 90.5 seconds goes out as "90".
       LastResponse lrp = new LastResponse(originalPacket as LastRequest)
-                           {Seconds = Convert.ToString(up.TotalSeconds)};
+                           {Seconds = ((long)up.TotalSeconds).ToString(CultureInfo.InvariantCulture)};
       return lrp;
     }
 
@@ -120,7 +120,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         // using the TotalSeconds, we report the entire time instead of a day/hr/min/sec breakdown!
         LastResponse lrp = new LastResponse(p as LastRequest)
                              {
-                               Seconds = Convert.ToString(inactivity.TotalSeconds)
+                               Seconds = ((long)inactivity.TotalSeconds).ToString(CultureInfo.InvariantCulture)
                              };
 
         return lrp;
