@@ -93,7 +93,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
                 if (WTrace.TraceEnabled) WTrace.TraceInfo("Server", MyType, "Performing Plain Text Auth Request on Socket ID {0}", p.SocketID);
 
                 // If the domain is configured to not support plain text auth, kick them out
-                if (!SessionManager.GetUserManagerConfig(p.To.Server).SupportsNonSASLPlainAuth)
+                if (!SessionManager.GetUserManagerConfig(new JabberID(String.Empty, SessionManager.GetDomain(p.SocketID), String.Empty).Server).SupportsNonSASLPlainAuth)
                 {
                     SessionManager.Server.HandleException(new BadRequestPacketException("This domain does not support plain auth.", p, PacketExceptionActionTypeEnum.SendErrorAndCloseStream));
                     SessionManager.AuthFailedCloseStreamIfNecessary(p.SocketID);
@@ -213,9 +213,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         {
             try
             {
-                // The support check uses the packet's To server, while the JID below takes its
-                // domain from the socket.
-                if (!SessionManager.GetUserManagerConfig(p.To.Server).SupportsNonSASLDigestAuth)
+                // The support check, like the JID below, takes its domain from the socket.
+                if (!SessionManager.GetUserManagerConfig(new JabberID(String.Empty, SessionManager.GetDomain(p.SocketID), String.Empty).Server).SupportsNonSASLDigestAuth)
                 {
                     SessionManager.Server.HandleException(new BadRequestPacketException("Digest Auth is not supported by the configuration for this domain.", p, PacketExceptionActionTypeEnum.SendErrorAndCloseStream));
                     SessionManager.AuthFailedCloseStreamIfNecessary(p.SocketID);
