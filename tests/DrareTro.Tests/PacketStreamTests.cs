@@ -32,5 +32,15 @@ namespace DrareTro.Tests
             byte[] data = Encoding.UTF8.GetBytes("<presence/>");
             Assert.Throws<XMPPBufferTooMuchDataException>(() => buffer.Append(data, 0, data.Length));
         }
+
+        [Fact]
+        public void ForwardedMessageStaysInsideItsMessage()
+        {
+            string outer = "<message><forwarded xmlns='urn:xmpp:forward:0'><message><body>hi</body></message></forwarded></message>";
+            int end = 0;
+            string packet = null;
+            Assert.True(XMLNodeUtilities.ParseAsNode(outer + "<presence/>", 0, ref end, ref packet));
+            Assert.Equal(outer, packet);
+        }
     }
 }
