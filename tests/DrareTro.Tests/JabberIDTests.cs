@@ -17,6 +17,12 @@ namespace DrareTro.Tests
                 Assert.Equal("Balcony", jid.Resource);
                 Assert.Equal("juliet@example.com", jid.BareJID.ToString());
 
+                // An "@" after the "/" belongs to the resource of a server address.
+                JabberID server = JabberID.Parse("example.com/a@b");
+                Assert.Equal("", server.UserName);
+                Assert.Equal("example.com", server.Server);
+                Assert.Equal("a@b", server.Resource);
+
                 Assert.Throws<InvalidUserIDException>(() => JabberID.Parse("romeo&juliet@example.com"));
                 JabberID bad;
                 Assert.False(JabberID.TryParse("romeo&juliet@example.com", out bad));
