@@ -90,6 +90,7 @@ namespace Raldatro.DrareTro.Base
 		/// <param name="message">The message to print</param>
 		public GonePacketException(Packet p, string message) : base(p, message) 
 		{
+			this.ErrorType = PacketExceptionTypeEnum.Gone;
 		}
 
 		/// <summary>

@@ -29,11 +29,10 @@ namespace Raldatro.DrareTro.Base {
 			this.ActionType = PacketExceptionActionTypeEnum.Wait;
 		}
 		/// <summary>
-		/// This overload sets neither the error type nor the action, so both are whatever the base
-		/// constructor leaves.
+		/// This overload sets the error type; the action is whatever the base constructor leaves.
 		/// </summary>
 		public InternalServerErrorPacketException(Packet p, string message)
-			: base(p, message) { }
+			: base(p, message) { ErrorType = PacketExceptionTypeEnum.InternalServerError; }
 		/// <summary>
 		/// Needed to rebuild the exception during deserialization. Error type and action come from
 		/// the serialized data, not the defaults.

@@ -29,11 +29,12 @@ namespace Raldatro.DrareTro.Base
 		}
 
 		/// <summary>
-		/// This overload passes no error type to the base, so ErrorType is whatever the base
-		/// derives from the packet and message.
+		/// This overload passes no error type to the base, so ErrorType is set after the base
+		/// call.
 		/// </summary>
 		public NotAllowedPacketException(Packet p, string message) : base(p, message)
 		{
+			this.ErrorType = PacketExceptionTypeEnum.NotAllowed;
 		}
 
 		/// <summary>

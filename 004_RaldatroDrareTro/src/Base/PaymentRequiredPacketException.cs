@@ -49,12 +49,13 @@ namespace Raldatro.DrareTro.Base
         }
 
         /// <summary>
-        /// This overload sets neither the error type nor the action, so both come from whatever the
-        /// base derives from the packet and message.
+        /// This overload sets the error type; the action comes from whatever the base derives from
+        /// the packet.
         /// </summary>
         public PaymentRequiredPacketException(Packet p, string message)
             : base(p, message)
         {
+            ErrorType = PacketExceptionTypeEnum.PaymentRequired;
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace Raldatro.DrareTro.Base
         public RedirectPacketException(Packet p, string message)
             : base(p, message)
         {
-           
+            ErrorType = PacketExceptionTypeEnum.Redirect;
         }
 
         /// <summary>

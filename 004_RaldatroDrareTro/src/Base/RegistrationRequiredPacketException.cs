@@ -41,10 +41,9 @@ namespace Raldatro.DrareTro.Base
     }
 
     /// <summary>
-    /// This overload neither sets ErrorType nor sets ActionType; both are left to the base (Packet,
-    /// string) constructor.
+    /// This overload sets ErrorType; ActionType is left to the base (Packet, string) constructor.
     /// </summary>
-    public RegistrationRequiredPacketException(Packet p, string message) : base(p, message) { }
+    public RegistrationRequiredPacketException(Packet p, string message) : base(p, message) { ErrorType = PacketExceptionTypeEnum.RegistrationRequired; }
 
     /// <summary>
     /// Initializes a new instance of the Raldatro.DrareTro.Base.RegistrationRequiredPacketException class.

@@ -44,11 +44,13 @@ namespace Raldatro.DrareTro.Base
 		}
 
 		/// <summary>
-		/// This overload passes no error type or action to the base, so both stay at whatever the
-		/// base constructor sets.
+		/// This overload passes no error type or action to the base; the error type is set here and
+		/// the action stays at whatever the base constructor sets.
 		/// </summary>
 		public RemoteServerTimeoutPacketException(Packet p, string message) : base(p, message)
-		{}
+		{
+			this.ErrorType = PacketExceptionTypeEnum.RemoteServerTimeout;
+		}
 
 		protected RemoteServerTimeoutPacketException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{}

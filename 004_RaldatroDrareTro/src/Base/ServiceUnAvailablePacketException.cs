@@ -35,11 +35,11 @@ namespace Raldatro.DrareTro.Base
 
 
 		/// <summary>
-		/// This overload passes no error type to the base and does not set ErrorType itself, so the
-		/// type is whatever the base constructor leaves.
+		/// This overload passes no error type to the base, so it sets ErrorType itself.
 		/// </summary>
 		public ServiceUnavailablePacketException(Packet p, string message) : base(p,message)
 		{
+			this.ErrorType = PacketExceptionTypeEnum.ServiceUnavailable;
 		}
 
 		/// <summary>

@@ -30,6 +30,7 @@ namespace Raldatro.DrareTro.Base
 		}
 		public SubscriptionRequiredPacketException(Packet p, string message) : base(p, message)
 		{
+			this.ErrorType = PacketExceptionTypeEnum.SubscriptionRequired;
 		}
 
 		protected SubscriptionRequiredPacketException(SerializationInfo info, StreamingContext context) : base(info, context)

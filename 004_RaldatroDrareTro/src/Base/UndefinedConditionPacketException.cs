@@ -40,6 +40,7 @@ namespace Raldatro.DrareTro.Base
 		/// <param name="message">The message to print</param>
 		public UndefinedConditionPacketException(Packet p, string message) : base(p, message) 
 		{
+			this.ErrorType = PacketExceptionTypeEnum.UndefinedCondition;
 		}
 
 		/// <summary>
