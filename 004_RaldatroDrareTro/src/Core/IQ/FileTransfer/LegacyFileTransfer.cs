@@ -297,8 +297,8 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer
             if (fileElement != null)
             {
                 // GetElementsByTagName searches all descendants, so with several range elements
-                // the last one wins. Missing attributes read as 0, not -1, so after a range
-                // element is read both values count as set.
+                // the last one wins. A missing offset reads as 0; a missing length reads as the
+                // -1 used for unset.
                 foreach (XmlNode node in fileElement.GetElementsByTagName("range"))
                 {
                     var rangeElement = (XmlElement) node;
@@ -312,7 +312,7 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer
                     }
                     if (rangeElement.GetAttribute("length").Equals(string.Empty))
                     {
-                        _length = 0;
+                        _length = -1;
                     }
                     else
                     {
