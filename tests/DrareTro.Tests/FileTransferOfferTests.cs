@@ -27,6 +27,11 @@ namespace DrareTro.Tests
             var answer = new FileTransferResponse();
             answer.LoadXML(new FileTransferResponse(read, Ibb).GetXML());
             Assert.Equal(Ibb, answer.ChosenMethod);
+
+            // A range with an offset only asks for the rest of the file.
+            answer.LoadXML(new FileTransferResponse(read, Ibb) { Offset = 10 }.GetXML());
+            Assert.Equal(10, answer.Offset);
+            Assert.Equal(-1, answer.Length);
         }
     }
 }
