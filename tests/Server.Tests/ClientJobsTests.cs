@@ -125,6 +125,10 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
 
             Ask(alice, new RosterRemove(bobJid, "Bob"));
             Assert.False(((RosterResponse)Ask(alice, new RosterRequest())).Items.Contains(bobJid));
+
+            Ask(alice, new RosterAdd(bobJid, "Bob", "Friends"));
+            Ask(alice, new RosterRemove(((RosterResponse)Ask(alice, new RosterRequest())).Items));
+            Assert.False(((RosterResponse)Ask(alice, new RosterRequest())).Items.Contains(bobJid));
         }
     }
 
