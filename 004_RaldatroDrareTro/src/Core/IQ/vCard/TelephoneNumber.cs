@@ -139,17 +139,17 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
         /// <returns>A <see cref="T:System.String"/> that represents the current <see cref="T:System.Object"/>.</returns>
 		public override string ToString()
 		{
-			// The output has the form "TEL;HOME:VOICE:555" with a CRLF at the end; with no types
-			// it becomes "TEL;555".
+			// The output has the form "TEL;HOME;VOICE:555" with a CRLF at the end; with no types
+			// it becomes "TEL:555".
 			StringBuilder telString=new StringBuilder();
-			telString.Append("TEL;");
+			telString.Append("TEL");
             foreach (TelephoneNumberType iteratorType in _phoneTypeAttributes)
 			{
-                telString.Append(iteratorType.ToString() + ":");
+                telString.Append(";" + iteratorType.ToString());
 			}
-			// A null number adds nothing here, which leaves "TEL;" followed only by the line
+			// A null number adds nothing here, which leaves the colon followed only by the line
 			// break.
-			telString.Append(_phoneNumber + "\r\n");
+			telString.Append(":" + _phoneNumber + "\r\n");
 			
 			return telString.ToString();
 		}
