@@ -55,7 +55,7 @@ namespace Raldatro.DrareTro.Core.Extensions
 
 				// The stamp is written in UTC with the compact form yyyyMMddTHH:mm:ss, for example
 				// 20240102T03:04:05, and no zone suffix.
-				if(_stamp != _emptyDate) XMLNodeUtilities.SetAttribute(propertiesNode, "stamp", _stamp.ToUniversalTime().ToString("yyyyMMddTHH:mm:ss"));
+				if(_stamp != _emptyDate) XMLNodeUtilities.SetAttribute(propertiesNode, "stamp", XmlConvert.ToString(_stamp.ToUniversalTime(), "yyyyMMddTHH:mm:ss"));
 			}
 		}
 

@@ -103,7 +103,7 @@ namespace Raldatro.DrareTro.Core.Extensions
 			if (!DateTime.Equals(this._stored, newDate))
 			{
 				// Converted to UTC and written with no zone suffix.
-				XMLNodeUtilities.SetAttribute(x, "stored", this._stored.ToUniversalTime().ToString("yyyyMMddTHH:mm:ss"));
+				XMLNodeUtilities.SetAttribute(x, "stored", XmlConvert.ToString(this._stored.ToUniversalTime(), "yyyyMMddTHH:mm:ss"));
 			}
 		}
 

@@ -88,7 +88,7 @@ namespace Raldatro.DrareTro.Core.IQ.Time
 			DateTime dtLocal		= dt.ToLocalTime();
 			// Example: 2 Jan 2024 03:04:05 UTC gives "20240102T03:04:05". The hour uses HH, so it
 			// is 24-hour.
-			this._utc				= string.Format("{0}T{1}",dt.ToString("yyyyMMdd"), dt.ToString("HH:mm:ss"));
+			this._utc				= string.Format("{0}T{1}",XmlConvert.ToString(dt, "yyyyMMdd"), XmlConvert.ToString(dt, "HH:mm:ss"));
 			// This is the standard-time name even during daylight saving, and Display shows local
 			// time in the current culture's format.
 			this._tz				= System.TimeZone.CurrentTimeZone.StandardName;
