@@ -121,6 +121,16 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
                 Assert.Equal(Nick(room, "alice"), m.Next<GroupChatMessage>(g => g.Body == "hello all").From);
             Join(late, room, "latecomer");
             Assert.Equal(Nick(room, "alice"), late.Next<GroupChatMessage>(g => g.Body == "hello all").From);
+
+            // A newcomer who asks for no history gets none.
+            using (var quiet = new Member(_server, "quiet"))
+            {
+                var join = new JoinRoomRequest(Nick(room, "quiet"));
+                join.MessageHistory.MaxChars = 0;
+                quiet.SendAndForget(join);
+                Assert.NotNull(quiet.Next<OccupantAvailableResponse>(p => p.From.Equals(Nick(room, "quiet"))));
+                Assert.Null(quiet.Next<GroupChatMessage>(g => g.Body == "hello all", 2000));
+            }
         }
     }
 
@@ -185,7 +195,9 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             Assert.Empty(((AdminResultResponse)owner.Send(new MemberListRequest(room))).Items);
 
             Assert.IsType<IQResultResponse>(owner.Send(new KickOccupantRequest("bob", "out", room)));
-            Assert.Equal(MUCStatusEnum.OccupantKickedFromRoom, b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob"))).StatusCode);
+            OccupantUnavailableResponse kicked = b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob")));
+            Assert.Equal(MUCStatusEnum.OccupantKickedFromRoom, kicked.StatusCode);
+            Assert.Equal("out", kicked.Reason);
             Assert.IsType<IQResultResponse>(owner.Send(new BanAffiliateRequest(b.Jid.BareJID, "gone", room)));
             b.SendAndForget(new JoinRoomRequest(Nick(room, "bob")));
             Assert.IsType<ForbiddenPacketException>(b.Next<ErrorResponse>().UnderlyingException);
