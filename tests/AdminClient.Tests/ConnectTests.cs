@@ -76,7 +76,7 @@ namespace AdminClient.Tests
 
                 Ui.Connect(server);
 
-                Assert.True(Ui.Pump(() => !server.Session.IsConnected));
+                Assert.True(Ui.Pump(() => server.Session == null));
                 Assert.Empty(server.Nodes);
                 Assert.Equal("Disconnected", server.EnhancedState);
                 Ui.Close(form);
