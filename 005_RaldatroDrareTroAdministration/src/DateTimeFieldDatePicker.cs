@@ -76,8 +76,11 @@ namespace Raldatro.DrareTro.Administration
 		}
 		public void DataBind()
 		{
-			// DataBind dereferences _fld, so assigning null to DataSource throws rather than
-			// clearing the control.
+			// Setting DataSource to null leaves the control as it is; a date picker has no empty value.
+			if (_fld == null)
+			{
+				return;
+			}
 			this.Width = DraretroUtils.GetControlWidth(_fld);
 
 			//This always Binds the fld having the initial value

@@ -77,8 +77,12 @@ namespace Raldatro.DrareTro.Administration
 		/// 
 		public void DataBind()
 		{
-			// The width is read before the try block, so a null field can still throw here and is
-			// not caught below.
+			// Setting DataSource to null clears the control.
+			if (_fld == null)
+			{
+				this.Text = string.Empty;
+				return;
+			}
 			this.Width = DraretroUtils.GetControlWidth(_fld);
 
 			// Any failure reading or showing the value is written to debug output and swallowed,
