@@ -138,7 +138,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
                 // A failed lookup reaches the caller only as a bad-request message carrying the
                 // exception text.
                 ds = RosterUtilities.ResolveManagedRosterGroupShallow(groupId);
-				response = new DatasetEnabledCommandResponse( NodeName, p.From, p.To, CommandStatusAttributeEnum.execute, ds );
+				response = new DatasetEnabledCommandResponse( NodeName, p.From, p.To, CommandStatusAttributeEnum.completed, ds );
                 return response;	
 			}
 			catch (Exception ex)

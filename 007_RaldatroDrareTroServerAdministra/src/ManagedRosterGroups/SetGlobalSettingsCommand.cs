@@ -97,7 +97,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 					_sessionManager.WriteConfigurationToDisk();
 				}
 
-                return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.execute);
+                return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
             }
             throw new BadRequestPacketException("No form submitted", p, PacketExceptionActionTypeEnum.ReturnError);
         }

@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
                     roleTable.Rows.Add(row);
                 }
 
-                response = new DatasetEnabledCommandResponse(NodeName, p.From, p.To, CommandStatusAttributeEnum.execute, ds);
+                response = new DatasetEnabledCommandResponse(NodeName, p.From, p.To, CommandStatusAttributeEnum.completed, ds);
                 return response;	
             }
             catch (Exception ex)
