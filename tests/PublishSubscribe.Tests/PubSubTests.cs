@@ -113,6 +113,7 @@ public class PubSubTests : IClassFixture<PubSubServer>
     public void ConfigurationFormsAreReadAndTheNodeConfigured()
     {
         using (Session alice = Login("alice"))
+        using (Session bob = Login("bob"))
         {
             var d = Assert.IsType<DefaultNodeConfigurationFormResponse>(Send(alice, new DefaultNodeConfigurationFormRequest(Service, PubSubNodeTypesEnum.LeafNode)));
             Assert.Equal("10", d.ConfigurationForm.Fields["pubsub#max_items"].Value.ToString());
@@ -126,6 +127,7 @@ public class PubSubTests : IClassFixture<PubSubServer>
             form = Assert.IsType<ExistingNodeConfigurationFormResponse>(Send(alice, new ExistingNodeConfigurationFormRequest(Service, node))).ConfigurationForm;
             Assert.Equal("3", form.Fields["pubsub#max_items"].Value.ToString());
             Assert.Equal("True", form.Fields["pubsub#notify_retract"].Value.ToString());
+            Assert.Throws<ForbiddenPacketException>(() => Send(bob, new ExistingNodeConfigurationFormRequest(Service, node)));
         }
     }
 
@@ -184,6 +186,12 @@ public class PubSubTests : IClassFixture<PubSubServer>
 
             var r = Assert.IsType<GetNodeItemsResponse>(Send(bob, new GetNodeItemsRequest(Service, node, subid)));
             Assert.Equal(new[] { "a", "b" }, Ids(r.Items));
+
+            // Under the open model a user with no affiliation publishes too.
+            string open = NewNode(alice, "pubsub#publish_model", "open");
+            Publish(bob, open, Item("c", "three"));
+            r = Assert.IsType<GetNodeItemsResponse>(Send(bob, new GetNodeItemsRequest(Service, open, Subscribe(bob, open))));
+            Assert.Equal(new[] { "c" }, Ids(r.Items));
         }
     }
 
