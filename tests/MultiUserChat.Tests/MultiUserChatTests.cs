@@ -55,6 +55,7 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             JabberID room = NewRoom();
             OccupantAvailableResponse created = Join(owner, room, "boss");
             Assert.Equal(MUCAffiliationEnum.Owner, created.Affiliation);
+            Assert.Equal(MUCStatusEnum.RoomCreated, created.StatusCode);
             Assert.Equal(MUCRoleEnum.Moderator, created.Role);
 
             guest.SendAndForget(new JoinRoomRequest(Nick(room, "early")));
@@ -216,6 +217,8 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             var register = new RoomRegisterRequest(form.CreateSubmitForm()) { To = room };
 
             Assert.IsType<IQResultResponse>(a.Send(register));
+            // Registering again with the same nickname updates the user's own reservation.
+            Assert.IsType<IQResultResponse>(a.Send(new RoomRegisterRequest(form.CreateSubmitForm()) { To = room }));
 
             var nick = (ReservedNickNameResponse)a.Send(new ReservedNickNameRequest(room));
             Assert.Equal("ally", nick.NickName);
