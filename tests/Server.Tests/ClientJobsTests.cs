@@ -197,7 +197,8 @@ public class ClientJobsTests : IClassFixture<ServerFixture>
             var stored = (Raldatro.DrareTro.Core.IQ.Private.PrivateGetResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Private.PrivateGetRequest("prefs", "test:prefs"));
             Assert.Equal("blue", stored.Package.InnerText);
 
-            Assert.IsType<Raldatro.DrareTro.Core.IQ.Last.LastResponse>(Ask(alice, new Raldatro.DrareTro.Core.IQ.Last.LastRequest("localhost")));
+            var last = Assert.IsType<Raldatro.DrareTro.Core.IQ.Last.LastResponse>(Ask(alice, new Raldatro.DrareTro.Core.IQ.Last.LastRequest("localhost")));
+            Assert.Equal(Math.Floor(last.SecondsDbl), last.SecondsDbl);
             Assert.Equal("DrareTro Server on localhost", ((Raldatro.DrareTro.Core.IQ.Version.VersionResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Version.VersionRequest("localhost"))).Name);
             var time = (Raldatro.DrareTro.Core.IQ.Time.TimeResponse)Ask(alice, new Raldatro.DrareTro.Core.IQ.Time.TimeRequest("localhost"));
             Assert.InRange(time.UTCDateTime, DateTime.UtcNow.AddMinutes(-5), DateTime.UtcNow.AddMinutes(5));
