@@ -114,6 +114,7 @@ public class ServerTests
         var handler = new ServerCoreConfigHandler();
         ServerCoreConfig read = ShippedConfig();
 
+        ((JabberGatewayConfig)read.GatewaysConfig["jabber"]).JEP171Enabled = true;
         var again = (ServerCoreConfig)handler.Create(null, null, handler.Serialize(read));
 
         foreach (ServerCoreConfig c in new[] { read, again })
@@ -125,6 +126,8 @@ public class ServerTests
             Assert.Equal(read.ConnectionString, c.ConnectionString);
             Assert.EndsWith("MySQLDataAccessHelper", c.DataHelperTypeName);
             Assert.True(((JabberGatewayConfig)c.GatewaysConfig["jabber"]).JEP77Enabled);
+            Assert.True(((JabberGatewayConfig)c.GatewaysConfig["jabber"]).JEP171Enabled);
+            Assert.Equal("localhost", c.ServerJabberID.ToString());
             Assert.Equal(2, ((XMPPGatewayConfig)c.GatewaysConfig[""]).SASLConfig.Negotiators.Count);
         }
     }
