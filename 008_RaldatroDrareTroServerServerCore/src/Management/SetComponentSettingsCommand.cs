@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Management
 			// Persists the whole configuration immediately, so the change survives a restart.
 			_mucGW.SessionManager.WriteConfigurationToDisk();
 
-			return new ExecuteCommandResponse( p, CommandStatusAttributeEnum.Executing );
+			return new ExecuteCommandResponse( p, CommandStatusAttributeEnum.Completed );
 		}
     }
 }

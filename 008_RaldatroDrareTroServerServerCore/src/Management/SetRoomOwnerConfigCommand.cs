@@ -41,7 +41,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Management
 
 			if(p.Extensions.Contains(DataForm.SharedType))
 			{
-				response=new ExecuteCommandResponse(p, CommandStatusAttributeEnum.Executing);
+				response=new ExecuteCommandResponse(p, CommandStatusAttributeEnum.Completed);
 
 				DataForm submittedData=(DataForm)p.Extensions[DataForm.SharedType];
 				
