@@ -1,5 +1,16 @@
 namespace ChatApp.Properties {
     internal sealed partial class Settings {
+        /// <summary>
+        /// Keeps the password in memory for this run but writes it only when the user chose to remember it.
+        /// </summary>
+        public override void Save() {
+            string password = this.Password;
+            if (!this.RememberPassword) {
+                this.Password = string.Empty;
+            }
+            base.Save();
+            this.Password = password;
+        }
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string UserName {
