@@ -58,6 +58,26 @@ namespace ChatApp.Tests
         }
 
         [Fact]
+        public void RecentContactIsReadBackWithItsDayUnderADayFirstCulture()
+        {
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                typeof(AppController).GetField("currentUser", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AppController.Instance, new JabberID("1003" + new Random().Next(1000000) + "@localhost/TordaVel"));
+                Raldatro.DrareTro.Core.IQ.vCard.VCard card = new Raldatro.DrareTro.Core.IQ.vCard.VCard();
+                card.JabberID = new JabberID("2003@localhost/TordaVel");
+                card.FirstName = "Bob";
+                Assert.True(new RecentContactsDLL().AddRecentContacts(card));
+                Assert.StartsWith(string.Format("{0:dd/MMM/yyyy}", DateTime.Now), new RecentContactsDLL().GetRecentContacts().Single().ContactedOn);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
         public void PrivacyListAnswerGivesBlockedContacts()
         {
             TKPrivateGetRequest list = new TKPrivateGetRequest();
