@@ -89,6 +89,16 @@ public class MulticastTests : IClassFixture<MulticastTests.Server>
     }
 
     [Fact]
+    public void BccListedFirstIsNotShownToTheOtherAddressees()
+    {
+        _f.Alice.Session.SendAndForget(Addressed(new NormalMessagePacket(Service, "bcc first"),
+            To(AddressTypeEnum.BccAddress, _f.Dave), To(AddressTypeEnum.To, _f.Bob)));
+
+        Assert.Single(AddressesOf(_f.Dave.Next<MessagePacket>(m => m.Body == "bcc first")), a => a.AddressType == AddressTypeEnum.BccAddress);
+        Assert.DoesNotContain(AddressesOf(_f.Bob.Next<MessagePacket>(m => m.Body == "bcc first")), a => a.AddressType == AddressTypeEnum.BccAddress);
+    }
+
+    [Fact]
     public void PresenceReachesEachAddressee()
     {
         _f.Alice.Session.SendAndForget(Addressed(new AvailableRequest(AvailableRequest.ShowValuesEnum.Away, "multicast away") { To = Service },
