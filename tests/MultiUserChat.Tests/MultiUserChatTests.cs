@@ -55,6 +55,7 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             JabberID room = NewRoom();
             OccupantAvailableResponse created = Join(owner, room, "boss");
             Assert.Equal(MUCAffiliationEnum.Owner, created.Affiliation);
+            Assert.Equal(MUCStatusEnum.RoomCreated, created.StatusCode);
             Assert.Equal(MUCRoleEnum.Moderator, created.Role);
 
             guest.SendAndForget(new JoinRoomRequest(Nick(room, "early")));
@@ -121,6 +122,16 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
                 Assert.Equal(Nick(room, "alice"), m.Next<GroupChatMessage>(g => g.Body == "hello all").From);
             Join(late, room, "latecomer");
             Assert.Equal(Nick(room, "alice"), late.Next<GroupChatMessage>(g => g.Body == "hello all").From);
+
+            // A newcomer who asks for no history gets none.
+            using (var quiet = new Member(_server, "quiet"))
+            {
+                var join = new JoinRoomRequest(Nick(room, "quiet"));
+                join.MessageHistory.MaxChars = 0;
+                quiet.SendAndForget(join);
+                Assert.NotNull(quiet.Next<OccupantAvailableResponse>(p => p.From.Equals(Nick(room, "quiet"))));
+                Assert.Null(quiet.Next<GroupChatMessage>(g => g.Body == "hello all", 2000));
+            }
         }
     }
 
@@ -185,7 +196,9 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             Assert.Empty(((AdminResultResponse)owner.Send(new MemberListRequest(room))).Items);
 
             Assert.IsType<IQResultResponse>(owner.Send(new KickOccupantRequest("bob", "out", room)));
-            Assert.Equal(MUCStatusEnum.OccupantKickedFromRoom, b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob"))).StatusCode);
+            OccupantUnavailableResponse kicked = b.Next<OccupantUnavailableResponse>(p => p.From.Equals(Nick(room, "bob")));
+            Assert.Equal(MUCStatusEnum.OccupantKickedFromRoom, kicked.StatusCode);
+            Assert.Equal("out", kicked.Reason);
             Assert.IsType<IQResultResponse>(owner.Send(new BanAffiliateRequest(b.Jid.BareJID, "gone", room)));
             b.SendAndForget(new JoinRoomRequest(Nick(room, "bob")));
             Assert.IsType<ForbiddenPacketException>(b.Next<ErrorResponse>().UnderlyingException);
@@ -204,6 +217,8 @@ public class MultiUserChatTests : IClassFixture<ServerFixture>
             var register = new RoomRegisterRequest(form.CreateSubmitForm()) { To = room };
 
             Assert.IsType<IQResultResponse>(a.Send(register));
+            // Registering again with the same nickname updates the user's own reservation.
+            Assert.IsType<IQResultResponse>(a.Send(new RoomRegisterRequest(form.CreateSubmitForm()) { To = room }));
 
             var nick = (ReservedNickNameResponse)a.Send(new ReservedNickNameRequest(room));
             Assert.Equal("ally", nick.NickName);
