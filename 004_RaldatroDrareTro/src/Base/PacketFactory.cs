@@ -553,12 +553,15 @@ namespace Raldatro.DrareTro.Base
 		/// Removes a packet from the waiting list and decrements the waiting counter if it was present.
 		/// </summary>
 		/// <param name="p">The packet to remove.</param>
-		private void RemoveWaitingPacket(Packet p)
+		/// <returns>True if this call removed the packet.</returns>
+		private bool RemoveWaitingPacket(Packet p)
 		{
 			bool removed = false;
 			_waitingPacketLock.AcquireWriterLock(-1);
 			try
 			{
+				// The Contains check under the writer lock makes removal happen once even if two
+				// threads remove the same packet, so the waiting counter is decremented only once.
 				if (_waitingPackets.Contains(p))
 				{
 					removed = true;
@@ -574,6 +577,7 @@ namespace Raldatro.DrareTro.Base
 			{
 				_totalWaitingPackets.Decrement();
 			}
+			return removed;
 		}
 
 		/// <summary>
@@ -1301,27 +1305,10 @@ namespace Raldatro.DrareTro.Base
 					// completed.
 					if (originalPacket != null && originalPacket.IsComplete())
 					{
-						bool removed = false;
-						_waitingPacketLock.AcquireWriterLock(-1);
-						try
+						// Two responses for the same request may arrive on different threads; only
+						// the one that removes the request completes it.
+						if (RemoveWaitingPacket(originalPacket))
 						{
-							// The Contains check under the writer lock makes removal happen once
-							// even if two responses for the same request arrive on different
-							// threads, so the waiting counter is decremented only once.
-							if (_waitingPackets.Contains(originalPacket))
-							{
-								removed = true;
-								_waitingPackets.Remove(originalPacket);
-							}
-						}
-						finally
-						{
-							_waitingPacketLock.ReleaseWriterLock();
-						}
-
-						if (removed)
-						{
-							_totalWaitingPackets.Decrement();
 							// Removing the cache entry before SetComplete keeps the expiry
 							// callback from also firing for this send. If the entry has already
 							// expired and been removed, instance is null and the timeout path has

@@ -353,9 +353,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
         }
 
         /// <summary>
-        /// Users in the session domain are internal: they are checked against the cache, may be
-        /// auto-registered, and are stored with type 101. Any other domain is external and stored
-        /// with type 102, after the same cache-duplicate check and with a duplicate-key catch.
+        /// Every user is first checked against the cache. Users in the session domain are internal:
+        /// they may be auto-registered, and are stored with type 101. Any other domain is external
+        /// and stored with type 102, with the same duplicate-key catch.
         /// </summary>
         private int CreateUser(ExecuteCommandResponse returnToClient, DataSubmit submitForm, UserManager um, String domainName, int rosterGroupID, Packet originalPacket)
         {
@@ -373,26 +373,26 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
                 return -1;
             }
 
-            if (userInfo.JID.ServerJID.ToString().Equals(domainName))
+            try
             {
-                //  This is an internal user
-
-                try
+                if (ManagedRosterCache.RosterContainsJID(rosterGroupID, userInfo.JID, _sessionManager))
                 {
-                    if (ManagedRosterCache.RosterContainsJID(rosterGroupID, userInfo.JID, _sessionManager))
-                    {
-                        _sessionManager.Server.HandleException(new ConflictPacketException("JID Already Exists for Managed Roster", originalPacket));
-
-                        return -1;
-                    }
-
-                }
-                catch (ArgumentOutOfRangeException)
-                {
-                    _sessionManager.Server.HandleException(new ConflictPacketException("Managed RosterID is unknown", originalPacket));
+                    _sessionManager.Server.HandleException(new ConflictPacketException("JID Already Exists for Managed Roster", originalPacket));
 
                     return -1;
                 }
+
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+                _sessionManager.Server.HandleException(new ConflictPacketException("Managed RosterID is unknown", originalPacket));
+
+                return -1;
+            }
+
+            if (userInfo.JID.ServerJID.ToString().Equals(domainName))
+            {
+                //  This is an internal user
 
                 UserManagerConfig umc = _sessionManager.GetUserManagerConfig(domainName);
 
@@ -425,22 +425,6 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             else
             {
                 //  This is an external user
-
-                try
-                {
-                    if (ManagedRosterCache.RosterContainsJID(rosterGroupID, userInfo.JID, _sessionManager))
-                    {
-                        _sessionManager.Server.HandleException(new ConflictPacketException("JID Already Exists for Managed Roster", originalPacket));
-
-                        return -1;
-                    }
-                }
-                catch (ArgumentOutOfRangeException)
-                {
-                    _sessionManager.Server.HandleException(new ConflictPacketException("Managed RosterID is unknown", originalPacket));
-
-                    return -1;
-                }
 
                 try
                 {

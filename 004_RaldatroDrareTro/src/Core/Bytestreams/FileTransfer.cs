@@ -135,12 +135,17 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 	        }
 	        catch (Exception ex)
 	        {
-	            if (_sourceFile != null)
-	                _sourceFile.Close();
-	            if (Stream != null)
-	                Stream.Close();
-	            OnTransferFailed(ex);
+	            CloseAndFail(ex);
 	        }
+	    }
+
+	    void CloseAndFail(Exception ex)
+	    {
+	        if (_sourceFile != null)
+	            _sourceFile.Close();
+	        if (Stream != null)
+	            Stream.Close();
+	        OnTransferFailed(ex);
 	    }
 
 	    public override void Execute(StreamInitiationManager siManager, JabberID to)
@@ -170,11 +175,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 			}
 			catch (Exception ex)
 			{
-				if (_sourceFile != null)
-					_sourceFile.Close();
-				if (Stream != null)
-					Stream.Close();
-				OnTransferFailed(ex);
+				CloseAndFail(ex);
 				throw;
 			}
 		}
