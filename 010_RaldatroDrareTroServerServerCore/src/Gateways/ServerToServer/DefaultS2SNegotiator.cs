@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 
                         pt.Packet = p;
 
-                        ProcessPacket(incomingSocket, p, pt);
+                        ProcessPacket(incomingSocket, openStreamRequest, pt);
                     }
                 }
             }
@@ -151,14 +151,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                         {
                             WTrace.TraceVerbose("s2s", _myType, "Ignoring dialback open stream request and using XMPP/SASL instead because dialback is not enabled.");
                         }
-
-                        OpenStreamRequest openStreamRequest = new OpenStreamRequest(p.SocketID, p.To, StreamNamespaceEnum.Server, "1.0");
-                        openStreamRequest.SocketID = p.SocketID;
-                        openStreamRequest.From = p.From;
-
-                        pt.Packet = p;
-
-                        ProcessPacket(incomingSocket, openStreamRequest, pt);
+                        // Nothing is sent here; as in ServerStreamHandler with SASL enabled, the
+                        // stream is left to XMPP/SASL.
                     }
                 }
             }
