@@ -100,6 +100,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.Handlers
 					IncomingS2SSocket s2sSocket = null;
 					if(_s2sGateway.S2SSocketManager.TryGetIncomingSocket(request.SocketID,out s2sSocket))
 					{
+						Abort(pt.Socket);
 					}
 				}
 			}
@@ -164,6 +165,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.Handlers
 					OutgoingS2SSocket s2sSocket = null;
 					if(_s2sGateway.S2SSocketManager.TryGetOutgoingSocket(new S2SDomainPair(response.From, response.To),out s2sSocket))
 					{
+						Abort(pt.Socket);
 					}
 				}
 			}
