@@ -384,6 +384,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                     }
 
                     ConnectToServer(results, s2sAr);
+                    if (s2sAr.AsyncException != null)
+                    {
+                        return;
+                    }
                     Gateway.S2SSocketManager.SetOutgoingSocketId(DomainPair, SocketId);
 
                     TrySendStream(new DialbackOpenStreamRequest(SocketId, DomainPair.RemoteDomainJID));
@@ -471,6 +475,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                                 }
                                 if (combinedDnsResult.HostIPAddresses != null)
                                 {
+                                    Exception lastConnectException = null;
                                     foreach (IPAddress ipAddress in combinedDnsResult.HostIPAddresses)
                                     {
                                         // This check runs before each socket is created and lies
@@ -517,9 +522,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                                             //If this is the last DNS result
                                             if (j == combinedDnsResults.Length - 1)
                                             {
-                                                throw;
+                                                lastConnectException = e;
                                             }
                                         }
+                                    }
+                                    if (lastConnectException != null)
+                                    {
+                                        throw lastConnectException;
                                     }
                                 }
                             }
