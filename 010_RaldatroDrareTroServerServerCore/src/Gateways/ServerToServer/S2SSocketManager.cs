@@ -276,11 +276,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
             {
                 lock (_syncRoot)
                 {
-                    // Returns false for ids not in the id index. That includes outgoing sockets
-                    // that have no id yet.
-                    if (_allSocketsBySocketId.ContainsKey(socketId))
+                    // Returns false for ids in neither the id index nor the closing list. That
+                    // includes outgoing sockets that have no id yet.
+                    if (_allSocketsBySocketId.ContainsKey(socketId) || _closingSocketsBySocketId.ContainsKey(socketId))
                     {
-                        S2SXmppSocket socketToClose = _allSocketsBySocketId[socketId];
+                        S2SXmppSocket socketToClose = _allSocketsBySocketId.ContainsKey(socketId) ? _allSocketsBySocketId[socketId] : _closingSocketsBySocketId[socketId];
 
                         // Make sure the socket exists
                         if (socketToClose == null)
@@ -645,13 +645,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
         /// <param name="socket">Socket to map the stream id to</param>
         public void AddStreamIdLookUp(string streamId, S2SXmppSocket socket)
         {
-            // Runs without the lock. A repeated stream id replaces the old mapping instead of
-            // throwing.
-            if (_allSocketsByStreamId.ContainsKey(streamId))
+            // A repeated stream id replaces the old mapping instead of throwing.
+            lock (_syncRoot)
             {
-                _allSocketsByStreamId.Remove(streamId);
+                if (_allSocketsByStreamId.ContainsKey(streamId))
+                {
+                    _allSocketsByStreamId.Remove(streamId);
+                }
+                _allSocketsByStreamId.Add(streamId, socket);
             }
-            _allSocketsByStreamId.Add(streamId, socket);
         }
 
         /// <summary>
