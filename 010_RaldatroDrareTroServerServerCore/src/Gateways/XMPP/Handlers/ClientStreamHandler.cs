@@ -96,7 +96,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                     if (WTrace.TraceEnabled) {
                         WTrace.TraceWarning("Stream Open", MyType, "Exceeded Client Connection Limitations: Server rejected Stream connection to '{0}' on SocketID {1} from IPEndpoint {2}", request.To, request.SocketID, socket.Client.RemoteEndPoint);
                     }
-                    SessionManager.Server.HandleException( new SeeOtherHostStreamException( request.SocketID, "Connection Limitations Exceeded On Server" ) );
+                    SessionManager.Server.HandleException( new ResourceConstraintStreamException( request.SocketID, "Connection Limitations Exceeded On Server" ) );
                     _xmppConnectionsRefusedPerSecond.Increment();
                     return;
                 }
