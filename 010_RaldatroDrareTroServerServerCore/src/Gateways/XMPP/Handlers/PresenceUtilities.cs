@@ -89,21 +89,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                 // Resources that are logged in but not available receive nothing.
                                 if (resourceInfo.IsAvailable == true) {
 
-                                        AvailableRequest presencePacket = new AvailableRequest();
-                                        // The packet sent is rebuilt from the target resource's
-                                        // own last stored presence, not from p; p only supplies
-                                        // the From used in tracing and the translation call.
-                                        presencePacket.LoadXML(resourceInfo.lastPresenceXML);
+                                        // Each resource gets its own copy of p, so setting To and
+                                        // translating do not alter p or the other copies.
+                                        PresencePacket presencePacket = WConvert.ToPresencePacket(p.Clone());
                                         presencePacket.To = resourceInfo.fullResourceJID;
 
                                         //Translate if usestranslation
-                                        if (SM.Server.Translator != null && presencePacket != null && SM.Server.Translator.TranslationEnabled) {
+                                        if (SM.Server.Translator != null && presencePacket is ITranslatablePacket && SM.Server.Translator.TranslationEnabled) {
                                                 CultureInfo ciTarget = SM.GetCulture(resourceInfo.fullResourceJID);
                                                 foreach (Dictionary<string, string> ht in ((ITranslatablePacket) presencePacket).LanguageElementsToTranslate()) {
-                                                        // The translator is given p rather than
-                                                        // presencePacket, so any translated elements are
-                                                        // written against p.
-                                                        XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, p);
+                                                        XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, presencePacket);
                                                 }
                                         }
 
@@ -230,9 +225,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                                 if (SM.Server.Translator != null && pp is ITranslatablePacket && SM.Server.Translator.TranslationEnabled) {
                                                         CultureInfo ciTarget = SM.GetCulture(resourceInfo.fullResourceJID);
                                                         foreach (Dictionary<string, string> ht in ((ITranslatablePacket) pp).LanguageElementsToTranslate()) {
-                                                                // The translator is given p, not the clone pp being
-                                                                // sent.
-                                                                XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, p);
+                                                                // The translator is given the clone pp being sent.
+                                                                XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, pp);
                                                         }
                                                 }
 
@@ -296,7 +290,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                         // methods which look it up by JID.
                                         CultureInfo ciTarget = SM.GetCulture(pClone.SocketID);
                                         foreach (Dictionary<string, string> ht in ((ITranslatablePacket) pClone).LanguageElementsToTranslate()) {
-                                                XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, p);
+                                                XMLLangPacketTranslator.TranslateElementsByHashtable(SM.Server.Translator, ciTarget, ht, pClone);
                                         }
                                 }
                                 SM.SendAndForget(pClone);
@@ -323,8 +317,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                 // Send the last known presence to the new subscriber as an  Available Request
                                 presencePacket.LoadXML(resourceInfo.lastPresenceXML);
 
-                                // This passes the stored presence only as p; each recipient gets
-                                // its own stored presence.
+                                // Each available device of the target receives this stored
+                                // presence.
                                 SendPresencePacketToAllResources(presencePacket, targetNode, SM);
                         }
                 }
