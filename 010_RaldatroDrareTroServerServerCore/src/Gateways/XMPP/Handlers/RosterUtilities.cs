@@ -214,9 +214,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 
                     string groupName = Convert.ToString(row["GroupName"]);
 
-                    // Unlike the dictionary parser, this method does not check PendingOut for
-                    // null.
-                    bool Pending = Convert.ToBoolean(row["PendingOut"]);
+                    // As in the dictionary parser, a null PendingOut counts as not pending.
+                    bool Pending = !row.IsNull("PendingOut") && Convert.ToBoolean(row["PendingOut"]);
                     string pendingState = Pending ? "subscribe" : String.Empty;
 
                     if (RI == null)
@@ -383,8 +382,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
             {
                 JabberID targetResource = resourceLoginInfo.fullResourceJID.CloneAsJID();
                 // Every resource gets its own clone, because the SocketID set below is per
-                // resource. To and From are cleared so routing depends only on the socket or the
-                // remote server.
+                // resource. To and From are cleared; a local resource is reached by its socket and
+                // a remote one by the To address set below.
                 RosterChange localRC = WConvert.ToRosterChange(RC.Clone());
                 localRC.To = new JabberID();
                 localRC.From = new JabberID();
@@ -403,6 +402,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 {
                     // Remote resources always go through SendAndForget, whatever sendMethod was
                     // given.
+                    localRC.To = targetResource;
                     SM.SendAndForget(localRC); // if remote, send it to the target remote server for processing
                 }
             }
