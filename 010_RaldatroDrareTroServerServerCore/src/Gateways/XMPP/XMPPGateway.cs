@@ -232,9 +232,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP
        
             foreach (DomainProperties props in SessionManager.Server.Configuration.Domains)
             {
-                // ServerDomainName is used as the key without lowercasing, so it must already
-                // match a lowercase key from InitializeStreamFeatures.
-                StreamFeatureDictionary features = (StreamFeatureDictionary)_streamFeaturesByDomain[props.ServerDomainName];
+                // ServerDomainName is lowercased to match the keys from InitializeStreamFeatures.
+                StreamFeatureDictionary features = (StreamFeatureDictionary)_streamFeaturesByDomain[props.ServerDomainName.ToLower()];
                 
                 if (props.UserManagerConfig.SupportsNonSASLDigestAuth || props.UserManagerConfig.SupportsNonSASLPlainAuth)
                 {
@@ -275,7 +274,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP
                 foreach (DomainProperties props in SessionManager.Server.Configuration.Domains)
                 {
                     StreamFeatureDictionary features = 
-                        (StreamFeatureDictionary)_streamFeaturesByDomain[props.ServerDomainName];
+                        (StreamFeatureDictionary)_streamFeaturesByDomain[props.ServerDomainName.ToLower()];
 
                     AuthMechanismsStreamFeature mechanismsFeature = new AuthMechanismsStreamFeature();
 
