@@ -68,7 +68,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					return PT;
 				}
 				
-				if ( t == InboundRecipiantAddressPreProcessing_MessagePacketType )
+				if ( InboundRecipiantAddressPreProcessing_MessagePacketType.IsAssignableFrom (t) )
 				{
 					if ( SM.IsJIDLocallyOnline (to) )
 						return PT;
