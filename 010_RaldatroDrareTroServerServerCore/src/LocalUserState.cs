@@ -81,9 +81,9 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			
 			p.SocketID					= SocketID;
 			p.domainName				= domainName;
-            // This throws NullReferenceException when JID is null, as it is for the empty state
+            // JID is null for the empty state
             // returned on a cache miss.
-            p.JID = WConvert.ToJabberID(JID.Clone());
+            p.JID = JID == null ? null : WConvert.ToJabberID(JID.Clone());
 
             p.IsAuthenticated = IsAuthenticated;
             p.IsResourceBound = IsResourceBound;
