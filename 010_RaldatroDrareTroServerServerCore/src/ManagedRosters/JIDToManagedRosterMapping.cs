@@ -185,8 +185,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 		}
 
 		/// <summary>
-		/// Returns the cached list itself while holding only a read lock, so callers see later
-		/// changes to it; an unknown JID gets a new empty list.
+		/// Returns a copy of the cached list taken under the read lock, so later changes do not
+		/// affect it; an unknown JID gets a new empty list.
 		/// </summary>
 		public System.Collections.ArrayList LookupRosterIDsByJID(JabberID jid)
 		{
@@ -201,7 +201,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 				if (_jidToManagedRosters.ContainsKey(jidForToKeyOn))
 				{
 					ArrayList managedRosters = (ArrayList)_jidToManagedRosters[jidForToKeyOn];
-					return managedRosters;
+					return (ArrayList)managedRosters.Clone();
 				}
 				else
 				{
@@ -230,7 +230,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
                 if (_roleToManagedRosters.ContainsKey(role))
                 {
                     ArrayList managedRosters = (ArrayList)_roleToManagedRosters[role];
-                    return managedRosters;
+                    return (ArrayList)managedRosters.Clone();
                 }
                 else
                 {
