@@ -279,7 +279,23 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
             _rwLock.AcquireReaderLock(-1);
             try
             {
-                // The first getter access may run ResolveItems while holding only the reader lock.
+                // The first access upgrades to the writer lock so only one thread runs ResolveItems.
+                if (_internalUsers == null)
+                {
+                    LockCookie cookie = _rwLock.UpgradeToWriterLock(-1);
+                    try
+                    {
+                        if (_internalUsers == null)
+                        {
+                            ResolveItems();
+                        }
+                    }
+                    finally
+                    {
+                        _rwLock.DowngradeFromWriterLock(ref cookie);
+                    }
+                }
+
                 foreach (KeyValuePair<JabberID, string> pair in InternalUsers)
                 {
                     ManagedRosterItem ri = new ManagedRosterItem(pair.Key, pair.Value, RosterItem.SubscriptionTypes.both, DisplayName);
