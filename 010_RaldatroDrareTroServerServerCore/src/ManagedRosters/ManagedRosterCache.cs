@@ -245,7 +245,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 				}
 				else
 				{ // check to see if this JID is an admin for the managed group domain
-					isAllowed = sm.CanUserPerformPolicy(fromJID.Server, "retrieve_managed_groups", fromJID);
+					isAllowed = sm.CanUserPerformPolicy(groupJID.Server, "retrieve_managed_groups", fromJID);
 				}
 			}
 			catch (Exception e)
