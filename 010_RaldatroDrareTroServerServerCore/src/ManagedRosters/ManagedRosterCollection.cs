@@ -38,11 +38,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters {
         }
 
         private void PopulateRosterCache(SessionManager sm) {
+            bool populated = false;
             try {
                 //Load the db
                 using (DataSet rosters = ServerCore.Data.ManagedGroups.ReadAllManagedGroups()) {
                     //if no rows, return;
                     if (rosters.Tables.Count == 0 || rosters.Tables[0].Rows.Count == 0) {
+                        populated = true;
                         return;
                     }
                     using (WriterLock wl = new WriterLock(_rwLock)) {
@@ -54,10 +56,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters {
                             }
                         }
                     }
+                    populated = true;
                 }
             }
             finally {
-                _managedRostersPopulated = true;
+                if (populated) {
+                    _managedRostersPopulated = true;
+                }
             }
         }
 
