@@ -89,8 +89,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
           return SendToHighestPriorityJID(p, userLogin, enableOfflineStorage, sendOfflineErrors, sm);
         }
         
-        // Sends to every resource regardless of its priority or availability.
+        // Sends to every resource on this server regardless of its priority or availability.
         foreach (UserResourcesCache.UserResourceLoginInformation user in userLogin.UserResourceArray) {
+          if (user.ServerId != sm.ServerId) { continue; }
           JabberID j = user.fullResourceJID.CloneAsJID();
           
           MessageRouter.SendToLocalUser(p, j, sm.GetSocketID(j), sm);
@@ -100,7 +101,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
       }
 
       private static bool SendToHighestPriorityJID(string xml, JabberID to, UserResourcesCache.UserResources loggedInResources, bool enableOfflineStorage, bool sendOfflineErrors, SessionManager sm) {
-        UserResourcesCache.UserResourceLoginInformation userJIDResource = loggedInResources.GetHighestPriorityResource();
+        UserResourcesCache.UserResourceLoginInformation userJIDResource = (loggedInResources == null) ? null : loggedInResources.GetHighestPriorityResource();
 
         // A negative priority or an unavailable or logged-out resource counts as offline, so the
         // message is queued or rejected, never sent there.
@@ -131,11 +132,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
       }
 
       /// <summary>
-      /// Packet form of the same rule; assumes loggedInResources is not null, as its caller's null
-      /// check and the ReadUserResourcesByUserJID result must provide.
+      /// Packet form of the same rule; a null loggedInResources is treated as a user with no
+      /// online resource.
       /// </summary>
       private static bool SendToHighestPriorityJID(AbstractMessagePacket p, UserResourcesCache.UserResources loggedInResources, bool enableOfflineStorage, bool sendOfflineErrors, SessionManager sm) {
-        UserResourcesCache.UserResourceLoginInformation userJIDResource = loggedInResources.GetHighestPriorityResource();
+        UserResourcesCache.UserResourceLoginInformation userJIDResource = (loggedInResources == null) ? null : loggedInResources.GetHighestPriorityResource();
 
         if ((userJIDResource == null) || (!userJIDResource.IsAvailable) ||
           (userJIDResource.ResourcePriority < 0) ||
@@ -259,12 +260,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
               bool hadMembers = true;
               foreach (JabberID recipient in broadcastAdminJIDs) {
                 to = recipient.BareJID; //force it to have no resource
-                // With broadcast on, admins in this string path are skipped and hadMembers stays
-                // true.
-                if (!broadcastToAllResources) {
-                  // Non-short-circuit & so every admin is tried even after one fails.
-                  hadMembers = hadMembers & MessageRouter.SendToHighestPriorityJID(xml, to, enableOfflineStorage, sendOfflineErrors, sm);
-                }
+                // The string path has no broadcast form, so each admin gets the highest-priority
+                // resource either way.
+                // Non-short-circuit & so every admin is tried even after one fails.
+                hadMembers = hadMembers & MessageRouter.SendToHighestPriorityJID(xml, to, enableOfflineStorage, sendOfflineErrors, sm);
               }
               // An empty admin list returns false with an unavailable error, even though
               // hadMembers began true.
