@@ -398,14 +398,21 @@ namespace Obmezo.ActiveDirectory
         }
 
         /// <summary>
-        /// For a member queued as Add that has not yet been saved, this turns the action into
-        /// Remove, which is then sent to the directory on save.
+        /// For a member queued as Add that has not yet been saved, this drops the queued entry,
+        /// so nothing is sent to the directory on save.
         /// </summary>
         public bool RemoveMember(string DistinguishedName)
         {
             if(MemberActions.ContainsKey(DistinguishedName))
             {
-                MemberActions[DistinguishedName] = MemberAction.Remove;
+                if(MemberActions[DistinguishedName] == MemberAction.Add)
+                {
+                    MemberActions.Remove(DistinguishedName);
+                }
+                else
+                {
+                    MemberActions[DistinguishedName] = MemberAction.Remove;
+                }
 
                 return true;
             }
@@ -429,10 +436,10 @@ namespace Obmezo.ActiveDirectory
             {
                 using(DirectoryEntry Entry = Search.ForDirectoryEntry("objectSid", ObjectSIDString))
                 {
-                    // Throws when SAMAccountName is null. The write happens only if the property
-                    // was set or loaded.
-                    if(!SAMAccountName.Equals(Entry.Properties["sAMAccountName"].Value) &&
-                        _PropertiesLoaded.Contains("sAMAccountName"))
+                    // Throws when SAMAccountName was set to null. The write happens only if the
+                    // property was set or loaded.
+                    if(_PropertiesLoaded.Contains("sAMAccountName") &&
+                        !SAMAccountName.Equals(Entry.Properties["sAMAccountName"].Value))
                     {
                         Entry.Properties["sAMAccountName"].Value = SAMAccountName;
                     }
