@@ -109,15 +109,15 @@ namespace Obmezo.ActiveDirectory
             StringBuilder sb = new StringBuilder();
             try
             {
-                // Bytes are written in array order, e.g. 00 11 22 … FF gives
-                // "00112233-4455-6677-8899-AABBCCDDEEFF"; an array shorter than 16 bytes throws
+                // The first three fields are stored little-endian and are written reversed, e.g. 00 11 22 … FF gives
+                // "33221100-5544-7766-8899-AABBCCDDEEFF"; an array shorter than 16 bytes throws
                 // IndexOutOfRange.
-                sb.Append(String.Format("{0:X2}{1:X2}{2:X2}{3:X2}", (short)ObjectGUID[0], (short)ObjectGUID[1],
-                   (short)ObjectGUID[2], (short)ObjectGUID[3]));
+                sb.Append(String.Format("{0:X2}{1:X2}{2:X2}{3:X2}", (short)ObjectGUID[3], (short)ObjectGUID[2],
+                   (short)ObjectGUID[1], (short)ObjectGUID[0]));
                 sb.Append("-");
-                sb.Append(String.Format("{0:X2}{1:X2}", (short)ObjectGUID[4], (short)ObjectGUID[5]));
+                sb.Append(String.Format("{0:X2}{1:X2}", (short)ObjectGUID[5], (short)ObjectGUID[4]));
                 sb.Append("-");
-                sb.Append(String.Format("{0:X2}{1:X2}", (short)ObjectGUID[6], (short)ObjectGUID[7]));
+                sb.Append(String.Format("{0:X2}{1:X2}", (short)ObjectGUID[7], (short)ObjectGUID[6]));
                 sb.Append("-");
                 sb.Append(String.Format("{0:X2}{1:X2}", (short)ObjectGUID[8], (short)ObjectGUID[9]));
                 sb.Append("-");
