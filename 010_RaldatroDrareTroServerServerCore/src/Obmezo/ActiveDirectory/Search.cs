@@ -200,7 +200,7 @@ namespace Obmezo.ActiveDirectory
                 ds.PageSize = DefaultPageSize;
                 result = ds.FindOne();
             }
-            return result.GetDirectoryEntry();
+            return result != null ? result.GetDirectoryEntry() : null;
             }
             catch {
                 throw;
@@ -375,6 +375,7 @@ namespace Obmezo.ActiveDirectory
 					if (!ds.PropertiesToLoad.Contains ("sAMAccountName")) ds.PropertiesToLoad.Add ("sAMAccountName");
                     results = ds.FindAll();
                 }
+                using (results)
                 foreach (SearchResult result in results)
                 {
 					l.Add(new User(result.Properties));
@@ -437,6 +438,7 @@ namespace Obmezo.ActiveDirectory
 					if (!ds.PropertiesToLoad.Contains ("sAMAccountName")) ds.PropertiesToLoad.Add ("sAMAccountName");
                     results = ds.FindAll();
                 }
+                    using (results)
                     foreach (SearchResult result in results)
                     {
 						l.Add(new User(result.Properties));
@@ -550,6 +552,7 @@ namespace Obmezo.ActiveDirectory
                     results = ds.FindAll();
                 }
 
+                using (results)
                 foreach (SearchResult result in results)
                 {
                     l.Add(new Group(result.Properties));
