@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.DirectoryServices;
+using System.Linq;
+using System.Reflection;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Text;
@@ -415,7 +417,7 @@ namespace Obmezo.ActiveDirectory
 
                     // pwdLastSet is written only as 0 or -1. For -1 the directory records the
                     // current time itself.
-                    if (_PropertiesLoaded.Contains("pwdLastSet") && !Object.Equals(deUser.Properties["pwdLastSet"].Value, this.PasswordLastSet))
+                    if (_PropertiesLoaded.Contains("pwdLastSet") && (deUser.Properties["pwdLastSet"].Value == null || GetPasswordLastSetFlag(deUser.Properties["pwdLastSet"].Value) != this.PasswordLastSet))
                     {
                         if (this.PasswordLastSet == 0 || this.PasswordLastSet == -1)
                             SetPropertyValue(deUser, "pwdLastSet", this.PasswordLastSet);
@@ -634,7 +636,7 @@ namespace Obmezo.ActiveDirectory
                 Office = Collection["physicalDeliveryOfficeName"][0] as string;
 
             if (Collection.Contains("pwdLastSet"))
-                PasswordLastSet = Collection["pwdLastSet"][0].Equals(0) ? 0 : -1;
+                PasswordLastSet = GetPasswordLastSetFlag(Collection["pwdLastSet"][0]);
 
             if (Collection.Contains("postOfficeBox"))
                 POBox = Collection["postOfficeBox"][0] as string;
@@ -661,7 +663,7 @@ namespace Obmezo.ActiveDirectory
                 ZipCode = Collection["postalCode"][0] as string;
 
             if (Collection.Contains("tokenGroups"))
-                TokenGroups = Collection["tokenGroups"][0] as List<byte[]>;
+                TokenGroups = Collection["tokenGroups"].Cast<byte[]>().ToList();
         }
 
         /// <summary>
@@ -771,7 +773,7 @@ namespace Obmezo.ActiveDirectory
                 Office = Collection["physicalDeliveryOfficeName"][0] as string;
 
             if (Collection.Contains("pwdLastSet"))
-                PasswordLastSet = Collection["pwdLastSet"][0].Equals(0) ? 0 : -1;
+                PasswordLastSet = GetPasswordLastSetFlag(Collection["pwdLastSet"][0]);
 
             if (Collection.Contains("postOfficeBox"))
                 POBox = Collection["postOfficeBox"][0] as string;
@@ -798,7 +800,21 @@ namespace Obmezo.ActiveDirectory
                 ZipCode = Collection["postalCode"][0] as string;
 
             if (Collection.Contains("tokenGroups"))
-                TokenGroups = Collection["tokenGroups"][0] as List<byte[]>;
+                TokenGroups = Collection["tokenGroups"].Cast<byte[]>().ToList();
+        }
+
+        /// <summary>
+        /// Collapses a raw pwdLastSet value to 0 or -1. Search results hold a boxed integer; a
+        /// directory entry holds a COM large integer with HighPart and LowPart.
+        /// </summary>
+        private static int GetPasswordLastSetFlag(object Value)
+        {
+            if (Value is IConvertible)
+                return (Convert.ToInt64(Value) == 0) ? 0 : -1;
+
+            int High = (int)Value.GetType().InvokeMember("HighPart", BindingFlags.GetProperty, null, Value, null);
+            int Low = (int)Value.GetType().InvokeMember("LowPart", BindingFlags.GetProperty, null, Value, null);
+            return (High == 0 && Low == 0) ? 0 : -1;
         }
 
         /// <summary>
@@ -1040,8 +1056,10 @@ namespace Obmezo.ActiveDirectory
                 // object class "User".
                 using (DirectoryEntry deUser = Container.Children.Add("CN=" + CommonName, "User"))
                 {
+                    // The object is stored first, since the password can only be set on an
+                    // existing object.
+                    deUser.CommitChanges();
                     deUser.Invoke("SetPassword", new object[] { NewPassword });
-                    // The object and its password are stored together in this commit.
                     deUser.CommitChanges();
 
                     // objectSid is assigned by the server on creation, so it is read back after
