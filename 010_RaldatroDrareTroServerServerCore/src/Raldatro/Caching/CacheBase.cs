@@ -93,9 +93,9 @@ namespace Raldatro.Caching {
     public IEnumerable<T> Items {
       get { 
         RWLock.AcquireReaderLock(-1);
-        // Hands out the live value collection; the read lock is released on return, so iterating
-        // later runs unlocked.
-        try { return _cache.Values; }
+        // Hands out a copy of the values taken under the read lock, so iterating later does not
+        // see concurrent changes.
+        try { return new List<T>(_cache.Values); }
         finally { RWLock.ReleaseReaderLock(); }
       }
     }
@@ -144,19 +144,16 @@ namespace Raldatro.Caching {
 
     public void AddOrUpdate(IEnumerable<T> items) {
       foreach (T item in items) {
-        // Check and store take the lock separately, so another thread can change the entry in
-        // between.
-        if (this.Contains(item.Key)) {
-          this[item.Key] = item;
-        }
-        else {
-          Add(item.Key, item);
-        }
+        // Add stamps CreateTime and replaces an entry already present, so new and existing keys
+        // are stored alike.
+        Add(item.Key, item);
       }
     }
 
     public bool Contains(string key) {
-      return _cache.ContainsKey(key);
+      RWLock.AcquireReaderLock(-1);
+      try { return _cache.ContainsKey(key); }
+      finally { RWLock.ReleaseReaderLock(); }
     }
 
     public T Get(string key) {
@@ -169,7 +166,9 @@ namespace Raldatro.Caching {
     }
 
     public bool Exists(string key) {
-      return _cache.ContainsKey(key);
+      RWLock.AcquireReaderLock(-1);
+      try { return _cache.ContainsKey(key); }
+      finally { RWLock.ReleaseReaderLock(); }
     }
 
     public IDictionaryEnumerator GetEnumerator() {
