@@ -105,10 +105,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security.AD
 		#region Static Private Data
         private static Type _myType = typeof(DirectoryEntryObjectPool);//for use with trace
 		/// <summary>
-		/// The field is static, so every pool instance shares the domain of the most recently
-		/// constructed pool.
+		/// The field is per instance, so each pool binds its entries to the domain it was
+		/// constructed with.
 		/// </summary>
-		private static String _domainName;//domain binding for multiple thread connection
+		private String _domainName;//domain binding for multiple thread connection
         #endregion
 	}
 }
