@@ -465,7 +465,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 					if (added)
 					{
-						_reloadCounter++;
+						lock (this)
+						{
+							_reloadCounter++;
+						}
 					}
 				}
 				catch (Exception ex)
@@ -846,7 +849,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 			// Finds every group that lists this group's DN as a member, which walks nesting
 			// upward, from child to parent.
-			string filter = string.Format(@"(&{0}({1}={2}))", Configuration.GroupFilter, EscapeLDAPFilterValue(Configuration.GroupMemberAttribute), EscapeLDAPFilterValue(groupDN));
+			string filter = string.Format(@"(&{0}({1}={2}))", Configuration.GroupFilter, EscapeLDAPFilterValue(Configuration.GroupMemberAttribute), EscapeLDAPFilterValue(Configuration.GetGroupMemberRelativeDN(groupDN)));
 
 			DirectoryServices.DirectorySearcher siteSearchEngine =
 					new DirectoryServices.DirectorySearcher(rootEntry, filter,
