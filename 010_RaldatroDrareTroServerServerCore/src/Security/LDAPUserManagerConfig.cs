@@ -443,6 +443,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			_bindUserDn = connectionEle.GetAttribute("binduserdn");
 			_bindUserPassword = connectionEle.GetAttribute("binduserpassword");
 			_rootDN = connectionEle.GetAttribute("rootdn");
+			if (connectionEle.HasAttribute("pooling"))
+			{
+				_connectionPooling = XMLNodeUtilities.GetBooleanAttribute(connectionEle, "pooling");
+			}
 
 			XmlElement groupEle = XMLNodeUtilities.GetCreateElement(xml, "groups", string.Empty, false);			
 			_groupFilter = groupEle.GetAttribute("groupfilter");
