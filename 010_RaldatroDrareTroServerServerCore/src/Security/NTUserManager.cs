@@ -46,6 +46,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         private static extern int DuplicateToken(IntPtr ExistingTokenHandle,
             int ImpersonationLevel,
             ref IntPtr DuplicateTokenHandle);
+
+        [DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr hObject);
         #endregion
 
         #region Constructor / Destructor
@@ -152,7 +155,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
             // The identity is built from the raw logon token and labelled "xmpp" as its
             // authentication type.
-            WindowsIdentity id = new WindowsIdentity(m_tokenHandle, "xmpp", WindowsAccountType.Normal, true);
+            WindowsIdentity id;
+            try
+            {
+                id = new WindowsIdentity(m_tokenHandle, "xmpp", WindowsAccountType.Normal, true);
+            }
+            finally
+            {
+                CloseHandle(m_tokenHandle);
+            }
             WindowsPrincipal NewPrincipal = new WindowsPrincipal(id);
 
             return NewPrincipal;
@@ -349,10 +360,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             int userCount = 0;
             foreach (string userName in allUsers)
             {
-                // Counts every candidate examined, not just matches, so the cap can stop the loop
-                // before maxRecords rows are added; e.g. with cap 500, row 10 matching at position
-                // 500 ends the search.
-                ++userCount;
+                // Counts only the rows added, so the cap stops the loop once maxRecords rows exist.
                 try
                 {
                     // Names that cannot form a valid JID throw StringPrepException and are
@@ -370,6 +378,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                             friendlyName = user.FriendlyName;
                         }
                         newDataSet.Tables[0].Rows.Add(new object[] { fullUserJID.ToString(), friendlyName });
+                        ++userCount;
                         if (maxRecords > 0 && userCount >= maxRecords)
                         {
                             break;
