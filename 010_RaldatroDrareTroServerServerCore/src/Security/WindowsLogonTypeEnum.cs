@@ -33,6 +33,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
         /// <summary>Windows 2000/NT: This logon type is for GINA DLLs that log on users who will be interactively using the
         /// computer. This logon type can generate a unique audit record that shows when the workstation was unlocked.</summary>
-        LOGON32_LOGON_UNLOCK            = 6
+        LOGON32_LOGON_UNLOCK            = 7
     };
 }
