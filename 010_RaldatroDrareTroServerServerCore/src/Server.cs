@@ -1001,7 +1001,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				domain.UserManager.Pause();				
 			}
 
-			_gateways.Resume();
+			_gateways.Pause();
 		}
 
 		/// <summary>
@@ -1232,19 +1232,20 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				foreach(DomainProperties domain in _configuration.Domains)
 				{
 					// Only the first mapping whose name matches sets the policy's roles. Each
-					// domain gets its own clone of the policy, but the roles set on the shared
-					// policy carry over to later domains that have no matching mapping.
+					// domain gets its own clone of the policy, and the roles are set on that
+					// clone only.
+					Policy domainPolicy = policy.CloneAsPolicy();
 					foreach(PolicyMapping p in domain.PolicyToRoleMapping)
 					{
 						if (policy.Name.Equals(p.PolicyName))
 						{
-							policy.SetRoles(p.Roles);
+							domainPolicy.SetRoles(p.Roles);
 							break;
 						}
 					}
 
 					Raldatro.DrareTro.Server.ServerCore.SessionManager.Instance.AppendPolicyToDomainSet(domain.ServerDomainName, 
-						policy.CloneAsPolicy());
+						domainPolicy);
 				}
 			}
 		}
