@@ -13,15 +13,15 @@ namespace Raldatro.DrareTro.Server.ServerCore {
 
     #region Singleton Pattern
     /// <summary>
-    /// Created eagerly with the type, so the constructor's checks run once before any counter is
-    /// handed out.
-    /// </summary>
-    public static readonly ServerPerformanceMonitors Instance = new ServerPerformanceMonitors();
-    /// <summary>
     /// Static flag: the constructor's failure paths and BuildPerformanceCounterCollection clear it.
     /// Once cleared, nothing shown sets it back to true.
     /// </summary>
     private static bool _UsePerformanceCounters = true;
+    /// <summary>
+    /// Created eagerly with the type, so the constructor's checks run once before any counter is
+    /// handed out.
+    /// </summary>
+    public static readonly ServerPerformanceMonitors Instance = new ServerPerformanceMonitors();
     public bool UsePerformanceCounters {
       get { return ServerPerformanceMonitors._UsePerformanceCounters; }
     }
@@ -195,7 +195,7 @@ namespace Raldatro.DrareTro.Server.ServerCore {
         CounterCreationData availIOThreads = new CounterCreationData(AvailableIOCPThreads, "Number of Available Completion Port Threads in the AppDomain Thread Pool", PerformanceCounterType.NumberOfItems32);
 
 
-        CounterCreationData managedRosterCacheSize = new CounterCreationData(ManagedRosterCacheCount, "Number of Managed Rosters rendered to Roster Items per second", PerformanceCounterType.RateOfCountsPerSecond32);
+        CounterCreationData managedRosterCacheSize = new CounterCreationData(ManagedRosterCacheCount, "Number of Managed Rosters in cache", PerformanceCounterType.NumberOfItems32);
         CounterCreationData managedRosterCacheRenderedPerSecond = new CounterCreationData(ManagedRosterRendersPerSecond, "Number of Managed Rosters rendered to Roster Items per second", PerformanceCounterType.RateOfCountsPerSecond32);
         // AverageTimer32 shows (delta of raw ticks / frequency) / (delta of base). For each
         // render, increment this counter by the elapsed QueryPerformanceCounter ticks and its base
