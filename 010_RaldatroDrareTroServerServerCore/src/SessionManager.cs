@@ -1926,6 +1926,16 @@ namespace Raldatro.DrareTro.Server.ServerCore
                     {
                         if (WTrace.TraceEnabled) { WTrace.TraceWarning("Close Client Stream", _myType, "Remove active session for socket {0} failed. Error: {1}", socketID, e); }
                     }
+
+                    _featureLock.AcquireWriterLock(-1);
+                    try
+                    {
+                        _appliedFeatures.Remove(socketID);
+                    }
+                    finally
+                    {
+                        _featureLock.ReleaseWriterLock();
+                    }
                 }
 
 				if(WTrace.TraceEnabled){WTrace.TraceVerbose("Close Stream", _myType, "Server shutting down socket {0}", socketID);}
