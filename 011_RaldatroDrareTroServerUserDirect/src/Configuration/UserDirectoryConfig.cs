@@ -182,8 +182,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory.Configuration
             xml.SetAttribute("list", _list.ToString());
             xml.SetAttribute("search", _search.ToString());
             xml.SetAttribute("wildcardsearch", _wildcardSearch.ToString());
-            // Written here but not read back in SetProperties, so RoleSearch keeps its in-memory
-            // value when reloaded.
+            // Read back in SetProperties when present.
             xml.SetAttribute("rolesearch", _roleSearch.ToString());
             xml.SetAttribute("maxrecords", _maxRecords.ToString());
             xml.SetAttribute("pagesize", _pageSize.ToString());
@@ -210,6 +209,8 @@ namespace Raldatro.DrareTro.Server.UserDirectory.Configuration
             this.List = XMLNodeUtilities.GetBooleanAttribute(xml, "list");
             this.Search = XMLNodeUtilities.GetBooleanAttribute(xml, "search");
             this.WildCardSearch = XMLNodeUtilities.GetBooleanAttribute(xml, "wildcardsearch");
+            if (xml.HasAttribute("rolesearch"))
+                this.RoleSearch = XMLNodeUtilities.GetBooleanAttribute(xml, "rolesearch");
             this.MaxRecords = XMLNodeUtilities.GetIntegerAttribute(xml, "maxrecords");
             this.PageSize = XMLNodeUtilities.GetIntegerAttribute(xml, "pagesize");
             this.WildCard = xml.GetAttribute("wildcard");
