@@ -80,23 +80,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 					WTrace.TraceError("Database setup has been aborted.", GetType());
 					
 
-					try
-					{
-						if (UpdateTypeEnum.FreshInstall == _options.UpdateType)
-						{
-							// fresh install, aborted, delete the config file
-							System.IO.File.Delete(config.CurrentConfigPath);
-						}
-						else if (config.ConfigWasBackedUp)
-						{
-							// upgrade, aborted and restore old config file
-							System.IO.File.Delete(config.CurrentConfigPath);
-							System.IO.File.Move(config.BackedUpConfigPath, config.OriginalConfigPath);
-						}
-					}
-					catch
-					{
-					}
+					RollbackConfig(config);
 
 
 					return;
@@ -117,23 +101,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 				{
 					WTrace.TraceError("Configuration has been aborted.", GetType());
 
-					try
-					{
-						if (UpdateTypeEnum.FreshInstall == _options.UpdateType)
-						{
-							// fresh install, aborted, delete the config file
-							System.IO.File.Delete(config.CurrentConfigPath);
-						}
-						else if (config.ConfigWasBackedUp)
-						{
-							// upgrade, aborted and restore old config file
-							System.IO.File.Delete(config.CurrentConfigPath);
-							System.IO.File.Move(config.BackedUpConfigPath, config.OriginalConfigPath);
-						}
-					}
-					catch
-					{
-					}
+					RollbackConfig(config);
 
 
 					return;
@@ -157,6 +125,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						}
 						catch (Exception exc)
 						{
+							RollbackConfig(config);
 							ErrorHandler.HandleException(exc, "An error occured while updating the Configuration file.  The configuration has been aborted." +
 								"  Please view the draretroutilites.log file located in the installation directory of DrareTro Server for more details.");
 							return;
@@ -168,6 +137,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						}
 						catch (Exception exc)
 						{
+							RollbackConfig(config);
 							ErrorHandler.HandleException(exc, "An error occured while updating the initializing the database. " +
 								"   The configuration has been aborted.  Please view the draretroutilites.log file located in the installation directory of" +
 								" DrareTro Server for more details.");   
@@ -203,23 +173,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 				 WTrace.TraceError("Fatal Error", GetType(), "Error running command. Aborting configuration. {0}", e);
 				
 
-				try
-				{
-					if (UpdateTypeEnum.FreshInstall == _options.UpdateType)
-					{
-						// fresh install, aborted, delete the config file
-						System.IO.File.Delete(config.CurrentConfigPath);
-					}
-					else if (config.ConfigWasBackedUp)
-					{
-						// upgrade, aborted and restore old config file
-						System.IO.File.Delete(config.CurrentConfigPath);
-						System.IO.File.Move(config.BackedUpConfigPath, config.OriginalConfigPath);
-					}
-				}
-				catch
-				{
-				}
+				RollbackConfig(config);
 
 
                 ErrorHandler.HandleException(e, "An error occured during the configuration." + 
@@ -232,6 +186,27 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 			// Commit runs outside the rollback try block, so a failure while starting the service
 			// or in the post-start pipeline is reported but never restores the old configuration.
 			Commit();
+		}
+
+		private void RollbackConfig(ConfigurationUpdate config)
+		{
+			try
+			{
+				if (UpdateTypeEnum.FreshInstall == _options.UpdateType)
+				{
+					// fresh install, aborted, delete the config file
+					System.IO.File.Delete(config.CurrentConfigPath);
+				}
+				else if (config.ConfigWasBackedUp)
+				{
+					// upgrade, aborted and restore old config file
+					System.IO.File.Delete(config.CurrentConfigPath);
+					System.IO.File.Move(config.BackedUpConfigPath, config.OriginalConfigPath);
+				}
+			}
+			catch
+			{
+			}
 		}
 
 		public void SetupServiceDependencies()
