@@ -156,6 +156,11 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration
                     if (childElement.OuterXml.ToUpper().Contains(SEARCH_FOR_TEXT_UPPER))
                         ReplaceTextInXMLElement(childElement);
                 }
+                else if ((childNode.NodeType == XmlNodeType.Text || childNode.NodeType == XmlNodeType.CDATA)
+                    && childNode.Value != null && childNode.Value.ToUpper().Contains(SEARCH_FOR_TEXT_UPPER))
+                {
+                    childNode.Value = ReplacedTextInString(childNode.Value);
+                }
             }
         }
 
