@@ -53,9 +53,12 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration
 
 			compConfig.GetProperties(root);
 
-			// The cleaned main connection string is reused for the archive database, and the text
-			// is appended with no separator added.
-			root.SetAttribute("archiveconnectionstring", connStr + "MultipleActiveResultSets=True");
+			// The cleaned main connection string is reused for the archive database, and a
+			// separator is added before the appended text when one is missing.
+			string archiveConnStr = connStr;
+			if (archiveConnStr.Length > 0 && !archiveConnStr.EndsWith(";"))
+				archiveConnStr += ";";
+			root.SetAttribute("archiveconnectionstring", archiveConnStr + "MultipleActiveResultSets=True");
 
 			//
 			// Update the gateways
