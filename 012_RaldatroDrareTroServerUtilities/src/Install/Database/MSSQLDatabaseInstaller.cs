@@ -207,7 +207,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
             // The second half uses the admin connection string with the catalog, so
             // sp_grantdbaccess and sp_addrolemember apply inside the target database.
-            string createRightsScript = "EXEC sp_grantdbaccess @loginname = @login, @name_in_db = @login";
+            string createRightsScript = "EXEC sp_grantdbaccess @loginame = @login, @name_in_db = @login";
 
             using (SqlCommand createRightsCommand = new SqlCommand(createRightsScript))
             {
@@ -299,9 +299,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
             psi.WindowStyle = ProcessWindowStyle.Hidden;
             
             Process process = Process.Start(psi);
-            // The exit code is not checked, so a script that fails inside osql does not raise an
-            // exception here.
+            // A non-zero exit code from osql raises an exception here.
             process.WaitForExit();
+            if (process.ExitCode != 0)
+                throw new InvalidOperationException(String.Format("The SQL Script '{0}' failed with exit code {1}", scriptPath, process.ExitCode));
         }
 
         #endregion
