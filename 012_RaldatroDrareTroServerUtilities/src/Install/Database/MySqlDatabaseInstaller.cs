@@ -69,7 +69,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 				// This runs through the mysql.exe client with the admin account, not through the
 				// ADO.NET connection, because the text holds several statements.
-				ExecuteSQLScript(DatabaseOptions.DatabaseName.ToLower(), DatabaseOptions.AdminAuthInfo.UserName, DatabaseOptions.AdminAuthInfo.Password, sprocPermissionsString, null, DatabaseOptions.MachineName);
+				ExecuteSQLScript(DatabaseOptions.DatabaseName, DatabaseOptions.AdminAuthInfo.UserName, DatabaseOptions.AdminAuthInfo.Password, sprocPermissionsString, null, DatabaseOptions.MachineName);
 
 				WTrace.TraceVerbose("Permissions Granted.", typeof(MySqlDatabaseInstaller));
 			}
@@ -95,10 +95,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 		/// <returns></returns>
 		protected override IDbCommand GetCreateDatabaseCommand(IDbConnection cxn)
 		{
-			// The name is lower-cased here and in the grant above, so both refer to the same
-			// database on case-sensitive servers.
+			// The name is used as given here, as in the service user's grant, the scripts and the
+			// connection strings, so all refer to the same database on case-sensitive servers.
 			return new MySqlCommand(
-				string.Format("create database if not exists {0} DEFAULT CHARACTER SET utf8 COLLATE utf8_unicode_ci;", QuoteIdentifier(DatabaseOptions.DatabaseName.ToLower())),
+				string.Format("create database if not exists {0} DEFAULT CHARACTER SET utf8 COLLATE utf8_unicode_ci;", QuoteIdentifier(DatabaseOptions.DatabaseName)),
 				cxn as MySqlConnection);
 		}
 
