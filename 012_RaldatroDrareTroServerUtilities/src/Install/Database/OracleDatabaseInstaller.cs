@@ -174,7 +174,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 		private OracleParameter GetOutputParameterForDataset()
 		{
 			OracleParameter param = new OracleParameter();
-			param.ParameterName = "@pDatasetCursor";
+			param.ParameterName = "pDatasetCursor";
 			param.Direction = ParameterDirection.Output;
 			param.OracleType = OracleType.Cursor;
 			return param;
@@ -205,10 +205,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 			process.StartInfo.FileName = "sqlplus.exe";
 			string fileNameOfFile = Path.GetFileName(filename);
 			StringBuilder arguments = new StringBuilder();
-			// Connects as SYSDBA with the admin credentials on the command line. The opening quote
-			// before the script name is never closed, and each extra parameter is added after a
+			// Connects as SYSDBA with the admin credentials on the command line. The script name
+			// is quoted, and each extra parameter is added after a
 			// space.
-			arguments.AppendFormat("\"{0}/{1}@{2} AS SYSDBA\" @\"{3}", DatabaseOptions.AdminAuthInfo.UserName, DatabaseOptions.AdminAuthInfo.Password, DatabaseOptions.DatabaseName, fileNameOfFile);
+			arguments.AppendFormat("\"{0}/{1}@{2} AS SYSDBA\" @\"{3}\"", DatabaseOptions.AdminAuthInfo.UserName, DatabaseOptions.AdminAuthInfo.Password, DatabaseOptions.DatabaseName, fileNameOfFile);
 			if(extraParameters != null)
 			{
 				for(int i = 0; i < extraParameters.Length; i++)
