@@ -153,7 +153,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
                 DatabaseOptions.ServiceAuthInfo.UserName, 
                 DatabaseOptions.ServiceAuthInfo.Password, 
                 DatabaseOptions.MachineName,
-                "CREATE DATABASE \"\"{0}\"\"\" ENCODING = 'UNICODE' OWNER = {1} TABLESPACE = {2};",
+                "CREATE DATABASE \\\"{0}\\\" ENCODING = 'UNICODE' OWNER = {1} TABLESPACE = {2};",
                 DatabaseOptions.DatabaseName,
                 DatabaseOptions.ServiceAuthInfo.UserName,
                 DatabaseOptions.PostgreTablespace);
