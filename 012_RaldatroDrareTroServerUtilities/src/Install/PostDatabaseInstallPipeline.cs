@@ -115,7 +115,8 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
 					{
 						// Only an IO failure is turned into false. Other exceptions reach the
 						// catch in Install.
-						File.Copy(tlsConfig.CertificateFile, newDest, config.Overwrite);
+						if(!String.Equals(Path.GetFullPath(tlsConfig.CertificateFile), Path.GetFullPath(newDest), StringComparison.OrdinalIgnoreCase))
+							File.Copy(tlsConfig.CertificateFile, newDest, config.Overwrite);
 					}
 					catch(IOException)
 					{
