@@ -70,7 +70,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                 row.Domain = options.Configuration.XMPPDomain;
                 row.AutoConnect = true;
                 row.EnableTrace = false;
-                row.Password = options.Configuration.AdminPassword;
+                row.Password = string.Empty;
                 row.ServerName = "localhost";
                 row.UseDomainAsServerName = false;
                 // Windows auth is used for System users, or for LDAP set to use Windows. In those
@@ -85,6 +85,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                 // The password is remembered for Windows auth or when a user name is stored. For
                 // example, LDAP without Windows auth leaves both false.
                 row.RememberPassword = row.UseIntegratedWindowsAuth || !string.IsNullOrEmpty(row.UserName);
+                if (row.RememberPassword)
+                {
+                    row.Password = options.Configuration.AdminPassword;
+                }
 
                 // Add the new DataRow to the DataTable 'Servers
                 data.Servers.AddServersRow(row);
