@@ -174,8 +174,8 @@ namespace Raldatro.Windows.Forms
         private void DrawItem(Graphics g, ListViewItem item, bool drawImage, bool drawText, bool drawbackground)
         {
             // Images always come from SmallImageList, which Zoom swaps among the four lists, so
-            // the drawn size follows the zoom level. It must be set first, or ImageSize throws.
-            ImageList images = SmallImageList;
+            // the drawn size follows the zoom level. Until Zoom is set, the small list is used.
+            ImageList images = SmallImageList ?? SmallImages;
             Size size = images.ImageSize;
 
             // ImageIndex -1 means no index, so the lookup falls back to ImageKey; an unknown key
