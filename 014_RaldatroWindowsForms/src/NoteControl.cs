@@ -68,9 +68,9 @@ namespace Raldatro.Windows.Forms
             
             if (settings.Fading)
             {
-                // Opacities run from 0 to 100 here; the hide tween targets 0 for both border and
+                // Opacities run from 0 to 255 here; the hide tween targets 0 for both border and
                 // fill.
-                float value = (isShowing) ? 100 : 0;
+                float value = (isShowing) ? 255 : 0;
                 pairs.Add("BorderOpacity", value);
                 pairs.Add("FillOpacity", value);
             }

@@ -95,9 +95,9 @@ namespace WindowsForms.Tests
                 note.AnimationSettings.Duration = 50;
 
                 note.Show("Jane is typing", "Away");
-                Pump(() => note.Height == 22 && note.FillOpacity == 100);
+                Pump(() => note.Height == 22 && note.FillOpacity == 255);
                 Assert.True(note.IsExpanded);
-                Assert.Equal(100, note.FillOpacity);
+                Assert.Equal(255, note.FillOpacity);
                 Assert.Equal("Away", note.RightText);
 
                 note.Hide();
