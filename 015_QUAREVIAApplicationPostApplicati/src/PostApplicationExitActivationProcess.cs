@@ -42,7 +42,7 @@ namespace QUAREVIA.Application.PostApplicationExitActivationProcess
             {
                 // The mutex name is built from the application name, so helpers for the same
                 // application serialize while different applications do not.
-                mutex = new Mutex(true, 
+                mutex = new Mutex(false, 
                     string.Format(CultureInfo.InvariantCulture, "WaitApplication_{0}", applicationName));
                 mutex.WaitOne();
 
