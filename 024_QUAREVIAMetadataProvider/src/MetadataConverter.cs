@@ -358,7 +358,7 @@ namespace QUAREVIA.MetadataProvider
     private static Boolean hasPriceTickOffset(ContributorParameter contributorParameter)
     {
       // Unreadable or empty XML yields no parameters, so it counts as having no tick offset.
-      return Params.Deserialize(contributorParameter.AdjustmentParams).List
+      return (Params.Deserialize(contributorParameter.AdjustmentParams).List ?? Enumerable.Empty<Params.Param>())
         .Any(param => PriceTickOffsetParams.Contains(param.Name));
     }
     #endregion public: IS: types convertions
@@ -370,8 +370,8 @@ namespace QUAREVIA.MetadataProvider
     {
       private static readonly XmlSerializer _serializer = new XmlSerializer(typeof(Params));
       /// <summary>
-      /// A shared zero-length array, so parsed XML without Param elements still leaves List
-      /// non-null.
+      /// A shared zero-length array for List. Parsed XML without Param elements still sets List
+      /// to null, since the serializer overwrites it.
       /// </summary>
       private static readonly Param[] _emptyList = new Param[0];
 
