@@ -54,11 +54,14 @@ namespace QUAREVIA.MetadataProvider
         }
 
         /// <summary>
-        /// This method clears without taking the lock, unlike the other members.
+        /// This method clears under the lock, like the other members.
         /// </summary>
         public void Reset()
         {
-            _subscribedSymbols.Clear();
+            lock (_syncObject)
+            {
+                _subscribedSymbols.Clear();
+            }
         }
 
         public bool IsSubscribed(string symbol)
