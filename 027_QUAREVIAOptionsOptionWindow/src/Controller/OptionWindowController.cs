@@ -390,10 +390,10 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 
 			_optionInstrumentDataChangeReason = OptionInstrumentDataChangeReason.SelectedMonthChanged;
 			_rtdCopyToClipboardManager.CancelCopy();
-			// Outputs are removed after the month changes and are added again in
+			// Outputs are removed before the month changes and are added again in
 			// onOptionInstrumentDataChanged once the new month's data arrives.
-			_optionMetadataManager.SelectMonth(next);
 			_optionSupervisor.RemoveOptionOutputs();
+			_optionMetadataManager.SelectMonth(next);
 			synchronize();
 			onDataLayoutChanged();
 		}
@@ -816,10 +816,10 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 			// Clears the commodity for listeners right away. A new non-empty value arrives only
 			// once resolution finishes.
 			CommodityChanged.InvokeEventHandler(this, new DataEventArgs<string>(string.Empty));
-			setProposedSymbol(e.Symbol);
-			// This is set after setProposedSymbol, which may already have started Resolve. It is
-			// read only later, when resolution completes and SubscribeToOptionData is called.
+			// This is set before setProposedSymbol, which may start Resolve. It is read when
+			// resolution completes and SubscribeToOptionData is called.
 			_adjacentStrikesCount = e.AdjacentStrikesCount;
+			setProposedSymbol(e.Symbol);
 		}
 
 		private void onColumnsRemovalRequested(object sender, DataEventArgs<IEnumerable<IOptionWindowColumn>> e)
