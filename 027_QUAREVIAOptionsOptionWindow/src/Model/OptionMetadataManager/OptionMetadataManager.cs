@@ -690,6 +690,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 			// becomes Available at once.
 			if (_symbolSpecifications.Count == 0)
 			{
+				releaseUnderlyingSymbolAndDescriptionObserver();
 				OptionDataRequestStatus = OptionDataRequestStatus.Available;
 			}
 			else
