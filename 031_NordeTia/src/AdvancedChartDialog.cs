@@ -52,7 +52,7 @@ namespace NordeTia
                 else if (m_radioSessionPrimary.Checked)
                     return m_radioSessionPrimary.Tag.ToString();
                 else if (m_radioSessionManual.Checked)
-                    return m_radioSessionManual.Tag.ToString();
+                    return (m_radioSessionManual.Tag ?? "0").ToString();
                 // Custom session yields an empty filter. Its text comes from CustomSession
                 // instead.
                 return "";
