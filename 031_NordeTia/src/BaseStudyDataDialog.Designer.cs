@@ -126,7 +126,8 @@ namespace NordeTia
 
             String text = m_timeInterval.Text;
             foreach (KeyValuePair<String, String> type in s_timeTypes)
-                if (text.StartsWith(type.Value, true, CultureInfo.CurrentCulture))
+                if (text.StartsWith(type.Value, true, CultureInfo.CurrentCulture) ||
+                    text.StartsWith(type.Key, true, CultureInfo.CurrentCulture))
                     return type.Value;
             return text.Replace(" Min", "Min");
         }
@@ -159,7 +160,8 @@ namespace NordeTia
             else
             {
                 foreach (KeyValuePair<String, String> type in s_timeTypes)
-                    if (text.StartsWith(type.Value, true, CultureInfo.CurrentCulture))
+                    if (text.StartsWith(type.Value, true, CultureInfo.CurrentCulture) ||
+                        text.StartsWith(type.Key, true, CultureInfo.CurrentCulture))
                     {
                         m_timeInterval.Text = type.Key;
                         m_previousTimeInterval = m_timeInterval.Text;
