@@ -280,6 +280,12 @@ namespace NordeTia
             m_ribbon.WaitingDlg.m_timer.Stop();
 
             Excel.Range range = m_ribbon.ExchangesListDlg.OutputRange;
+            if (range == null)
+            {
+                m_ribbon.WaitingDlg.Hide();
+                MessageBox.Show("Incorrect output range", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
 
             int rows = m_ribbon.ExchangesListDlg.Fields.Length;
             int columns = m_ribbon.OutRangeSize.Value;
@@ -313,7 +319,8 @@ namespace NordeTia
             int columns = i_dlg.StudyParameters.OutputsCount;
             int dataRowsCount = i_dlg.MaxCount;
 
-            resizeRange(ref range, columns, dataRowsCount);
+            bool isHorizontal = range.Columns.Count > range.Rows.Count;
+            resizeRange(ref range, isHorizontal ? dataRowsCount : columns, isHorizontal ? columns : dataRowsCount);
 
             saveRange();
             if (!rewriteNotEmptyCells("Output range is not empty. Continue?", range))
