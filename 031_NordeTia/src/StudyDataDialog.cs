@@ -235,7 +235,7 @@ namespace NordeTia
                     new KeyValuePair<string, string>(
                         "InputChoice",
                         m_bbndsPrice.Text),
-                    new KeyValuePair<string, string>("Percent", m_bbndsStdDev.Text),
+                    new KeyValuePair<string, string>("Percent", getDouble(m_bbndsStdDev)),
                     new KeyValuePair<string, string>(
                         "Divisor",
                         m_bbndsDivisor.SelectedIndex.ToString())
