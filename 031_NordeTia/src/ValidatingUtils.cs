@@ -162,7 +162,7 @@ namespace NordeTia
                                                                            empty, empty, empty, empty, empty,
                                                                            empty, empty, empty, empty, empty,
                                                                            empty, empty, empty, empty, empty,
-                                                                           empty, empty, empty, empty) != null)
+                                                                           empty, empty, empty) != null)
                                                                    {
                                                                        return i_errorDesc;
                                                                    }
