@@ -23,6 +23,8 @@ namespace NordeTia
         /// </summary>
         private void WaitingDialog_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (m_connect == null)
+                return;
             if (m_connect.ActiveCellValue.Value)
                 m_connect.ActiveCell.Formula = m_connect.ActiveCellValue.Key;
             else
