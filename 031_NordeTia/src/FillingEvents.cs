@@ -698,7 +698,7 @@ namespace NordeTia
         /// </summary>
         private void saveRange()
         {
-            m_undoMgr.SaveRange(m_ribbon.ActiveCellValue.Key,
+            m_undoMgr.SaveRange(m_ribbon.ActiveCell, m_ribbon.ActiveCellValue.Key,
                 m_ribbon.ActiveCellValue.Value);
 
             if (m_ribbon.WaitingDlg != null && m_ribbon.WaitingDlg.Visible)

@@ -13,6 +13,8 @@ namespace NordeTia
         /// </summary>
         private KeyValuePair<object, bool>[,] m_savedValues;
         private KeyValuePair<object, bool> m_activeCellValue;
+        private Worksheet m_oldSheet;
+        private Range m_activeCell;
         private Microsoft.Office.Interop.Excel.Application m_applicationObject;
 
         public WorksheetUndoMgr(Microsoft.Office.Interop.Excel.Application app)
@@ -21,13 +23,16 @@ namespace NordeTia
         }
 
         /// <summary>
-        /// i_value and i_isFormula describe the active cell separately from the selection snapshot.
+        /// i_activeCell, i_value and i_isFormula describe the active cell separately from the
+        /// selection snapshot.
         /// </summary>
-        public void SaveRange(object i_value, bool i_isFormula)
+        public void SaveRange(Range i_activeCell, object i_value, bool i_isFormula)
         {
+            m_activeCell = i_activeCell;
             m_activeCellValue = new KeyValuePair<object, bool>(i_value, i_isFormula);
             Range dr = (Range)m_applicationObject.Selection;
             m_sOldAddress = dr.AddressLocal[false, false, XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
+            m_oldSheet = dr.Worksheet;
             // Array indices are zero-based; Excel cell indices start at 1, hence the +1 below.
             m_savedValues = new KeyValuePair<object, bool>[dr.Rows.Count, dr.Columns.Count];
 
@@ -55,7 +60,7 @@ namespace NordeTia
             {
                 if (m_savedValues.Length > 0 && m_applicationObject != null)
                 {
-                    Range dr = (Range)m_applicationObject.Range[m_sOldAddress];
+                    Range dr = (Range)m_oldSheet.Range[m_sOldAddress];
                     // Clear also drops formats, so restored cells come back unformatted.
                     dr.Clear();
                     for (int i = 0; i < dr.Rows.Count; i++)
@@ -71,7 +76,7 @@ namespace NordeTia
                     }
                     // This must come after the loop, or the loop would overwrite the active cell
                     // value with the snapshot.
-                    Range c1 = (Range)dr.Cells[1, 1];
+                    Range c1 = m_activeCell;
                     if (m_activeCellValue.Value)
                         c1.Formula = m_activeCellValue.Key;
                     else
