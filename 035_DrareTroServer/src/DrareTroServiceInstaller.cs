@@ -29,6 +29,30 @@ namespace DrareTroServer
             this.AfterInstall += new InstallEventHandler(DrareTroServiceInstaller_AfterInstall);
         }
 
+        /// <summary>
+        /// A missing SELECTED_ACCOUNT_TYPE, or any value other than "system" or "user", keeps
+        /// LocalSystem. The account is set before base.Install, which reads the login information
+        /// for it and registers the service with it.
+        /// </summary>
+        public override void Install(System.Collections.IDictionary stateSaver)
+        {
+            string accountType = this.Context.Parameters["SELECTED_ACCOUNT_TYPE"];
+
+            switch (accountType)
+            {
+                case "system":
+                    this.Account = ServiceAccount.LocalSystem;
+                    break;
+                case "user":
+                    this.Account = ServiceAccount.User;
+                    break;
+                default:
+                    break;
+            }
+
+            base.Install(stateSaver);
+        }
+
         private void DrareTroServiceInstaller_Committed(object sender, InstallEventArgs e)
         {
             bool embedded;
@@ -72,26 +96,8 @@ namespace DrareTroServer
             Process.Start(startInfo);
         }
 
-        /// <summary>
-        /// A missing SELECTED_ACCOUNT_TYPE, or any value other than "system" or "user", keeps
-        /// LocalSystem.
-        /// </summary>
         private void DrareTroServiceInstaller_AfterInstall(object sender, InstallEventArgs e)
         {
-            string accountType = this.Context.Parameters["SELECTED_ACCOUNT_TYPE"];
-
-            switch (accountType)
-            {
-                case "system":
-                    this.Account = ServiceAccount.LocalSystem;
-                    break;
-                case "user":
-                    this.Account = ServiceAccount.User;
-                    break;
-                default:
-                    break;
-            }
-
             // The wizard launch is called directly from here; the Committed method is not attached
             // to any event.
             DrareTroServiceInstaller_Committed(sender, e);
