@@ -103,7 +103,7 @@ namespace Raldatro.Caching {
     public IEnumerable<string> Keys {
       get { 
         RWLock.AcquireReaderLock(-1);
-        try { return _cache.Keys; }
+        try { return new List<string>(_cache.Keys); }
         finally { RWLock.ReleaseReaderLock(); }
       }
     }
