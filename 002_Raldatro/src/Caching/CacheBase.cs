@@ -265,10 +265,11 @@ namespace Raldatro.Caching
             {
                 foreach (T item in items)
                 {
-                    // Existing keys go through the indexer, which keeps the item's own CreateTime. New
-                    // keys go through Add, which stamps the current time.
+                    // Existing keys go through the indexer and new keys through Add; either way the
+                    // item is stamped with the current time.
                     if (Contains(item.Key))
                     {
+                        item.CreateTime = DateTime.Now;
                         this[item.Key] = item;
                     }
                     else
