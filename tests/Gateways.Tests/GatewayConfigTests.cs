@@ -65,5 +65,15 @@ namespace Gateways.Tests
             UserDirectoryConfig back = (UserDirectoryConfig)h.Create(null, null, h.Serialize(c));
             Assert.Equal(50, back.PageSize);
         }
+
+        [Fact]
+        public void UserDirectoryRoleSearchSwitchedOffReadsBack()
+        {
+            UserDirectoryConfigHandler h = new UserDirectoryConfigHandler();
+            UserDirectoryConfig c = (UserDirectoryConfig)h.Create(null, null, h.XMLSkeleton.DocumentElement);
+            c.RoleSearch = false;
+            UserDirectoryConfig back = (UserDirectoryConfig)h.Create(null, null, h.Serialize(c));
+            Assert.False(back.RoleSearch);
+        }
     }
 }
