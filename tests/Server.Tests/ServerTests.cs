@@ -133,6 +133,17 @@ public class ServerTests
     }
 
     [Fact]
+    public void LdapConnectionPoolingSwitchedOffReadsBack()
+    {
+        var saved = new LDAPUserManagerConfig { ConnectionPooling = false };
+        var xml = new System.Xml.XmlDocument().CreateElement("usermanager");
+        saved.GetProperties(xml);
+        var read = new LDAPUserManagerConfig();
+        read.SetProperties(xml);
+        Assert.False(read.ConnectionPooling);
+    }
+
+    [Fact]
     public void RegisteredUserIsStoredAndATakenNameRefused()
     {
         UserManager users = DatabaseUserManager();
