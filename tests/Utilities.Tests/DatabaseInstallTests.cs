@@ -26,14 +26,14 @@ namespace Utilities.Tests
             }
         }
 
-        private static InstallOptions Options()
+        private static InstallOptions Options(string database = Database)
         {
             XmlDocument config = new XmlDocument();
             config.LoadXml("<configuration><DrareTro_Server><server datahelpertypename='Raldatro.DrareTro.Server.ServerCore.DataAccess.MySQLDataAccessHelper'/></DrareTro_Server></configuration>");
             string installDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../bin"));
             InstallOptions options = new InstallOptions(UpdateTypeEnum.FreshInstall, config, installDir, false, CurrentVersion.ConfigVersion, CurrentVersion.DatabaseVersion);
             options.Database.MachineName = "localhost";
-            options.Database.DatabaseName = Database;
+            options.Database.DatabaseName = database;
             options.Database.AdminAuthInfo.UseIntegratedSecurity = options.Database.ServiceAuthInfo.UseIntegratedSecurity = false;
             options.Database.AdminAuthInfo.UserName = Admin;
             options.Database.AdminAuthInfo.Password = AdminPassword;
@@ -42,9 +42,9 @@ namespace Utilities.Tests
             return options;
         }
 
-        private static string Version(string table)
+        private static string Version(string table, string database = Database)
         {
-            using (MySqlConnection connection = new MySqlConnection(Options().Database.ServiceConnectionString))
+            using (MySqlConnection connection = new MySqlConnection(Options(database).Database.ServiceConnectionString))
             {
                 connection.Open();
                 return Convert.ToString(new MySqlCommand("SELECT MAX(DatabaseVersion) FROM " + table, connection).ExecuteScalar());
@@ -64,6 +64,18 @@ namespace Utilities.Tests
 
             foreach (string table in new[] { "TBL_DRARETRO_VERSIONS", "TBL_MUC_VERSIONS", "TBL_PSB_VERSIONS", "TBL_ARC_VERSIONS" })
                 Assert.Equal("24.0.0.0", Version(table));
+        }
+
+        [Fact]
+        public void InstallerCreatesAndFillsAMixedCaseDatabaseUnderTheNameGiven()
+        {
+            const string mixed = "DrareTro_UtilCase";
+            ProgramTests.Run("help");
+            RootSql("DROP DATABASE IF EXISTS " + mixed + "; DROP DATABASE IF EXISTS " + mixed.ToLower() + "; CREATE OR REPLACE USER " + Admin + "@localhost IDENTIFIED BY '" + AdminPassword + "'; GRANT ALL ON *.* TO " + Admin + "@localhost WITH GRANT OPTION;");
+
+            new MySqlDatabaseInstaller(Options(mixed)).BuildDatabase();
+
+            Assert.Equal("24.0.0.0", Version("TBL_DRARETRO_VERSIONS", mixed));
         }
 
         [Fact]
