@@ -39,6 +39,17 @@ namespace Quarevia.Tests
             Assert.Equal(UpdaterTaskState.Activated, stateOf(task));
         }
 
+        [Fact]
+        public void PostExitProcessRunsAgainForTheSameApplicationAfterAnEarlierOneEnded()
+        {
+            foreach (int run in new[] { 1, 2 })
+            {
+                var main = Task.Factory.StartNew(() => typeof(PostApplicationExitActivationProcess).Assembly.EntryPoint
+                    .Invoke(null, new object[] { new[] { "-1", "PostExitAgainApp" } }), TaskCreationOptions.LongRunning);
+                Assert.True(main.Wait(10000));
+            }
+        }
+
         private static UpdaterTaskState stateOf(UpdaterTask task)
             => ApplicationUpdaterManager.GetTasks().Single(t => t.TaskId == task.TaskId).State;
 
