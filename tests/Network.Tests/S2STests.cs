@@ -112,3 +112,39 @@ public class S2STests : IClassFixture<S2SServers>
         }
     }
 }
+
+/// <summary>The second server (tests/S2SPeer) alone, with SASL instead of dialback.</summary>
+public class S2SWithoutDialbackTests
+{
+    // A remote server opens its stream with the dialback namespace, as every outgoing stream of this server does; a
+    // server with dialback off (SASL on) ignores the namespace and keeps running.
+    [Fact]
+    public void DialbackStreamToAServerWithoutDialbackLeavesItRunning()
+    {
+        string root = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "DrareTro.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
+        using (Process peer = Process.Start(new ProcessStartInfo("mono", "S2SPeer.exe " + S2SServers.PeerPort + " " + S2SServers.PeerS2SPort
+            + " draretro " + S2SServers.PeerDomain + " localhost " + S2SServers.S2SPort + " nodialback")
+            { WorkingDirectory = Path.Combine(root, "tests", "S2SPeer", "bin", "Debug"), UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true }))
+        {
+            try
+            {
+                var started = peer.StandardOutput.ReadLineAsync();
+                Assert.True(started.Wait(120000) && started.Result == "started");
+                using (var server = new System.Net.Sockets.TcpClient("127.0.0.1", S2SServers.PeerS2SPort))
+                {
+                    byte[] open = System.Text.Encoding.UTF8.GetBytes("<?xml version='1.0'?><stream:stream xmlns='jabber:server'"
+                        + " xmlns:stream='http://etherx.jabber.org/streams' xmlns:db='jabber:server:dialback' to='peer.test' from='localhost'>");
+                    server.GetStream().Write(open, 0, open.Length);
+                    Assert.False(peer.WaitForExit(5000));
+                }
+                Assert.True(TestServer.Accepts(S2SServers.PeerPort));
+            }
+            finally
+            {
+                peer.StandardInput.Close();
+                if (!peer.WaitForExit(30000)) peer.Kill();
+            }
+        }
+    }
+}
