@@ -76,6 +76,32 @@ public class ServerTests
         Assert.Equal(0, TestServer.PoolThreads());
     }
 
+    // Opens a client stream to localhost and reads until the text given is read or the server closes the connection.
+    static string OpenStream(TcpClient client, string until)
+    {
+        NetworkStream stream = client.GetStream();
+        byte[] open = Encoding.UTF8.GetBytes("<?xml version='1.0'?><stream:stream to='localhost' xmlns='jabber:client' xmlns:stream='http://etherx.jabber.org/streams' version='1.0'>");
+        stream.Write(open, 0, open.Length);
+        stream.ReadTimeout = 10000;
+        string read = "";
+        var buffer = new byte[4096];
+        int n;
+        while (!read.Contains(until) && (n = stream.Read(buffer, 0, buffer.Length)) > 0) read += Encoding.UTF8.GetString(buffer, 0, n);
+        return read;
+    }
+
+    // As shipped, a server at its client limit rejects (rather than redirects) a new stream.
+    [Fact]
+    public void StreamPastTheClientLimitIsRejectedForLackOfResources()
+    {
+        using (new TestServer(Port, Database, edit: xml => xml.Replace("maxconnectedclients=\"1000\"", "maxconnectedclients=\"1\"")))
+        using (TcpClient first = new TcpClient("127.0.0.1", Port), second = new TcpClient("127.0.0.1", Port))
+        {
+            Assert.Contains("</stream:features>", OpenStream(first, "</stream:features>"));
+            Assert.Contains("<resource-constraint", OpenStream(second, "</stream:stream>"));
+        }
+    }
+
     [Fact]
     public void ExpressEditionStartsWithOneDomainAndRefusesTwo()
     {
