@@ -54,6 +54,15 @@ namespace OptionWindow.Tests
 		}
 
 		[Fact]
+		public void NextMonthKeepsCalculationParametersInBandCaption()
+		{
+			_host.Controller.SelectMonth(true);
+			for (var i = 0; i < 3; i++) _host.Pump();
+			Assert.StartsWith("ES, March, 2025", _host.Text);
+			Assert.Contains("4052.25", _view.Bands["Call"].Caption);
+		}
+
+		[Fact]
 		public void CopyAllToExcelPutsRtdLinksOnClipboard()
 		{
 			runMenuCommand("Copy All To Excel");
