@@ -9,6 +9,7 @@ using QUAREVIA.Framework.Interop.Components;
 using QUAREVIA.Framework.Service.IniFileContract;
 using QUAREVIA.Market.Client.ImsConnection;
 using QUAREVIA.Market.Domain.Metadata.Instrument;
+using QUAREVIA.Market.Domain.Metadata.Instrument.Interfaces;
 using QUAREVIA.Market.Domain.Metadata.Protocol;
 using QUAREVIA.Market.Domain.Metadata.Protocol.Enums;
 using QUAREVIA.Metadata.Domain.Metadata.Instrument.Enums;
@@ -104,6 +105,18 @@ namespace Quarevia.Tests
             Assert.True(answered.WaitOne(5000));
             Assert.Null(joined);
             Assert.NotNull(error);
+        }
+
+        [Fact]
+        public void InstrumentInfoReadsContributorParametersWithoutParam()
+        {
+            var metadata = Chunk(1);
+            metadata.PrefixMetadatas[100].ContributorParameters.Add(new ContributorParameter { AdjustmentParams = "<Params />" });
+            var info = QUAREVIA.MetadataProvider.MetadataConverter.CreateInstrumentInfo(metadata.Instruments[1], metadata.Commodities[10],
+                metadata.PrefixMetadatas[100], metadata.Currencies[5], null, (int id, out IInstrumentMetadata i) => { i = null; return false; },
+                new InstrumentInfoRequestParams { Mode = InstrumentInfoRequestMode.IIRM_Default });
+            Assert.Equal("F.US.EPZ6", info.QuareviaFullName);
+            Assert.False(info.HasPriceTickOffset);
         }
 
         [Fact]
