@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using NordeTia.Example;
 using Xunit;
@@ -76,6 +77,23 @@ namespace NordeTia.Tests
             Assert.Equal($"=QUAREVIAContractData(\"EP\"{S} \"LastTrade\"{S} \"-1\"{S} \"T\")", m_host.Formula("B2"));
             Assert.Equal($"=QUAREVIAContractData(\"EP\"{S} \"Open\"{S} \"-1\"{S} \"T\")", m_host.Formula("B3"));
             Assert.Equal("B4:B5", find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text);
+        }
+
+        [Fact]
+        public void UndoPutsBackAnOutputRangeAwayFromTheActiveCell()
+        {
+            var dlg = open("ContractData");
+            find<Button>(dlg, "m_btnSelectAll").PerformClick();
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text = "D5";
+            m_host.Excel.Range["D5"].Value2 = "kept";
+            add(dlg);
+            Assert.StartsWith("=QUAREVIAContractData(", (string)m_host.Formula("D5"));
+
+            var filling = typeof(Ribbon).GetField("m_filling", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_host.Ribbon);
+            filling.GetType().GetMethod("Undo").Invoke(filling, null);
+            Assert.Equal("kept", m_host.Formula("D5"));
+            Assert.Equal("", m_host.Formula("D6"));
         }
 
         [Theory]
