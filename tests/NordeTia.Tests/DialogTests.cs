@@ -32,6 +32,12 @@ namespace NordeTia.Tests
                 Application.DoEvents();
         }
 
+        private void undo()
+        {
+            var filling = typeof(Ribbon).GetField("m_filling", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_host.Ribbon);
+            filling.GetType().GetMethod("Undo").Invoke(filling, null);
+        }
+
         [Fact]
         public void ContractsListFillsOneFormulaPerCountedRow()
         {
@@ -90,8 +96,7 @@ namespace NordeTia.Tests
             add(dlg);
             Assert.StartsWith("=QUAREVIAContractData(", (string)m_host.Formula("D5"));
 
-            var filling = typeof(Ribbon).GetField("m_filling", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_host.Ribbon);
-            filling.GetType().GetMethod("Undo").Invoke(filling, null);
+            undo();
             Assert.Equal("kept", m_host.Formula("D5"));
             Assert.Equal("", m_host.Formula("D6"));
         }
@@ -148,6 +153,20 @@ namespace NordeTia.Tests
             Assert.NotEqual("", m_host.Formula("B23"));
         }
     
+        [Fact]
+        public void UndoPutsBackAStudyFillFromAWideSelection()
+        {
+            var dlg = open("StudyData");
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text = "B2:C2";
+            m_host.Excel.Range["B10"].Value2 = "kept";
+            add(dlg);
+            Assert.StartsWith("=RTD(", (string)m_host.Formula("B10"));
+
+            undo();
+            Assert.Equal("kept", m_host.Formula("B10"));
+        }
+
         [Theory]
         [InlineData("DOMData", "", "m_contractName", "\"EP\"", "C11", "=CQGDOMData(\"EP\"{0} \"Price,Volume\"{0} \"5:5\"{0} \"T\")")]
         [InlineData("ExchangeInfo", "m_fields", "m_exchange", "\"CME\"", "B3", "=QUAREVIAExchangeFullName(\"CME\")")]
