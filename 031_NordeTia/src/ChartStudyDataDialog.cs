@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace NordeTia
@@ -134,7 +135,7 @@ namespace NordeTia
             var volumeTypes = new[] {"UseTickVol", "UseActualVol"};
             var parms = new[]
             {
-                new KeyValuePair<string, string>("VolumeLevel", m_volumeLevel.Value.ToString()),
+                new KeyValuePair<string, string>("VolumeLevel", m_volumeLevel.Value.ToString(CultureInfo.InvariantCulture)),
                 new KeyValuePair<string, string>("VolumeType", volumeTypes[m_cvbType.SelectedIndex]),
                 new KeyValuePair<string, string>("FlatTicks", m_flatTicks.Checked ? "1" : "0"),
                 new KeyValuePair<string, string>("Aggressive", m_aggressive.Checked ? "1" : "0")
