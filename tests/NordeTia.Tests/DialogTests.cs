@@ -154,6 +154,16 @@ namespace NordeTia.Tests
         }
     
         [Fact]
+        public void StudyDataTakesTheAnnualInterval()
+        {
+            var dlg = open("StudyData");
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<ComboBox>(dlg, "m_timeInterval").Text = "Annually";
+            add(dlg);
+            Assert.Contains($"\"Time\"{S}\"Y\"{S}", (string)m_host.Formula("B2"));
+        }
+
+        [Fact]
         public void UndoPutsBackAStudyFillFromAWideSelection()
         {
             var dlg = open("StudyData");
