@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using NordeTia.Example;
 using Xunit;
@@ -29,6 +30,12 @@ namespace NordeTia.Tests
             var watch = Stopwatch.StartNew();
             while (m_host.Ribbon.WaitingDlg.Visible && watch.ElapsedMilliseconds < 5000)
                 Application.DoEvents();
+        }
+
+        private void undo()
+        {
+            var filling = typeof(Ribbon).GetField("m_filling", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(m_host.Ribbon);
+            filling.GetType().GetMethod("Undo").Invoke(filling, null);
         }
 
         [Fact]
@@ -76,6 +83,22 @@ namespace NordeTia.Tests
             Assert.Equal($"=QUAREVIAContractData(\"EP\"{S} \"LastTrade\"{S} \"-1\"{S} \"T\")", m_host.Formula("B2"));
             Assert.Equal($"=QUAREVIAContractData(\"EP\"{S} \"Open\"{S} \"-1\"{S} \"T\")", m_host.Formula("B3"));
             Assert.Equal("B4:B5", find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text);
+        }
+
+        [Fact]
+        public void UndoPutsBackAnOutputRangeAwayFromTheActiveCell()
+        {
+            var dlg = open("ContractData");
+            find<Button>(dlg, "m_btnSelectAll").PerformClick();
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text = "D5";
+            m_host.Excel.Range["D5"].Value2 = "kept";
+            add(dlg);
+            Assert.StartsWith("=QUAREVIAContractData(", (string)m_host.Formula("D5"));
+
+            undo();
+            Assert.Equal("kept", m_host.Formula("D5"));
+            Assert.Equal("", m_host.Formula("D6"));
         }
 
         [Theory]
@@ -130,6 +153,30 @@ namespace NordeTia.Tests
             Assert.NotEqual("", m_host.Formula("B23"));
         }
     
+        [Fact]
+        public void StudyDataTakesTheAnnualInterval()
+        {
+            var dlg = open("StudyData");
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<ComboBox>(dlg, "m_timeInterval").Text = "Annually";
+            add(dlg);
+            Assert.Contains($"\"Time\"{S}\"Y\"{S}", (string)m_host.Formula("B2"));
+        }
+
+        [Fact]
+        public void UndoPutsBackAStudyFillFromAWideSelection()
+        {
+            var dlg = open("StudyData");
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_contractName").Text = "\"EP\"";
+            find<QUAREVIARefEdit.QUAREVIARefEdit>(dlg, "m_outRefEdit").Text = "B2:C2";
+            m_host.Excel.Range["B10"].Value2 = "kept";
+            add(dlg);
+            Assert.StartsWith("=RTD(", (string)m_host.Formula("B10"));
+
+            undo();
+            Assert.Equal("kept", m_host.Formula("B10"));
+        }
+
         [Theory]
         [InlineData("DOMData", "", "m_contractName", "\"EP\"", "C11", "=CQGDOMData(\"EP\"{0} \"Price,Volume\"{0} \"5:5\"{0} \"T\")")]
         [InlineData("ExchangeInfo", "m_fields", "m_exchange", "\"CME\"", "B3", "=QUAREVIAExchangeFullName(\"CME\")")]
