@@ -35,6 +35,8 @@ namespace AdminClient.Tests
         /// <summary>Answers the next file dialog (Mono's own window) with the file name, as a user types it and clicks Save or Open.</summary>
         static void AnswerFileDialog(string fileName)
         {
+            // Mono's file dialog opens on the last folder used, else the desktop, and refuses a file while that folder is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop));
             Ui.WhenShown<Form>(box =>
             {
                 object dialog = box.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
