@@ -1927,15 +1927,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
                         if (WTrace.TraceEnabled) { WTrace.TraceWarning("Close Client Stream", _myType, "Remove active session for socket {0} failed. Error: {1}", socketID, e); }
                     }
 
-                    _featureLock.AcquireWriterLock(-1);
-                    try
-                    {
-                        _appliedFeatures.Remove(socketID);
-                    }
-                    finally
-                    {
-                        _featureLock.ReleaseWriterLock();
-                    }
+                    RemoveAppliedFeatures(socketID);
                 }
 
 				if(WTrace.TraceEnabled){WTrace.TraceVerbose("Close Stream", _myType, "Server shutting down socket {0}", socketID);}
@@ -2112,20 +2104,29 @@ namespace Raldatro.DrareTro.Server.ServerCore
 					//Do not flag a warning - the session may already be gone
 				}
 				//Remove the stream featres collection
-				_featureLock.AcquireWriterLock(-1);
-				try
-				{
-					if(_appliedFeatures.ContainsKey(socketId))
-					{
-						_appliedFeatures.Remove(socketId);
-					}
-				}
-				finally
-				{
-					_featureLock.ReleaseWriterLock();
-				}
+				RemoveAppliedFeatures(socketId);
 			}
 		} //LogoutUser
+
+		/// <summary>
+		/// Drops the stream features recorded for the socket, for an authenticated user at logout and
+		/// for an unauthenticated stream when it closes.
+		/// </summary>
+		private void RemoveAppliedFeatures(long socketId)
+		{
+			_featureLock.AcquireWriterLock(-1);
+			try
+			{
+				if(_appliedFeatures.ContainsKey(socketId))
+				{
+					_appliedFeatures.Remove(socketId);
+				}
+			}
+			finally
+			{
+				_featureLock.ReleaseWriterLock();
+			}
+		}
 
 		/// <summary>
 		/// Determines if a user is online (either in this cluster, or a connection
