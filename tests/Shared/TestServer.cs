@@ -68,7 +68,7 @@ public sealed class TestServer : IDisposable
         if (database == "draretro" || Created.Contains(database)) return;
         string root = Dir;
         while (!File.Exists(Path.Combine(root, "DrareTro.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
-        string scripts = Path.Combine(root, "012_RaldatroDrareTroServerUtilities", "Database", "MYSQL", "Create Scripts");
+        string scripts = Path.Combine(root, "Raldatro.DrareTro.Server.Utilities", "Database", "MYSQL", "Create Scripts");
         Mysql(null, "DROP DATABASE IF EXISTS " + database + "; CREATE DATABASE " + database
             + "; GRANT ALL PRIVILEGES ON " + database + ".* TO 'draretro'@'localhost';");
         foreach (string f in new[] { "Draretro Server MySQL 50", "MUC Draretro Server MySQL 50", "PubSub Draretro Server MySQL 50", "Archive DrareTro Server MySQL 50" })
