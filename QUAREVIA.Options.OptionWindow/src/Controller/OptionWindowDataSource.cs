@@ -184,17 +184,17 @@ namespace QUAREVIA.Options.OptionWindow.Controller
                     }
                 }
             }
-            var b1 = _callOptionWindowBand as OptionWindowBand;
-            if (b1 != null)
+            var callBand = _callOptionWindowBand as OptionWindowBand;
+            if (callBand != null)
             {
-                b1.Refresh();
-                IsDataRequestInProgress |= (b1.State == ValueRequestState.Requested);
+                callBand.Refresh();
+                IsDataRequestInProgress |= (callBand.State == ValueRequestState.Requested);
             }
-            var b2 = _putOptionWindowBand as OptionWindowBand;
-            if (b2 != null)
+            var putBand = _putOptionWindowBand as OptionWindowBand;
+            if (putBand != null)
             {
-                b2.Refresh();
-                IsDataRequestInProgress |= (b2.State == ValueRequestState.Requested);
+                putBand.Refresh();
+                IsDataRequestInProgress |= (putBand.State == ValueRequestState.Requested);
             }
         }
 
