@@ -50,10 +50,10 @@ namespace Raldatro.DrareTro.Base
 
         public static bool GetBooleanAttribute(XmlElement parent, string attribName, bool defaultValue)
         {
-            bool flag;
-            if (TryParseBool(parent.GetAttribute(attribName), out flag))
+            bool value;
+            if (TryParseBool(parent.GetAttribute(attribName), out value))
             {
-                return flag;
+                return value;
             }
             return defaultValue;
         }
@@ -112,10 +112,10 @@ namespace Raldatro.DrareTro.Base
 
         public static double GetDoubleAttribute(this XmlElement parent, string attribName)
         {
-            double num;
-            if (TryParseDouble(parent.GetAttribute(attribName), out num))
+            double value;
+            if (TryParseDouble(parent.GetAttribute(attribName), out value))
             {
-                return num;
+                return value;
             }
             return 0.0;
         }
@@ -136,30 +136,30 @@ namespace Raldatro.DrareTro.Base
 
         public static float GetFloatAttribute(XmlElement parent, string attribName)
         {
-            float num;
-            if (TryParseFloat(parent.GetAttribute(attribName), out num))
+            float value;
+            if (TryParseFloat(parent.GetAttribute(attribName), out value))
             {
-                return num;
+                return value;
             }
             return 0f;
         }
 
         public static int GetIntegerAttribute(this XmlElement parent, string attribName)
         {
-            int num;
-            if (TryParseInt(parent.GetAttribute(attribName), out num))
+            int value;
+            if (TryParseInt(parent.GetAttribute(attribName), out value))
             {
-                return num;
+                return value;
             }
             return 0;
         }
 
         public static int GetIntegerAttribute(this XmlElement parent, string attribName, int defaultValue)
         {
-            int num;
-            if (TryParseInt(parent.GetAttribute(attribName), out num))
+            int value;
+            if (TryParseInt(parent.GetAttribute(attribName), out value))
             {
-                return num;
+                return value;
             }
             return defaultValue;
         }
@@ -176,10 +176,10 @@ namespace Raldatro.DrareTro.Base
 
         public static long GetLongAttribute(XmlElement parent, string attribName)
         {
-            long num;
-            if (TryParseLong(parent.GetAttribute(attribName), out num))
+            long value;
+            if (TryParseLong(parent.GetAttribute(attribName), out value))
             {
-                return num;
+                return value;
             }
             return 0L;
         }
@@ -295,17 +295,17 @@ namespace Raldatro.DrareTro.Base
                 }
                 // Without the leading '<', "/name>" also matches the end of a self-closing child
                 // with the same name, such as "<x/name>" inside the body.
-                string str2 = BuildClosingNodeTag(nodeName);
+                string closingTag = BuildClosingNodeTag(nodeName);
                 int startIndex = NameEndingIndex;
                 if (EndIndex > 0)
                 {
                     startIndex = EndIndex;
                 }
                 // Same-named elements nested inside are skipped, so the matching closing tag is used.
-                int num3 = FindMatchingClosingTag(DataString, nodeName, str2, startIndex);
-                if (num3 != -1)
+                int closingTagIndex = FindMatchingClosingTag(DataString, nodeName, closingTag, startIndex);
+                if (closingTagIndex != -1)
                 {
-                    EndIndex = num3 + str2.Length;
+                    EndIndex = closingTagIndex + closingTag.Length;
                     XMLPacket = DataString.Substring(StartIndex, EndIndex - StartIndex);
                     return true;
                 }
@@ -372,13 +372,13 @@ namespace Raldatro.DrareTro.Base
         /// </summary>
         public static bool ParseAsStreamClose(string DataString, int StartIndex, ref int EndIndex, ref string XMLPacket)
         {
-            int num = DataString.IndexOf("</stream:stream>", StartIndex);
-            if (num != StartIndex)
+            int closeIndex = DataString.IndexOf("</stream:stream>", StartIndex);
+            if (closeIndex != StartIndex)
             {
                 return false;
             }
             XMLPacket = DataString.Substring(StartIndex, "</stream:stream>".Length);
-            EndIndex = num + "</stream:stream>".Length;
+            EndIndex = closeIndex + "</stream:stream>".Length;
             return true;
         }
 
@@ -389,14 +389,14 @@ namespace Raldatro.DrareTro.Base
         /// </summary>
         public static bool ParseAsStreamOpen(string DataString, int StartIndex, ref int EndIndex, ref string XMLPacket)
         {
-            int num = DataString.IndexOf("<stream:stream");
-            if (num != StartIndex)
+            int openIndex = DataString.IndexOf("<stream:stream");
+            if (openIndex != StartIndex)
             {
                 return false;
             }
             // IndexOf gives -1 when '>' is not buffered yet, so EndIndex becomes 0 and the check
             // below rejects the packet.
-            EndIndex = DataString.IndexOf(">", num + "<stream:stream".Length) + 1;
+            EndIndex = DataString.IndexOf(">", openIndex + "<stream:stream".Length) + 1;
             if (EndIndex < 1)
             {
                 return false;
