@@ -20,11 +20,11 @@ namespace Raldatro.DrareTro.Base.Dns
         /// </summary>
         private static void BuildSRVCache(XmlDocument doc)
         {
-            XmlNodeList list1 = doc.GetElementsByTagName("srv");
-            XmlNodeList list2 = doc.GetElementsByTagName("a");
+            XmlNodeList srvElements = doc.GetElementsByTagName("srv");
+            XmlNodeList aElements = doc.GetElementsByTagName("a");
 
             //Loop through each node in the 'srv' list
-            foreach (XmlElement srvElement in list1)
+            foreach (XmlElement srvElement in srvElements)
             {
                 //Format the target, weight, priority, port, name and ttl into the SRVAnswer class
                 string target = NamePrep.Prepare(srvElement.GetAttribute("target"));
@@ -40,16 +40,16 @@ namespace Raldatro.DrareTro.Base.Dns
                 else
                 {
                     //Check to see if an a record exists for this hostname
-                    foreach (XmlElement aAnswer in list2)
+                    foreach (XmlElement aAnswer in aElements)
                     {
                         // Names on both sides go through NamePrep, so matching ignores the
                         // differences that normalisation removes.
                         string aElem = NamePrep.Prepare(aAnswer.GetAttribute("name"));
-                        IPAddress temp;
+                        IPAddress aAddr;
 
-                        if (aElem.Equals(target) && IPAddress.TryParse(aAnswer.GetAttribute("ip"), out temp))
+                        if (aElem.Equals(target) && IPAddress.TryParse(aAnswer.GetAttribute("ip"), out aAddr))
                         {
-                            aList.Add(temp);
+                            aList.Add(aAddr);
                         }
                     }
                 }
