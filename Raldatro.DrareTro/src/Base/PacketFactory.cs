@@ -59,14 +59,14 @@ namespace Raldatro.DrareTro.Base
 		private class SendPacketDelegateInvokeHelper : IAsyncResult
 		{
 			private string _id;
-            private Packet _p;
+            private Packet _packet;
             private Exception _asyncException;
 			private bool _TimedOut = false;
             private object _userState;
 			private int _Timeout;
 			private bool _ISCompleted = false;
 			private ManualResetEvent _socketAsyncWaitHandle = new ManualResetEvent(false);
-			private ManualResetEvent _e = new ManualResetEvent(false);
+			private ManualResetEvent _completedEvent = new ManualResetEvent(false);
 			private System.AsyncCallback _callback;
 
             #region publicmethods
@@ -80,7 +80,7 @@ namespace Raldatro.DrareTro.Base
 				_ISCompleted = true;
 
 				// set the wait event
-				_e.Set();
+				_completedEvent.Set();
 
 				// invoke the callback if there is one
                 if (Callback != null)
@@ -109,7 +109,7 @@ namespace Raldatro.DrareTro.Base
 
             public object AsyncState { get { return _userState; } }
 
-            public WaitHandle AsyncWaitHandle { get { return _e; } }
+            public WaitHandle AsyncWaitHandle { get { return _completedEvent; } }
 
             public System.AsyncCallback Callback { get { return _callback; } set { _callback = value; } }
 
@@ -129,7 +129,7 @@ namespace Raldatro.DrareTro.Base
 
             public string ID { get { return _id; } set { _id = value; } }
 
-            public Packet Packet { get { return _p; } set { _p = value; } }
+            public Packet Packet { get { return _packet; } set { _packet = value; } }
 
             public bool TimedOut { get { return _TimedOut; } set { _TimedOut = value; } }
 
@@ -648,35 +648,35 @@ namespace Raldatro.DrareTro.Base
 			if (result is SendPacketDelegateInvokeHelper)
 			{
 				//we will block here until the msec timeout has expired
-				SendPacketDelegateInvokeHelper bh = (SendPacketDelegateInvokeHelper)result;
+				SendPacketDelegateInvokeHelper instance = (SendPacketDelegateInvokeHelper)result;
 
 				// EndSend waits in two stages, each with the full timeout: first for the socket
 				// write and then for completion. The total wait can therefore reach twice the
 				// timeout, for example 10 seconds with the 5000 ms default.
-				if (!bh.SocketAsyncWaitHandle.WaitOne(bh.Timeout, false))
+				if (!instance.SocketAsyncWaitHandle.WaitOne(instance.Timeout, false))
 				{
 					throw new TimeoutException("Timeout waiting for data to be sent.");
 				}
 				
-				if (!bh.AsyncWaitHandle.WaitOne(bh.Timeout, false))
+				if (!instance.AsyncWaitHandle.WaitOne(instance.Timeout, false))
 				{
-					bh.TimedOut = true;
+					instance.TimedOut = true;
 				}
 
-				if (bh.TimedOut)
+				if (instance.TimedOut)
 				{
 					throw new TimeoutException("Timeout waiting for response packet.");
 				}
 
-				if (bh.AsyncException != null)
+				if (instance.AsyncException != null)
 				{
-					throw bh.AsyncException;
+					throw instance.AsyncException;
 				}
 
 				// If the packet returned an IErrorPacket, throw its encapsulated exception
-				if (bh.Packet.Response != null && bh.Packet.Response.IsErrorPacket && bh.Packet.Response is IErrorPacket)
+				if (instance.Packet.Response != null && instance.Packet.Response.IsErrorPacket && instance.Packet.Response is IErrorPacket)
 				{
-					IErrorPacket errorPacket = (IErrorPacket)bh.Packet.Response;
+					IErrorPacket errorPacket = (IErrorPacket)instance.Packet.Response;
 					if (errorPacket.UnderlyingException != null)
 					{
 						throw errorPacket.UnderlyingException;
@@ -685,7 +685,7 @@ namespace Raldatro.DrareTro.Base
 
 				// For sends without a response this is whatever the packet's Response holds, which
 				// may be null.
-				return bh.Packet.Response;
+				return instance.Packet.Response;
 			}
 			else
 			{
@@ -1094,10 +1094,10 @@ namespace Raldatro.DrareTro.Base
                 throw new ArgumentException("The Wait handling from IAsyncResult is not of type ManualResetEvent");
             }
 
-            ManualResetEvent sinkValue = (ManualResetEvent)result.AsyncWaitHandle;
+            ManualResetEvent completedEvent = (ManualResetEvent)result.AsyncWaitHandle;
 
 			// wait for the completion
-			if (!sinkValue.WaitOne(maxMSWaitTime, false))
+			if (!completedEvent.WaitOne(maxMSWaitTime, false))
 			{
 				IncomingDataConnector.DataConnectorExceptionCounter.Increment();
 				_timeoutCounter.Increment();
