@@ -701,12 +701,11 @@ namespace Raldatro.DrareTro.Base
 		public byte[] GetXmlAsUTF8() {
 			// Unlike GetXMLAsDomDocument this builds on a new skeleton, so content present only in
 			// the loaded payload and not rewritten by the Get pass is left out of the bytes.
-			XmlNode my = XMLSkeleton;
-			this.GetPreExtensions(my);
-			this.GetProperties(my);
-			this.GetPostExtensions(my);
-			string sPacket = my.OuterXml;
-			return Encoding.UTF8.GetBytes(sPacket);
+			XmlNode skeleton = XMLSkeleton;
+			this.GetPreExtensions(skeleton);
+			this.GetProperties(skeleton);
+			this.GetPostExtensions(skeleton);
+			return Encoding.UTF8.GetBytes(skeleton.OuterXml);
 		}
 
 		/// <summary>

@@ -93,20 +93,20 @@ namespace Raldatro.DrareTro.Base
 			// Only the first element whose exact type matches is removed, and other elements of
 			// that type stay. An empty collection never touches item, so a null item throws only
 			// when the collection has elements.
-			int l = -1;
+			int matchIndex = -1;
 			int len = this.Count;
 			for (int i = 0; i < len; i++)
 			{
 				PacketExtension packetExt = this[i];
 				if (packetExt.GetType() == item.GetType())
 				{
-					l = i;
+					matchIndex = i;
 					break;
 				}
 			}
-			if (l != -1)
+			if (matchIndex != -1)
 			{
-				RemoveAt(l);
+				RemoveAt(matchIndex);
 			}
 			// Re-sorts even when nothing was removed.
 			this.Sort();
