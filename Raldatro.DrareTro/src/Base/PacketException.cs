@@ -724,7 +724,7 @@ namespace Raldatro.DrareTro.Base
 
 			// An unknown ErrorType gives an empty name here, and CreateElement throws for an empty
 			// name.
-			XmlElement elem = (XmlElement) err.OwnerDocument.CreateElement( PacketException.ConvertPacketExceptionTypeEnumToString( this.ErrorType ) );
+			XmlElement elem = err.OwnerDocument.CreateElement( PacketException.ConvertPacketExceptionTypeEnumToString( this.ErrorType ) );
 			// xmlns is set as an ordinary attribute on an element created with no namespace, so
 			// the element's NamespaceURI stays empty in the DOM even though the serialized text
 			// shows the namespace.
@@ -737,7 +737,7 @@ namespace Raldatro.DrareTro.Base
 			}
 			err.AppendChild( elem );
 
-			XmlElement msg = (XmlElement) err.OwnerDocument.CreateElement( "text" );
+			XmlElement msg = err.OwnerDocument.CreateElement( "text" );
 			// The text element is always written, even when Message is empty, so a round trip
 			// through SetProperties resets the message to that same text.
 			msg.InnerText = this.Message;
@@ -814,10 +814,10 @@ namespace Raldatro.DrareTro.Base
 			{
 				// A packet with no error element still gets an exception. SetProperties then
 				// leaves it at Cancel, with no code and an empty message.
-				PacketException exception2 = new UndefinedConditionPacketException();
-				exception2.SetProperties( errorPacketXML );
+				PacketException exception = new UndefinedConditionPacketException();
+				exception.SetProperties( errorPacketXML );
 
-				return exception2;
+				return exception;
 			}
 
 			// The first child element whose name is a known condition decides the exception kind.
@@ -831,10 +831,8 @@ namespace Raldatro.DrareTro.Base
 					continue;
 				}
 
-				PacketException result = BuildXMPPException(
+				return BuildXMPPException(
 					ConvertPacketExceptionTypeStringToEnum(errPacketNode.Name), errorPacketXML );
-
-				return result;
 			}
 
 			// if we get here, we have a legacy error code in the error packet and need to build a

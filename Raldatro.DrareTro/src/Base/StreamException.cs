@@ -561,8 +561,7 @@ namespace Raldatro.DrareTro.Base
 		/// </exception>
 		public void LoadXML(XmlDocument XML)
 		{
-			XmlNode doc = (XmlNode)XML;
-			SetProperties(doc);
+			SetProperties(XML);
 		}
 
 		#endregion
