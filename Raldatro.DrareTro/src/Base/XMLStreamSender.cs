@@ -189,7 +189,7 @@ namespace Raldatro.DrareTro.Base
 					this._packetProcessor.OnXMLStreamClose(packetString, packetSendData.DestinationSocket.SocketID);
 				}
 
-				XMLStreamSender._bytesSentPerformanceCounter.IncrementBy((long) packetSendData.Length);
+				XMLStreamSender._bytesSentPerformanceCounter.IncrementBy(packetSendData.Length);
 				XMLStreamSender._bytesSentPerSecondPerformanceCounter.IncrementBy(packetSendData.Length);
 				XMLStreamSender._XMLPacketsSentPerformanceCounter.Increment();
 				XMLStreamSender._XMLPacketsSentPerSecondPerformanceCounter.Increment();

@@ -440,7 +440,7 @@ namespace Raldatro.DrareTro.Base {
             KeepAliveTimer.Add(
                     _socketID.ToString(),
                     this,
-                    DateTime.Now.AddMilliseconds((double)_keepAliveFrequency),
+                    DateTime.Now.AddMilliseconds(_keepAliveFrequency),
                     Cache.NoSlidingExpiration,
                     new CacheItemRemovedCallback<XMPPSocket>(Keepalive_Tick)
                 );

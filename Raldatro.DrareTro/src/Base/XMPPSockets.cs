@@ -243,8 +243,7 @@ namespace Raldatro.DrareTro.Base
 			{
 				// The list is a snapshot, so callers can iterate it without holding the lock while
 				// other threads add or remove.
-				List<XMPPSocket> list = new List<XMPPSocket>(_ht.Values);
-				return list;
+				return new List<XMPPSocket>(_ht.Values);
 			}
 			finally 
 			{

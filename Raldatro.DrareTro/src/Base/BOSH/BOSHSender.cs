@@ -252,7 +252,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 		{			
 			// Absolute expiry after MaxWaitTime seconds; when it expires, ResponseExpired answers
 			// the held request.
-			CacheItem<BOSHSessionInformation> citm = new CacheItem<BOSHSessionInformation>( boshSessionInfo.SID, boshSessionInfo, DateTime.Now.AddSeconds((double) boshSessionInfo.MaxWaitTime ), Cache.NoSlidingExpiration, new CacheItemRemovedCallback<BOSHSessionInformation>( this.ResponseExpired ) );
+			CacheItem<BOSHSessionInformation> citm = new CacheItem<BOSHSessionInformation>( boshSessionInfo.SID, boshSessionInfo, DateTime.Now.AddSeconds(boshSessionInfo.MaxWaitTime ), Cache.NoSlidingExpiration, new CacheItemRemovedCallback<BOSHSessionInformation>( this.ResponseExpired ) );
 			ResponseWaitTimer.Add<BOSHSessionInformation>(citm, true);
 		}
 
