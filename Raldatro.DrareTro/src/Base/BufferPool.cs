@@ -16,7 +16,7 @@ namespace Raldatro.DrareTro.Base
 		/// <summary>
 		/// Creates a new BufferPool object
 		/// </summary>
-		public BufferPool() : this(1, 1, 16384)
+		public BufferPool() : this(Raldatro.DrareTro.Base.Configuration.BufferPoolConfig.DefaultInitialCount, Raldatro.DrareTro.Base.Configuration.BufferPoolConfig.DefaultGrowthCount, Raldatro.DrareTro.Base.Configuration.BufferPoolConfig.DefaultBufferSize)
 		{
 			//none
 		}

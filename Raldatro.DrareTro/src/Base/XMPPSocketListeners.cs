@@ -19,7 +19,7 @@ namespace Raldatro.DrareTro.Base
     public void Add( XMPPSocketListener item ) {
       // An ID of -1 marks a listener with no assigned ID; take one from NextListenerID before
       // adding.
-      if( item.ListenerID == -1 ) {
+      if( item.ListenerID == XMPPSocketListener.ListenerIDNotAssignedValue ) {
         throw new ListenerIDRequiredException( item.ListenerID );
       }
 

@@ -71,7 +71,7 @@ namespace Raldatro.DrareTro.Base
 		public void Add(XMPPSocket item)
 		{
 			// Check for a usable item.
-			if (item.SocketID == -1)
+			if (item.SocketID == XMPPSocket.SocketIDNotAssignedValue)
 			{
 				// -1 means no SocketID has been assigned yet, and such a socket cannot be keyed.
 				// It is rejected before the lock is taken. A null item throws here when SocketID
