@@ -41,7 +41,7 @@ namespace Raldatro.DrareTro.Base
 		/// The table or hash of sockets stored by SocketID.  The Hashtable is accessed by
 		/// XMPPSocket, SocketID (long data type).
 		/// </summary>
-		private Dictionary<long, XMPPSocket> _ht = new Dictionary<long, XMPPSocket>();
+		private Dictionary<long, XMPPSocket> _sockets = new Dictionary<long, XMPPSocket>();
 
 		/// <summary>
 		/// The reader/writer lock.
@@ -84,13 +84,13 @@ namespace Raldatro.DrareTro.Base
 			_rwLock.AcquireWriterLock(-1);
 			try
 			{			   
-				if(_ht.ContainsKey(item.SocketID))
+				if(_sockets.ContainsKey(item.SocketID))
 				{
 					// Thrown inside the try block, so the finally block still releases the writer
 					// lock.
 					throw new DuplicateSocketIDException(item.SocketID);
 				}
-				_ht.Add(item.SocketID, item);
+				_sockets.Add(item.SocketID, item);
 			}
 			finally
 			{
@@ -108,7 +108,7 @@ namespace Raldatro.DrareTro.Base
 			_rwLock.AcquireWriterLock(-1);
 			try
 			{
-				_ht.Clear();
+				_sockets.Clear();
 			}
 			finally
 			{
@@ -122,7 +122,7 @@ namespace Raldatro.DrareTro.Base
 		/// </summary>
 		public System.Object Clone()
 		{
-			// A reader lock is enough because only _ht is read. The clone gets its own lock.
+			// A reader lock is enough because only _sockets is read. The clone gets its own lock.
 			_rwLock.AcquireReaderLock(-1);
 			try 
 			{
@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Base
 				// The copied dictionary is a snapshot. Later adds or removes on either collection
 				// do not affect the other. The clone is not shared yet, so its dictionary is
 				// replaced without a lock.
-				xmppSockets._ht = new Dictionary<long,XMPPSocket>(_ht);
+				xmppSockets._sockets = new Dictionary<long,XMPPSocket>(_sockets);
 				
 				return xmppSockets;
 			}
@@ -168,7 +168,7 @@ namespace Raldatro.DrareTro.Base
 			_rwLock.AcquireReaderLock(-1);
 			try
 			{				
-				return _ht.ContainsKey(socketID);
+				return _sockets.ContainsKey(socketID);
 			}
 			finally
 			{
@@ -243,7 +243,7 @@ namespace Raldatro.DrareTro.Base
 			{
 				// The list is a snapshot, so callers can iterate it without holding the lock while
 				// other threads add or remove.
-				return new List<XMPPSocket>(_ht.Values);
+				return new List<XMPPSocket>(_sockets.Values);
 			}
 			finally 
 			{
@@ -269,9 +269,9 @@ namespace Raldatro.DrareTro.Base
 			{
 				// An unknown id gives false rather than throwing. The lock guards only the
 				// dictionary, not the socket's Active state.
-				if (_ht.ContainsKey(socketId))
+				if (_sockets.ContainsKey(socketId))
 				{
-				    return _ht[socketId].Active;
+				    return _sockets[socketId].Active;
 				}
 				return false;
 			}
@@ -327,11 +327,11 @@ namespace Raldatro.DrareTro.Base
 				}
 
 				XMPPSocket sckt;
-				if(_ht.ContainsKey(socketID))
+				if(_sockets.ContainsKey(socketID))
 				{
-					sckt = _ht[socketID];
+					sckt = _sockets[socketID];
 
-					_ht.Remove(socketID);
+					_sockets.Remove(socketID);
 
 					return sckt;		
 				}
@@ -360,7 +360,7 @@ namespace Raldatro.DrareTro.Base
 			{
 				// Dictionary.Remove returns false for a missing id, so no exception is thrown.
 				// Unlike Remove, this ignores the disposed flags.
-				_ht.Remove(sckt.SocketID);
+				_sockets.Remove(sckt.SocketID);
 			}
 			finally
 			{
@@ -380,7 +380,7 @@ namespace Raldatro.DrareTro.Base
 				_rwLock.AcquireReaderLock(-1);
 				try
 				{
-					return _ht.Count;
+					return _sockets.Count;
 				}
 				finally
 				{
@@ -400,11 +400,11 @@ namespace Raldatro.DrareTro.Base
 				_rwLock.AcquireReaderLock(-1);
 				try
 				{
-					XMPPSocket job;
+					XMPPSocket socket;
 				    // A missing id returns null instead of throwing KeyNotFoundException.
-				    if(_ht.TryGetValue(socketID, out job))
+				    if(_sockets.TryGetValue(socketID, out socket))
 					{
-						return job;
+						return socket;
 					}
 					return null;
 				}
@@ -420,7 +420,7 @@ namespace Raldatro.DrareTro.Base
 				{
 					// The setter inserts or overwrites without the -1 and duplicate checks that
 					// Add makes.
-					_ht[socketID] = value;
+					_sockets[socketID] = value;
 				}
 				finally
 				{
