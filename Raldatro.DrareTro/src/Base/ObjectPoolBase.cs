@@ -19,7 +19,7 @@ namespace Raldatro.DrareTro.Base
 		#endregion
 		#region Private Data Members
 		private volatile bool _disposed;
-		private bool _gc = true;
+		private bool _gcOnPoolGrowth = true;
 		private int _growthCount = 1;
 		private int _initialCount = 1;
 		private Queue _queue;
@@ -72,9 +72,9 @@ namespace Raldatro.DrareTro.Base
 
 			if (_growthOperationsCounter != null) _growthOperationsCounter.Increment ();
 
-			if (_gc) 
+			if (_gcOnPoolGrowth) 
 			{
-				// Garbage is collected before and after allocating the batch when the _gc option
+				// Garbage is collected before and after allocating the batch when the _gcOnPoolGrowth option
 				// is on.
 				GC.Collect ();
 			}
@@ -88,7 +88,7 @@ namespace Raldatro.DrareTro.Base
 
 			if (_totalItemsManagedCounter != null) _totalItemsManagedCounter.IncrementBy (count);
 
-			if (_gc) 
+			if (_gcOnPoolGrowth) 
 			{
 				GC.Collect ();
 			}
@@ -138,7 +138,7 @@ namespace Raldatro.DrareTro.Base
 			}
 
 			// Give the Pool a chance to grow
-			if (newlyAdded && _gc)
+			if (newlyAdded && _gcOnPoolGrowth)
 			{
 				// This waits outside the lock, so other threads can check objects in or out
 				// meanwhile.
@@ -217,7 +217,7 @@ namespace Raldatro.DrareTro.Base
 				this.AddObjects (_initialCount);
 			}
 
-			if (_gc)
+			if (_gcOnPoolGrowth)
 				GC.WaitForPendingFinalizers ();
 		}
 
@@ -251,7 +251,7 @@ namespace Raldatro.DrareTro.Base
 			// the pool is made.
 			this.InitialAllocationCount = initial;
 			this.GrowthCount = growth;
-			_gc = gcOnPoolGrowth;
+			_gcOnPoolGrowth = gcOnPoolGrowth;
 			this.Initialize ();
 		}
 		#endregion
