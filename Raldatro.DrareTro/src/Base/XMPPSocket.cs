@@ -533,8 +533,8 @@ namespace Raldatro.DrareTro.Base {
                     } else {
                         _certificateCheckFailed = false;
                     }
-                    byte[] objState = _receiveBufferPool.CheckOut();
-                    NetworkStream.BeginRead(objState, 0, objState.Length, new AsyncCallback(this.BeginReceiveSocketCallback), objState);
+                    byte[] buffer = _receiveBufferPool.CheckOut();
+                    NetworkStream.BeginRead(buffer, 0, buffer.Length, new AsyncCallback(this.BeginReceiveSocketCallback), buffer);
                 }
             }
         }
@@ -552,8 +552,8 @@ namespace Raldatro.DrareTro.Base {
                                         );
             if (securityProtocol != SupportedSecureProtocol.None)
                 NetworkStream.ChangeSecurityAsClient(securityProtocol, targetHost);
-            byte[] objState = _receiveBufferPool.CheckOut();
-            NetworkStream.BeginRead(objState, 0, objState.Length, new AsyncCallback(this.BeginReceiveSocketCallback), objState);
+            byte[] buffer = _receiveBufferPool.CheckOut();
+            NetworkStream.BeginRead(buffer, 0, buffer.Length, new AsyncCallback(this.BeginReceiveSocketCallback), buffer);
         }
         // determines if the socket is active or not
         protected virtual bool IsActive() {
@@ -704,8 +704,8 @@ namespace Raldatro.DrareTro.Base {
                 RaldatroThreadPoolWorkItem workItem = new RaldatroThreadPoolWorkItem(new ExceptionAsyncResult(ex), new AsyncCallback(RaiseCloseStreamIfNecessaryCallback));
                 _packetProcessor.ProcessorPool.EnqueueWorkItem(workItem);
             } else if (ex.InnerException != null && ex.InnerException is SocketException) {
-                SocketException x = (SocketException)ex.InnerException;
-                RaiseCloseStreamIfNecessary(x, false);
+                SocketException socketException = (SocketException)ex.InnerException;
+                RaiseCloseStreamIfNecessary(socketException, false);
             } else if (ex.InnerException != null && ex.InnerException is ObjectDisposedException) {
                 RaiseCloseStreamIfSocketClosedByOtherEndpoint(ZERO_BYTES_STRING, false);
             }
@@ -723,14 +723,14 @@ namespace Raldatro.DrareTro.Base {
             }
         }
         private void RaiseCloseStreamIfNecessaryCallback(IAsyncResult ar) {
-            Exception objState = ((ExceptionAsyncResult)ar).MyAsyncState;
-            if (objState is System.Net.Sockets.SocketException) {
-                RaiseCloseStreamIfNecessary((System.Net.Sockets.SocketException)objState, false);
-            } else if (objState is System.IO.IOException) {
-                RaiseCloseStreamIfNecessary((System.IO.IOException)objState, false);
+            Exception exception = ((ExceptionAsyncResult)ar).MyAsyncState;
+            if (exception is System.Net.Sockets.SocketException) {
+                RaiseCloseStreamIfNecessary((System.Net.Sockets.SocketException)exception, false);
+            } else if (exception is System.IO.IOException) {
+                RaiseCloseStreamIfNecessary((System.IO.IOException)exception, false);
             } else {
                 if (WTrace.TraceEnabled)
-                    WTrace.TraceError(SocketCategory, _myType, "Error raising Clost Stream on socket {0} due to Exception: {1}", SocketID, objState);
+                    WTrace.TraceError(SocketCategory, _myType, "Error raising Clost Stream on socket {0} due to Exception: {1}", SocketID, exception);
             }
         }
         private void RaiseCloseStreamIfSocketClosedByOtherEndpoint(String CloseType, bool currentlyOnIOCPThread) {
