@@ -37,8 +37,7 @@ namespace Raldatro.DrareTro.Base.Configuration {
       if( _items.Count > 0 ) {
         XmlElement itemsNode = propertyNode.OwnerDocument.CreateElement( "ConfigurationItems" );
         propertyNode.AppendChild( itemsNode );
-        XmlNode itemsXML = ( XmlNode )itemsNode;
-        _items.GetProperties( itemsXML );
+        _items.GetProperties( itemsNode );
       }
 
       if( OnAfterGetProperties != null ) {
@@ -63,8 +62,7 @@ namespace Raldatro.DrareTro.Base.Configuration {
             string className = XMLNodeUtilities.GetNodeText(Child.Attributes["type"]);
             if(assemblyType.Length > 0 && className.Length > 0){
               ConfigurationItems item = (ConfigurationItems)Assembly.Load(assemblyType).CreateInstance(className);
-              XmlNode child = Child;//cannot pass properties in foreach by ref
-              item.SetProperties(child);
+              item.SetProperties(Child);
               this._items = item;
             }
           }

@@ -108,8 +108,7 @@ namespace Raldatro.DrareTro.Base.Configuration
                             // The cast throws if the created type is not a ConfigurationItem.
                             ConfigurationItem item = (ConfigurationItem)
                                 Assembly.Load(assembly).CreateInstance(type);
-                            XmlNode itemNode = node;
-                            item.SetProperties(itemNode);
+                            item.SetProperties(node);
                             this.AddUpdate(item, item.Key);
                         }
                     }
