@@ -179,13 +179,13 @@ namespace Raldatro.DrareTro.Base.Dns
 			bool found = false;
 			if ( s.DnsResults != null )
 			{
-				string tmpString = null;
+				string targetHost = null;
                 foreach (CombinedDnsResult combinedResult in s.DnsResults)
                 {
 					if ( combinedResult.SRVRecord == null )
 						continue;
-					tmpString = combinedResult.SRVRecord.TargetHost.ToLower();
-                    if (tmpString.Equals(aResult.HostName.ToLower()))
+					targetHost = combinedResult.SRVRecord.TargetHost.ToLower();
+                    if (targetHost.Equals(aResult.HostName.ToLower()))
                     {																		
 						found = true;
                         combinedResult.HostIPAddresses = aResult.AddressList;
@@ -195,7 +195,7 @@ namespace Raldatro.DrareTro.Base.Dns
 					else if ( (aResult.Aliases != null) && (aResult.Aliases.Length > 0))
 					{
 						foreach ( string alias in aResult.Aliases )
-							if ( tmpString.Equals( alias.ToLower() ) )
+							if ( targetHost.Equals( alias.ToLower() ) )
 							{
 								found = true;
 								combinedResult.HostIPAddresses = aResult.AddressList;
