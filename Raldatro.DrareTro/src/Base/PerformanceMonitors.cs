@@ -332,10 +332,7 @@ namespace Raldatro.DrareTro.Base
 		//------------------------------------------------------------------------------------------
 		public static long QueryPerformanceCounter()
 		{
-			// Stays 0 if the native call fails.
-			long l_PerfCounter = 0;
-			l_PerfCounter = Stopwatch.GetTimestamp();
-			return l_PerfCounter;
+			return Stopwatch.GetTimestamp();
 		}
 		//------------------------------------------------------------------------------------------
 
