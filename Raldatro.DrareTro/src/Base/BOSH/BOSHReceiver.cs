@@ -81,7 +81,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 				if (!PacketProcessor.BoshSessions.ContainsKey(bp.SID))
 					throw new Exception("Cannot find session Id in order to terminate.");
 				
-				sessionInfo = (BOSHSessionInformation)PacketProcessor.BoshSessions[bp.SID];
+				sessionInfo = PacketProcessor.BoshSessions[bp.SID];
 				boshSocket = socketList[sessionInfo.BoundXmppSocketId] as BOSHSocket;
 			}
 				//REQUEST THAT CAN RESUME OR ADVANCE SESSION
@@ -93,7 +93,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 				if (!PacketProcessor.BoshSessions.ContainsKey(bp.SID))
 					throw new Exception("Invalid Bosh request.");
 				
-				sessionInfo = (BOSHSessionInformation)PacketProcessor.BoshSessions[bp.SID];
+				sessionInfo = PacketProcessor.BoshSessions[bp.SID];
 				boshSocket = socketList[sessionInfo.BoundXmppSocketId] as BOSHSocket;
 			}
 
