@@ -511,9 +511,7 @@ namespace Raldatro.DrareTro.Base
 		public XmlDocument GetXMLAsDomDocument()
 		{
 			XmlDocument doc = this.XMLSkeleton;
-			XmlNode node = (XmlNode)doc;
-
-			GetProperties(node);
+			GetProperties(doc);
 
 			return doc;
 		}

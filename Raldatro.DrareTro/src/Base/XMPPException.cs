@@ -100,7 +100,7 @@ namespace Raldatro.DrareTro.Base
         else {
           this.CustomExceptionInformation.AppendChild (
           this.CustomExceptionInformation.OwnerDocument.ImportNode(
-          (XmlNode) customExceptionInfo, true ) );
+          customExceptionInfo, true ) );
         }
       }
     }
@@ -123,7 +123,7 @@ namespace Raldatro.DrareTro.Base
         else {
           this.CustomExceptionInformation.AppendChild (
           this.CustomExceptionInformation.OwnerDocument.ImportNode(
-          (XmlNode) customExceptionInfo, true ) );
+          customExceptionInfo, true ) );
         }
       }
     }
