@@ -51,9 +51,7 @@ namespace Raldatro.DrareTro.Base
 
 		private static int GetNextOutgoingPacketID()
 		{
-			int val = System.Threading.Interlocked.Increment(ref _outgoingPacketIdIndex);
-
-			return val;
+			return System.Threading.Interlocked.Increment(ref _outgoingPacketIdIndex);
 		}
 
 		/// <summary>
