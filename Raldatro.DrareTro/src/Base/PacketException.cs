@@ -775,8 +775,7 @@ namespace Raldatro.DrareTro.Base
 			// XMLSkeleton builds a new document on every read, so each call returns an independent
 			// document.
 			XmlDocument PacketDoc = XMLSkeleton;
-			XmlNode SocketNode = PacketDoc;
-			GetProperties( SocketNode );
+			GetProperties( PacketDoc );
 			return PacketDoc;
 		}
 
@@ -1053,8 +1052,7 @@ namespace Raldatro.DrareTro.Base
 		{
 			// The document itself is passed as the node, so the error element must be its root for
 			// SetProperties to find it with Properties["error"].
-			XmlNode Node = XML;
-			SetProperties(Node);
+			SetProperties(XML);
 		}
 
 		/// <summary>
