@@ -340,18 +340,18 @@ namespace Raldatro.DrareTro.Base
 		{
 			// The description is the protocol name of the error, so NotAuthorized gives the
 			// message "not-authorized".
-			string d = ConvertErrorResponseEnumToString(err);
+			string description = ConvertErrorResponseEnumToString(err);
 			switch (err)
 			{
-				case SASLExceptionTypeEnum.Aborted: return new AbortedSASLException(d);
-				case SASLExceptionTypeEnum.BadProtocol: return new BadProtocolSASLException(d);
-				case SASLExceptionTypeEnum.EncryptionRequired: return new EncryptionRequiredSASLException(d);
-				case SASLExceptionTypeEnum.InvalidAuthorizationID: return new InvalidAuthorizationIDSASLException(d);
-				case SASLExceptionTypeEnum.InvalidMechanism: return new InvalidMechanismSASLException(d);
-				case SASLExceptionTypeEnum.InvalidRealm: return new InvalidRealmSASLException(d);
-				case SASLExceptionTypeEnum.MechanismTooWeak: return new MechanismTooWeakSASLException(d);
-				case SASLExceptionTypeEnum.NotAuthorized: return new NotAuthorizedSASLException(d);
-				case SASLExceptionTypeEnum.TemporaryAuthenticationFailure: return new TemporaryAuthorizationFailureSASLException(d);
+				case SASLExceptionTypeEnum.Aborted: return new AbortedSASLException(description);
+				case SASLExceptionTypeEnum.BadProtocol: return new BadProtocolSASLException(description);
+				case SASLExceptionTypeEnum.EncryptionRequired: return new EncryptionRequiredSASLException(description);
+				case SASLExceptionTypeEnum.InvalidAuthorizationID: return new InvalidAuthorizationIDSASLException(description);
+				case SASLExceptionTypeEnum.InvalidMechanism: return new InvalidMechanismSASLException(description);
+				case SASLExceptionTypeEnum.InvalidRealm: return new InvalidRealmSASLException(description);
+				case SASLExceptionTypeEnum.MechanismTooWeak: return new MechanismTooWeakSASLException(description);
+				case SASLExceptionTypeEnum.NotAuthorized: return new NotAuthorizedSASLException(description);
+				case SASLExceptionTypeEnum.TemporaryAuthenticationFailure: return new TemporaryAuthorizationFailureSASLException(description);
 			}
 
 			// An enum value with no matching subclass gives null, so callers must check the result
