@@ -220,15 +220,15 @@ namespace Raldatro.DrareTro.Base {
             try {
                 /* the socket's disposed field always returns true since the disposed field is only managed if base.dispose has been called on the object that owns that field */
                 if (!DisposedOrDisposing) {
-                    bool tempBuffer = false;
+                    bool bufferFromPool = false;
                     if (buffer == null) {
-                        tempBuffer = true;
+                        bufferFromPool = true;
                         buffer = _receiveBufferPool.CheckOut();
                     }
                     try {
                         NetworkStream.BeginRead(buffer, 0, buffer.Length, new AsyncCallback(this.BeginReceiveSocketCallback), buffer);
                     } catch {
-                        if (tempBuffer) {
+                        if (bufferFromPool) {
                             _receiveBufferPool.CheckIn(buffer);
                         }
                         throw;
