@@ -84,11 +84,11 @@ namespace Raldatro.DrareTro.Base
 				WTrace.TraceInfo(_myType,"Reading Adobe Policy File from {0}.", filename);
 			}
 
-			StreamReader policy;
+			StreamReader policyReader;
 			try
 			{
 				// Open failures are logged and turned into an empty policy rather than thrown.
-				policy = File.OpenText(filename);
+				policyReader = File.OpenText(filename);
 			}
 			catch (Exception e)
 			{
@@ -100,14 +100,14 @@ namespace Raldatro.DrareTro.Base
 			}
 
 			StringBuilder sb = new StringBuilder();
-			string buffer = null;
+			string line = null;
 
-			using (policy)
+			using (policyReader)
 			{
 				// ReadLine drops line breaks, so the lines are joined with no separator. A file of
 				// "<a>" then "<b/>" gives "<a><b/>".
-				while ((buffer = policy.ReadLine()) != null)
-					sb.Append(buffer);
+				while ((line = policyReader.ReadLine()) != null)
+					sb.Append(line);
 			}
 
 			return sb.ToString();
