@@ -2,7 +2,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 {
     #region BOSHPacketType
     /// <summary>
-    /// Member values are implicit, numbered 0 to 4 in declaration order, so reordering changes
+    /// Member values are implicit, numbered 0 to 5 in declaration order, so reordering changes
     /// them.
     /// </summary>
     public enum BOSHPacketType
