@@ -38,7 +38,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
         /// in the first argument always wins. Example: (member, admin) gives admin, while (admin,
         /// member) gives admin.
         /// </summary>
-        public static MUCAffiliationEnum GetHighestAffiliation( MUCAffiliationEnum affWithPriority, MUCAffiliationEnum aff2 )
+        public static MUCAffiliationEnum GetHighestAffiliation( MUCAffiliationEnum affWithPriority, MUCAffiliationEnum otherAffiliation )
         {
             // Neither can be lower than None
             // Hierarchy: member < admin < owner < outcast
@@ -49,15 +49,15 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
                 return MUCAffiliationEnum.owner;
 			else if ( affWithPriority == MUCAffiliationEnum.admin )
 			{
-				if ( aff2 == MUCAffiliationEnum.owner )
-					return aff2;
+				if ( otherAffiliation == MUCAffiliationEnum.owner )
+					return otherAffiliation;
 				else
 					return affWithPriority;
 			}
 			else if ( affWithPriority == MUCAffiliationEnum.member )
 			{
-				if ( aff2 == MUCAffiliationEnum.admin || aff2 == MUCAffiliationEnum.owner )
-					return aff2;
+				if ( otherAffiliation == MUCAffiliationEnum.admin || otherAffiliation == MUCAffiliationEnum.owner )
+					return otherAffiliation;
 				else
 					return affWithPriority;
 			}
@@ -67,8 +67,8 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 			{
 				// When the first argument is none, any real affiliation in the second replaces it.
 				// NoValue or an unknown value keeps none.
-				if ( aff2 == MUCAffiliationEnum.member || aff2 == MUCAffiliationEnum.admin || aff2 == MUCAffiliationEnum.owner || aff2 == MUCAffiliationEnum.outcast )
-					return aff2;
+				if ( otherAffiliation == MUCAffiliationEnum.member || otherAffiliation == MUCAffiliationEnum.admin || otherAffiliation == MUCAffiliationEnum.owner || otherAffiliation == MUCAffiliationEnum.outcast )
+					return otherAffiliation;
 				else
 					return affWithPriority;
 				

@@ -47,25 +47,25 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
         public override void GetProperties(XmlNode properties)
         {
             base.GetProperties(properties);
-            XmlElement element = properties["iq"];
-            XmlElement parent = element["query"];
-            XmlElement element3 = XMLNodeUtilities.GetCreateElement(parent, "destroy", "http://jabber.org/protocol/muc#owner", true, true);
+            XmlElement iqElement = properties["iq"];
+            XmlElement queryElement = iqElement["query"];
+            XmlElement destroyElement = XMLNodeUtilities.GetCreateElement(queryElement, "destroy", "http://jabber.org/protocol/muc#owner", true, true);
             // An empty JID string removes the jid attribute instead of writing it.
-            XMLNodeUtilities.SetAttribute(element3, "jid", this.AlternateVenueJID.ToString());
-            XMLNodeUtilities.SetElementText(element3, "reason", this.DestroyReason, "http://jabber.org/protocol/muc#owner");
+            XMLNodeUtilities.SetAttribute(destroyElement, "jid", this.AlternateVenueJID.ToString());
+            XMLNodeUtilities.SetElementText(destroyElement, "reason", this.DestroyReason, "http://jabber.org/protocol/muc#owner");
         }
 
         /// <summary>
         /// base.MatchesXML must hold first, and it is assumed to guarantee a query child, because
-        /// element2 is dereferenced without a null check.
+        /// queryElement is dereferenced without a null check.
         /// </summary>
         public override bool MatchesXML(XmlDocument XML)
         {
             if (base.MatchesXML(XML))
             {
                 XmlElement documentElement = XML.DocumentElement;
-                XmlElement element2 = documentElement["query"];
-                if (element2["destroy"] != null)
+                XmlElement queryElement = documentElement["query"];
+                if (queryElement["destroy"] != null)
                 {
                     return true;
                 }
@@ -80,16 +80,16 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
         public override void SetProperties(XmlNode properties)
         {
             base.SetProperties(properties);
-            XmlElement element = properties["iq"];
-            XmlElement parent = element["query"];
+            XmlElement iqElement = properties["iq"];
+            XmlElement queryElement = iqElement["query"];
             this.DestroyReason = string.Empty;
             this.AlternateVenueJID = new JabberID();
-            XmlElement element3 = XMLNodeUtilities.GetElement(parent, "destroy", "http://jabber.org/protocol/muc#owner");
-            if (element3 != null)
+            XmlElement destroyElement = XMLNodeUtilities.GetElement(queryElement, "destroy", "http://jabber.org/protocol/muc#owner");
+            if (destroyElement != null)
             {
                 // The reason is looked up by name only, not by namespace.
-                this.DestroyReason = XMLNodeUtilities.GetNodeText(element3["reason"], string.Empty);
-                this.AlternateVenueJID.FullJabberID = element3.GetAttribute("jid");
+                this.DestroyReason = XMLNodeUtilities.GetNodeText(destroyElement["reason"], string.Empty);
+                this.AlternateVenueJID.FullJabberID = destroyElement.GetAttribute("jid");
             }
         }
 

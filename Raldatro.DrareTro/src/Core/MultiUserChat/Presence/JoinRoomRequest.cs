@@ -122,17 +122,17 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
             // when both are present.
             XmlElement passwordElement = x["password"];
 
-            XmlElement p1;
+            XmlElement chosenPasswordElement;
             if (passwordElementWithNS != null)
-                p1 = passwordElementWithNS;
+                chosenPasswordElement = passwordElementWithNS;
             else
                 if (passwordElement != null)
-                    p1 = passwordElement;
+                    chosenPasswordElement = passwordElement;
                 else
-                    p1 = null;
+                    chosenPasswordElement = null;
             
             // A missing password element yields an empty string rather than null.
-            _password = XMLNodeUtilities.GetNodeText(p1, string.Empty);
+            _password = XMLNodeUtilities.GetNodeText(chosenPasswordElement, string.Empty);
 
             // also get the history, if any
             MessageHistory.SetProperties(x);
