@@ -65,9 +65,9 @@ namespace Raldatro.DrareTro.Core.SASL
 				// Every failure, including a reply of the wrong type, goes to Complete(ex) so
 				// EndNegotiate rethrows it instead of waiting for the timeout.
 				Packet resp					= Connection.EndSend(ar);
-				ResourceBindResponse resp2	= resp as ResourceBindResponse;
+				ResourceBindResponse bindResponse	= resp as ResourceBindResponse;
 
-				if(resp2 == null)
+				if(bindResponse == null)
 				{
 					if(resp == null)
 					{
@@ -77,7 +77,7 @@ namespace Raldatro.DrareTro.Core.SASL
 					throw new InvalidResourceBindingResponseReceivedException(resp.GetXML());
 				}
 
-				_resultJID					= resp2.JID;
+				_resultJID					= bindResponse.JID;
 				
 				// The session's JID is updated before Complete, so anyone woken by completion sees
 				// the bound JID.

@@ -133,7 +133,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 			string encodedResp = string.Format("c={0},r={1}", Convert.ToBase64String(Encoding.UTF8.GetBytes("n,,")), _nonce);
 			_authMessage += encodedResp;
 	
-			ProofData pd = GenerateClientProofAndSeverKey();	
+			ProofData pd = GenerateClientProofAndServerKey();	
 			_serverKey = pd.ServerKey;
 
 			string proof = ",p=" + Convert.ToBase64String(pd.ClientProof);
@@ -168,7 +168,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 			}
 
 			_secret = this._getSecret((string)_user.UserName, (string)_user.Server);
-			ProofData pd = GenerateClientProofAndSeverKey();	
+			ProofData pd = GenerateClientProofAndServerKey();	
 
 			if (channelBindingMatch && nonceMatch && proof != null && proof.Equals(Convert.ToBase64String(pd.ClientProof)))
 			{
@@ -184,7 +184,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 			return new SASLFailureResponse(respPacket.SocketID);
 		}
 
-		private ProofData GenerateClientProofAndSeverKey()
+		private ProofData GenerateClientProofAndServerKey()
 		{
 			ProofData pd = new ProofData();
 			HMACSHA1 hash = new HMACSHA1(Encoding.UTF8.GetBytes(_secret));
