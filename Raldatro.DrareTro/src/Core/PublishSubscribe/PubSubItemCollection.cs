@@ -184,11 +184,11 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe
           if (xN is XmlElement && xN.Name.Equals(_itemsTag) && xN.NamespaceURI.Equals(_targetNamespace))
           {
             // Only one level below the wrapper is searched.
-            foreach (XmlNode xN2 in xN.ChildNodes)
+            foreach (XmlNode itemNode in xN.ChildNodes)
             {
-              if (xN2 is XmlElement && xN2.Name.Equals(_itemTag) && xN2.NamespaceURI.Equals(_targetNamespace))
+              if (itemNode is XmlElement && itemNode.Name.Equals(_itemTag) && itemNode.NamespaceURI.Equals(_targetNamespace))
               {
-                XmlElement xel = (XmlElement) xN2;
+                XmlElement xel = (XmlElement) itemNode;
                 PubSubItem pI = new PubSubItem();
                 pI.SetProperties(xel);
                 // Invalid items are still added; they only mark the whole collection invalid.
