@@ -65,8 +65,8 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 
 			// The base writes the iq and query first; a missing query gives null and the
 			// collection writes nothing.
-			XmlElement iq = (XmlElement)properties["iq"];
-			XmlElement query = (XmlElement)iq["query"];
+			XmlElement iq = properties["iq"];
+			XmlElement query = iq["query"];
 			_items.GetProperties(query, "http://jabber.org/protocol/muc#owner");
 		}
 
@@ -78,9 +78,9 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		{
 			base.SetProperties(properties);
 
-			XmlElement iq = (XmlElement)properties["iq"];
+			XmlElement iq = properties["iq"];
 			// A missing query leaves the items empty, since SetProperties clears before reading.
-			XmlElement query = (XmlElement)iq["query"];
+			XmlElement query = iq["query"];
 
 			_items.SetProperties(query, "http://jabber.org/protocol/muc#owner");
 		}

@@ -113,7 +113,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
 
 			// Relies on base.GetProperties having already written the message element; the x
 			// element is created if absent and decline is added under it.
-			XmlElement messageElement = (XmlElement)properties["message"];
+			XmlElement messageElement = properties["message"];
 			XmlElement declineElement = XMLNodeUtilities.GetCreateElement (
 				XMLNodeUtilities.GetCreateElement (messageElement, "x", "http://jabber.org/protocol/muc#user", true),
 				"decline", "http://jabber.org/protocol/muc#user", false);
@@ -164,14 +164,14 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
 		{
 			base.SetProperties (properties);
 
-			XmlElement messageElement = (XmlElement)properties["message"];
+			XmlElement messageElement = properties["message"];
 			// Assumes MatchesXML has passed; without the x and decline elements this throws a
 			// NullReferenceException.
 			XmlElement declineElement = XMLNodeUtilities.GetElement(messageElement, "x", "http://jabber.org/protocol/muc#user")["decline"];
 			_declineFrom = new JabberID (declineElement.GetAttribute("from"));
 			_declineTo = new JabberID (declineElement.GetAttribute("to"));
 			// An absent reason element is handed to GetNodeText as null.
-			_reason = XMLNodeUtilities.GetNodeText ((XmlNode)declineElement["reason"]);
+			_reason = XMLNodeUtilities.GetNodeText (declineElement["reason"]);
 		}
 
 		/// <summary>

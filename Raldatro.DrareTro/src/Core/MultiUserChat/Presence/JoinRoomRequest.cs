@@ -65,7 +65,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
 			base.GetProperties(properties);
 
 			// get the presence element
-			XmlElement p = (XmlElement)properties["presence"];
+			XmlElement p = properties["presence"];
 
 			// get the "x" element
             XmlElement xElement = XMLNodeUtilities.GetCreateElement(p, "x", "http://jabber.org/protocol/muc", true);
@@ -85,7 +85,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
         public override bool MatchesXML(XmlDocument XML)
 		{
 			// get the presence element
-			XmlElement p = (XmlElement)XML["presence"];
+			XmlElement p = XML["presence"];
 
 			// get the general JoinRoomRequest - <x>
             XmlElement xElement = XMLNodeUtilities.GetElement(p, "x", "http://jabber.org/protocol/muc");
@@ -110,7 +110,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Presence
 			base.SetProperties(properties);
 
 			// get the presence node
-			XmlElement p = (XmlElement)properties["presence"];
+			XmlElement p = properties["presence"];
 
 			// get the "x" element
             XmlElement x = XMLNodeUtilities.GetCreateElement(p, "x", "http://jabber.org/protocol/muc", false);
