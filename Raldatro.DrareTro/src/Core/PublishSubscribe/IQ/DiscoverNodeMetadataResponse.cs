@@ -43,7 +43,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		{
 			base.GetProperties (properties);
 			// Assumes the base wrote an iq element containing a query element.
-			XmlElement queryElement = (XmlElement)properties["iq"]["query"];
+			XmlElement queryElement = properties["iq"]["query"];
 
 			// Metadata is optional; when null no data form is written at all.
 			if (_nodeMetadata != null)
@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		public override void SetProperties(XmlNode properties)
 		{
 			base.SetProperties (properties);
-			XmlElement queryElement = (XmlElement)properties["iq"]["query"];
+			XmlElement queryElement = properties["iq"]["query"];
 			// Looks up x by local name and the jabber:x:data namespace; a missing form leaves any
 			// previous metadata in place.
 			XmlElement formElement = queryElement["x", "jabber:x:data"];

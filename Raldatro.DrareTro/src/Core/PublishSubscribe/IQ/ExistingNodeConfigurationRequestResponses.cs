@@ -26,8 +26,8 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
         public override void GetProperties(XmlNode properties)
         {
             base.GetProperties(properties);
-            XmlElement iq = (XmlElement)properties["iq"];
-            XmlElement pubsub = (XmlElement)iq["pubsub", "http://jabber.org/protocol/pubsub#owner"];
+            XmlElement iq = properties["iq"];
+            XmlElement pubsub = iq["pubsub", "http://jabber.org/protocol/pubsub#owner"];
             XMLNodeUtilities.GetCreateElement(pubsub, "configure", "http://jabber.org/protocol/pubsub#owner", true);
         }
 
@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
         {
             if (!base.MatchesXML(XML))
                 return false;
-            XmlElement pubsub = (XmlElement)XML.DocumentElement["pubsub", "http://jabber.org/protocol/pubsub#owner"];
+            XmlElement pubsub = XML.DocumentElement["pubsub", "http://jabber.org/protocol/pubsub#owner"];
             return (pubsub != null && pubsub["configure", "http://jabber.org/protocol/pubsub#owner"] != null);
         }
 

@@ -57,7 +57,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		{
 			base.GetProperties (properties);
 
-			XmlElement iqNode = (XmlElement)properties["iq"];
+			XmlElement iqNode = properties["iq"];
 			XmlElement pubSubNode = iqNode["pubsub", "http://jabber.org/protocol/pubsub#owner"];
 			
 			// The configure element is fetched or created, so a subclass that writes the node

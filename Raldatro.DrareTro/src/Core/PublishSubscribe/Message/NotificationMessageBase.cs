@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.Message
 		{
 			// Looks for the derived class's element in the pubsub event namespace. The result is
 			// null when it is absent.
-			return (XmlElement)MessageElement(properties)[this.CustomNodeName, "http://jabber.org/protocol/pubsub#event"];
+			return MessageElement(properties)[this.CustomNodeName, "http://jabber.org/protocol/pubsub#event"];
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.Message
 		{
 			base.SetProperties (properties);
 
-			XmlElement customNode = (XmlElement)CustomNode(properties);
+			XmlElement customNode = CustomNode(properties);
 			// A missing element or attribute resets the node to empty rather than keeping the old
 			// value, which matters when pooled packets are reused.
 			if ( (customNode != null) && customNode.HasAttribute("node"))
