@@ -233,7 +233,7 @@ namespace Raldatro.DrareTro.Core.SASL
 
             _session.SendAndForget(submission);
 
-            return (IAsyncResult)_asyncResult;
+            return _asyncResult;
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ namespace Raldatro.DrareTro.Core.SASL.SCRAM_SHA1
 				}
 			}
 
-			_secret = this._getSecret((string)_user.UserName, (string)_user.Server);
+			_secret = this._getSecret(_user.UserName, _user.Server);
 			ProofData pd = GenerateClientProofAndServerKey();	
 
 			if (channelBindingMatch && nonceMatch && proof != null && proof.Equals(Convert.ToBase64String(pd.ClientProof)))
