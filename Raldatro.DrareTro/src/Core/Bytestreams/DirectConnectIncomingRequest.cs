@@ -81,10 +81,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams
             base.GetProperties(properties);
 
             XmlElement x_iq =
-                (XmlElement)properties["iq"];
+                properties["iq"];
 
             XmlElement x_incoming =
-                (XmlElement)x_iq["incoming"];
+                x_iq["incoming"];
 
             // The trailing 0 is passed as the size attribute's default value.
             XMLNodeUtilities.SetAttribute(x_incoming, "size", SizeBytes, 0);
@@ -100,10 +100,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams
             base.SetProperties(properties);
 
             XmlElement x_iq =
-                (XmlElement)properties["iq"];
+                properties["iq"];
 
             XmlElement x_incoming =
-                (XmlElement)x_iq["incoming"];
+                x_iq["incoming"];
 
             // The size is held in an int, so values above Int32.MaxValue do not fit.
             SizeBytes = XMLNodeUtilities.GetIntegerAttribute(x_incoming, "size");

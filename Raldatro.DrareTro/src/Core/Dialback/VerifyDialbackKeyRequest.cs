@@ -172,7 +172,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 			base.SetProperties( properties);
 			DialbackID = properties[ "db:verify"].GetAttribute( "id");
 			DialbackKey = XMLNodeUtilities.GetNodeText(
-				(XmlNode) properties[ "db:verify"]);
+				properties[ "db:verify"]);
 		}
 
 		#endregion Warped from Packet
