@@ -2459,7 +2459,7 @@ namespace Raldatro.DrareTro.Core
         {
             // This is an upcast when IQPacket derives from Packet, so it cannot fail, and the same
             // instance is returned.
-            return (Packet) p;
+            return p;
         }
 
         /// <summary>
@@ -2472,7 +2472,7 @@ namespace Raldatro.DrareTro.Core
             AbstractMessagePacket p)
         {
             // This is an upcast; no runtime check can fail.
-            return (Packet) p;
+            return p;
         }
 
         /// <summary>
@@ -2485,7 +2485,7 @@ namespace Raldatro.DrareTro.Core
             PresencePacket p)
         {
             // This is an upcast; the same instance is returned.
-            return (Packet) p;
+            return p;
         }
 
         /// <summary>
