@@ -224,8 +224,7 @@ namespace Raldatro.DrareTro.Core.SASL
 
 				// The arguments are swapped to sort in descending order. For example, priorities 5
 				// and 10 sort as 10, 5.
-				int retVal = cic.Compare(ay.Priority, ax.Priority);
-				return retVal;
+				return cic.Compare(ay.Priority, ax.Priority);
 			}
 			#endregion
 		}

@@ -270,23 +270,20 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 			{
 				if(Trace.WTrace.TraceEnabled)
 					Trace.WTrace.TraceError("Server", MyType, "Error validating response from client: {0}", sxp.Message);
-				SASLFailureResponse failResp = new SASLFailureResponse(sxp);
-				return failResp;
+				return new SASLFailureResponse(sxp);
 			}
 			catch(InvalidOrIncompleteResponseException invRespEx)
 			{
 				if(Trace.WTrace.TraceEnabled)
 					Trace.WTrace.TraceError("Server", MyType, "Error validating response from client: {0}", invRespEx.Message);
 				//If this is raised that the server sent us a bare response or somehow garbled, so fire off a SASL-Bad-Protocol message
-				SASLFailureResponse failResp = new SASLFailureResponse(SASLExceptionTypeEnum.BadProtocol);
-				return failResp;
+				return new SASLFailureResponse(SASLExceptionTypeEnum.BadProtocol);
 			}
 			catch(Exception ex)
 			{
 				if(Trace.WTrace.TraceEnabled)
 					Trace.WTrace.TraceError("Server", MyType, "Error validating response from client: {0}", ex.Message);
-				SASLFailureResponse failResp = new SASLFailureResponse(SASLExceptionTypeEnum.Aborted);
-				return failResp;
+				return new SASLFailureResponse(SASLExceptionTypeEnum.Aborted);
 			}
 
 			//Then dispatch the response to the appropriate builder (challenge or response) based on the current state.
