@@ -69,8 +69,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		{
 			get
 			{
-				var dataelements = this.Extensions[ typeof( DataForm)] as DataForm;
-				return dataelements;
+				return this.Extensions[ typeof( DataForm)] as DataForm;
 			}
 		}
 	}
