@@ -77,12 +77,12 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
         /// </summary>
         public GetSubscriptionsForNodeResponse() : base("http://jabber.org/protocol/pubsub", "subscriptions")
         {
-            _subsctriptions = new SubscribedEntityCollection();
+            _subscriptions = new SubscribedEntityCollection();
         }
 
         public GetSubscriptionsForNodeResponse(GetSubscriptionsForNodeRequest request) : base(request)
         {
-            _subsctriptions = new SubscribedEntityCollection();
+            _subscriptions = new SubscribedEntityCollection();
         }
 
         #endregion
@@ -95,14 +95,14 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
             XmlElement n = GetCustomNode(properties);
             // The collection is read and written in this packet's namespace, so owner and
             // non-owner replies each keep their own namespace.
-            _subsctriptions.GetProperties(n, NamespaceURI);
+            _subscriptions.GetProperties(n, NamespaceURI);
         }
 
         public override void SetProperties(XmlNode properties)
         {
             base.SetProperties(properties);
             XmlElement n = GetCustomNode(properties);
-            _subsctriptions.SetProperties(n, NamespaceURI);
+            _subscriptions.SetProperties(n, NamespaceURI);
         }
 
         #endregion
@@ -113,7 +113,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 
         public SubscribedEntityCollection Subscriptions
         {
-            get { return _subsctriptions; }
+            get { return _subscriptions; }
         }
 
         #endregion
@@ -125,7 +125,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
         /// <summary>
         /// Created in every constructor, so Subscriptions is never null.
         /// </summary>
-        private SubscribedEntityCollection _subsctriptions;
+        private SubscribedEntityCollection _subscriptions;
 
         #endregion
     }
