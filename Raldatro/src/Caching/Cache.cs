@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 
 namespace Raldatro.Caching
 {
@@ -24,7 +25,7 @@ namespace Raldatro.Caching
         {
             get
             {
-                RWLock.AcquireReaderLock(-1);
+                RWLock.AcquireReaderLock(Timeout.Infinite);
                 try { return _items.Count; }
                 finally { RWLock.ReleaseReaderLock(); }
             }
@@ -35,7 +36,7 @@ namespace Raldatro.Caching
             get { return Get(key); }
             set
             {
-                RWLock.AcquireWriterLock(-1);
+                RWLock.AcquireWriterLock(Timeout.Infinite);
                 try
                 {
                     ICacheEntry entry;
@@ -56,7 +57,7 @@ namespace Raldatro.Caching
             DateTime now = DateTime.Now;
             item.CreateTime = now;
             item.LastAccessed = now;
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 if (overwrite || !_items.ContainsKey(item.Key))
@@ -80,7 +81,7 @@ namespace Raldatro.Caching
         public object Get(string key)
         {
             DateTime now = DateTime.Now;
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 ICacheEntry entry;
@@ -97,7 +98,7 @@ namespace Raldatro.Caching
         public object Remove(string key)
         {
             ICacheEntry entry;
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 if (!_items.TryGetValue(key, out entry))
@@ -118,7 +119,7 @@ namespace Raldatro.Caching
 
         public void Clear()
         {
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try { _items.Clear(); }
             finally { RWLock.ReleaseWriterLock(); }
         }
@@ -126,7 +127,7 @@ namespace Raldatro.Caching
         public override bool Maintain(CacheManager.CacheMaintenanceOptions options, DateTime maintenanceTime)
         {
             List<ICacheEntry> expired = new List<ICacheEntry>();
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 foreach (KeyValuePair<string, ICacheEntry> pair in _items)

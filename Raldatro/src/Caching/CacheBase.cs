@@ -85,8 +85,8 @@ namespace Raldatro.Caching
         {
             get
             {
-                // A timeout of -1 waits indefinitely for the reader lock.
-                RWLock.AcquireReaderLock(-1);
+                // Timeout.Infinite waits indefinitely for the reader lock.
+                RWLock.AcquireReaderLock(Timeout.Infinite);
                 try
                 {
                     return _cache.Count;
@@ -130,7 +130,7 @@ namespace Raldatro.Caching
             {
                 T retVal = default(T);
 
-                RWLock.AcquireReaderLock(-1);
+                RWLock.AcquireReaderLock(Timeout.Infinite);
                 try
                 {
                     try
@@ -153,7 +153,7 @@ namespace Raldatro.Caching
 
             set
             {
-                RWLock.AcquireWriterLock(-1);
+                RWLock.AcquireWriterLock(Timeout.Infinite);
                 try
                 {
                     // This overwrites or inserts without touching CreateTime, so the item keeps
@@ -174,7 +174,7 @@ namespace Raldatro.Caching
         {
             get
             {
-                RWLock.AcquireReaderLock(-1);
+                RWLock.AcquireReaderLock(Timeout.Infinite);
                 try
                 {
                     return new List<T>(_cache.Values);
@@ -193,7 +193,7 @@ namespace Raldatro.Caching
         {
             get
             {
-                RWLock.AcquireReaderLock(-1);
+                RWLock.AcquireReaderLock(Timeout.Infinite);
                 try
                 {
                     return new List<string>(_cache.Keys);
@@ -216,7 +216,7 @@ namespace Raldatro.Caching
             // The timestamp is taken before waiting for the lock, so time spent blocked does not
             // shorten the item's life.
             DateTime insertTime = DateTime.Now;
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 value.CreateTime = insertTime;
@@ -238,7 +238,7 @@ namespace Raldatro.Caching
         {
             // Every item in the batch gets the same CreateTime, so they all expire together.
             DateTime insertTime = DateTime.Now;
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 foreach (T item in items)
@@ -260,7 +260,7 @@ namespace Raldatro.Caching
         /// <param name="items">Cache items to add.</param>
         public void AddOrUpdate(IEnumerable<T> items)
         {
-            RWLock.AcquireWriterLock(-1);
+            RWLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
                 foreach (T item in items)
@@ -291,7 +291,7 @@ namespace Raldatro.Caching
         /// <returns>True/False if the item is in cache or not.</returns>
         public bool Contains(string key)
         {
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 return _cache.ContainsKey(key);
@@ -309,7 +309,7 @@ namespace Raldatro.Caching
         public T Get(string key)
         {
             T value = default(T);
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 // The dictionary indexer throws KeyNotFoundException for a missing key, unlike
@@ -329,7 +329,7 @@ namespace Raldatro.Caching
         /// <returns>True/False if key exists.</returns>
         public bool Exists(string key)
         {
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 return _cache.ContainsKey(key);
@@ -367,7 +367,7 @@ namespace Raldatro.Caching
             bool retVal = false;
             T cacheItem = default(T);
 
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 retVal = _cache.TryGetValue(key, out cacheItem);
@@ -380,7 +380,7 @@ namespace Raldatro.Caching
             // place.
             if (retVal && cacheItem != null)
             {
-                RWLock.AcquireWriterLock(-1);
+                RWLock.AcquireWriterLock(Timeout.Infinite);
                 try
                 {
                     retVal = _cache.Remove(key);
@@ -447,7 +447,7 @@ namespace Raldatro.Caching
             DateTime expirationTime = DateTime.Now;
             expirationTime.Add(ExpirationTimeSpan);
 
-            RWLock.AcquireReaderLock(-1);
+            RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
                 var items = Items;
@@ -485,7 +485,7 @@ namespace Raldatro.Caching
                 // The writer lock is requested only after the reader lock is released. A
                 // ReaderWriterLock thread that holds a reader lock and asks for the writer lock
                 // waits for itself.
-                RWLock.AcquireWriterLock(-1);
+                RWLock.AcquireWriterLock(Timeout.Infinite);
                 try
                 {
                     // Removal and callbacks both run while the writer lock is held, so a callback

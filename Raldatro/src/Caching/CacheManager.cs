@@ -157,7 +157,7 @@ namespace Raldatro.Caching
                     _expireThread.Start();
                 }
             }
-            RWCacheObjectsLock.AcquireWriterLock(-1);
+            RWCacheObjectsLock.AcquireWriterLock(Timeout.Infinite);
             try
             {
 
@@ -183,7 +183,7 @@ namespace Raldatro.Caching
             }
             // The writer lock is held for the whole pass, so registration blocks until maintenance
             // finishes.
-            RWCacheObjectsLock.AcquireWriterLock(-1);
+            RWCacheObjectsLock.AcquireWriterLock(Timeout.Infinite);
 
             try
             {
