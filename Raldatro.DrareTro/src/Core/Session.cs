@@ -37,7 +37,7 @@ namespace Raldatro.DrareTro.Core
 		/// The login and connect wait is static and shared by all sessions. It starts at 30000 ms,
 		/// the same value as DEFAULT_LOGIN_TIMEOUT.
 		/// </summary>
-		private static int _loginTimeout = 30000;
+		private static int _loginTimeout = DEFAULT_LOGIN_TIMEOUT;
 		private const int DEFAULT_LOGIN_TIMEOUT = 1000 * 30;
 		private readonly List<string> _appliedStreamFeatures;
 		private static Random _randomizer = new Random();
