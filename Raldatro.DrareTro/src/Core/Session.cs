@@ -657,12 +657,12 @@ namespace Raldatro.DrareTro.Core
 		public static IAsyncResult BeginLogin(string username, string password, string resource, bool enableNonSASLAuth,
 		                                      ConnectionOptions options, AsyncCallback callback, object state)
 		{
-			Session newS = new Session();
-			LoginAsyncResult myAr = new LoginAsyncResult(username, password, resource, enableNonSASLAuth, options, newS, callback, state);
+			Session newSession = new Session();
+			LoginAsyncResult myAr = new LoginAsyncResult(username, password, resource, enableNonSASLAuth, options, newSession, callback, state);
 			InitializeLoginStreamFeatures(myAr.MyAsyncState);
 			// A new Session is created for each login. Connect, stream open and authentication run
 			// in a chain of callbacks, each finishing the shared result on error.
-			newS.BeginConnect(options, ConnectionCompleteCallback, myAr);
+			newSession.BeginConnect(options, ConnectionCompleteCallback, myAr);
 			return myAr;
 		}
 
@@ -673,14 +673,14 @@ namespace Raldatro.DrareTro.Core
 				throw new ArgumentNullException("ConnectionOptions are required.");
 			}
 
-			Session newS = new Session();
+			Session newSession = new Session();
 
 			// The culture is written into the caller's options object.
 			options.StreamCulture = culture;
 
-			LoginAsyncResult myAr = new LoginAsyncResult(mechanisms, resource, false, options, newS, callback, state);
+			LoginAsyncResult myAr = new LoginAsyncResult(mechanisms, resource, false, options, newSession, callback, state);
 			InitializeLoginStreamFeatures(myAr.MyAsyncState);
-			newS.BeginConnect(options, ConnectionCompleteCallback, myAr);
+			newSession.BeginConnect(options, ConnectionCompleteCallback, myAr);
 			return myAr;
 		}
 
@@ -747,35 +747,35 @@ namespace Raldatro.DrareTro.Core
 
 			InitializeStreamFeatures(myAr.MyAsyncState);
 
-			OpenStreamRequest Opn = new OpenStreamRequest(StreamNamespaceEnum.Client);
-			Opn.To = JabberID.Parse(domainName);
-			Opn.Culture = culture;
+			OpenStreamRequest openRequest = new OpenStreamRequest(StreamNamespaceEnum.Client);
+			openRequest.To = JabberID.Parse(domainName);
+			openRequest.Culture = culture;
 			// A Jabber-type stream sends no version attribute, while an XMPP stream declares
 			// version 1.0. The server's reply version then decides whether stream features are
 			// awaited.
 			if (options.StreamType == StreamTypeEnum.Jabber)
 			{
-				Opn.Version = string.Empty;
+				openRequest.Version = string.Empty;
 			}
 			else
 			{
-				Opn.Version = "1.0";
+				openRequest.Version = "1.0";
 			}
-			string openStream = Opn.GetXMLFragment();
-			byte[] Temp = Encoding.UTF8.GetBytes(openStream);
+			string openStream = openRequest.GetXMLFragment();
+			byte[] openStreamBytes = Encoding.UTF8.GetBytes(openStream);
 
 			// Handlers are registered before the stream header is sent so that a fast server reply
 			// cannot arrive before anyone is listening.
-			connection.AddOneTimeHandler(null, typeof(OpenStreamResponse), IncomingOpenStreamHandler2, myAr, false);
+			connection.AddOneTimeHandler(null, typeof(OpenStreamResponse), IncomingOpenStreamHandler, myAr, false);
 			// Any stream-error handler left over from an earlier open (such as before a restart)
 			// is removed first. Otherwise it would fire for the previous async result instead of
 			// this one.
-			connection.RemoveHandler(null, typeof(StreamErrorResponse), IncomingStreamErrorDuringOpenStreamHandler2);
-			connection.AddOneTimeHandler(null, typeof(StreamErrorResponse), IncomingStreamErrorDuringOpenStreamHandler2, myAr, false);
+			connection.RemoveHandler(null, typeof(StreamErrorResponse), IncomingStreamErrorDuringOpenStreamHandler);
+			connection.AddOneTimeHandler(null, typeof(StreamErrorResponse), IncomingStreamErrorDuringOpenStreamHandler, myAr, false);
 
 			// The header is sent as raw UTF-8 bytes straight on the socket, bypassing the packet
 			// factories.
-			connection.ClientConnection.BeginSend(Temp, OpenStreamRequestSentCallback2, myAr);
+			connection.ClientConnection.BeginSend(openStreamBytes, OpenStreamRequestSentCallback, myAr);
 			// The XML-sent notification is raised by hand because the raw send does not go through
 			// a factory that would report it.
 			PacketProcessor.OnSocketXmlSent(openStream, myAr.MyAsyncState.Connection.ClientConnection.SocketID);
@@ -1221,7 +1221,7 @@ namespace Raldatro.DrareTro.Core
 			}
 		}
 
-		private static void IncomingOpenStreamHandler2(Packet p)
+		private static void IncomingOpenStreamHandler(Packet p)
 		{
 			IOpenStreamAsyncResult myAr = p.AsyncState as IOpenStreamAsyncResult;
 
@@ -1244,7 +1244,7 @@ namespace Raldatro.DrareTro.Core
 					myAr.OpenStreamState.Connection._Connection.SocketStreamType = SocketStreamTypeEnum.XMPP;
 					// This one-time handler carries the same async result, so feature negotiation
 					// continues on this open attempt.
-					myAr.OpenStreamState.Connection.AddOneTimeHandler(null, typeof(StreamFeaturesResponse), IncomingStreamFeaturesHandler2, myAr, false);
+					myAr.OpenStreamState.Connection.AddOneTimeHandler(null, typeof(StreamFeaturesResponse), IncomingStreamFeaturesHandler, myAr, false);
 				}
 				else
 				{
@@ -1259,7 +1259,7 @@ namespace Raldatro.DrareTro.Core
 			}
 		}
 
-		private static void IncomingStreamErrorDuringOpenStreamHandler2(Packet p)
+		private static void IncomingStreamErrorDuringOpenStreamHandler(Packet p)
 		{
 			IOpenStreamAsyncResult myAr = p.AsyncState as IOpenStreamAsyncResult;
 
@@ -1279,7 +1279,7 @@ namespace Raldatro.DrareTro.Core
 			}
 		}
 
-		private static void IncomingStreamFeaturesHandler2(Packet p)
+		private static void IncomingStreamFeaturesHandler(Packet p)
 		{
 			IOpenStreamAsyncResult myAr = p.AsyncState as IOpenStreamAsyncResult;
 
@@ -1822,7 +1822,7 @@ namespace Raldatro.DrareTro.Core
 			}
 		}
 
-		private static void OpenStreamRequestSentCallback2(IAsyncResult ar)
+		private static void OpenStreamRequestSentCallback(IAsyncResult ar)
 		{
 			IOpenStreamAsyncResult myAr = ar.AsyncState as IOpenStreamAsyncResult;
 
