@@ -390,20 +390,20 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 				userRealmSecretHash = CreateUserRealmSecretHashAsBytes(responseData.username, responseData.realm, this._secret);
 			}
 
-			int myPos = 0;
+			int a1Length = 0;
 
 			if (authzidB.Length == 0)
 			{
-				myPos = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
+				a1Length = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
 						GenerateResponseHash_colon.Length + cnonceB.Length;
 			}
 			else
 			{
-				myPos = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
+				a1Length = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
 						 GenerateResponseHash_colon.Length + cnonceB.Length + GenerateResponseHash_colon.Length + authzidB.Length;
 			}
 
-			MemoryStream a1 = new MemoryStream(myPos);
+			MemoryStream a1 = new MemoryStream(a1Length);
 
 			a1.Write(userRealmSecretHash, 0, userRealmSecretHash.Length);
 			a1.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
@@ -421,19 +421,19 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 
 			//if rspAuth, the a2 string is just prefixed by a ":", which is used when generating rspAuthValue for
 			//the final response to the client.
-			int myAuth = 0;
+			int a2Length = 0;
 			MemoryStream a2 = null;
 			if (rspAuthMode)
 			{
-				myAuth = GenerateResponseHash_colon.Length + digestURIB.Length;
-				a2 = new MemoryStream(myAuth);
+				a2Length = GenerateResponseHash_colon.Length + digestURIB.Length;
+				a2 = new MemoryStream(a2Length);
 				a2.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
 				a2.Write(digestURIB, 0, digestURIB.Length);
 			}
 			else //Otherwise, it is prefixed by an "AUTHENTICATE:" so that one can be certain it is the second challenge hash from the client (rather than the server).
 			{
-				myAuth = GenerateResponseHash_authColon.Length + digestURIB.Length;
-				a2 = new MemoryStream(myAuth);
+				a2Length = GenerateResponseHash_authColon.Length + digestURIB.Length;
+				a2 = new MemoryStream(a2Length);
 				a2.Write(GenerateResponseHash_authColon, 0, GenerateResponseHash_authColon.Length);
 				a2.Write(digestURIB, 0, digestURIB.Length);
 			}
@@ -446,12 +446,12 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 			byte[] bha1 = ASCIIEncoding.ASCII.GetBytes(ha1);
 			byte[] bha2 = ASCIIEncoding.ASCII.GetBytes(ha2);
 
-			int z = bha1.Length + GenerateResponseHash_colon.Length + nonceB.Length +
+			int responseInputLength = bha1.Length + GenerateResponseHash_colon.Length + nonceB.Length +
 			        GenerateResponseHash_colon.Length + ncB.Length +
 			        GenerateResponseHash_colon.Length + cnonceB.Length +
 			        GenerateResponseHash_colon.Length + qopB.Length +
 			        GenerateResponseHash_colon.Length + bha2.Length;
-			MemoryStream ms = new MemoryStream(z);
+			MemoryStream ms = new MemoryStream(responseInputLength);
 
 			ms.Write(bha1, 0, bha1.Length);
 			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
@@ -467,15 +467,15 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 
 			ms.Flush();
 
-			string z32 = Utility.GetMD5HashAsHexString(ms.ToArray());
+			string responseHash = Utility.GetMD5HashAsHexString(ms.ToArray());
 
 			if (Trace.WTrace.TraceEnabled)
 				Trace.WTrace.TraceVerbose("", this.MyType, "Calculating Digest MD5 Hash for user {0} on domain {1}. ha1 computed", responseData.username, responseData.realm);
 			if (Trace.WTrace.TraceEnabled)
 				Trace.WTrace.TraceVerbose("", this.MyType, "Calculating Digest MD5 Hash for user {0} on domain {1}. ha2={2}", responseData.username, responseData.realm, ha2);
 			if (Trace.WTrace.TraceEnabled)
-				Trace.WTrace.TraceVerbose("", this.MyType, "Calculating Digest MD5 Hash for user {0} on domain {1}. z={2}", responseData.username, responseData.realm, z32);
-			return z32;
+				Trace.WTrace.TraceVerbose("", this.MyType, "Calculating Digest MD5 Hash for user {0} on domain {1}. z={2}", responseData.username, responseData.realm, responseHash);
+			return responseHash;
 		}
 
 		/// <summary>
