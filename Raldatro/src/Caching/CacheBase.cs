@@ -458,8 +458,8 @@ namespace Raldatro.Caching
                     // at 10:00:00 with msTimeout 30000 is due at 10:00:30.
                     if (cacheItem.msTimeout != -1)
                     {
-                        var it = cacheItem.CreateTime.AddMilliseconds(cacheItem.msTimeout);
-                        if (it <= expirationTime)
+                        var dueTime = cacheItem.CreateTime.AddMilliseconds(cacheItem.msTimeout);
+                        if (dueTime <= expirationTime)
                         {
                             expiredItems.Add(cacheItem);
                             continue;

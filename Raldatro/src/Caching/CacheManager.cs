@@ -214,24 +214,24 @@ namespace Raldatro.Caching
 
                 for (Int32 i = 0; i < fastestCaches.Count; i++)
                 {
-                    CacheBase fc = fastestCaches[i];
-                    CacheMaintenanceOptions fo = fastestOptions[i];
+                    CacheBase dueCache = fastestCaches[i];
+                    CacheMaintenanceOptions dueOptions = fastestOptions[i];
 
-                    if (fc.Maintain(fo, now))
+                    if (dueCache.Maintain(dueOptions, now))
                     {
-                        maintainedCaches.Add(fc);
+                        maintainedCaches.Add(dueCache);
                     }
                 }
 
-                foreach (CacheBase cb in maintainedCaches)
+                foreach (CacheBase maintainedCache in maintainedCaches)
                 {
-                    CacheMaintenanceOptions cmo = MaintainedCacheObjects[cb];
+                    CacheMaintenanceOptions options = MaintainedCacheObjects[maintainedCache];
 
                     // The options are a struct, so the changed copy has to be written back to the
                     // dictionary.
-                    cmo.LastMaintained = now;
+                    options.LastMaintained = now;
 
-                    MaintainedCacheObjects[cb] = cmo;
+                    MaintainedCacheObjects[maintainedCache] = options;
                 }
             }
             catch (ThreadAbortException)
