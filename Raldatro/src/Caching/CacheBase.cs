@@ -395,11 +395,11 @@ namespace Raldatro.Caching
                 {
                     // Callbacks run after the writer lock is released, so they may call back into
                     // the cache.
-                    OnRemovedCallback(key, (T)cacheItem);
+                    OnRemovedCallback(key, cacheItem);
                 }
                 else if (expired && OnExpiredCallback != null)
                 {
-                    OnExpiredCallback(key, (T)cacheItem);
+                    OnExpiredCallback(key, cacheItem);
                 }
             }
 
@@ -450,10 +450,9 @@ namespace Raldatro.Caching
             RWLock.AcquireReaderLock(Timeout.Infinite);
             try
             {
-                var items = Items;
-                foreach (T item in items)
+                foreach (T item in Items)
                 {
-                    CacheItemBase cacheItem = (CacheItemBase)item;
+                    CacheItemBase cacheItem = item;
                     // A per-item timeout is measured from CreateTime. For example, an item created
                     // at 10:00:00 with msTimeout 30000 is due at 10:00:30.
                     if (cacheItem.msTimeout != -1)
