@@ -41,12 +41,12 @@ namespace Raldatro.DrareTro.Core
 				// The write stream is closed first so that all data is on disk before the file is
 				// reopened to be read for hashing.
 				_fileStream.Close();
-				FileStream _fs =  new FileStream( _longPathFileName, FileMode.Open ,FileAccess.Read );
+				FileStream receivedFileStream =  new FileStream( _longPathFileName, FileMode.Open ,FileAccess.Read );
                 try
                 {
                     System.Security.Cryptography.MD5CryptoServiceProvider md5Hasher = new System.Security.Cryptography.MD5CryptoServiceProvider();
                     SetState( FileReceiveStateEnum.CalculatingChecksum, false );
-                    byte[] results =  md5Hasher.ComputeHash( _fs );
+                    byte[] results =  md5Hasher.ComputeHash( receivedFileStream );
                     string expected = System.Convert.ToBase64String(results,0,results.Length);
                     // The expected hash is compared as Base64 of MD5 without regard to case; a
                     // mismatch still ends as Completed, only with isValid set to false.
@@ -61,7 +61,7 @@ namespace Raldatro.DrareTro.Core
                 }
                 finally
                 {
-                    _fs.Close();
+                    receivedFileStream.Close();
                 }
 			}
 		}
