@@ -111,13 +111,13 @@ namespace Raldatro.DrareTro.Core.TLS
             // only when it has no roots yet. This check is not locked.
             if (!PrototypePackets.HasRootPackets)
             {
-                Packet p1 = new StartTLSRequest();
-                Packet p2 = new StartTLSProceedResponse();
-                Packet p3 = new StartTLSAbortResponse();
+                Packet startTlsRequest = new StartTLSRequest();
+                Packet proceedResponse = new StartTLSProceedResponse();
+                Packet abortResponse = new StartTLSAbortResponse();
 
-                PrototypePackets.AddRoot(p1);
-                PrototypePackets.AddRoot(p2);
-                PrototypePackets.AddRoot(p3);
+                PrototypePackets.AddRoot(startTlsRequest);
+                PrototypePackets.AddRoot(proceedResponse);
+                PrototypePackets.AddRoot(abortResponse);
             }
         }
 
