@@ -117,8 +117,8 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
         /// </summary>
         /// <param name="p"></param>
         private void IncomingCancelCallback(Packet p) {
-            DirectConnectCancelRequest r = p as DirectConnectCancelRequest;
-            CancelCurrentSendPacketStream(r.StreamID);
+            DirectConnectCancelRequest cancelRequest = p as DirectConnectCancelRequest;
+            CancelCurrentSendPacketStream(cancelRequest.StreamID);
         }
 
         /// <summary>
