@@ -501,7 +501,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                 _errorTracker.Clear();
 
 
-            int countLeft = count, tmpOffset = offset;
+            int countLeft = count, bufferOffset = offset;
             var resendQueue = new List<System.IAsyncResult>();
             bool atFirstAttempt = true;
             // The sequence is saved so that switching from IQ to message chunks can resend the
@@ -509,23 +509,23 @@ namespace Raldatro.DrareTro.Core.Bytestreams
             int savedSeq = _outgoingSequence;
             while (countLeft > 0)
             {
-                int tmpLen;
+                int chunkLength;
                 // Data is split into chunks of at most BlockSize bytes. For example, 10000 bytes
                 // with a BlockSize of 4096 gives chunks of 4096, 4096 and 1808.
                 if (countLeft > BlockSize)
-                    tmpLen = BlockSize;
+                    chunkLength = BlockSize;
                 else
-                    tmpLen = countLeft;
+                    chunkLength = countLeft;
 
-                byte[] tmp = new byte[tmpLen];
+                byte[] chunk = new byte[chunkLength];
 
-                Buffer.BlockCopy(buffer, tmpOffset, tmp, 0, tmpLen);
+                Buffer.BlockCopy(buffer, bufferOffset, chunk, 0, chunkLength);
 
-                countLeft -= tmpLen;
+                countLeft -= chunkLength;
 
-                tmpOffset += tmpLen;
+                bufferOffset += chunkLength;
 
-                BytestreamDataEventArgs data_args = new BytestreamDataEventArgs(this, tmpLen,
+                BytestreamDataEventArgs data_args = new BytestreamDataEventArgs(this, chunkLength,
                     BytestreamDataDirection.Outgoing);
 
                 OnData(this, data_args);
@@ -538,7 +538,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 
                 if (_doingIQ)
                 {
-                    var iq = new InBandBytestreamDataRequest(Endpoint, tmp, seq, StreamID)
+                    var iq = new InBandBytestreamDataRequest(Endpoint, chunk, seq, StreamID)
                     {
                         ID = this.StreamID + "- seq " + Convert.ToString(seq)
                     };
@@ -583,7 +583,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                                     _doingIQ = false;
                                     resendQueue.Clear();
                                     countLeft = count;
-                                    tmpOffset = offset;
+                                    bufferOffset = offset;
                                     _outgoingSequence = savedSeq;
                                 }
                                 else
@@ -620,7 +620,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
                 }
                 else
                 {
-                    var msg = new InbandBytestreamMessage(Endpoint, tmp, seq, StreamID)
+                    var msg = new InbandBytestreamMessage(Endpoint, chunk, seq, StreamID)
                     {
                         ID = this.StreamID + "- seq " + Convert.ToString(seq)
                     };
