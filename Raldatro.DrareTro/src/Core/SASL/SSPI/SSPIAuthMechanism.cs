@@ -288,9 +288,9 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 				Trace.WTrace.TraceVerbose("SSPI", MyType, "Generating Client SSPI Challenge");
 			}
 			bool done = false;
-			byte[] temp;
-			_managedSecurityHelpers.GenerateClientContext( Convert.FromBase64String(dataFromServer.Base64EncodedData), out temp, ref done );
-			return new SSPIResponse() { IsDone = done, Base64EncodedData = Convert.ToBase64String(temp) };
+			byte[] dataToServer;
+			_managedSecurityHelpers.GenerateClientContext( Convert.FromBase64String(dataFromServer.Base64EncodedData), out dataToServer, ref done );
+			return new SSPIResponse() { IsDone = done, Base64EncodedData = Convert.ToBase64String(dataToServer) };
 		}
 
 		/// <summary>
@@ -349,22 +349,22 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 			{
 				Trace.WTrace.TraceVerbose("SSPI", MyType, "Generating SSPI challenge");
 			}
-			byte[] temp;
+			byte[] dataToClient;
 			bool done					= false;
-			SSPIChallenge Results		= new SSPIChallenge();
+			SSPIChallenge challenge		= new SSPIChallenge();
 			
 			bool loggedOn = _managedSecurityHelpers.GenerateServerContext(
-				Convert.FromBase64String(dataFromClient.Base64EncodedData), out temp, ref done );
+				Convert.FromBase64String(dataFromClient.Base64EncodedData), out dataToClient, ref done );
 			// On failure no data is produced; only LoginDenied is set.
 			if(!loggedOn)
 			{
-				Results.LoginDenied		= true;
-				return Results;
+				challenge.LoginDenied		= true;
+				return challenge;
 			}
 			
-			Results.IsDone				= done;
-			Results.Base64EncodedData	= Convert.ToBase64String(temp);
-			return Results;
+			challenge.IsDone				= done;
+			challenge.Base64EncodedData	= Convert.ToBase64String(dataToClient);
+			return challenge;
 		}
 
 		/// <summary>

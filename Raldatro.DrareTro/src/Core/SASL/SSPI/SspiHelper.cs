@@ -327,13 +327,13 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 }
                 // A zero context on the first call starts a new context; later calls continue the
                 // one stored in hctxt.
-                IntPtr tmp = _authState.fNewConversation == false ? _authState.hctxt : IntPtr.Zero;
+                IntPtr existingContext = _authState.fNewConversation == false ? _authState.hctxt : IntPtr.Zero;
                 pBuffers = Marshal.AllocHGlobal(Marshal.SizeOf(sbd));
                 Marshal.StructureToPtr(sbd, pBuffers, false);
                 long ts;
                 int contextAttr;
 
-                int ret = InitializeSecurityContext(_authState.hcred, tmp, "Raldatro.SSPI", 0,
+                int ret = InitializeSecurityContext(_authState.hcred, existingContext, "Raldatro.SSPI", 0,
                                                     0, SECURITY_NATIVE_DREP, pBuffersIn, 0, _authState.hctxt,
                                                     pBuffers, out contextAttr, out ts);
 
