@@ -144,8 +144,8 @@ namespace Raldatro.DrareTro.Core.SASL
 		{
 			// Invalid Base64 makes FromBase64String throw a FormatException; the bytes are read as
 			// UTF-8.
-			byte[] ChallengeBuffer = Convert.FromBase64String(challenge.SASLChallenge);
-			return System.Text.Encoding.UTF8.GetString(ChallengeBuffer, 0, ChallengeBuffer.Length);
+			byte[] decodedBytes = Convert.FromBase64String(challenge.SASLChallenge);
+			return System.Text.Encoding.UTF8.GetString(decodedBytes, 0, decodedBytes.Length);
 		}
 
 		/// <summary>
@@ -155,8 +155,8 @@ namespace Raldatro.DrareTro.Core.SASL
 		/// <returns>The decoded data</returns>
 		public static string Decode(SASLMechanismRequest mechReq)
 		{
-			byte[] ChallengeBuffer = Convert.FromBase64String(mechReq.CData);
-			return System.Text.Encoding.UTF8.GetString(ChallengeBuffer, 0, ChallengeBuffer.Length);
+			byte[] decodedBytes = Convert.FromBase64String(mechReq.CData);
+			return System.Text.Encoding.UTF8.GetString(decodedBytes, 0, decodedBytes.Length);
 		}
 
 		/// <summary>
@@ -166,8 +166,8 @@ namespace Raldatro.DrareTro.Core.SASL
 		/// <returns>The decoded data</returns>
 		public static string Decode(SASLResponse response)
 		{
-			byte[] ChallengeBuffer = Convert.FromBase64String(response.SASLResponseBas64);
-			return System.Text.Encoding.UTF8.GetString(ChallengeBuffer, 0, ChallengeBuffer.Length);
+			byte[] decodedBytes = Convert.FromBase64String(response.SASLResponseBas64);
+			return System.Text.Encoding.UTF8.GetString(decodedBytes, 0, decodedBytes.Length);
 		}
 
 		/// <summary>
