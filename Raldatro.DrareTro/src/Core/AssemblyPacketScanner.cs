@@ -28,19 +28,19 @@ namespace Raldatro.DrareTro.Core
 			// ignored.
 			object[] attrs = extension.GetType().GetCustomAttributes(false);
 
-			IQPacketFactory siq = null;
-			MessagePacketFactory sm = null;
-			PresencePacketFactory sp = null; 
+			IQPacketFactory iqFactory = null;
+			MessagePacketFactory messageFactory = null;
+			PresencePacketFactory presenceFactory = null; 
 
 			// If the collection holds more than one factory of a kind, the last one wins.
 			foreach (PacketFactory factory in factories)
 			{
 				if (factory is IQPacketFactory)
-					siq = (IQPacketFactory)factory;
+					iqFactory = (IQPacketFactory)factory;
 				if (factory is MessagePacketFactory)
-					sm = (MessagePacketFactory)factory;
+					messageFactory = (MessagePacketFactory)factory;
 				if (factory is PresencePacketFactory)
-					sp  = (PresencePacketFactory)factory;
+					presenceFactory  = (PresencePacketFactory)factory;
 			}
 
 			foreach (object o in attrs)
@@ -50,12 +50,12 @@ namespace Raldatro.DrareTro.Core
 					AsynchronousPacketExtensionAttribute attr = (AsynchronousPacketExtensionAttribute)o;
 					// The Contains checks make repeated scans idempotent, so an extension is never
 					// added twice to a factory.
-					if (attr.EnabledForIQ && siq != null && !siq.Extensions.Contains(extension))
-						siq.AddExtension(extension);
-					if (attr.EnabledForMessage && sm != null && !sm.Extensions.Contains(extension))
-						sm.AddExtension(extension);
-					if (attr.EnabledForPresence && sp != null && !sp.Extensions.Contains(extension))
-						sp.AddExtension(extension);
+					if (attr.EnabledForIQ && iqFactory != null && !iqFactory.Extensions.Contains(extension))
+						iqFactory.AddExtension(extension);
+					if (attr.EnabledForMessage && messageFactory != null && !messageFactory.Extensions.Contains(extension))
+						messageFactory.AddExtension(extension);
+					if (attr.EnabledForPresence && presenceFactory != null && !presenceFactory.Extensions.Contains(extension))
+						presenceFactory.AddExtension(extension);
 					// Only the first asynchronous extension attribute is honoured.
 					break;
 				}
@@ -119,9 +119,9 @@ namespace Raldatro.DrareTro.Core
 		/// <param name="factories">The packet factories to update with packet prototype relationships</param>
         public static void BuildPriorityTrees(Assembly sourceAssembly, PacketFactoryCollection factories)
         {
-            Packets parentPackets = FindPackets(sourceAssembly);
+            Packets packets = FindPackets(sourceAssembly);
 
-            foreach (Packet packet in parentPackets)
+            foreach (Packet packet in packets)
             {
                 // All packets are placed before any extension is attached to a factory.
                 AddToPriorityTree(packet, factories.FindByPacketType(packet));

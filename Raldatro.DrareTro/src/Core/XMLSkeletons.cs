@@ -31,11 +31,11 @@ namespace Raldatro.DrareTro.Core
     {
       get
       {
-        XmlDocument IQSkeleton = new XmlDocument();
-        // The local name is reused from the IQ getter, but the root element here is "message".
-        IQSkeleton.AppendChild(IQSkeleton.CreateElement("message"));
+        XmlDocument MessageSkeleton = new XmlDocument();
+        // The root element here is "message".
+        MessageSkeleton.AppendChild(MessageSkeleton.CreateElement("message"));
 
-        return IQSkeleton;
+        return MessageSkeleton;
       }
     }
 
@@ -43,11 +43,11 @@ namespace Raldatro.DrareTro.Core
     {
       get
       {
-        XmlDocument IQSkeleton = new XmlDocument();
+        XmlDocument PresenceSkeleton = new XmlDocument();
         // Same pattern as IQ, with a "presence" root element; each call returns a fresh document.
-        IQSkeleton.AppendChild(IQSkeleton.CreateElement("presence"));
+        PresenceSkeleton.AppendChild(PresenceSkeleton.CreateElement("presence"));
 
-        return IQSkeleton;
+        return PresenceSkeleton;
       }
     }
   }
