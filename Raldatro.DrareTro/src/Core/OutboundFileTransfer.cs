@@ -144,8 +144,8 @@ namespace Raldatro.DrareTro.Core
 
 		public IAsyncResult BeginSend( AsyncCallback cb, object state )
 		{
-			var callBack = new FileSendAsyncState( state, cb );
-			var asyncResult = new FileSendAsyncResult( callBack );
+			var sendState = new FileSendAsyncState( state, cb );
+			var asyncResult = new FileSendAsyncResult( sendState );
 
 			// Each transfer gets its own outbound peer-to-peer socket; AsyncChunkSent and the
 			// error path rely on this field being set before the connect completes.
