@@ -56,8 +56,7 @@ namespace Raldatro.DrareTro.Core
 			_packetProcessor = packetProc;
 			// IPAddress.Parse throws on a malformed address, so a bad response fails at
 			// construction and no file is opened.
-			var remoteEP = new IPEndPoint( IPAddress.Parse(_ftr.IPAddress ), _ftr.IPPort );
-			_remoteEndpoint = remoteEP;
+			_remoteEndpoint = new IPEndPoint( IPAddress.Parse(_ftr.IPAddress ), _ftr.IPPort );
 			_dataChunkToSend = new byte[_chunkSize];
 			_fileStream = File.OpenRead( _fullFileName );
 			// Resumes from the offset the peer gave, so bytes before it are never sent.
