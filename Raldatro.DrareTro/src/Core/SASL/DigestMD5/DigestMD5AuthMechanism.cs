@@ -112,8 +112,7 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 		/// <returns></returns>
 		public override AuthMechanism CreateInstance()
 		{
-			DigestMD5AuthMechanism mechInstance = new DigestMD5AuthMechanism();
-			return mechInstance;
+			return new DigestMD5AuthMechanism();
 		}
 
 		private static byte[] ConcatUserRealmSecretAsBytes(string user, string realm, string secret)
