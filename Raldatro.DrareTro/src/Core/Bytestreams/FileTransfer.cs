@@ -73,8 +73,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 	        var read = _sourceFile.Read(_sendbuffer, 0, _sendbuffer.Length);
 	        if (read > 0)
 	        {
-	            var rcvCallback = new AsyncCallback(EndSendNextBlock);
-	            Stream.BeginWrite(_sendbuffer, 0, read, rcvCallback, null);
+	            Stream.BeginWrite(_sendbuffer, 0, read, new AsyncCallback(EndSendNextBlock), null);
 	            _bytesTransferred += read;
 	            if (ProgressChanged != null)
 	                ProgressChanged(this, new ProgressChangedEventArgs((int) (_bytesTransferred*100/_bytesToTransfer),
