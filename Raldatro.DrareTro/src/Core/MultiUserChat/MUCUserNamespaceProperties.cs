@@ -99,9 +99,9 @@ namespace Raldatro.DrareTro.Core.MultiUserChat
 			// Matches any x element in the document, at any depth, whose namespace is muc#user.
 			XmlNodeList elementsList = packetXML.GetElementsByTagName("x");
 
-			for (int element = 0, count = elementsList.Count; element < count; element++)
+			for (int index = 0, count = elementsList.Count; index < count; index++)
 			{
-				XmlNode currElement = elementsList[element];
+				XmlNode currElement = elementsList[index];
 				if (currElement.NamespaceURI == "http://jabber.org/protocol/muc#user")
 				{
 					return true;

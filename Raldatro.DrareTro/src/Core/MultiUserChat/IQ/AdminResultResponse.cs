@@ -61,8 +61,8 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		{
 			base.GetProperties(properties);
 			
-			XmlElement messele = properties["iq"];
-			XmlElement query = messele["query"];
+			XmlElement iqElement = properties["iq"];
+			XmlElement query = iqElement["query"];
 
 			_items.GetProperties(query, "http://jabber.org/protocol/muc#admin");
 		}
@@ -75,8 +75,8 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		{
 			base.SetProperties(properties);
 			
-			XmlElement messele = properties["iq"];
-			XmlElement query = messele["query"];
+			XmlElement iqElement = properties["iq"];
+			XmlElement query = iqElement["query"];
 
 			_items.SetProperties(query, "http://jabber.org/protocol/muc#admin");
 		}

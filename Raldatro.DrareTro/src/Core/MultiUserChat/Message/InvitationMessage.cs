@@ -283,10 +283,10 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
     		base.SetProperties ( properties );
     		XmlElement xml = properties[ "message" ];
             this.SetPropertiesForLangEnabledElement( "body", xml, _bodiesByCulture );
-    		XmlElement messageNode = XMLNodeUtilities.GetElement( xml, "x", JabberConstants.NAMESPACE_MUC_USER );
+    		XmlElement xElement = XMLNodeUtilities.GetElement( xml, "x", JabberConstants.NAMESPACE_MUC_USER );
     		// MatchesXML guarantees the x and invite elements, so a packet that did not match
     		// throws here.
-    		XmlElement inviteNode = messageNode[ "invite" ];
+    		XmlElement inviteNode = xElement[ "invite" ];
     		XmlElement continuedNode = XMLNodeUtilities.GetElement( inviteNode, "continue", JabberConstants.NAMESPACE_MUC_USER );
     		_continued = !(continuedNode == null);
     		_invitationFrom = new JabberID( inviteNode.GetAttribute("from"));
@@ -295,7 +295,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.Message
     		// elements.
     		Body = XMLNodeUtilities.GetNodeText( inviteNode["reason"] );
     		// Password is read from the x element, matching where GetProperties writes it.
-    		_password = XMLNodeUtilities.GetNodeText( messageNode["password"] );
+    		_password = XMLNodeUtilities.GetNodeText( xElement["password"] );
     	}
     }
 }
