@@ -48,7 +48,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 		{
 			base.SetProperties (properties);
 
-			System.Xml.XmlNode n = (System.Xml.XmlNode)GetCustomNode (properties);
+			System.Xml.XmlNode n = GetCustomNode (properties);
 
 			System.Xml.XmlElement e;
 
