@@ -193,11 +193,11 @@ namespace Raldatro.DrareTro.Core.Dialback
 			if (XMLPacket.IndexOf("xmlns:db=") == -1)
 			{
 				//ensure element is not self-closing
-				int id = XMLPacket.IndexOf("/>");
-				if (id == -1)
-					id = XMLPacket.IndexOf(">");
-				// If neither marker is found id is -1 and Insert throws.
-				XMLPacket = XMLPacket.Insert(id, " xmlns:db='jabber:server:dialback'");	
+				int insertAt = XMLPacket.IndexOf("/>");
+				if (insertAt == -1)
+					insertAt = XMLPacket.IndexOf(">");
+				// If neither marker is found insertAt is -1 and Insert throws.
+				XMLPacket = XMLPacket.Insert(insertAt, " xmlns:db='jabber:server:dialback'");	
 			}
 			base.XMLPacketReceived (XMLPacket, socketID);
 		}

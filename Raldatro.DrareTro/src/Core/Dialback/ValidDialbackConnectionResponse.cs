@@ -56,10 +56,10 @@ namespace Raldatro.DrareTro.Core.Dialback
 		/// </summary>
 		public override bool MatchesXML(XmlDocument XML)
 		{
-			XmlElement messageNode = XML.DocumentElement;
+			XmlElement root = XML.DocumentElement;
 
-			return	(messageNode.Name.Equals("db:result")
-				&& messageNode.GetAttribute("type").Equals("valid")) ;
+			return	(root.Name.Equals("db:result")
+				&& root.GetAttribute("type").Equals("valid")) ;
 		}
 
 		public override void SetProperties(XmlNode properties)
