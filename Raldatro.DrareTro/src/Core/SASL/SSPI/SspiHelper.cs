@@ -212,7 +212,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 _authState.hcred = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(SecHandle)));
                 long ts;
                 int ret = AcquireCredentialsHandle(null, _packageName, direction, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero, _authState.hcred, out ts);
-                if (ret != 0)
+                if (ret != SEC_E_OK)
                 {
                     throw new Win32Exception(ret);
                 }
@@ -610,7 +610,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
 
             IntPtr ppkgInfo;
             int ret = QuerySecurityPackageInfoW(_packageName, out ppkgInfo);
-            if (ret == 0)
+            if (ret == SEC_E_OK)
             {
                 var pkgInfo = (SecPkgInfo)Marshal.PtrToStructure(ppkgInfo, typeof(SecPkgInfo));
                 // The SECPKG_FLAG_IMPERSONATION bit (0x100) in the capabilities decides whether
@@ -633,7 +633,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 throw new NotSupportedException("Security Package is unable to impersonate");
             // This uses the stored context handle, so it must follow a successful exchange.
             int err = ImpersonateSecurityContext(_authState.hctxt);
-            if (err != 0)
+            if (err != SEC_E_OK)
             {
                 throw new Win32Exception(err);
             }
@@ -650,7 +650,7 @@ namespace Raldatro.DrareTro.Core.SASL.SSPI
                 throw new NotSupportedException("Security Package is unable to impersonate");
             // The revert uses the same context handle that was impersonated.
             int err = RevertSecurityContext(_authState.hctxt);
-            if (err != 0)
+            if (err != SEC_E_OK)
             {
                 throw new Win32Exception(err);
             }
