@@ -87,7 +87,7 @@ namespace Raldatro.Server.Multicast.PacketHandlers
         /// </summary>
         /// <param name="gw"> The gateway that this handler belongs in</param>
         public MulticastHandlers(MulticastExtension gw)
-            : base((InProcessGatewayBase)gw)
+            : base(gw)
         {
             // The counter names here must match the names registered in ExtensionCounters, or the
             // handles point at counters the installed category does not contain.
@@ -367,7 +367,7 @@ namespace Raldatro.Server.Multicast.PacketHandlers
                     // Offline storage applies only to message stanzas that are MessagePacket
                     // instances and only when the configuration enables it; presence never
                     // qualifies.
-                    localOfflineStorage = cachedPacketType == Packet.TypeOfPacketEnum.Message && ((DiscoverableInProcessGatewayBase<MulticastExtensionConfig>)Owner).Configuration.StoreOfflineMessages && multicastPacket is MessagePacket;
+                    localOfflineStorage = cachedPacketType == Packet.TypeOfPacketEnum.Message && Owner.Configuration.StoreOfflineMessages && multicastPacket is MessagePacket;
                     if (!localOfflineStorage)
                     {
                         bool anyNoneOnlineLocals;
