@@ -55,9 +55,7 @@ namespace Raldatro.Server.Multicast.PacketHandlers
 			DiscoveryItemsRequest request = WConvert.ToDiscoItemsRequest( p );
 			string domain = request.To.Server;
 
-			DiscoveryItemsResponse response = new DiscoveryItemsResponse( request );
-
-			return response;
+			return new DiscoveryItemsResponse( request );
 		}
 
 	}
