@@ -53,7 +53,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				{
 					WTrace.TraceVerbose(TRACE_CATEGORY, MyType, "User {0} attempted to decline invitation to room {1} but the inviter is not in the room.", p.From, p.To);
 				}
-				((ServerSession)SessionManager.Server).HandleException(new ItemNotFoundPacketException("The user that invited you is no longer an occupant of this room.", p, PacketExceptionActionTypeEnum.Cancel));
+				SessionManager.Server.HandleException(new ItemNotFoundPacketException("The user that invited you is no longer an occupant of this room.", p, PacketExceptionActionTypeEnum.Cancel));
 			}
     }
 	}

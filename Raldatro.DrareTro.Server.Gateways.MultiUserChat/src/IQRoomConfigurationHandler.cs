@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 		protected override void ProcessAsOwner(PacketTransaction pt, Room rm)
 		{
 			RoomConfigurationRequest rcr = WConvert.ToRoomConfigurationRequest(pt.Packet);
-			MultiUserChatDomainConfig dConfig = _gw.GetDomainConfiguration(((IQPacket)rcr).To.ServerJID);
+			MultiUserChatDomainConfig dConfig = _gw.GetDomainConfiguration(rcr.To.ServerJID);
 			if (!dConfig.EnableConfiguration)
 			{
 				this.SessionManager.Server.HandleException(new NotAcceptablePacketException("The room does not support configuration.", rcr, PacketExceptionActionTypeEnum.Modify));
@@ -54,7 +54,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 			}
 			// Configuration is applied in memory first; Save raising
 			// StoredProcedureArgumentException is taken to mean the room does not exist.
-			rm.SetConfiguration(rcr, ((IQPacket)rcr).From, _gw.Configuration, dConfig, rcr.DataElements, this);
+			rm.SetConfiguration(rcr, rcr.From, _gw.Configuration, dConfig, rcr.DataElements, this);
 			try
 			{
 					rm.Save();

@@ -193,7 +193,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					}
 
 					Packet p = null;
-                    Packet p2 = ((PacketFactory)ph.SessionManager.Server.MessageFactory).MatchToXML(doc, ref p);
+                    Packet p2 = ph.SessionManager.Server.MessageFactory.MatchToXML(doc, ref p);
 
 					if (p2 != null)
 					{

@@ -83,7 +83,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 								}
 								else if( rm.Occupants.ContainsByOccupantJID(request.To ) )
 								{
-									((ServerSession)SessionManager.Server).HandleException( 
+									SessionManager.Server.HandleException( 
 										new ConflictPacketException( "The nick name you requested is in use.", 
 										request, PacketExceptionActionTypeEnum.MUC ) );
 								}
@@ -96,7 +96,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 							}
 							else if( rm.Occupants.ContainsByOccupantJID( request.To ) )
 							{
-								((ServerSession)SessionManager.Server).HandleException( 
+								SessionManager.Server.HandleException( 
 									new ConflictPacketException( "The nick name you requested is in use.", 
 									request, PacketExceptionActionTypeEnum.MUC ) );
 							}
@@ -108,7 +108,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						}
 						else if( request.To.IsBareJID() )
 						{
-							((ServerSession)SessionManager.Server).HandleException( 
+							SessionManager.Server.HandleException( 
 								new JIDMalformedPacketException( "Presence packets must be send to a Full JID", 
 								request, PacketExceptionActionTypeEnum.MUC ) );
 						}
@@ -127,7 +127,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				}
 				else
 				{
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new JIDMalformedPacketException( "Presence packets must be send to a Full JID", 
 						request, PacketExceptionActionTypeEnum.MUC ) );
 				}
@@ -139,7 +139,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"Overflow error while processing {0} packet: {1}",
 						request.GetType(), ix );
 
-				((ServerSession)SessionManager.Server).HandleException( 
+				SessionManager.Server.HandleException( 
 					new BadRequestPacketException( ix.Message, 
 					request, PacketExceptionActionTypeEnum.MUC ) );
 			}
@@ -187,7 +187,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						}
 						else if( rm.Occupants.ContainsByOccupantJID( request.To ) )
 						{
-							((ServerSession)SessionManager.Server).HandleException( 
+							SessionManager.Server.HandleException( 
 								new ConflictPacketException( "The nick name you requested is in use.", 
 								request, PacketExceptionActionTypeEnum.MUC ) );
 						}
@@ -213,7 +213,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
                 }
                 else
                 {
-                    ((ServerSession)SessionManager.Server).HandleException( 
+                    SessionManager.Server.HandleException( 
                         new JIDMalformedPacketException( "Presence packets must be sent to a Full JID", 
                         request, PacketExceptionActionTypeEnum.MUC ) );
                 }
@@ -225,7 +225,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"Overflow error while processing {0} packet: {1}",
 						request.GetType(), ix );
 
-				((ServerSession)SessionManager.Server).HandleException( 
+				SessionManager.Server.HandleException( 
 					new BadRequestPacketException( ix.Message, 
 					request, PacketExceptionActionTypeEnum.MUC ) );
             }
@@ -260,7 +260,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 
 						if( rm == null )
 						{
-							((ServerSession)SessionManager.Server).HandleException( 
+							SessionManager.Server.HandleException( 
 								new BadRequestPacketException( 
 								string.Format( "The room {0} does not exist.", request.To ),
 								request, PacketExceptionActionTypeEnum.RoomNotFound ) );
@@ -272,7 +272,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						}
 						else
 						{
-							((ServerSession)SessionManager.Server).HandleException( 
+							SessionManager.Server.HandleException( 
 								new NotAllowedPacketException( 
 								string.Format( "You are not in the {0} room .", request.To ),
 								request, PacketExceptionActionTypeEnum.RoomNotFound ) );
@@ -285,7 +285,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				}
 				else
 				{
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new JIDMalformedPacketException( "Presence packets must be send to a Full JID", 
 						request, PacketExceptionActionTypeEnum.MUC ) );
 				}
@@ -297,7 +297,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"Overflow error while processing {0} packet: {1}",
 						request.GetType(), ix );
 
-				((ServerSession)SessionManager.Server).HandleException( 
+				SessionManager.Server.HandleException( 
 					new BadRequestPacketException( ix.Message, 
 					request, PacketExceptionActionTypeEnum.MUC ) );
 			}
@@ -330,7 +330,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 
 				// Uses the same local-or-remote test as the join, so each decrement pairs with the
 				// matching increment counter.
-				if( ((InProcessGatewayBase)_gw).SessionManager.IsJIDLocallyOnline( o.FullJID ) )
+				if( _gw.SessionManager.IsJIDLocallyOnline( o.FullJID ) )
 					MUCPerformanceMonitors.Instance.LocalOccupantDecrement();
 				else
 					MUCPerformanceMonitors.Instance.RemoteOccupantDecrement();
@@ -385,7 +385,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					"User {0} in room {1} requested to change to nick name {2} but it was already in use",
 					o.FullJID, o.OccupantJID.BareJID, newNickName);
 
-                ((ServerSession)SessionManager.Server).HandleException( 
+                SessionManager.Server.HandleException( 
                     new ConflictPacketException( "Nick name is already in use.", 
                     originalPacket, PacketExceptionActionTypeEnum.MUC ) );
             }
@@ -406,7 +406,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					"User {0} in room {1} requested to change to nick name {2} but it was already in use",
 					o.FullJID, o.OccupantJID.BareJID, newNickName);
 
-                ((ServerSession)SessionManager.Server).HandleException( 
+                SessionManager.Server.HandleException( 
                     new ConflictPacketException( "Nick name is already in use.", 
                     originalPacket, PacketExceptionActionTypeEnum.MUC ) );
             }
@@ -438,7 +438,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"User {0} tried to enter room {1} but it is locked and they are not an owner.",
 						joinRequest.From, rm.JID );
 
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new ItemNotFoundPacketException( "Room is locked until configuration is completed", 
 						joinRequest, PacketExceptionActionTypeEnum.Locked ) );
 					return null;
@@ -453,7 +453,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						WTrace.TraceWarning( TRACE_CATEGORY, this.MyType, 
 						"Unauthorized user {0} tried to join room {1}",joinRequest.From, joinRequest.To );
 
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new ForbiddenPacketException( "You are not authorized to join the room.", 
 						joinRequest, PacketExceptionActionTypeEnum.Unspecified ) );
 					return null;
@@ -478,8 +478,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				
 				// Service notices are sent only when the gateway configuration enables them. Each
 				// notice is sent separately to the joining occupant.
-				if( ((DiscoverableInProcessGatewayBase<MultiUserChatGatewayConfig>)
-					this._gw).Configuration.ServiceMessages )
+				if( this._gw.Configuration.ServiceMessages )
 				{
 					if( rm.Locked )
 					{
@@ -521,7 +520,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 
 				// Counted only after a successful join. Failed joins return early or throw before
 				// this.
-				if( ((InProcessGatewayBase)_gw).SessionManager.IsJIDLocallyOnline( o.FullJID ) )
+				if( _gw.SessionManager.IsJIDLocallyOnline( o.FullJID ) )
 					MUCPerformanceMonitors.Instance.LocalOccupantIncrement();
 				else
 					MUCPerformanceMonitors.Instance.RemoteOccupantIncrement();
@@ -541,7 +540,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"User {0} tried to join room as {1} but the nick name was already in use",
 						joinRequest.From, joinRequest.To );
 
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new ConflictPacketException( "Nick name is already in use.", joinRequest, 
 						PacketExceptionActionTypeEnum.MUC ) );
 
@@ -573,7 +572,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					"User {0} tried to join room as {1} but the nick name was already in use",
 					joinRequest.From, joinRequest.To );
 
-                ((ServerSession)SessionManager.Server).HandleException( 
+                SessionManager.Server.HandleException( 
                     new ConflictPacketException( "Nick name is already in use.", joinRequest, 
                     PacketExceptionActionTypeEnum.MUC ) );
             }
@@ -586,7 +585,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"User {0} tried to join room as {1} but they do not have permission",
 						joinRequest.From, joinRequest.To );
 
-				((ServerSession)SessionManager.Server).HandleException( 
+				SessionManager.Server.HandleException( 
 					new ForbiddenPacketException( "You do not have permission to join this room.", 
 					joinRequest, PacketExceptionActionTypeEnum.Unspecified ) );
 			}
@@ -598,7 +597,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"User {0} tried to join room as {1} but they did not supply the correct password",
 						joinRequest.From, joinRequest.To );
 
-                ((ServerSession)SessionManager.Server).HandleException( 
+                SessionManager.Server.HandleException( 
                     new NotAuthorizedPacketException( "Invalid password.", 
                     joinRequest, PacketExceptionActionTypeEnum.Unspecified ) );
             }
@@ -610,7 +609,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						"User {0} tried to join room as {1} but they did not supply the correct password",
 						joinRequest.From, joinRequest.To );
 
-				((ServerSession)SessionManager.Server).HandleException( 
+				SessionManager.Server.HandleException( 
 					new NotAllowedPacketException( ex.Message, 
 					joinRequest, PacketExceptionActionTypeEnum.Locked ) );
 			}
@@ -622,7 +621,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					"User {0} tried to join room as {1} but the nick name was already in use",
 					joinRequest.From, joinRequest.To );
 
-                ((ServerSession)SessionManager.Server).HandleException( 
+                SessionManager.Server.HandleException( 
                     new ConflictPacketException( "Nick name is already in use.", joinRequest, 
                     PacketExceptionActionTypeEnum.MUC ) );
             }
@@ -661,7 +660,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 						WTrace.TraceWarning( TRACE_CATEGORY, this.MyType, 
 							"Unauthorized user {0} tried to join room {1}",joinRequest.From, joinRequest.To );
 
-					((ServerSession)SessionManager.Server).HandleException( 
+					SessionManager.Server.HandleException( 
 						new ForbiddenPacketException( "You are not authorized to join the room.", 
 						joinRequest, PacketExceptionActionTypeEnum.Unspecified ) );
 					return null;
@@ -670,8 +669,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				// Create room could raise an exception.  It is expected
 				// that it will not, but in the case that it does we want
 				// to have a plan to recover.
-				Room rm = Room.CreateRoom( ((DiscoverableInProcessGatewayBase<
-					MultiUserChatGatewayConfig>)_gw).Configuration, 
+				Room rm = Room.CreateRoom( _gw.Configuration, 
 					_gw.GetDomainConfiguration( ownerOccupantJID.ServerJID ), 
 					isMUCUser,	joinRequest, this );
 				// The join's result is not checked. The room is returned even if the creator was

@@ -687,7 +687,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			if(itm == null)
 				throw new ArgumentNullException("itm"); 
 
-			return Contains((JabberID)itm.BareJID); 
+			return Contains(itm.BareJID); 
 		}
 
 
