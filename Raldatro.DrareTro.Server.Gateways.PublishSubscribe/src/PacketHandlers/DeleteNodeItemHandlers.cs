@@ -49,7 +49,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceWarning(TRACE_CATEGORY, MyType, "Invalidly addressed IQ sent to {0} from {1}", pt.Packet.To, pt.Packet.From);
-					((ServerSession)SessionManager.Server).HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete request from '{0}', due to domain '{1}' configuration", pt.Packet.From, pt.Packet.To);
-					((ServerSession)SessionManager.Server).HandleException(new FeatureNotImplementedPacketException("Item Retraction is not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new FeatureNotImplementedPacketException("Item Retraction is not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -76,7 +76,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete request from '{0}', due to domain '{1}' configuration", pt.Packet.From, pt.Packet.To);
-					((ServerSession)SessionManager.Server).HandleException(new FeatureNotImplementedPacketException("Persistant Items are not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new FeatureNotImplementedPacketException("Persistant Items are not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -91,7 +91,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete request from '{0}', on node '{1}' due to node not existing", pt.Packet.From, request.NodeID);
 					errorMessage = string.Format("Node ID '{0}' does not exist", request.NodeID);
-					((ServerSession)SessionManager.Server).HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -106,7 +106,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete request from Global Outcast '{0}'", pt.Packet.From);
 
 					errorMessage = string.Format("Global Outcasts may not delete node items");
-					((ServerSession)SessionManager.Server).HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete on node '{0}' from non-owner '{1}'", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Only Node Owners or Publishers may delete node items");
-					((ServerSession)SessionManager.Server).HandleException(new NotAuthorizedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
+					SessionManager.Server.HandleException(new NotAuthorizedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
 					return;
 				}
 				#endregion
@@ -142,7 +142,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete on non-leaf node '{0}' from '{1}'", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Node items may only be deleted from Leaf nodes.");
-					((ServerSession)SessionManager.Server).HandleException(new BadRequestPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new BadRequestPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -157,7 +157,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Delete on Leaf Node '{0}' from '{1}' due to persistant items not being configured", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Node is not configured to persistant items.");
-					((ServerSession)SessionManager.Server).HandleException(new NotAllowedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendErrorResult));
+					SessionManager.Server.HandleException(new NotAllowedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendErrorResult));
 					return;
 				}
 				#endregion
@@ -208,7 +208,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceWarning(TRACE_CATEGORY, MyType, "Invalidly addressed IQ sent to {0} from {1}", pt.Packet.To, pt.Packet.From);
-					((ServerSession)SessionManager.Server).HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new JIDMalformedPacketException("IQ Requests must be addressed to a bare JID", pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -223,7 +223,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge request from '{0}', due to domain '{1}' configuration", pt.Packet.From, pt.Packet.To);
-					((ServerSession)SessionManager.Server).HandleException(new FeatureNotImplementedPacketException("Item Retraction is not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new FeatureNotImplementedPacketException("Item Retraction is not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -233,7 +233,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				{
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge request from '{0}', due to domain '{1}' configuration", pt.Packet.From, pt.Packet.To);
-					((ServerSession)SessionManager.Server).HandleException(new FeatureNotImplementedPacketException("Persistant Items are not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new FeatureNotImplementedPacketException("Persistant Items are not enabled on this domain.", request, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -248,7 +248,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 					if(WTrace.TraceEnabled)
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge request from '{0}', on node '{1}' due to node not existing", pt.Packet.From, request.NodeID);
 					errorMessage = string.Format("Node ID '{0}' does not exist", request.NodeID);
-					((ServerSession)SessionManager.Server).HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
+					SessionManager.Server.HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.CloseStreamAndTCP));
 					return;
 				}
 				#endregion
@@ -263,7 +263,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge request from Global Outcast '{0}'", pt.Packet.From);
 
 					errorMessage = string.Format("Global Outcasts may not delete node items");
-					((ServerSession)SessionManager.Server).HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
+					SessionManager.Server.HandleException(new ItemNotFoundPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
 					return;
 				}
 				#endregion
@@ -286,7 +286,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge on node '{0}' from non-owner '{1}'", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Only Node Owners may delete node items");
-					((ServerSession)SessionManager.Server).HandleException(new NotAuthorizedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
+					SessionManager.Server.HandleException(new NotAuthorizedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
 					return;
 				}
 				#endregion
@@ -298,7 +298,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge on node '{0}' from user '{1}' due to incorrect node type", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Node items may only be deleted from Leaf nodes.");
-					((ServerSession)SessionManager.Server).HandleException(new BadRequestPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
+					SessionManager.Server.HandleException(new BadRequestPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
 					return;
 				}
 				#endregion
@@ -311,7 +311,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 						WTrace.TraceInfo(TRACE_CATEGORY, MyType, "Rejecting Node Item Purge on node '{0}' from user '{1}' due to incorrect node configuration", request.NodeID, pt.Packet.From);
 
 					errorMessage = string.Format("Node is not configured to persistant items.");
-					((ServerSession)SessionManager.Server).HandleException(new NotAllowedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
+					SessionManager.Server.HandleException(new NotAllowedPacketException(errorMessage, pt.Packet, PacketExceptionActionTypeEnum.SendXmlError));
 					return;
 				}
 				#endregion
