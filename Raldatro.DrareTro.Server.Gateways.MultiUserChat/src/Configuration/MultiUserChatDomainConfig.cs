@@ -123,8 +123,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Configurati
 		/// </summary>
 		public static MultiUserChatDomainConfig GetDefaultConfig()
 		{
-			MultiUserChatDomainConfig config=new MultiUserChatDomainConfig();
-			return config;
+			return new MultiUserChatDomainConfig();
 		}
 	}
 }

@@ -757,9 +757,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 		/// <returns></returns>
 		public DataResult GetDiscoInfoExtension()
 		{
-			DataResult dataResult = 
-				RoomInfoFields.BuildRoomInfoForm(this.Description, this.Culture, this.Occupants.Count, this.Subject);
-			return dataResult;
+			return RoomInfoFields.BuildRoomInfoForm(this.Description, this.Culture, this.Occupants.Count, this.Subject);
 		}
 
 		/// <summary>
@@ -768,8 +766,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 		/// <returns></returns>
 		public DiscoveryItem GetDiscoItem()
 		{
-			DiscoveryItem di = new DiscoveryItem(WConvert.ToJabberID(_jid.Clone()), _name);
-			return di;
+			return new DiscoveryItem(WConvert.ToJabberID(_jid.Clone()), _name);
 		}
 
 		/// <summary>
@@ -1080,8 +1077,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 					roomAffiliation = afs.Affiliation;
 				}
 
-				MUCAffiliationEnum highestAffiliation = MUCEnumHelper.GetHighestAffiliation(glbBareAffiliation, roomAffiliation);
-				return highestAffiliation;
+				return MUCEnumHelper.GetHighestAffiliation(glbBareAffiliation, roomAffiliation);
 			}
 			else if (realJID.IsBareJID())
 			{
@@ -1117,8 +1113,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			if (domainConfig.EnableConfiguration)
 			{
 				DataForm df = GetOwnerConfigurationForm(globalOwner, config, domainConfig);
-				RoomConfigurationOptionsResponse resp = new RoomConfigurationOptionsResponse(df);
-				return resp;
+				return new RoomConfigurationOptionsResponse(df);
 			}
 			else
 			{

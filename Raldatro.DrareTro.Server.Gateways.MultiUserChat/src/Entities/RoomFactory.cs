@@ -204,8 +204,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 					// and a closed reader or an empty result gives null.
 					if (dr.Read()) 
 					{
-						Room r = CreateRoomFromDataReader(dr);
-						return r;
+						return CreateRoomFromDataReader(dr);
 					}
 				}
 

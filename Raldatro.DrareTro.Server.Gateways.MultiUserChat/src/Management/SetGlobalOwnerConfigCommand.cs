@@ -51,8 +51,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Management
 			}
 			else
 			{
-				ExecuteCommandResponse retVal = new ExecuteCommandResponse(p, CommandStatusAttributeEnum.executing);
-				return retVal;
+				return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.executing);
 			}
 
 

@@ -54,8 +54,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Management
 			}
 			else
 			{
-				ExecuteCommandResponse packetResponse = new ExecuteCommandResponse(p, CommandStatusAttributeEnum.Error);
-				return packetResponse;
+				return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.Error);
 			}
 		}
 	}
