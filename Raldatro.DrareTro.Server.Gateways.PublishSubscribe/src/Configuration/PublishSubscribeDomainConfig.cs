@@ -279,9 +279,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Configuration
 		/// </summary>
 		public static PublishSubscribeDomainConfig GetDefaultConfig()
 		{
-			PublishSubscribeDomainConfig cfg = new PublishSubscribeDomainConfig();
-
-			return cfg;
+			return new PublishSubscribeDomainConfig();
 		}
 	}
 }

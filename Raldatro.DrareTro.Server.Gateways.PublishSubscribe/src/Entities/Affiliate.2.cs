@@ -155,8 +155,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
             try
             {
                 rdr.Read();
-                Affiliate a = Affiliate.CreateFromDataReader(rdr);
-                return a;
+                return Affiliate.CreateFromDataReader(rdr);
             }
             finally
             {

@@ -66,8 +66,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 		/// <returns>The newly created subscription record</returns>
 		public static Subscription CreateNewSubscription(int baseNodeRecID, string subscriptionId, Affiliate affiliate, PubSubSubscriptionStatesEnum subscriptionType)
 		{
-			Subscription subscription = Subscription.CreateNew(baseNodeRecID, affiliate, subscriptionId, subscriptionType);
-			return subscription;
+			return Subscription.CreateNew(baseNodeRecID, affiliate, subscriptionId, subscriptionType);
 		}
 
 		/// <summary>
