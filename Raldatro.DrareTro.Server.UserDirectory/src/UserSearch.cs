@@ -95,8 +95,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory
         /// </summary>
         public static DataResult Search(String domain, DataSubmit searchForm, RecordLimitAndPagingExtension paging, JabberID searchingEntity, JabberID userDirectoryJID, UserDirectoryComponent directory)
         {
-            DataResult result = UserSearch.GetAllUsers(domain, directory.SessionManager, searchingEntity, searchForm, paging);
-            return result;
+            return UserSearch.GetAllUsers(domain, directory.SessionManager, searchingEntity, searchForm, paging);
         }
     }
 }
