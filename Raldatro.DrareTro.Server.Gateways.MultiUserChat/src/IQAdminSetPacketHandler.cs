@@ -80,7 +80,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
                         }
                         // The requester's own affiliation is passed in so the workflow can weigh
                         // it against the requested change.
-                        bool es
+                        bool changeAccepted
                             = AffiliationChangeWorkflow.ChangeAffiliation(
                                 p,
                                 rm, affl, //required
@@ -91,7 +91,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
                                 ph);
 
                         // A rejected affiliation change also ends processing, with no result sent.
-                        if (!es)
+                        if (!changeAccepted)
                         {
                             return;
                         }

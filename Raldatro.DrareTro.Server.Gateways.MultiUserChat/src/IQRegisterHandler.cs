@@ -115,15 +115,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					// The approval form is built from the user's submission and sent to every
 					// admin and every owner of the room.
 					DataForm adminForm = RoomRegistrationFields.BuildRegistrationApprovalForm(form);//As submitted by the user
-					AffiliateDictionary motherSuperiors = rm.Affiliates.GetAffiliates(MUCAffiliationEnum.Admin);
-					AffiliateDictionary subIinferiors = rm.Affiliates.GetAffiliates(MUCAffiliationEnum.Owner);
-					foreach (Affiliate a in motherSuperiors.Values)
+					AffiliateDictionary admins = rm.Affiliates.GetAffiliates(MUCAffiliationEnum.Admin);
+					AffiliateDictionary owners = rm.Affiliates.GetAffiliates(MUCAffiliationEnum.Owner);
+					foreach (Affiliate a in admins.Values)
 					{
 						MessagePacket Request = new MessagePacket(a.BareJID, rm.JID, adminForm.Title, adminForm.Instructions);
 						Request.Extensions.Add(adminForm);
 						SendAndForget(Request);
 					}
-					foreach (Affiliate a in subIinferiors.Values)
+					foreach (Affiliate a in owners.Values)
 					{
 						MessagePacket Request = new MessagePacket(a.BareJID, rm.JID, adminForm.Title, adminForm.Instructions);
 						Request.Extensions.Add(adminForm);
