@@ -417,8 +417,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                             // New affiliations are always stored under the bare JID.
                             // GetCreateAffiliate returns the affiliate record for that JID,
                             // creating it if needed.
-                            Affiliate newEngUserAff = AffiliateFactory.GetCreateAffiliate(aEnt.JID.BareJID);
-                            AffiliationFactory.CreateAffiliationForNode(n.BaseNodeRecID,newEngUserAff,aEnt.Affiliation);
+                            Affiliate affiliate = AffiliateFactory.GetCreateAffiliate(aEnt.JID.BareJID);
+                            AffiliationFactory.CreateAffiliationForNode(n.BaseNodeRecID,affiliate,aEnt.Affiliation);
                         }
                     }
 
@@ -462,7 +462,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                                     return;
                                  case PubSubSubscriptionStatesEnum.subscribed:
 
-                                    Affiliate newEngUserSub = AffiliateFactory.GetCreateAffiliate(aEnt.JID.BareJID);
+                                    Affiliate subscriber = AffiliateFactory.GetCreateAffiliate(aEnt.JID.BareJID);
                                    
                                     //otherwise, generate new ID.
                                     if (aEnt.SubscriptionId.Equals(String.Empty))
@@ -482,7 +482,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                                     // The new subscription is linked to the node's record ID and
                                     // to the affiliate for the bare JID.
                                     SubscriptionFactory.CreateNewSubscription(n.BaseNodeRecID,
-                                    aEnt.SubscriptionId, newEngUserSub, aEnt.Subscription);
+                                    aEnt.SubscriptionId, subscriber, aEnt.Subscription);
 
                                     break;
                                  case PubSubSubscriptionStatesEnum.unconfigured:
