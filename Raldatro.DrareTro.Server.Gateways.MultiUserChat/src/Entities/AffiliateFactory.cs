@@ -119,7 +119,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
         {
             // IDs below 101 count as not yet stored and take the insert path, so a stored row must
             // have an ID of 101 or more to be updated rather than duplicated.
-            if ( r.ReservedNickNameID < 101 )
+            if ( r.ReservedNickNameID < MUCDataAccessLibraryBase.IDENTITY_START )
             {
                 try
                 {
@@ -294,7 +294,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
         /// </summary>
         public static void SaveAffiliate( Affiliate a )
         {
-            if ( a.AffiliateID < 101 )
+            if ( a.AffiliateID < MUCDataAccessLibraryBase.IDENTITY_START )
             {
                 //create a new affiliate in the database
                 try

@@ -37,7 +37,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 			// IDs below 101 are treated as unsaved and go through CreateRoom, which returns the
 			// new ID that is written back onto the room. A room whose stored ID is 100 or lower
 			// would be inserted again on every save instead of updated.
-			if (r.RoomID < 101)
+			if (r.RoomID < MUCDataAccessLibraryBase.IDENTITY_START)
 			{
 				try
 				{
