@@ -126,7 +126,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				}
 			}
 
-			MessageHistoryData.CreateMessageHistory(	101, 
+			MessageHistoryData.CreateMessageHistory(	(int)MessageHistoryData.MessageTypes.GroupChat, 
 																rm.RoomID
 																, fromOccupant.FullJID.ToString()
 																, fromOccupant.OccupantJID.ToString()
