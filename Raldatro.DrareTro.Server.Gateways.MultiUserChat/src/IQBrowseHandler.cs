@@ -41,12 +41,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 		{									
 			// The same handlers serve both request types; the flag is passed to every BrowseItem
 			// so the reply matches the form the client asked in.
-			bool m_BrowseItem = p is BrowseItemRequest;
+			bool isBrowseItemRequest = p is BrowseItemRequest;
 
 			BrowseResponse bResp = new BrowseResponse((IQGetPacket) p);			
 			
 			//this is the root jabber:iq:browse element			
-			BrowseItem bRoot = new BrowseItem(m_BrowseItem);	
+			BrowseItem bRoot = new BrowseItem(isBrowseItemRequest);	
 			bRoot.Category = "conference";
 			bRoot.Type = "public";
 			bRoot.JabberID = p.To.ServerJID;
@@ -65,14 +65,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 
 			// Global owners of the root domain get the full room list; everyone else gets the list
 			// filtered by the negated flag.
-			bool admin = MUCPolicies.IsGlobalOwner(p.From, SessionManager.GetRootDomainName(p.To.Server), SessionManager);
-			DiscoveryItems children = DiscoHelper.GetServiceItems(p.To.ServerJID, !admin);
+			bool isGlobalOwner = MUCPolicies.IsGlobalOwner(p.From, SessionManager.GetRootDomainName(p.To.Server), SessionManager);
+			DiscoveryItems children = DiscoHelper.GetServiceItems(p.To.ServerJID, !isGlobalOwner);
 			
 			//the children elements of jabber:iq:browse.
 			BrowseItem bItem;
 			foreach (DiscoveryItem di in children)
 			{
-				bItem = new BrowseItem(m_BrowseItem);
+				bItem = new BrowseItem(isBrowseItemRequest);
 				bItem.JabberID = di.JID;
 				bItem.Name = di.Name;
 				bItem.Category = "conference";
@@ -93,7 +93,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 		protected override IQResultPacket InboundIQRequestToLocalUserNoResource(IQPacket p)
 		{						
 			JabberID roomJID = p.To.BareJID;			
-			bool m_BrowseItem = p is BrowseItemRequest;
+			bool isBrowseItemRequest = p is BrowseItemRequest;
 		
 			BrowseResponse bResp = new BrowseResponse((IQGetPacket) p);
 
@@ -104,7 +104,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 			// root item.
 			if(identities.Count > 0)
 			{
-				BrowseItem item = new BrowseItem(m_BrowseItem);
+				BrowseItem item = new BrowseItem(isBrowseItemRequest);
 				item.Category = "conference";
 				item.Type = "public";
 				item.JabberID = roomJID;
@@ -117,9 +117,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				item.Namespaces.Add("jabber:iq:register");
 
 				// Only the first identity's name is used; the loop exits after one pass.
-				foreach(DiscoveryInfoIdentity didi in identities.Values)
+				foreach(DiscoveryInfoIdentity identity in identities.Values)
 				{
-					item.Name = didi.Name;
+					item.Name = identity.Name;
 					break;
 				}
 				
@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				BrowseItem b;
 				foreach(DiscoveryItem di in items)
 				{
-					b = new BrowseItem(m_BrowseItem);
+					b = new BrowseItem(isBrowseItemRequest);
 					b.Category = "user";
 					b.Type = "client";
 
