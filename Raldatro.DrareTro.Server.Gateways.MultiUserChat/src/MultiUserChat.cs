@@ -70,7 +70,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 			// copy is routed by its To address.
 			p.SocketID = -1L;
 			// Used to determine if method should translate addresses
-			bool isNonAnonymous = (p is Raldatro.DrareTro.Core.MultiUserChat.IMUCUserNamespace && p is PresencePacket);
+			bool isMUCUserPresence = (p is Raldatro.DrareTro.Core.MultiUserChat.IMUCUserNamespace && p is PresencePacket);
 			// Unknown stays in place unless one of the branches below picks a status. Only
 			// moderators' copies are stamped with the value.
 			MUCStatusEnum codeToWrite = MUCStatusEnum.Unknown;
@@ -85,7 +85,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 			}
 			// Check if the message that is being sent is a group chat
 			// message, allow it to be cached if it is
-			if (!isNonAnonymous && p is GroupChatMessage) {
+			if (!isMUCUserPresence && p is GroupChatMessage) {
 				// History is written once before the fan-out, so it does not depend on how many
 				// occupants there are. Presence in the MUC user namespace never reaches this line.
 				MessageHistory.Write (rm, WConvert.ToGroupChatMessage (p), fromOccupant);
@@ -101,7 +101,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 			// into the next copy.
 			foreach (Occupant curOcc in rm.Occupants.Values) {
 				// Check if we are dealing with a translated packet address
-				if (isNonAnonymous) {
+				if (isMUCUserPresence) {
 					muc = WConvert.ToIMUCUserNamespace (p);
 					// Translate address
 					if (rm.Anonymous == false && rm.SemiAnonymous == true) {
@@ -140,7 +140,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 					// in infrastructure do not permit returning packets.  Instead
 					// the packet from handler must relay the packet once to send back
 					// to the client occupant who's packet caused the handler to fire.
-					if (isNonAnonymous) {
+					if (isMUCUserPresence) {
 						// The packet is cloned because the following iterations keep changing the
 						// shared packet's address fields. Other packet types are never rewritten,
 						// so the same object is enough for them.
@@ -172,8 +172,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 		/// Handles presence funneling.  Sends the presence of each occupant to the toOccupant.
 		/// </summary>
 		public static void FunnelPresence (Room rm, Occupant toOccupant, PacketHandlerBase ph) {
-			// Despite the name, this holds the recipient's full JID.
-			JabberID bareJID = toOccupant.FullJID;
+			JabberID recipientJID = toOccupant.FullJID;
 			// Determine if the target broadcast rolls allow for this message
 			bool isNonAnonymous = false;
 			// Determine addressing; If the room is set to nonAnonymous then
@@ -198,7 +197,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 					rm.ShouldBroadcastPresenceFrom (curOcc)) {
 					OccupantAvailableResponse pkt = curOcc.GetAvailablePresenceAsPacket ();
 					pkt.From = curOcc.OccupantJID;
-					pkt.To = bareJID;
+					pkt.To = recipientJID;
 					if (isNonAnonymous) {
 						// The real JID is exposed only when the room settings and the recipient's
 						// role allow it, as worked out above. Otherwise ItemJID keeps whatever the
@@ -734,7 +733,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 		/// <summary>
 		/// Contains the instance of the features response.
 		/// </summary>
-		private static DiscoveryInfoFeatures GetServiceFeatures_f;
+		private static DiscoveryInfoFeatures _serviceFeatures;
 		
 		// Can't instantiate
 		private DiscoHelper() {}
@@ -785,14 +784,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat {
 		public static DiscoveryInfoFeatures GetServiceFeatures () {
 			// The first call builds the list once, and after that the same instance is shared. The
 			// check is not locked, so two early calls can race to build it.
-			if (GetServiceFeatures_f == null) {
-				GetServiceFeatures_f = new DiscoveryInfoFeatures ();
-				GetServiceFeatures_f.Add ("http://jabber.org/protocol/muc");
-				GetServiceFeatures_f.Add ("http://jabber.org/protocol/disco#items");
-				GetServiceFeatures_f.Add ("http://jabber.org/protocol/disco#info");
-				GetServiceFeatures_f.Add ("http://jabber.org/protocol/commands");
+			if (_serviceFeatures == null) {
+				_serviceFeatures = new DiscoveryInfoFeatures ();
+				_serviceFeatures.Add ("http://jabber.org/protocol/muc");
+				_serviceFeatures.Add ("http://jabber.org/protocol/disco#items");
+				_serviceFeatures.Add ("http://jabber.org/protocol/disco#info");
+				_serviceFeatures.Add ("http://jabber.org/protocol/commands");
 			}
-			return GetServiceFeatures_f;
+			return _serviceFeatures;
 		}
 
 		/// <summary>
