@@ -76,8 +76,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
                     {
                         while (rdr.Read())
                         {
-                            NodeItem nI = NodeItem.CreateFromDataReader(rdr);
-			                items.Add(nI);
+                            NodeItem nodeItem = NodeItem.CreateFromDataReader(rdr);
+			                items.Add(nodeItem);
                         }
                     }
                 }

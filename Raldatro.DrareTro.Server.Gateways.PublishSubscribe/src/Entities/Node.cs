@@ -464,18 +464,18 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
 
 			// Assumes the template yields at least one item that carries all of these fields; a
 			// missing key or a field of another type throws.
-			DataItem item1 = di.Items[0];
-			TextSingleField crDate	= (TextSingleField)item1.Fields["pubsub#creation_date"]; crDate.Value = WConvert.ToJabberDate(CreatedOn);
-			JIDSingleField creator	= (JIDSingleField)item1.Fields["pubsub#creator"]; creator.JabberIDValue = OwnerJID;
-			TextSingleField nodeDesc = (TextSingleField)item1.Fields["pubsub#description"]; nodeDesc.StringValue = Description;
-			TextSingleField nodeLang = (TextSingleField)item1.Fields["pubsub#language"]; nodeLang.StringValue = Language;
-			JIDMultiField publisher = (JIDMultiField)item1.Fields["pubsub#publisher"];
+			DataItem firstItem = di.Items[0];
+			TextSingleField crDate	= (TextSingleField)firstItem.Fields["pubsub#creation_date"]; crDate.Value = WConvert.ToJabberDate(CreatedOn);
+			JIDSingleField creator	= (JIDSingleField)firstItem.Fields["pubsub#creator"]; creator.JabberIDValue = OwnerJID;
+			TextSingleField nodeDesc = (TextSingleField)firstItem.Fields["pubsub#description"]; nodeDesc.StringValue = Description;
+			TextSingleField nodeLang = (TextSingleField)firstItem.Fields["pubsub#language"]; nodeLang.StringValue = Language;
+			JIDMultiField publisher = (JIDMultiField)firstItem.Fields["pubsub#publisher"];
 			foreach(Affiliation a in Affiliations)
 			{
 				if(a.AffiliationType == PubSubNodeAffiliationsEnum.publisher)
 					publisher.Values.Add(a.Affiliate.JID.CloneAsJID());
 			}
-			TextSingleField title	= (TextSingleField)item1.Fields["pubsub#title"]; title.StringValue = Name;
+			TextSingleField title	= (TextSingleField)firstItem.Fields["pubsub#title"]; title.StringValue = Name;
 
 			//since these fields are unknown in the DataForm it will be up to the packethandler for the nodeInfo request to choose which fields to send.
 
