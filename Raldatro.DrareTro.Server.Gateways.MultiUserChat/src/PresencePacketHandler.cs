@@ -71,7 +71,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 								
 								// DataAccesssExceptions will be thrown from within this method
 								// to be handled by this excepion handler
-								Occupant o = (Occupant)rm.Occupants.GetItemByFullJID( request.From );
+								Occupant o = rm.Occupants.GetItemByFullJID( request.From );
 								// A presence to the bare room JID, or to the occupant's own
 								// current room JID, carries no nick change. Only the presence is
 								// updated and broadcast.
