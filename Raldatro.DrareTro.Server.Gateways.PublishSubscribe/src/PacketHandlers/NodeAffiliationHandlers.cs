@@ -136,7 +136,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                     aEnt.HasAffiliation = true;
                     // The JID is cloned so the response does not share the JID object held by the
                     // loaded node.
-                    aEnt.JID = (JabberID)entAff.Affiliate.JID.CloneAsJID();
+                    aEnt.JID = entAff.Affiliate.JID.CloneAsJID();
 
                     resp.AffiliatedEntities.Add(aEnt);
                 }
@@ -204,7 +204,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                         newAffEnt.HasSubscription = true;
                         newAffEnt.SubscriptionId = s.SubscriptionID;
                         newAffEnt.Subscription = s.SubscriptionType;
-                        newAffEnt.JID = (JabberID)s.JID.BareJID.CloneAsJID();
+                        newAffEnt.JID = s.JID.BareJID.CloneAsJID();
                         resp.AffiliatedEntities.Add(newAffEnt);
                     }
                 }
