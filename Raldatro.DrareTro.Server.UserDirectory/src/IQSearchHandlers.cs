@@ -47,8 +47,8 @@ namespace Raldatro.DrareTro.Server.UserDirectory
 		    BasicIQRequestHandler(pt);
 		}
 
-        private Type InboundIQRequestToServer_submitFormType = typeof(DataSubmit);
-        private Type InboundIQRequestToServer_pagingType = typeof(RecordLimitAndPagingExtension);
+        private Type _submitFormType = typeof(DataSubmit);
+        private Type _pagingType = typeof(RecordLimitAndPagingExtension);
 		/// <summary>
 		/// Always returns null; the reply or the error is sent from here instead of through the
 		/// return value.
@@ -58,15 +58,15 @@ namespace Raldatro.DrareTro.Server.UserDirectory
             if (UserSearch.CanEntitySearch(p.From, p.To, _directory))
             {
                 //p is IQPacket so it has the dataform extension!
-                if (p.Extensions.Contains(InboundIQRequestToServer_submitFormType))
+                if (p.Extensions.Contains(_submitFormType))
                 {
-                    DataSubmit searchForm = (DataSubmit)p.Extensions[InboundIQRequestToServer_submitFormType];
+                    DataSubmit searchForm = (DataSubmit)p.Extensions[_submitFormType];
 
                     RecordLimitAndPagingExtension paging = null;
                     // Paging is optional; a null value is replaced by UserSearch.GetAllUsers.
-                    if (p.Extensions.Contains(InboundIQRequestToServer_pagingType))
+                    if (p.Extensions.Contains(_pagingType))
                     {
-                        paging = (RecordLimitAndPagingExtension)p.Extensions[InboundIQRequestToServer_pagingType];
+                        paging = (RecordLimitAndPagingExtension)p.Extensions[_pagingType];
                     }
 
 

@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory
 
         #region IQDiscoInfoHandlers
 
-        DiscoveryInfoFeatures FeatureList_emptyFeatures = new DiscoveryInfoFeatures();
+        DiscoveryInfoFeatures _emptyFeatures = new DiscoveryInfoFeatures();
         /// <summary>
         /// A query to a node, or to an address that is not the server, gets the shared empty list
         /// rather than this component's features.
@@ -141,11 +141,11 @@ namespace Raldatro.DrareTro.Server.UserDirectory
             if (p.To.IsServerJID() && p.Node.Equals(String.Empty))
                 di = _discoFeatures;
             else
-                di = FeatureList_emptyFeatures;
+                di = _emptyFeatures;
             return di;
         }
 
-        DiscoveryInfoIdentities IdentityList_emptyIdentities = new DiscoveryInfoIdentities();
+        DiscoveryInfoIdentities _emptyIdentities = new DiscoveryInfoIdentities();
         /// <summary>
         /// Same rule as FeatureList: identities only for a query with no node addressed to the
         /// server.
@@ -156,7 +156,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory
             if (p.To.IsServerJID() && p.Node.Equals(String.Empty))
                 di = _discoIdentities;
             else
-                di = IdentityList_emptyIdentities;
+                di = _emptyIdentities;
             return di;
         }
 
@@ -164,9 +164,9 @@ namespace Raldatro.DrareTro.Server.UserDirectory
 
         #region IQDiscoItemsHandlers
 
-        System.Type ItemsQuery_pagingType = typeof(RecordLimitAndPagingExtension);
-        System.Type ItemsQuery_dataSubmitType = typeof(DataSubmit);
-        DiscoveryItems ItemsQuery_emptyItems = new DiscoveryItems();
+        System.Type _pagingType = typeof(RecordLimitAndPagingExtension);
+        System.Type _dataSubmitType = typeof(DataSubmit);
+        DiscoveryItems _emptyItems = new DiscoveryItems();
         /// <summary>
         /// Lists users only when the query has no node, listing is on, and the asker passes the
         /// same check as a search; anything else returns the shared empty items.
@@ -178,9 +178,9 @@ namespace Raldatro.DrareTro.Server.UserDirectory
             {
                 String domain = SessionManager.GetRootDomainName(p.To.Server);
                 RecordLimitAndPagingExtension paging = null;
-                if (p.Extensions.Contains(ItemsQuery_pagingType))
+                if (p.Extensions.Contains(_pagingType))
                 {
-                    paging = (RecordLimitAndPagingExtension)p.Extensions[ItemsQuery_pagingType];
+                    paging = (RecordLimitAndPagingExtension)p.Extensions[_pagingType];
                     // The paging extension is only read from the request if the request carries
                     // one, so PagingValidate has nothing to replace here.
                     UserSearch.PagingValidate(ref paging);
@@ -192,8 +192,8 @@ namespace Raldatro.DrareTro.Server.UserDirectory
 
                 //Lets see if there is a datasubmit
                 DataSubmit searchForm = null;
-                if (p.Extensions.Contains(ItemsQuery_dataSubmitType))
-                    searchForm = (DataSubmit)p.Extensions[ItemsQuery_dataSubmitType];
+                if (p.Extensions.Contains(_dataSubmitType))
+                    searchForm = (DataSubmit)p.Extensions[_dataSubmitType];
                 // A missing data form becomes an empty submit, so the user manager always receives
                 // a form.
                 if (searchForm == null)
@@ -205,7 +205,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory
                 di = UserSearch.BuildDiscoItemsFromDataSet(p.To.Server, ds);
             }
             else
-                di = ItemsQuery_emptyItems;
+                di = _emptyItems;
             return di;
         }
         #endregion
