@@ -77,9 +77,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 
 			foreach (Occupant occ in occupants.Values)
 			{
-				// shouldStop is true to continue; a false result from a role change aborts the
+				// shouldContinue is true to continue; a false result from a role change aborts the
 				// loop for the remaining occupants.
-				bool shouldStop = true;
+				bool shouldContinue = true;
 				bool funnelInformation = false;
 				
 				OccupantAvailableResponse oar = occ.GetAvailablePresenceAsPacket();
@@ -98,13 +98,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 						{
 							// Role changes send their own presence, so funneling is only done when
 							// the role is left as it is.
-							shouldStop = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Moderator, actor, reason, ph, MUCStatusEnum.NoStatusCode);
+							shouldContinue = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Moderator, actor, reason, ph, MUCStatusEnum.NoStatusCode);
 						}
 						break;
 					case MUCAffiliationEnum.Member:
 						if (MUCEnumHelper.HasRequiredAffiliation(oldAffiliation, MUCAffiliationEnum.Admin))
 						{//XEP-#45 9.8 Revoking Moderator Privilege
-							shouldStop = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Participant, actor, reason, ph, MUCStatusEnum.NoStatusCode);
+							shouldContinue = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Participant, actor, reason, ph, MUCStatusEnum.NoStatusCode);
 						}
 						else
 						{//XEP-#45 9.9 Granting Voice
@@ -114,15 +114,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 				
 					case MUCAffiliationEnum.Banned:
 						//Must also remove them from the room.
-						shouldStop = RoleChangeWorkflow.BanOccupant(p, rm, occ, actor, reason, ph);
+						shouldContinue = RoleChangeWorkflow.BanOccupant(p, rm, occ, actor, reason, ph);
 						break;
 					
 					case MUCAffiliationEnum.None:
 						if (rm.MembersOnly) //response to your own affiliation change from member to none
-							shouldStop = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Banned, actor, reason, ph, MUCStatusEnum.RoomNoLongerMemberOnly);
+							shouldContinue = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Banned, actor, reason, ph, MUCStatusEnum.RoomNoLongerMemberOnly);
 						else if (MUCEnumHelper.HasRequiredAffiliation(oldAffiliation, MUCAffiliationEnum.Admin))
 						{ //walking a former moderator down to a participant
-							shouldStop = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Participant, actor, reason, ph, MUCStatusEnum.NoStatusCode);
+							shouldContinue = RoleChangeWorkflow.ChangeRole(p, rm, occ, MUCRoleEnum.Participant, actor, reason, ph, MUCStatusEnum.NoStatusCode);
 						}	
 						else 
 						{//walking a former participant all the way down to a visitor
@@ -131,7 +131,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 						break;
 
 				}
-				if (!shouldStop)
+				if (!shouldContinue)
 					return false;
 				if (funnelInformation)
 				{
