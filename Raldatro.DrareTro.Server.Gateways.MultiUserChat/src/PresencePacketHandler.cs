@@ -482,24 +482,24 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 				{
 					if( rm.Locked )
 					{
-						GroupChatMessage server_chatmessage1 = 
+						GroupChatMessage lockedNotice = 
 							new GroupChatMessage(rm.JID, o.FullJID, 
 							"The room is locked until configuration is complete.");
-						base.SendAndForget( server_chatmessage1 );
+						base.SendAndForget( lockedNotice );
 					}
 					if( rm.Public )
 					{
-						GroupChatMessage server_chatmessage2 = 
+						GroupChatMessage publicNotice = 
 							new GroupChatMessage(rm.JID, o.FullJID, 
 							"This room is public.  It can be seen by anyone with access to this service.");
-						base.SendAndForget( server_chatmessage2 );
+						base.SendAndForget( publicNotice );
 					}
 					if( !rm.Anonymous )
 					{
-						GroupChatMessage server_chatmessage3 = 
+						GroupChatMessage notAnonymousNotice = 
 							new GroupChatMessage(rm.JID, o.FullJID, "This room is not anonymous.");
-						server_chatmessage3.StatusCode = MUCStatusEnum.RoomNotAnonymous;
-						base.SendAndForget( server_chatmessage3 );
+						notAnonymousNotice.StatusCode = MUCStatusEnum.RoomNotAnonymous;
+						base.SendAndForget( notAnonymousNotice );
 					}
 				}
 
