@@ -119,71 +119,71 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// The return-value parameter is built first and passed first to the helper in every
 			// method of this class.
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
-			IDataParameter param2 = daHelper.GetInputParameter("@pServiceJID",
+			IDataParameter serviceJIDParam = daHelper.GetInputParameter("@pServiceJID",
 															   DbType.String, serviceJID);
-			IDataParameter param3 = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
+			IDataParameter roomLanguageParam = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
 															   roomLanguage);
-			IDataParameter param4 = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
+			IDataParameter roomSubjectParam = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
 															   roomSubject);
-			IDataParameter param5 = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
+			IDataParameter subjectChangedByOccupantJIDParam = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
 															   DbType.String, subjectChangedByOccupantJID);
-			IDataParameter param6 = daHelper.GetInputParameter("@pRoomName", DbType.String,
+			IDataParameter roomNameParam = daHelper.GetInputParameter("@pRoomName", DbType.String,
 															   roomName);
-			IDataParameter param7 = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
+			IDataParameter roomDescriptionParam = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
 															   roomDescription);
-			IDataParameter param8 = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
+			IDataParameter lockedParam = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
 															   locked);
-			IDataParameter param9 = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
+			IDataParameter moderatedParam = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
 															   moderated);
-			IDataParameter param10 = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
+			IDataParameter anonymousParam = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
 																anonymous);
-			IDataParameter param11 = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
+			IDataParameter semiAnonymousParam = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
 																semiAnonymous);
-			IDataParameter param12 = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
+			IDataParameter publicParam = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
 																publicRoom);
-			IDataParameter param13 = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
+			IDataParameter persistentParam = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
 																persistent);
-			IDataParameter param14 = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
+			IDataParameter membersOnlyParam = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
 																membersOnly);
-			IDataParameter param15 = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
+			IDataParameter passwordProtectedParam = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
 																passwordProtected);
 			// An empty password is sent as DBNull, so "no password" is stored as NULL rather than
 			// as an empty string. Equals is called on the argument itself, so roomPassword must
 			// not be null. Callers pass String.Empty for no password.
-			IDataParameter param16 =
+			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
 										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
-			IDataParameter param17 = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
+			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
-			IDataParameter param18 = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
+			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
 																allowInvites);
-			IDataParameter param19 = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
+			IDataParameter allowChangeSubjectParam = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
 																allowChangeSubject);
-			IDataParameter param20 = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
+			IDataParameter maxUsersParam = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
 																maxUsers);
-			IDataParameter param21 = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
+			IDataParameter broadcastRolesParam = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
 																broadcastRoles);
-			IDataParameter param22 = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
+			IDataParameter continuedParam = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
 																continued);
-			IDataParameter param23 = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
+			IDataParameter allowRegistrationParam = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
 																allowRegistration);
-			IDataParameter param24 = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
+			IDataParameter requireRegistrationApprovalParam = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
 																requireRegistrationApproval);
 			// The room ID comes back through this output parameter. The value returned below is
 			// the row count from ExecuteNonQuery.
-			IDataParameter param25 =
+			IDataParameter roomIDParam =
 				daHelper.GetOutputParameter("@pRoomID", DbType.Int32);
 			// The parameters are passed in the order they are declared above, with the return
 			// value first. Keep that order when adding a setting.
 			int rows = daHelper.ExecuteNonQuery(
 				GetStoredProcName("CreateRoom"),
-				retValueParam, param1, param2, param3, param4,
-				param5, param6, param7, param8, param9,
-				param10, param11, param12, param13, param14,
-				param15, param16, param17, param18, param19,
-				param20, param21, param22, param23, param24, param25);
+				retValueParam, roomJIDParam, serviceJIDParam, roomLanguageParam, roomSubjectParam,
+				subjectChangedByOccupantJIDParam, roomNameParam, roomDescriptionParam, lockedParam, moderatedParam,
+				anonymousParam, semiAnonymousParam, publicParam, persistentParam, membersOnlyParam,
+				passwordProtectedParam, roomPasswordParam, maxMessageHistorySizeParam, allowInvitesParam, allowChangeSubjectParam,
+				maxUsersParam, broadcastRolesParam, continuedParam, allowRegistrationParam, requireRegistrationApprovalParam, roomIDParam);
 
 			// Zero affected rows is treated as a rejected call and raised as
 			// StoredProcedureArgumentException. Callers therefore never see 0 from this method.
@@ -272,66 +272,66 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// The room is identified by roomID, and the JID is passed as an ordinary value
 			// alongside the other settings. That is why this method takes 25 input parameters,
 			// where the JID-keyed update takes 24.
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
+			IDataParameter roomIDParam = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
 															   roomID);
-			IDataParameter param2 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
-			IDataParameter param3 = daHelper.GetInputParameter("@pServiceJID",
+			IDataParameter serviceJIDParam = daHelper.GetInputParameter("@pServiceJID",
 															   DbType.String, serviceJID);
-			IDataParameter param4 = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
+			IDataParameter roomLanguageParam = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
 															   roomLanguage);
-			IDataParameter param5 = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
+			IDataParameter roomSubjectParam = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
 															   roomSubject);
-			IDataParameter param6 = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
+			IDataParameter subjectChangedByOccupantJIDParam = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
 															   DbType.String, subjectChangedByOccupantJID);
-			IDataParameter param7 = daHelper.GetInputParameter("@pRoomName", DbType.String,
+			IDataParameter roomNameParam = daHelper.GetInputParameter("@pRoomName", DbType.String,
 															   roomName);
-			IDataParameter param8 = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
+			IDataParameter roomDescriptionParam = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
 															   roomDescription);
-			IDataParameter param9 = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
+			IDataParameter lockedParam = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
 															   locked);
-			IDataParameter param10 = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
+			IDataParameter moderatedParam = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
 																moderated);
-			IDataParameter param11 = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
+			IDataParameter anonymousParam = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
 																anonymous);
-			IDataParameter param12 = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
+			IDataParameter semiAnonymousParam = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
 																semiAnonymous);
-			IDataParameter param13 = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
+			IDataParameter publicParam = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
 																publicRoom);
-			IDataParameter param14 = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
+			IDataParameter persistentParam = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
 																persistent);
-			IDataParameter param15 = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
+			IDataParameter membersOnlyParam = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
 																membersOnly);
-			IDataParameter param16 = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
+			IDataParameter passwordProtectedParam = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
 																passwordProtected);
 			// Same rule as in CreateRoom: String.Empty becomes DBNull, and a null roomPassword
 			// throws when Equals is called on it.
-			IDataParameter param17 =
+			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
 										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
-			IDataParameter param18 = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
+			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
-			IDataParameter param19 = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
+			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
 																allowInvites);
-			IDataParameter param20 = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
+			IDataParameter allowChangeSubjectParam = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
 																allowChangeSubject);
-			IDataParameter param21 = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
+			IDataParameter maxUsersParam = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
 																maxUsers);
-			IDataParameter param22 = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
+			IDataParameter broadcastRolesParam = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
 																broadcastRoles);
-			IDataParameter param23 = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
+			IDataParameter continuedParam = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
 																continued);
-			IDataParameter param24 = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
+			IDataParameter allowRegistrationParam = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
 																allowRegistration);
-			IDataParameter param25 = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
+			IDataParameter requireRegistrationApprovalParam = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
 																requireRegistrationApproval);
 			int rows = daHelper.ExecuteNonQuery(
 				GetStoredProcName("UpdateRoom"),
-				retValueParam, param1, param2, param3, param4,
-				param5, param6, param7, param8, param9,
-				param10, param11, param12, param13, param14,
-				param15, param16, param17, param18, param19,
-				param20, param21, param22, param23, param24, param25);
+				retValueParam, roomIDParam, roomJIDParam, serviceJIDParam, roomLanguageParam,
+				roomSubjectParam, subjectChangedByOccupantJIDParam, roomNameParam, roomDescriptionParam, lockedParam,
+				moderatedParam, anonymousParam, semiAnonymousParam, publicParam, persistentParam,
+				membersOnlyParam, passwordProtectedParam, roomPasswordParam, maxMessageHistorySizeParam, allowInvitesParam,
+				allowChangeSubjectParam, maxUsersParam, broadcastRolesParam, continuedParam, allowRegistrationParam, requireRegistrationApprovalParam);
 
 			// Zero rows, for example an unknown roomID, throws instead of returning 0.
 			if (0 == rows)
@@ -416,64 +416,64 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
 			// The room is identified by roomJID and no ID is sent, so the parameter list is one
 			// shorter than in UpdateRoom.
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
-			IDataParameter param2 = daHelper.GetInputParameter("@pServiceJID",
+			IDataParameter serviceJIDParam = daHelper.GetInputParameter("@pServiceJID",
 															   DbType.String, serviceJID);
-			IDataParameter param3 = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
+			IDataParameter roomLanguageParam = daHelper.GetInputParameter("@pRoomLanguage", DbType.String,
 															   roomLanguage);
-			IDataParameter param4 = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
+			IDataParameter roomSubjectParam = daHelper.GetInputParameter("@pRoomSubject", DbType.String,
 															   roomSubject);
-			IDataParameter param5 = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
+			IDataParameter subjectChangedByOccupantJIDParam = daHelper.GetInputParameter("@pSubjectChangedByOccupantJID",
 															   DbType.String, subjectChangedByOccupantJID);
-			IDataParameter param6 = daHelper.GetInputParameter("@pRoomName", DbType.String,
+			IDataParameter roomNameParam = daHelper.GetInputParameter("@pRoomName", DbType.String,
 															   roomName);
-			IDataParameter param7 = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
+			IDataParameter roomDescriptionParam = daHelper.GetInputParameter("@pRoomDescription", DbType.String,
 															   roomDescription);
-			IDataParameter param8 = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
+			IDataParameter lockedParam = daHelper.GetInputParameter("@pLocked", DbType.Boolean,
 															   locked);
-			IDataParameter param9 = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
+			IDataParameter moderatedParam = daHelper.GetInputParameter("@pModerated", DbType.Boolean,
 															   moderated);
-			IDataParameter param10 = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
+			IDataParameter anonymousParam = daHelper.GetInputParameter("@pAnonymous", DbType.Boolean,
 																anonymous);
-			IDataParameter param11 = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
+			IDataParameter semiAnonymousParam = daHelper.GetInputParameter("@pSemiAnonymous", DbType.Boolean,
 																semiAnonymous);
-			IDataParameter param12 = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
+			IDataParameter publicParam = daHelper.GetInputParameter("@pPublic", DbType.Boolean,
 																publicRoom);
-			IDataParameter param13 = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
+			IDataParameter persistentParam = daHelper.GetInputParameter("@pPersistent", DbType.Boolean,
 																persistent);
-			IDataParameter param14 = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
+			IDataParameter membersOnlyParam = daHelper.GetInputParameter("@pMembersOnly", DbType.Boolean,
 																membersOnly);
-			IDataParameter param15 = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
+			IDataParameter passwordProtectedParam = daHelper.GetInputParameter("@pPasswordProtected", DbType.Boolean,
 																passwordProtected);
 			// Same rule: String.Empty becomes DBNull, and a null roomPassword throws when Equals
 			// is called on it.
-			IDataParameter param16 =
+			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
 										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
-			IDataParameter param17 = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
+			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
-			IDataParameter param18 = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
+			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
 																allowInvites);
-			IDataParameter param19 = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
+			IDataParameter allowChangeSubjectParam = daHelper.GetInputParameter("@pAllowChangeSubject", DbType.Boolean,
 																allowChangeSubject);
-			IDataParameter param20 = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
+			IDataParameter maxUsersParam = daHelper.GetInputParameter("@pMaxUsers", DbType.Int32,
 																maxUsers);
-			IDataParameter param21 = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
+			IDataParameter broadcastRolesParam = daHelper.GetInputParameter("@pBroadcastRoles", DbType.String,
 																broadcastRoles);
-			IDataParameter param22 = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
+			IDataParameter continuedParam = daHelper.GetInputParameter("@pContinued", DbType.Boolean,
 																continued);
-			IDataParameter param23 = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
+			IDataParameter allowRegistrationParam = daHelper.GetInputParameter("@pAllowRegistration", DbType.Boolean,
 																allowRegistration);
-			IDataParameter param24 = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
+			IDataParameter requireRegistrationApprovalParam = daHelper.GetInputParameter("@pRequireRegistrationApproval", DbType.Boolean,
 																requireRegistrationApproval);
 			int rows = daHelper.ExecuteNonQuery(
 				GetStoredProcName("UpdateRoomByRoomJID"),
-				retValueParam, param1, param2, param3, param4,
-				param5, param6, param7, param8, param9,
-				param10, param11, param12, param13, param14,
-				param15, param16, param17, param18, param19,
-				param20, param21, param22, param23, param24);
+				retValueParam, roomJIDParam, serviceJIDParam, roomLanguageParam, roomSubjectParam,
+				subjectChangedByOccupantJIDParam, roomNameParam, roomDescriptionParam, lockedParam, moderatedParam,
+				anonymousParam, semiAnonymousParam, publicParam, persistentParam, membersOnlyParam,
+				passwordProtectedParam, roomPasswordParam, maxMessageHistorySizeParam, allowInvitesParam, allowChangeSubjectParam,
+				maxUsersParam, broadcastRolesParam, continuedParam, allowRegistrationParam, requireRegistrationApprovalParam);
 
 			// Zero rows, for example an unknown roomJID, throws instead of returning 0.
 			if (0 == rows)
@@ -497,11 +497,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 									string.Format("Deleting Database MUC Room: {0}", roomID));
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
+			IDataParameter roomIDParam = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
 															   roomID);
 			int rows = daHelper.ExecuteNonQuery(
 				GetStoredProcName("DeleteRoom"),
-				retValueParam, param1);
+				retValueParam, roomIDParam);
 
 			// Deleting a roomID that matches nothing throws rather than returning 0. A repeated
 			// delete of the same ID therefore raises on the second call.
@@ -527,11 +527,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			DataAccessHelper.ValidateParameterSize("roomJID", roomJID, 200);
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
 			int rows = daHelper.ExecuteNonQuery(
 				GetStoredProcName("DestroyRoomByRoomJID"),
-				retValueParam, param1);
+				retValueParam, roomJIDParam);
 
 			// Destroying an unknown or already destroyed JID throws rather than returning 0.
 			if (0 == rows)
@@ -576,16 +576,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 									string.Format("Reading Database MUC Room by ID: {0}", roomID));
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
+			IDataParameter roomIDParam = daHelper.GetInputParameter("@pRoomID", DbType.Int32,
 															   roomID);
 			// The result set is requested through an output cursor parameter. How that cursor is
 			// bound depends on the database helper. The reader is returned open, and the caller
 			// owns it and must close it.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByID"),
-				retValueParam, param1, param2);
+				retValueParam, roomIDParam, datasetCursorParam);
 
 			return reader;
 		}
@@ -606,15 +606,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
 			// One cursor parameter for the single room result set. The returned reader stays open
 			// and is closed by the caller.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJID"),
-				retValueParam, param1, param2);
+				retValueParam, roomJIDParam, datasetCursorParam);
 
 			return reader;
 		}
@@ -635,16 +635,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
 			// Two cursors: the room comes first, then its occupants. The caller advances the
 			// reader to the next result to reach the occupants.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
-			IDataParameter param3 = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithOccupants"),
-				retValueParam, param1, param2, param3);
+				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param);
 
 			return reader;
 		}
@@ -665,17 +665,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
 			// Three cursors, named in the order room, occupants, affiliates. The caller reads the
 			// result sets in that order.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
-			IDataParameter param3 = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
-			IDataParameter param4 = daHelper.GetOutputParameterForDataset("@pDatasetCursor3");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
+			IDataParameter datasetCursor3Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor3");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithOccupantsAndAffiliates"),
-				retValueParam, param1, param2, param3, param4);
+				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param, datasetCursor3Param);
 
 			return reader;
 		}
@@ -696,16 +696,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pRoomJID", DbType.String,
+			IDataParameter roomJIDParam = daHelper.GetInputParameter("@pRoomJID", DbType.String,
 															   roomJID);
 			// Two cursors: the room, then its affiliates. The second result set holds affiliates
 			// here, not occupants as in ReadRoomByRoomJIDWithOccupants.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
-			IDataParameter param3 = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithAffiliates"),
-				retValueParam, param1, param2, param3);
+				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param);
 
 			return reader;
 		}
@@ -727,15 +727,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pServiceJID", DbType.String,
+			IDataParameter serviceJIDParam = daHelper.GetInputParameter("@pServiceJID", DbType.String,
 															   serviceJID);
 			// One cursor returning every room for the service. The reader is left open for the
 			// caller to close.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomsByServiceJID"),
-				retValueParam, param1, param2);
+				retValueParam, serviceJIDParam, datasetCursorParam);
 
 			return reader;
 		}
@@ -757,15 +757,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
-			IDataParameter param1 = daHelper.GetInputParameter("@pServiceJID", DbType.String,
+			IDataParameter serviceJIDParam = daHelper.GetInputParameter("@pServiceJID", DbType.String,
 															   serviceJID);
 			// One cursor returning the public rooms for the service. The reader is left open for
 			// the caller to close.
-			IDataParameter param2 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadPublicRoomsByServiceJID"),
-				retValueParam, param1, param2);
+				retValueParam, serviceJIDParam, datasetCursorParam);
 
 			return reader;
 		}
@@ -784,11 +784,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
 			// No input parameters, so the only output is the cursor holding all rooms. The reader
 			// is left open for the caller to close.
-			IDataParameter param1 = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			IDataReader reader = daHelper.ExecuteReader(
 				GetStoredProcName("ReadAllRooms"),
-				retValueParam, param1);
+				retValueParam, datasetCursorParam);
 
 			return reader;
 		}
