@@ -35,19 +35,19 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
-			IDataParameter outputParameter1		= daHelper.GetOutputParameter("@pAffiliateID",	DbType.Int32);
+			IDataParameter affiliateJIDParam		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
+			IDataParameter affiliateIDParam		= daHelper.GetOutputParameter("@pAffiliateID",	DbType.Int32);
 			
 			// The new ID comes back in the output parameter; the result of ExecuteNonQuery is taken
 			// as the signal that a row was inserted; zero is treated as failure.
 			int affiliateID = daHelper.ExecuteNonQuery(GetStoredProcName("CreateAffiliate"),
-				returnParameter, inputParameter1, outputParameter1);
+				returnParameter, affiliateJIDParam, affiliateIDParam);
 			
 			// check if no records were inserted
 			if( affiliateID == 0 ) {
 				throw new StoredProcedureArgumentException("CreateAffiliate");
 			}
-			return Convert.ToInt32(outputParameter1.Value);
+			return Convert.ToInt32(affiliateIDParam.Value);
 		}
 				
 		/// <summary>
@@ -60,11 +60,11 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 		
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);			
-			IDataParameter inputParameter2		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
+			IDataParameter affiliateIDParam		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);			
+			IDataParameter affiliateJIDParam		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
 			
 			int rc = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateAffiliate"),
-				returnParameter, inputParameter1, inputParameter2);
+				returnParameter, affiliateIDParam, affiliateJIDParam);
 			
 			// check number of records affected
 			if( rc == 0 ) {
@@ -80,10 +80,10 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 		
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);
+			IDataParameter affiliateIDParam		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);
 			
 			int rc = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteAffiliateByID"),
-				returnParameter, inputParameter1);
+				returnParameter, affiliateIDParam);
 			
 			// check number of records affected
 			if( rc == 0 ) {
@@ -102,10 +102,10 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
+			IDataParameter affiliateJIDParam		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
 			
 			int rc = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteAffiliateByJID"),
-				returnParameter, inputParameter1);
+				returnParameter, affiliateJIDParam);
 			
 			// check number of records affected
 			if( rc == 0 ) {
@@ -125,11 +125,11 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);
-			IDataParameter outputParameter1		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter affiliateIDParam		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);
+			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByID"),
-				returnParameter, inputParameter1, outputParameter1);
+				returnParameter, affiliateIDParam, datasetCursorParam);
 			
 			return dr;
 		}
@@ -144,11 +144,11 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter inputParameter1		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
-			IDataParameter outputParameter1		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter affiliateJIDParam		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
+			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByJID"),
-				returnParameter, inputParameter1, outputParameter1);
+				returnParameter, affiliateJIDParam, datasetCursorParam);
 			
 			return dr;
 		}
@@ -163,10 +163,10 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			
 			// create param objs for stored proc
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
-			IDataParameter outputParameter1		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
+			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
 			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliates"),
-				returnParameter, outputParameter1);
+				returnParameter, datasetCursorParam);
 			
 			return dr;
 		}
