@@ -35,17 +35,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 			{
 				Occupant o = rm.Occupants.GetItemByFullJID(m.DeclineTo);
 				// A clone is edited so the inbound packet stays unchanged.
-				DeclineInvitationMessage m2 = WConvert.ToDeclineInvitationMessage(p.Clone());
+				DeclineInvitationMessage forwardedDecline = WConvert.ToDeclineInvitationMessage(p.Clone());
 				// The decline now comes from the room on behalf of the refusing user, so the
 				// target field is cleared and the refuser is recorded as the sender.
-				m2.DeclineTo = new JabberID();
-				m2.DeclineFrom = p.From;
-				m2.From = rm.JID;
-				m2.To = o.FullJID;
+				forwardedDecline.DeclineTo = new JabberID();
+				forwardedDecline.DeclineFrom = p.From;
+				forwardedDecline.From = rm.JID;
+				forwardedDecline.To = o.FullJID;
 				// Reset so that delivery is routed by the new recipient rather than the socket the
 				// decline arrived on.
-				m2.SocketID = -1;
-				SendAndForget(m2);
+				forwardedDecline.SocketID = -1;
+				SendAndForget(forwardedDecline);
 			}
 			else
 			{

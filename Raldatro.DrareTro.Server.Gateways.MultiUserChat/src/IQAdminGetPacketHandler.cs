@@ -76,24 +76,24 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 
 					foreach(Occupant o in occs.Values)
 					{
-						AdminItem		itm2;
+						AdminItem		resultItem;
 
-						itm2				= new AdminItem();
+						resultItem				= new AdminItem();
 
 						//
 						// If this room is NON-Anonymous, then senders may see full jids
 						//
 						if(!rm.Anonymous)
-							itm2.ItemJID	= o.FullJID; 
+							resultItem.ItemJID	= o.FullJID; 
 						else
-							itm2.ItemJID	= o.OccupantJID;
+							resultItem.ItemJID	= o.OccupantJID;
 
-						itm2.Role			= o.Role;
-						itm2.Reason			= o.ReasonForRole;
-						itm2.NickName		= o.NickName;
-						itm2.Affiliation	= rm.GetAffiliation(o, SessionManager);
+						resultItem.Role			= o.Role;
+						resultItem.Reason			= o.ReasonForRole;
+						resultItem.NickName		= o.NickName;
+						resultItem.Affiliation	= rm.GetAffiliation(o, SessionManager);
 
-						c.Add(itm2); 
+						c.Add(resultItem); 
 					}
 					
 					continue; 
@@ -104,9 +104,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					// affiliation even from an admin.
 					if(itm.Affiliation == MUCAffiliationEnum.Admin || itm.Affiliation == MUCAffiliationEnum.Owner)
 					{
-						MUCAffiliationEnum AffiliationBeingViewed = rm.GetAffiliation(pt.Packet.From, SessionManager);
+						MUCAffiliationEnum requesterAffiliation = rm.GetAffiliation(pt.Packet.From, SessionManager);
 						
-						if(!(AffiliationBeingViewed.HasRequiredAffiliation(MUCAffiliationEnum.Owner)))
+						if(!(requesterAffiliation.HasRequiredAffiliation(MUCAffiliationEnum.Owner)))
 						{
 							SessionManager.Server.HandleException
 								(
@@ -126,14 +126,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					AffiliateDictionary	affs = rm.Affiliates.GetAffiliates(itm.Affiliation);
 					foreach(Affiliate a in affs.Values)
 					{
-						AdminItem	itm2;
+						AdminItem	resultItem;
 
-						itm2			= new AdminItem(); 
-						itm2.Affiliation	= a.Affiliation;
-						itm2.ItemJID	= a.BareJID;
-						itm2.Reason		= a.ReasonForAffiliation;
+						resultItem			= new AdminItem(); 
+						resultItem.Affiliation	= a.Affiliation;
+						resultItem.ItemJID	= a.BareJID;
+						resultItem.Reason		= a.ReasonForAffiliation;
 
-						c.Add(itm2); 
+						c.Add(resultItem); 
 					}
 					
 					continue; 

@@ -193,20 +193,20 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 					}
 
 					Packet p = null;
-                    Packet p2 = ph.SessionManager.Server.MessageFactory.MatchToXML(doc, ref p);
+                    Packet historyPacket = ph.SessionManager.Server.MessageFactory.MatchToXML(doc, ref p);
 
-					if (p2 != null)
+					if (historyPacket != null)
 					{
 						PacketDelayProperties pdp = null;
 
-						if(p2.Extensions.Contains(_delayType))
+						if(historyPacket.Extensions.Contains(_delayType))
 						{
-							pdp = (PacketDelayProperties)p2.Extensions[_delayType];
+							pdp = (PacketDelayProperties)historyPacket.Extensions[_delayType];
 						}
 						else
 						{
 							pdp = new PacketDelayProperties();
-							p2.AddExtension(pdp);
+							historyPacket.AddExtension(pdp);
 						}
 
 						// Continued messages are sent from the bare address with no delay reason
@@ -215,7 +215,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
                         {   
 							//--	From JID will be bare address.
 							//--	Reason and Stamp tags will not be used.
-							p2.From = toJID.BareJID;
+							historyPacket.From = toJID.BareJID;
 						}
 						else
 						{
@@ -238,11 +238,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 								pdp.From = toJID;
 							}
 
-							p2.From = toJID;
+							historyPacket.From = toJID;
 						}
 
-						p2.To = toOccupant.FullJID;
-						ph.SendAndForget(p2);
+						historyPacket.To = toOccupant.FullJID;
+						ph.SendAndForget(historyPacket);
 					}
 				}
 			}

@@ -456,18 +456,18 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 
 		public OccupantUnavailableResponse GetUnavailablePresenceAsPacket(UnavailableRequest p)
 		{
-			OccupantUnavailableResponse p2;
+			OccupantUnavailableResponse response;
 
-			p2						= new OccupantUnavailableResponse(p);
+			response						= new OccupantUnavailableResponse(p);
 			
 			if(RelatedAffiliate == null)
-				p2.Affiliation		= MUCAffiliationEnum.None;
+				response.Affiliation		= MUCAffiliationEnum.None;
 			else
-				p2.Affiliation		= RelatedAffiliate.Affiliation;
+				response.Affiliation		= RelatedAffiliate.Affiliation;
 			
-			p2.Role					= _role;
+			response.Role					= _role;
 
-			return p2;
+			return response;
 		}
 
 
@@ -697,16 +697,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Entities
 		/// </summary>
 		public AffiliateDictionary GetAffiliates(MUCAffiliationEnum affiliation)
 		{
-			AffiliateDictionary c2 = new AffiliateDictionary(); 
+			AffiliateDictionary matching = new AffiliateDictionary(); 
 			
 
 			foreach(Affiliate a in Values)
 			{
 				if(a.Affiliation == affiliation)
-					c2.Add(a); 
+					matching.Add(a); 
 			}
 
-			return c2; 
+			return matching; 
 		}
 		//----------------------------------------------------------------
 		
