@@ -44,8 +44,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 			}
 			// The empty result confirms the request to the owner; the -1 is passed on to the
 			// response as given.
-			IQResultResponse result = new IQResultResponse(p.From, p.To, p.ID, -1L);
-			SendAndForget(result);
+			SendAndForget(new IQResultResponse(p.From, p.To, p.ID, -1L));
 
 			// Occupants are told the defaults were applied only when the gateway has service
 			// messages turned on.

@@ -68,8 +68,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat
 			}
 			// The result is not sent after the item-not-found error, as the catch block
 			// returns.
-			IQResultResponse rr = new IQResultResponse(rcr.From, rcr.To, rcr.ID, -1);
-			SendAndForget(rr);
+			SendAndForget(new IQResultResponse(rcr.From, rcr.To, rcr.ID, -1));
 			if (_gw.Configuration.ServiceMessages)
 			{
 				Raldatro.DrareTro.Core.MultiUserChat.Message.GroupChatMessage gcm = new Raldatro.DrareTro.Core.MultiUserChat.Message.GroupChatMessage(rm.JID, rcr.From, "Room configuration updated.");
