@@ -240,8 +240,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                 // rely on reloading the node from storage.
                 NodeFactory.DeleteNode(node);
 
-                IQResultResponse iqReply = new IQResultResponse(delReq);
-                SendAndForget(iqReply);
+                SendAndForget(new IQResultResponse(delReq));
 
                 if (node.NotifyDelete)
                 {

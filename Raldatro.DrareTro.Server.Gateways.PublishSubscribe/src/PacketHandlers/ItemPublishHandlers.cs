@@ -323,8 +323,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				}
 
 				//Send a success to the publisher
-				IQResultResponse result = new IQResultResponse(request);
-				SendAndForget(result);
+				SendAndForget(new IQResultResponse(request));
 		
 				//Tell subscribers about the publish request
 				NotificationItemPublish notificationCenter = new NotificationItemPublish(leafNode, this.Gateway);
@@ -445,8 +444,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				}
 
 				//Send the results to the client
-				GetNodeItemsResponse result = new GetNodeItemsResponse( request, items );
-				SendAndForget(result);
+				SendAndForget(new GetNodeItemsResponse( request, items ));
 			}
 			finally
 			{

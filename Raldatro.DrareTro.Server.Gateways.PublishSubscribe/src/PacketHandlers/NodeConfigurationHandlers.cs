@@ -209,8 +209,7 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
 				_nodesReconfiguredPerSecond.Increment();
 
 				//resp the node was configured
-				IQResultResponse resp = new IQResultResponse((IQSetPacket)pt.Packet);
-				this.SendAndForget(resp);
+				this.SendAndForget(new IQResultResponse((IQSetPacket)pt.Packet));
 
 			}
 			finally
