@@ -154,7 +154,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// not be null. Callers pass String.Empty for no password.
 			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
-										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
+										   (roomPassword.Equals(String.Empty) ? DBNull.Value : (object)roomPassword));
 			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
 			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
@@ -308,7 +308,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// throws when Equals is called on it.
 			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
-										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
+										   (roomPassword.Equals(String.Empty) ? DBNull.Value : (object)roomPassword));
 			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
 			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
@@ -450,7 +450,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// is called on it.
 			IDataParameter roomPasswordParam =
 				daHelper.GetInputParameter("@pRoomPassword", DbType.String,
-										   (roomPassword.Equals(String.Empty) ? (object)DBNull.Value : (object)roomPassword));
+										   (roomPassword.Equals(String.Empty) ? DBNull.Value : (object)roomPassword));
 			IDataParameter maxMessageHistorySizeParam = daHelper.GetInputParameter("@pMaxMessageHistorySize", DbType.Int32,
 																maxMessageHistorySize);
 			IDataParameter allowInvitesParam = daHelper.GetInputParameter("@pAllowInvites", DbType.Boolean,
