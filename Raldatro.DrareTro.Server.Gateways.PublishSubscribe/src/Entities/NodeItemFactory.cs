@@ -140,27 +140,4 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Entities
                 tempXML);
         }
 	}
-
-	[Traceable(TraceLevel.Warning)]
-	public class AffiliateFactory
-	{
-        private static Type _myType = typeof(AffiliateFactory);
-		public static Affiliate GetCreateAffiliate(JabberID jid)
-		{
-			// Despite the name, this method only reads an existing record. The result of Read() is
-			// ignored, so if no row matches the JID, CreateFromDataReader is given a reader that
-			// has no current row.
-			IDataReader rdr = Affiliates.ReadAffiliateByJID(jid.ToString());
-
-            try
-            {
-                rdr.Read();
-                return Affiliate.CreateFromDataReader(rdr);
-            }
-            finally
-            {
-				rdr.Dispose();
-            }
-		}
-	}
 }
