@@ -163,163 +163,163 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             
             // An existing element is reused and updated in place rather than replaced, so a
             // repeated call does not produce duplicate elements.
-            XmlElement trepElement = element["jabbergateway"]["jep08"];
+            XmlElement jep08Element = element["jabbergateway"]["jep08"];
 
-            if (trepElement == null)
+            if (jep08Element == null)
             {
-                trepElement = element["jabbergateway"].OwnerDocument.CreateElement("jep08");
+                jep08Element = element["jabbergateway"].OwnerDocument.CreateElement("jep08");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement);
+                    jep08Element);
             }
             // bool.ToString writes "True" or "False", and these values are read back through
             // GetBooleanAttribute.
-            trepElement.SetAttribute("enabled", _jep08Enabled.ToString());
-            trepElement.SetAttribute("description", "iq:avatar public storage");
+            jep08Element.SetAttribute("enabled", _jep08Enabled.ToString());
+            jep08Element.SetAttribute("description", "iq:avatar public storage");
           
-            XmlElement trepElement2 = element["jabbergateway"]["jep12"];
+            XmlElement jep12Element = element["jabbergateway"]["jep12"];
 
-            if (trepElement2 == null)
+            if (jep12Element == null)
             {
-                trepElement2 = element["jabbergateway"].OwnerDocument.CreateElement("jep12");
+                jep12Element = element["jabbergateway"].OwnerDocument.CreateElement("jep12");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement2);
+                    jep12Element);
             }
-            trepElement2.SetAttribute("enabled", _jep12Enabled.ToString());
-            trepElement2.SetAttribute("description", "iq:last handling");
+            jep12Element.SetAttribute("enabled", _jep12Enabled.ToString());
+            jep12Element.SetAttribute("description", "iq:last handling");
             
-            XmlElement trepElement3 = element["jabbergateway"]["jep49"];
+            XmlElement jep49Element = element["jabbergateway"]["jep49"];
 
-            if (trepElement3 == null)
+            if (jep49Element == null)
             {
-                trepElement3 = element["jabbergateway"].OwnerDocument.CreateElement("jep49");
+                jep49Element = element["jabbergateway"].OwnerDocument.CreateElement("jep49");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement3);
+                    jep49Element);
             }
 
-            trepElement3.SetAttribute("enabled", _jep49Enabled.ToString());
-            trepElement3.SetAttribute("description", "private xml storage");
+            jep49Element.SetAttribute("enabled", _jep49Enabled.ToString());
+            jep49Element.SetAttribute("description", "private xml storage");
                   
-            XmlElement trepElement4 = element["jabbergateway"]["jep50"];
+            XmlElement jep50Element = element["jabbergateway"]["jep50"];
 
-            if (trepElement4 == null)
+            if (jep50Element == null)
             {
-                trepElement4 = element["jabbergateway"].OwnerDocument.CreateElement("jep50");
+                jep50Element = element["jabbergateway"].OwnerDocument.CreateElement("jep50");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement4);
+                    jep50Element);
             }
 
-            trepElement4.SetAttribute("enabled", _jep50Enabled.ToString());
-            trepElement4.SetAttribute("description", "ad-hoc commands");
+            jep50Element.SetAttribute("enabled", _jep50Enabled.ToString());
+            jep50Element.SetAttribute("description", "ad-hoc commands");
                   
-            XmlElement trepElement5 = element["jabbergateway"]["jep54"];
+            XmlElement jep54Element = element["jabbergateway"]["jep54"];
 
-            if (trepElement5 == null)
+            if (jep54Element == null)
             {
-                trepElement5 = element["jabbergateway"].OwnerDocument.CreateElement("jep54");
+                jep54Element = element["jabbergateway"].OwnerDocument.CreateElement("jep54");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement5);
+                    jep54Element);
             }
 
-            trepElement5.SetAttribute("enabled", _jep54Enabled.ToString());
-            trepElement5.SetAttribute("description", "vCards");
+            jep54Element.SetAttribute("enabled", _jep54Enabled.ToString());
+            jep54Element.SetAttribute("description", "vCards");
                     
-           XmlElement trepElement6 = element["jabbergateway"]["jep77"];
+           XmlElement jep77Element = element["jabbergateway"]["jep77"];
 
-            if (trepElement6 == null)
+            if (jep77Element == null)
             {
-                trepElement6 = element["jabbergateway"].OwnerDocument.CreateElement("jep77");
+                jep77Element = element["jabbergateway"].OwnerDocument.CreateElement("jep77");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement6);
+                    jep77Element);
             }
 
             // RemoveAll drops every attribute and child of this element, so options that are not
             // rewritten below do not survive from an earlier save.
-            trepElement6.RemoveAll();
-            trepElement6.SetAttribute("enabled", _jep77Enabled.ToString());
-            trepElement6.SetAttribute("description", "in-band registration");
+            jep77Element.RemoveAll();
+            jep77Element.SetAttribute("enabled", _jep77Enabled.ToString());
+            jep77Element.SetAttribute("description", "in-band registration");
             
             // The registration options are written even when the extension is disabled, so they
             // are preserved across a toggle.
-            trepElement6.SetAttribute("enablepasswordchange", _jep77EnablePasswordChange.ToString());
-            trepElement6.SetAttribute("enableremove", _jep77EnableRemove.ToString());
-            trepElement6.SetAttribute("streamencryptionrequired", _jep77StreamEncryptionRequired.ToString());
-            trepElement6.SetAttribute("redirectonregister", _jep77RedirectOnRegister.ToString());
+            jep77Element.SetAttribute("enablepasswordchange", _jep77EnablePasswordChange.ToString());
+            jep77Element.SetAttribute("enableremove", _jep77EnableRemove.ToString());
+            jep77Element.SetAttribute("streamencryptionrequired", _jep77StreamEncryptionRequired.ToString());
+            jep77Element.SetAttribute("redirectonregister", _jep77RedirectOnRegister.ToString());
             // The target is written as it stands, which is an empty string by default.
-            trepElement6.SetAttribute("redirectonregistertarget", _jep77RedirectOnRegisterTarget);
+            jep77Element.SetAttribute("redirectonregistertarget", _jep77RedirectOnRegisterTarget);
                   
-            XmlElement trepElement7 = element["jabbergateway"]["jep78"];
+            XmlElement jep78Element = element["jabbergateway"]["jep78"];
 
-            if (trepElement7 == null)
+            if (jep78Element == null)
             {
-                trepElement7 = element["jabbergateway"].OwnerDocument.CreateElement("jep78");
+                jep78Element = element["jabbergateway"].OwnerDocument.CreateElement("jep78");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement7);
+                    jep78Element);
             }
 
              // RemoveAll clears this element's attributes and children before "enabled" and
              // "description" are set again.
-             trepElement7.RemoveAll();
-            trepElement7.SetAttribute("enabled", _jep78Enabled.ToString());
-            trepElement7.SetAttribute("description", "non-sasl authentication");
+             jep78Element.RemoveAll();
+            jep78Element.SetAttribute("enabled", _jep78Enabled.ToString());
+            jep78Element.SetAttribute("description", "non-sasl authentication");
                     
-             XmlElement trepElement8 = element["jabbergateway"]["jep90"];
+             XmlElement jep90Element = element["jabbergateway"]["jep90"];
 
-            if (trepElement8 == null)
+            if (jep90Element == null)
             {
-                trepElement8 = element["jabbergateway"].OwnerDocument.CreateElement("jep90");
+                jep90Element = element["jabbergateway"].OwnerDocument.CreateElement("jep90");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement8);
+                    jep90Element);
             }
 
-            trepElement8.SetAttribute("enabled", _jep90Enabled.ToString());
-            trepElement8.SetAttribute("description", "iq:time handling");
+            jep90Element.SetAttribute("enabled", _jep90Enabled.ToString());
+            jep90Element.SetAttribute("description", "iq:time handling");
 
-              XmlElement trepElement9 = element["jabbergateway"]["jep92"];
+              XmlElement jep92Element = element["jabbergateway"]["jep92"];
 
-            if (trepElement9 == null)
+            if (jep92Element == null)
             {
-                trepElement9 = element["jabbergateway"].OwnerDocument.CreateElement("jep92");
+                jep92Element = element["jabbergateway"].OwnerDocument.CreateElement("jep92");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement9);
+                    jep92Element);
             }
 
-            trepElement9.SetAttribute("enabled", _jep92Enabled.ToString());
-            trepElement9.SetAttribute("description", "iq:version handling");
+            jep92Element.SetAttribute("enabled", _jep92Enabled.ToString());
+            jep92Element.SetAttribute("description", "iq:version handling");
 
-            XmlElement trepElement10 = element["jabbergateway"]["jep171"];
+            XmlElement jep171Element = element["jabbergateway"]["jep171"];
 
-            if (trepElement10 == null)
+            if (jep171Element == null)
             {
-                trepElement10 = element["jabbergateway"].OwnerDocument.CreateElement("jep171");
+                jep171Element = element["jabbergateway"].OwnerDocument.CreateElement("jep171");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement10);
+                    jep171Element);
             }
 
-            trepElement10.SetAttribute("enabled", _jep171Enabled.ToString());
+            jep171Element.SetAttribute("enabled", _jep171Enabled.ToString());
 
            // The element name and description written here are "jep199" and "iq:ping handling".
-           XmlElement trepElement11 = element["jabbergateway"]["jep199"];
+           XmlElement jep199Element = element["jabbergateway"]["jep199"];
 
-            if (trepElement11 == null)
+            if (jep199Element == null)
             {
-                trepElement11 = element["jabbergateway"].OwnerDocument.CreateElement("jep199");
+                jep199Element = element["jabbergateway"].OwnerDocument.CreateElement("jep199");
 
                 element["jabbergateway"].AppendChild(
-                    trepElement11);
+                    jep199Element);
             }
 
-            trepElement11.SetAttribute("enabled", _jep199Enabled.ToString());
-            trepElement11.SetAttribute("description", "iq:ping handling");
+            jep199Element.SetAttribute("enabled", _jep199Enabled.ToString());
+            jep199Element.SetAttribute("description", "iq:ping handling");
         }
 
         /// <summary>
@@ -338,62 +338,62 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 
             // Indexing "jabbergateway" assumes the element exists. If it is absent, the second
             // indexer runs on null and throws NullReferenceException.
-            XmlElement trep = DrareTroConfigurationElement["jabbergateway"]["jep08"];
+            XmlElement jep08Element = DrareTroConfigurationElement["jabbergateway"]["jep08"];
 
-            if (trep == null)
+            if (jep08Element == null)
             {
                 // A missing element turns the extension off, whatever the field held before.
                 _jep08Enabled = false;
             }
             else
             {
-                _jep08Enabled = XMLNodeUtilities.GetBooleanAttribute(trep, "enabled");
+                _jep08Enabled = XMLNodeUtilities.GetBooleanAttribute(jep08Element, "enabled");
             }
-            XmlElement trep2 = DrareTroConfigurationElement["jabbergateway"]["jep12"];
+            XmlElement jep12Element = DrareTroConfigurationElement["jabbergateway"]["jep12"];
 
-            if (trep2 == null)
+            if (jep12Element == null)
             {
                 _jep12Enabled = false;
             }
             else
             {
-               _jep12Enabled = XMLNodeUtilities.GetBooleanAttribute(trep2, "enabled");
+               _jep12Enabled = XMLNodeUtilities.GetBooleanAttribute(jep12Element, "enabled");
             }
-            XmlElement trep3 = DrareTroConfigurationElement["jabbergateway"]["jep49"];
+            XmlElement jep49Element = DrareTroConfigurationElement["jabbergateway"]["jep49"];
 
-            if (trep3 == null)
+            if (jep49Element == null)
             {
                 _jep49Enabled = false;
             }
             else
             {
-                _jep49Enabled =XMLNodeUtilities.GetBooleanAttribute(trep3, "enabled");
+                _jep49Enabled =XMLNodeUtilities.GetBooleanAttribute(jep49Element, "enabled");
             }
-            XmlElement trep4 = DrareTroConfigurationElement["jabbergateway"]["jep50"];
+            XmlElement jep50Element = DrareTroConfigurationElement["jabbergateway"]["jep50"];
 
-            if (trep4 == null)
+            if (jep50Element == null)
             {
                 // Unlike most extensions, a missing jep50 element leaves the extension on.
                 _jep50Enabled = true;
             }
             else
             {
-                _jep50Enabled =XMLNodeUtilities.GetBooleanAttribute(trep4, "enabled");
+                _jep50Enabled =XMLNodeUtilities.GetBooleanAttribute(jep50Element, "enabled");
             }
-            XmlElement trep5 = DrareTroConfigurationElement["jabbergateway"]["jep54"];
+            XmlElement jep54Element = DrareTroConfigurationElement["jabbergateway"]["jep54"];
 
-            if (trep5 == null)
+            if (jep54Element == null)
             {
                 // A missing jep54 element also leaves the extension on.
                 _jep54Enabled = true;
             }
             else
             {
-                _jep54Enabled =XMLNodeUtilities.GetBooleanAttribute(trep5, "enabled");
+                _jep54Enabled =XMLNodeUtilities.GetBooleanAttribute(jep54Element, "enabled");
             }
-            XmlElement trep6 = DrareTroConfigurationElement["jabbergateway"]["jep77"];
+            XmlElement jep77Element = DrareTroConfigurationElement["jabbergateway"]["jep77"];
 
-            if (trep6 == null)
+            if (jep77Element == null)
             {
                 // When the jep77 element is absent, only the enabled flag changes; the
                 // registration options keep their current values.
@@ -401,49 +401,49 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep77Enabled = XMLNodeUtilities.GetBooleanAttribute(trep6, "enabled");
+                _jep77Enabled = XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enabled");
                 // Each registration option is read separately from its own attribute on the same
                 // element.
-                _jep77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(trep6, "enablepasswordchange");
-                _jep77EnableRemove= XMLNodeUtilities.GetBooleanAttribute(trep6, "enableremove");
-                _jep77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(trep6, "streamencryptionrequired");
-                _jep77RedirectOnRegister =XMLNodeUtilities.GetBooleanAttribute(trep6, "redirectonregister");
+                _jep77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enablepasswordchange");
+                _jep77EnableRemove= XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enableremove");
+                _jep77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "streamencryptionrequired");
+                _jep77RedirectOnRegister =XMLNodeUtilities.GetBooleanAttribute(jep77Element, "redirectonregister");
                 // GetAttribute returns an empty string when the attribute is absent, never null.
-                _jep77RedirectOnRegisterTarget=trep6.GetAttribute("redirectonregistertarget");
+                _jep77RedirectOnRegisterTarget=jep77Element.GetAttribute("redirectonregistertarget");
             }
-            XmlElement trep7 = DrareTroConfigurationElement["jabbergateway"]["jep78"];
+            XmlElement jep78Element = DrareTroConfigurationElement["jabbergateway"]["jep78"];
 
-            if (trep7 == null)
+            if (jep78Element == null)
             {
                 _jep78Enabled = false;
             }
             else
             {
-                    _jep78Enabled = XMLNodeUtilities.GetBooleanAttribute(trep7, "enabled");
+                    _jep78Enabled = XMLNodeUtilities.GetBooleanAttribute(jep78Element, "enabled");
             }
-            XmlElement trep8 = DrareTroConfigurationElement["jabbergateway"]["jep90"];
+            XmlElement jep90Element = DrareTroConfigurationElement["jabbergateway"]["jep90"];
 
-            if (trep8 == null)
+            if (jep90Element == null)
             {
                 _jep90Enabled = false;
             }
             else
             {
-                  _jep90Enabled = XMLNodeUtilities.GetBooleanAttribute(trep8, "enabled");
+                  _jep90Enabled = XMLNodeUtilities.GetBooleanAttribute(jep90Element, "enabled");
             }
-            XmlElement trep9 = DrareTroConfigurationElement["jabbergateway"]["jep92"];
+            XmlElement jep92Element = DrareTroConfigurationElement["jabbergateway"]["jep92"];
 
-            if (trep9 == null)
+            if (jep92Element == null)
             {
                 _jep92Enabled = false;
             }
             else
             {
-                  _jep92Enabled = XMLNodeUtilities.GetBooleanAttribute(trep9, "enabled");
+                  _jep92Enabled = XMLNodeUtilities.GetBooleanAttribute(jep92Element, "enabled");
             }
-            XmlElement trep10 = DrareTroConfigurationElement["jabbergateway"]["jep171"];
+            XmlElement jep171Element = DrareTroConfigurationElement["jabbergateway"]["jep171"];
 
-            if (trep10 == null)
+            if (jep171Element == null)
             {
                 // A missing element turns the extension off, which matches this field's initial
                 // value.
@@ -451,17 +451,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                _jep171Enabled = XMLNodeUtilities.GetBooleanAttribute(trep10, "enabled");
+                _jep171Enabled = XMLNodeUtilities.GetBooleanAttribute(jep171Element, "enabled");
             }
-            XmlElement trep11 = DrareTroConfigurationElement["jabbergateway"]["jep199"];
+            XmlElement jep199Element = DrareTroConfigurationElement["jabbergateway"]["jep199"];
 
-            if (trep11 == null)
+            if (jep199Element == null)
             {
                 _jep199Enabled = false;
             }
             else
             {
-                   _jep199Enabled = XMLNodeUtilities.GetBooleanAttribute(trep11, "enabled");
+                   _jep199Enabled = XMLNodeUtilities.GetBooleanAttribute(jep199Element, "enabled");
             }
         }
     }

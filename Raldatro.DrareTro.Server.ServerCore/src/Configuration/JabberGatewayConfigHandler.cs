@@ -43,87 +43,87 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 
             // Only the extensions handled below are written. Any other element already in the
             // skeleton keeps whatever the skeleton holds.
-            XmlElement trepElement2;
-            trepElement2 = resultElement["jabbergateway"]["jep12"];
-            if (trepElement2 == null)
+            XmlElement jep12Element;
+            jep12Element = resultElement["jabbergateway"]["jep12"];
+            if (jep12Element == null)
             {
-                trepElement2 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep12");
-                resultElement["jabbergateway"].AppendChild(trepElement2);
+                jep12Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep12");
+                resultElement["jabbergateway"].AppendChild(jep12Element);
             }
-            trepElement2.SetAttribute("enabled", config.JEP12Enabled.ToString());
-            trepElement2.SetAttribute("description", "iq:last handling");
+            jep12Element.SetAttribute("enabled", config.JEP12Enabled.ToString());
+            jep12Element.SetAttribute("description", "iq:last handling");
             
-            XmlElement trepElement3;
-            trepElement3 = resultElement["jabbergateway"]["jep49"];
-            if (trepElement3 == null)
+            XmlElement jep49Element;
+            jep49Element = resultElement["jabbergateway"]["jep49"];
+            if (jep49Element == null)
             {
-                trepElement3 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep49");
-                resultElement["jabbergateway"].AppendChild(trepElement3);
+                jep49Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep49");
+                resultElement["jabbergateway"].AppendChild(jep49Element);
             }
-            trepElement3.SetAttribute("enabled", config.JEP49Enabled.ToString());
-            trepElement3.SetAttribute("description", "private xml storage");
+            jep49Element.SetAttribute("enabled", config.JEP49Enabled.ToString());
+            jep49Element.SetAttribute("description", "private xml storage");
 
-            XmlElement trepElement4;
-            trepElement4 = resultElement["jabbergateway"]["jep50"];
-            if (trepElement4 == null)
+            XmlElement jep50Element;
+            jep50Element = resultElement["jabbergateway"]["jep50"];
+            if (jep50Element == null)
             {
-                trepElement4 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep50");
-                resultElement["jabbergateway"].AppendChild(trepElement4);
+                jep50Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep50");
+                resultElement["jabbergateway"].AppendChild(jep50Element);
             }
-            trepElement4.SetAttribute("enabled", config.JEP50Enabled.ToString());
-            trepElement4.SetAttribute("description", "ad-hoc commands");
+            jep50Element.SetAttribute("enabled", config.JEP50Enabled.ToString());
+            jep50Element.SetAttribute("description", "ad-hoc commands");
 
-           XmlElement trepElement6;
-            trepElement6 = resultElement["jabbergateway"]["jep77"];
-            if (trepElement6 == null)
+           XmlElement jep77Element;
+            jep77Element = resultElement["jabbergateway"]["jep77"];
+            if (jep77Element == null)
             {
-                trepElement6 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep77");
-                resultElement["jabbergateway"].AppendChild(trepElement6);
+                jep77Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep77");
+                resultElement["jabbergateway"].AppendChild(jep77Element);
             }
 
             // RemoveAll clears the skeleton's attributes on this element, so the output holds
             // exactly the attributes set below.
-            trepElement6.RemoveAll();
-            trepElement6.SetAttribute("enabled", config.JEP77Enabled.ToString());
-            trepElement6.SetAttribute("description", "in-band registration");
-            trepElement6.SetAttribute("enablepasswordchange", config.JEP77EnablePasswordChange.ToString());
-            trepElement6.SetAttribute("enableremove", config.JEP77EnableRemove.ToString());
-            trepElement6.SetAttribute("streamencryptionrequired", config.JEP77StreamEncryptionRequired.ToString());
-            trepElement6.SetAttribute("redirectonregister",config.JEP77RedirectOnRegister.ToString());
-            trepElement6.SetAttribute("redirectonregistertarget",config.JEP77RedirectOnRegisterTarget);
+            jep77Element.RemoveAll();
+            jep77Element.SetAttribute("enabled", config.JEP77Enabled.ToString());
+            jep77Element.SetAttribute("description", "in-band registration");
+            jep77Element.SetAttribute("enablepasswordchange", config.JEP77EnablePasswordChange.ToString());
+            jep77Element.SetAttribute("enableremove", config.JEP77EnableRemove.ToString());
+            jep77Element.SetAttribute("streamencryptionrequired", config.JEP77StreamEncryptionRequired.ToString());
+            jep77Element.SetAttribute("redirectonregister",config.JEP77RedirectOnRegister.ToString());
+            jep77Element.SetAttribute("redirectonregistertarget",config.JEP77RedirectOnRegisterTarget);
                   
-            XmlElement trepElement7;
-            trepElement7 = resultElement["jabbergateway"]["jep78"];
-              if (trepElement7 == null)
+            XmlElement jep78Element;
+            jep78Element = resultElement["jabbergateway"]["jep78"];
+              if (jep78Element == null)
             {
-                  trepElement7 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep78");
-                  resultElement["jabbergateway"].AppendChild(trepElement7);
+                  jep78Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep78");
+                  resultElement["jabbergateway"].AppendChild(jep78Element);
             }
 
              // RemoveAll clears this element before its two attributes are set again.
-             trepElement7.RemoveAll();
-            trepElement7.SetAttribute("enabled", config.JEP78Enabled.ToString());
-            trepElement7.SetAttribute("description", "non-sasl authentication");
+             jep78Element.RemoveAll();
+            jep78Element.SetAttribute("enabled", config.JEP78Enabled.ToString());
+            jep78Element.SetAttribute("description", "non-sasl authentication");
                     
-            XmlElement trepElement8;
-            trepElement8 = resultElement["jabbergateway"]["jep90"];
-              if (trepElement8 == null)
+            XmlElement jep90Element;
+            jep90Element = resultElement["jabbergateway"]["jep90"];
+              if (jep90Element == null)
             {
-                  trepElement8 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep90");
-                  resultElement["jabbergateway"].AppendChild(trepElement8);
+                  jep90Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep90");
+                  resultElement["jabbergateway"].AppendChild(jep90Element);
             }
-            trepElement8.SetAttribute("enabled", config.JEP90Enabled.ToString());
-            trepElement8.SetAttribute("description", "iq:time handling");
+            jep90Element.SetAttribute("enabled", config.JEP90Enabled.ToString());
+            jep90Element.SetAttribute("description", "iq:time handling");
 
-          XmlElement trepElement9;
-            trepElement9 = resultElement["jabbergateway"]["jep92"];
-              if (trepElement9 == null)
+          XmlElement jep92Element;
+            jep92Element = resultElement["jabbergateway"]["jep92"];
+              if (jep92Element == null)
             {
-                  trepElement9 = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep92");
-                  resultElement["jabbergateway"].AppendChild(trepElement9);
+                  jep92Element = resultElement["jabbergateway"].OwnerDocument.CreateElement("jep92");
+                  resultElement["jabbergateway"].AppendChild(jep92Element);
             }
-            trepElement9.SetAttribute("enabled", config.JEP92Enabled.ToString());
-            trepElement9.SetAttribute("description", "iq:version handling");
+            jep92Element.SetAttribute("enabled", config.JEP92Enabled.ToString());
+            jep92Element.SetAttribute("description", "iq:version handling");
 
             // Returns the document element of the skeleton, which includes the "jabbergateway"
             // child, rather than the gateway element itself.
@@ -148,9 +148,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             if(resultElement["jabbergateway"] == null)
                 return gatewayConfig;
 
-                XmlElement trepElement2;
-            trepElement2 = resultElement["jabbergateway"]["jep12"];
-              if (trepElement2 == null)
+                XmlElement jep12Element;
+            jep12Element = resultElement["jabbergateway"]["jep12"];
+              if (jep12Element == null)
             {
                 // Once the container exists, a missing extension element means the extension is
                 // off.
@@ -158,21 +158,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-               gatewayConfig.JEP12Enabled = XMLNodeUtilities.GetBooleanAttribute(trepElement2, "enabled");
+               gatewayConfig.JEP12Enabled = XMLNodeUtilities.GetBooleanAttribute(jep12Element, "enabled");
             }
-            XmlElement trepElement3;
-            trepElement3 = resultElement["jabbergateway"]["jep49"];
-              if (trepElement3 == null)
+            XmlElement jep49Element;
+            jep49Element = resultElement["jabbergateway"]["jep49"];
+              if (jep49Element == null)
             {
                 gatewayConfig.JEP49Enabled = false;
             }
             else
             {
-                gatewayConfig.JEP49Enabled =XMLNodeUtilities.GetBooleanAttribute(trepElement3, "enabled");
+                gatewayConfig.JEP49Enabled =XMLNodeUtilities.GetBooleanAttribute(jep49Element, "enabled");
             }
-           XmlElement trepElement4;
-            trepElement4 = resultElement["jabbergateway"]["jep50"];
-              if (trepElement4 == null)
+           XmlElement jep50Element;
+            jep50Element = resultElement["jabbergateway"]["jep50"];
+              if (jep50Element == null)
             {
                 // Here a missing jep50 element means off, while JabberGatewayConfig.SetProperties
                 // treats the same case as on.
@@ -180,12 +180,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             }
             else
             {
-                gatewayConfig.JEP50Enabled =XMLNodeUtilities.GetBooleanAttribute(trepElement4, "enabled");
+                gatewayConfig.JEP50Enabled =XMLNodeUtilities.GetBooleanAttribute(jep50Element, "enabled");
             }
 
-            XmlElement trepElement6;
-            trepElement6 = resultElement["jabbergateway"]["jep77"];
-              if (trepElement6 == null)
+            XmlElement jep77Element;
+            jep77Element = resultElement["jabbergateway"]["jep77"];
+              if (jep77Element == null)
             {
                 // When the jep77 element is absent, only the enabled flag is set; the registration
                 // options stay at their defaults.
@@ -194,48 +194,48 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             else
             {
                 gatewayConfig.JEP77Enabled = 
-                XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enabled");
-                gatewayConfig.JEP77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enablepasswordchange");
-                  gatewayConfig.JEP77EnableRemove=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "enableremove");
-                  gatewayConfig.JEP77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "streamencryptionrequired");
-                  gatewayConfig.JEP77RedirectOnRegister=XMLNodeUtilities.GetBooleanAttribute(trepElement6, "redirectonregister");
-                  gatewayConfig.JEP77RedirectOnRegisterTarget =trepElement6.GetAttribute("redirectonregistertarget");
+                XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enabled");
+                gatewayConfig.JEP77EnablePasswordChange=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enablepasswordchange");
+                  gatewayConfig.JEP77EnableRemove=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "enableremove");
+                  gatewayConfig.JEP77StreamEncryptionRequired=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "streamencryptionrequired");
+                  gatewayConfig.JEP77RedirectOnRegister=XMLNodeUtilities.GetBooleanAttribute(jep77Element, "redirectonregister");
+                  gatewayConfig.JEP77RedirectOnRegisterTarget =jep77Element.GetAttribute("redirectonregistertarget");
             }
 
-            XmlElement trepElement7;
-            trepElement7 = resultElement["jabbergateway"]["jep78"];
-              if (trepElement7 == null)
+            XmlElement jep78Element;
+            jep78Element = resultElement["jabbergateway"]["jep78"];
+              if (jep78Element == null)
             {
                 gatewayConfig.JEP78Enabled = false;
             }
             else
             {
                     gatewayConfig.JEP78Enabled = 
-                XMLNodeUtilities.GetBooleanAttribute(trepElement7, "enabled");
+                XMLNodeUtilities.GetBooleanAttribute(jep78Element, "enabled");
             }
 
-            XmlElement trepElement8;
-            trepElement8 = resultElement["jabbergateway"]["jep90"];
-              if (trepElement8 == null)
+            XmlElement jep90Element;
+            jep90Element = resultElement["jabbergateway"]["jep90"];
+              if (jep90Element == null)
             {
                 gatewayConfig.JEP90Enabled = false;
             }
             else
             {
                   gatewayConfig.JEP90Enabled = 
-                XMLNodeUtilities.GetBooleanAttribute(trepElement8, "enabled");
+                XMLNodeUtilities.GetBooleanAttribute(jep90Element, "enabled");
             }
 
-            XmlElement trepElement9;
-            trepElement9 = resultElement["jabbergateway"]["jep92"];
-              if (trepElement9 == null)
+            XmlElement jep92Element;
+            jep92Element = resultElement["jabbergateway"]["jep92"];
+              if (jep92Element == null)
             {
                 gatewayConfig.JEP92Enabled = false;
             }
             else
             {
                   gatewayConfig.JEP92Enabled = 
-                XMLNodeUtilities.GetBooleanAttribute(trepElement9, "enabled");
+                XMLNodeUtilities.GetBooleanAttribute(jep92Element, "enabled");
             }
           
             return gatewayConfig;
