@@ -44,14 +44,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 		public static int CreateGatewayXMPPUserPlainText(string userJID, string userName, string textPassword, string requiredAuthenticationType)
 		{
-			int res = GatewayXMPPUsers.CreateGatewayXMPPUser(userJID, userName, textPassword, string.Empty, requiredAuthenticationType);
-			return res;
+			return GatewayXMPPUsers.CreateGatewayXMPPUser(userJID, userName, textPassword, string.Empty, requiredAuthenticationType);
 		}
 
 		public static int CreateGatewayXMPPUserHash(string userJID, string userName, string hashPassword, string requiredAuthenticationType)
 		{
-			int res = GatewayXMPPUsers.CreateGatewayXMPPUser(userJID, userName, string.Empty, hashPassword, requiredAuthenticationType);
-			return res;
+			return GatewayXMPPUsers.CreateGatewayXMPPUser(userJID, userName, string.Empty, hashPassword, requiredAuthenticationType);
 		}
 
 		public static int UpdateGatewayXMPPUser(int xmppUserID, string userJID, string userName, string textPassword, string hashPassword, string requiredAuthenticationType)

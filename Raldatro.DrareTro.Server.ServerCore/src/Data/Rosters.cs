@@ -133,8 +133,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		{
 			// Passing String.Empty routes through the DBNull branch of the full overload, so the
 			// entry is created with no name.
-			int retVal = CreateRosterUser( rosterID, subscribeType, userJID, String.Empty );
-			return retVal;
+			return CreateRosterUser( rosterID, subscribeType, userJID, String.Empty );
 		}
 
 		///<summary>Create both a new Roster User, and a Roster User Group</summary>
@@ -180,8 +179,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		/// <param name="groupName">The Group's Name</param>
 		public static int CreateRosterUserAndGroup(int rosterID, string subscribeType, string userJID, string groupName)
 		{
-			int retVal = CreateRosterUserAndGroup(rosterID, subscribeType, userJID, String.Empty, groupName);
-			return retVal;
+			return CreateRosterUserAndGroup(rosterID, subscribeType, userJID, String.Empty, groupName);
 		}
 
 		///<summary>Update a Roster User</summary>
@@ -230,8 +228,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		/// <returns>A 1 when the operation succeeds.  0 if insufficient arguments, otherwise an exception is thrown</returns>
 		public static int UpdateRosterUser(int rosterUserID, int rosterID, string subscribeType, string userJID, bool pendingIn, bool pendingOut)
 		{
-			int retVal = UpdateRosterUser( rosterUserID, rosterID, subscribeType, userJID, String.Empty, pendingIn, pendingOut );
-			return retVal;
+			return UpdateRosterUser( rosterUserID, rosterID, subscribeType, userJID, String.Empty, pendingIn, pendingOut );
 		}
 
 		///<summary>Update a Roster User's JID and Name</summary>

@@ -104,8 +104,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         public static int CreateServer(string serverName, string machineName, string domainName, int serverStatusID, string serverDescription, int serverConfigurationSize, string serverConfigurationXML)
         {
             // Passing -1 makes the full overload send DBNull for the cluster.
-            int nRetVal = CreateServer(serverName, machineName, domainName, serverStatusID, -1, serverDescription, serverConfigurationSize, serverConfigurationXML);
-            return nRetVal;
+            return CreateServer(serverName, machineName, domainName, serverStatusID, -1, serverDescription, serverConfigurationSize, serverConfigurationXML);
         }
 
         /// <summary>
@@ -175,8 +174,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // This overload clears the cluster by passing -1, but it still passes the caller's
             // came-online date through.
-            int nRetVal = UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, -1, serverCameOnlineDate, serverDescription, serverConfigurationSize, serverConfigurationXML);
-            return nRetVal;
+            return UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, -1, serverCameOnlineDate, serverDescription, serverConfigurationSize, serverConfigurationXML);
         }
 
         /// <summary>
@@ -196,8 +194,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // This overload sends no came-online date, so the column is written as DBNull rather
             // than left untouched.
-            int nRetVal = UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, clusterID, Constants.NullDateValue, serverDescription, serverConfigurationSize, serverConfigurationXML);
-            return nRetVal;
+            return UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, clusterID, Constants.NullDateValue, serverDescription, serverConfigurationSize, serverConfigurationXML);
         }
 
         /// <summary>
@@ -216,8 +213,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // Both the cluster and the came-online date are sent as DBNull, so an update through
             // this overload clears both fields.
-            int nRetVal = UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, -1, Constants.NullDateValue, serverDescription, serverConfigurationSize, serverConfigurationXML);
-            return nRetVal;
+            return UpdateServer(serverID, serverName, machineName, domainName, serverStatusID, -1, Constants.NullDateValue, serverDescription, serverConfigurationSize, serverConfigurationXML);
         }
 
         /// <summary>

@@ -92,8 +92,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			{
 				// The missing logoff date is passed as NullDateValue, which the four-argument
 				// overload turns into a database NULL.
-				int i = Users.CreateUser(userJID, userJIDDomain, userJIDNode, lastLoginDate, Constants.NullDateValue);
-				return i;				
+				return Users.CreateUser(userJID, userJIDDomain, userJIDNode, lastLoginDate, Constants.NullDateValue);
 			}
 
 			/// <summary>
@@ -107,8 +106,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			{
 				// Both dates are passed as NullDateValue, so the new user gets NULL login and
 				// logoff times.
-				int i = Users.CreateUser(userJID, userJIDDomain, userJIDNode, Constants.NullDateValue, Constants.NullDateValue);
-				return i;				
+				return Users.CreateUser(userJID, userJIDDomain, userJIDNode, Constants.NullDateValue, Constants.NullDateValue);
 			}
 
 			/// <summary>
@@ -155,8 +153,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			{
 				// Passing NullDateValue for the logoff date sends NULL for that column. Whether
 				// that clears the stored value depends on the procedure.
-				int i = Users.UpdateUser(userJID, lastLoginDate, Constants.NullDateValue);
-				return i;
+				return Users.UpdateUser(userJID, lastLoginDate, Constants.NullDateValue);
 			}
 
 			/// <summary>
@@ -236,8 +233,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			public static int UpdateUserLastLogoffDate(string userJID, DateTime lastLogoffDate)
 			{
 				// Without a resource, string.Empty is sent as @pUserResourceJID, not NULL.
-				int i = Users.UpdateUserLastLogoffDate(userJID, lastLogoffDate, string.Empty);
-				return i;				
+				return Users.UpdateUserLastLogoffDate(userJID, lastLogoffDate, string.Empty);
 			}
 
 			/// <summary>
