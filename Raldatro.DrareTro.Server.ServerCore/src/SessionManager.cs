@@ -2156,9 +2156,9 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			{
 				// In a cluster, any login resource row counts as online, even when the user is
 				// connected to another server.
-				UserResourcesCache.UserResourceLoginInformation[] array =
+				UserResourcesCache.UserResourceLoginInformation[] loginResources =
 					UserResourcesCache.ReadUserResourcesByUserJID( JID ).UserResourceArray;
-				if( array.Length > 0 )
+				if( loginResources.Length > 0 )
 				{
 					return JIDLoginStatus.ClusterOnline;
 				}
@@ -2516,11 +2516,11 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			if( isLocal )
 			{
 				//Get all resources and send to each
-				UserResourcesCache.UserResourceLoginInformation[] array  = 
+				UserResourcesCache.UserResourceLoginInformation[] contactResources  = 
 					UserResourcesCache.ReadUserResourcesByUserJID( ContactJID.BareJID ).UserResourceArray;
 				try
 				{
-					foreach( UserResourcesCache.UserResourceLoginInformation resource in array )
+					foreach( UserResourcesCache.UserResourceLoginInformation resource in contactResources )
 					{
 						JabberID jidResource = resource.fullResourceJID;
 						try
@@ -2539,7 +2539,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				}
 				finally
 				{
-					array = null;
+					contactResources = null;
 				}
 			} //if local to cluster
 			else //Send to the "true" ContactJID
@@ -2828,8 +2828,8 @@ namespace Raldatro.DrareTro.Server.ServerCore
 		public PresenceSubscribers GetJIDPresenceSubscriptions( JabberID JID, DataSet cachedUserData )
 		{
             JabberID.AssertNotEmpty(JID);
-            PresenceSubscribers rs = new PresenceSubscribers();
-			rs.Subscribers.BeginLoadData();
+            PresenceSubscribers presenceSubscribers = new PresenceSubscribers();
+			presenceSubscribers.Subscribers.BeginLoadData();
 			bool disposeRosterDataSet=false;
 			DataTable rosterUsers;
 			DataSet rosterDataSet = null;
@@ -2851,10 +2851,10 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			{
 				foreach( DataRow dr in rosterUsers.Rows )
 				{
-					PresenceSubscribers.SubscribersRow row = rs.Subscribers.NewSubscribersRow();
+					PresenceSubscribers.SubscribersRow row = presenceSubscribers.Subscribers.NewSubscribersRow();
                     row.ServerID = Convert.ToString(dr["ServerID"]);
                     row.SubscriberJID = Convert.ToString(dr["UserResourceJID"]);
-					rs.Subscribers.AddSubscribersRow(row);
+					presenceSubscribers.Subscribers.AddSubscribersRow(row);
 				}
 			} //try
 			finally
@@ -2877,18 +2877,18 @@ namespace Raldatro.DrareTro.Server.ServerCore
 						UserResourcesCache.ReadUserResourcesByUserJID( item.JID ).UserResourceArray;
 					foreach(UserResourcesCache.UserResourceLoginInformation jidResource in jidResources)
 					{
-						PresenceSubscribers.SubscribersRow row = rs.Subscribers.NewSubscribersRow();
+						PresenceSubscribers.SubscribersRow row = presenceSubscribers.Subscribers.NewSubscribersRow();
                         row.ServerID = Convert.ToString( this.ServerId );
                         row.SubscriberJID = jidResource.fullResourceJID.ToString();
-						rs.Subscribers.AddSubscribersRow(row);
+						presenceSubscribers.Subscribers.AddSubscribersRow(row);
 					}
 				}
 			}
 							
-			rs.Subscribers.EndLoadData();
-			rs.AcceptChanges();
+			presenceSubscribers.Subscribers.EndLoadData();
+			presenceSubscribers.AcceptChanges();
 			
-			return rs;
+			return presenceSubscribers;
 		} //GetJIDPresenceSubscriptions
 
 

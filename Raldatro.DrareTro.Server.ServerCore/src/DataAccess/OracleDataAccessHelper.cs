@@ -445,9 +445,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                     {
                         return base.ExecuteDataset(cmd, ref returnValue);
                     }
-                    catch (OracleException ex2)
+                    catch (OracleException retryException)
                     {
-                        if (ex2.Code == NO_DATA_ERROR)
+                        if (retryException.Code == NO_DATA_ERROR)
                         {
                             // if the command is no data found
                             return new DataSet("EmptyDS")
@@ -510,9 +510,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                     {
                         return base.ExecuteReader(cmd, connectionOwnership);
                     }
-                    catch (OracleException ex2)
+                    catch (OracleException retryException)
                     {
-                        if (ex2.Code == NO_DATA_ERROR)
+                        if (retryException.Code == NO_DATA_ERROR)
                         {
                             // if the command is no data found
                             return ExecuteReader(CommandType.Text, "SELECT 1 FROM DUAL WHERE 1 = 2");
