@@ -291,39 +291,39 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 
             // GetCreateElement with true returns a child that is reused or created. The names used
             // here are the ones SetProperties looks up and skips when it reads component configs.
-            XmlElement elee = XMLNodeUtilities.GetCreateElement(ele,
+            XmlElement childElement = XMLNodeUtilities.GetCreateElement(ele,
                                                                 "UserManager",
                                                                 string.Empty,
                                                                 true);
-            _userManagerConfig.GetProperties(elee);
+            _userManagerConfig.GetProperties(childElement);
 
-            elee = XMLNodeUtilities.GetCreateElement(ele,
+            childElement = XMLNodeUtilities.GetCreateElement(ele,
                                                      "PacketLogging",
                                                      string.Empty,
                                                      true);
-            _packetLogging.GetProperties(elee);
+            _packetLogging.GetProperties(childElement);
 
-            elee = XMLNodeUtilities.GetCreateElement(ele,
+            childElement = XMLNodeUtilities.GetCreateElement(ele,
                                                      "DiscoItems",
                                                      "http://jabber.org/protocol/disco#items",
                                                      true);
-            _globalDiscoItems.GetProperties(elee);
+            _globalDiscoItems.GetProperties(childElement);
 
-            elee = XMLNodeUtilities.GetCreateElement(ele,
+            childElement = XMLNodeUtilities.GetCreateElement(ele,
                                                      "Agents",
                                                      "jabber:iq:agents",
                                                      true);
-            _globalAgents.GetProperties(elee);
+            _globalAgents.GetProperties(childElement);
 
             //build this up from data in the component configurations
             foreach (ComponentDomainConfigBase config in _componentDomainConfigs.Values)
             {
-                elee = XMLNodeUtilities.GetCreateElement(
+                childElement = XMLNodeUtilities.GetCreateElement(
                     ele,
                     config.Element,
                     ele.NamespaceURI,
                     true);
-                config.GetProperties(elee);
+                config.GetProperties(childElement);
             }
         }
 
@@ -365,11 +365,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
                     ele,
                     "allowcompression",
                     true);
-            var tmp = ele.GetAttribute("allusersrole");
+            var attributeValue = ele.GetAttribute("allusersrole");
             // An empty or missing role name falls back to the same value as the field initializer.
-            if (String.IsNullOrEmpty(tmp))
-                tmp = "All DrareTro Users";
-            AllUsersRole = tmp;
+            if (String.IsNullOrEmpty(attributeValue))
+                attributeValue = "All DrareTro Users";
+            AllUsersRole = attributeValue;
             EnableAllUsersRole =
                 XMLNodeUtilities.GetBooleanAttribute(
                     ele,
@@ -384,13 +384,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             if (elefilt != null)
             {
                 _s2sFilters.ReadXml(elefilt);
-                tmp = elefilt.GetAttribute("action");
-                if (!string.IsNullOrEmpty(tmp))
+                attributeValue = elefilt.GetAttribute("action");
+                if (!string.IsNullOrEmpty(attributeValue))
                     try
                     {
                         _s2sFilterAction =
                             (FilterAction)
-                            Enum.Parse(typeof (FilterAction), tmp, true);
+                            Enum.Parse(typeof (FilterAction), attributeValue, true);
                     }
                     catch (ArgumentException)
                     {
@@ -427,15 +427,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             //
             // configure user manager
             //
-            var ele2 = ele["UserManager"];
+            var childElement = ele["UserManager"];
             // Without a UserManager element the default user manager config is used.
-            if (ele2 == null)
+            if (childElement == null)
             {
                 _userManagerConfig = new DrareTroUserManagerConfig();
             }
             else
             {
-                _userManagerConfig = UserManagerConfig.CreateConfig(ele2);
+                _userManagerConfig = UserManagerConfig.CreateConfig(childElement);
             }
             // Set after either branch so the config always carries this domain's name.
             _userManagerConfig.XMPPDomain = ServerDomainName;
@@ -443,31 +443,31 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             //
             // packet logging config
             //
-            ele2 = ele["PacketLogging"];
+            childElement = ele["PacketLogging"];
             // A missing PacketLogging element resets the existing object to its defaults; the
             // object is not replaced.
-            if (ele2 == null)
+            if (childElement == null)
                 _packetLogging.SetDefaults();
             else
-                _packetLogging.SetProperties(ele2);
+                _packetLogging.SetProperties(childElement);
 
             //
             // global disco items config
             //
-            ele2 = ele["DiscoItems"];
-            if (ele2 == null)
+            childElement = ele["DiscoItems"];
+            if (childElement == null)
                 _globalDiscoItems.Clear();
             else
-                _globalDiscoItems.SetProperties(ele2);
+                _globalDiscoItems.SetProperties(childElement);
 
             //
             // global agent config
             //
-            ele2 = ele["Agents"];
-            if (ele2 == null)
+            childElement = ele["Agents"];
+            if (childElement == null)
                 _globalAgents.Clear();
             else
-                _globalAgents.SetProperties(ele2);
+                _globalAgents.SetProperties(childElement);
 
             //
             // component configurations

@@ -108,8 +108,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             {
                 foreach (XmlNode node in nodes)
                 {
-                    XmlElement ele2 = (XmlElement) node;
-                    string name = ele2.GetAttribute("name");
+                    XmlElement excludeElement = (XmlElement) node;
+                    string name = excludeElement.GetAttribute("name");
                     // Empty names are skipped; only the server part of each jid is stored, so
                     // "user@host/res" is stored as "host".
                     if (name != null && !name.Equals(string.Empty))
@@ -135,9 +135,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             {
                 foreach (string s in _domainExcludeList)
                 {
-                    XmlElement ele2 = ele.OwnerDocument.CreateElement("exclude");
-                    ele.AppendChild(ele2);
-                    ele2.SetAttribute("name", s);
+                    XmlElement excludeElement = ele.OwnerDocument.CreateElement("exclude");
+                    ele.AppendChild(excludeElement);
+                    excludeElement.SetAttribute("name", s);
                 }
             }
         }

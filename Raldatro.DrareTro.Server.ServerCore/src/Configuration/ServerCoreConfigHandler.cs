@@ -131,7 +131,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 								
 			// The array is sized from the node count so every slot is filled in document order by
 			// the loop below; i stays in step with the foreach.
-			DomainProperties[] dArr = new DomainProperties[domainNodes.Count];
+			DomainProperties[] domains = new DomainProperties[domainNodes.Count];
 			int i = 0;
 			foreach(XmlNode nd in domainNodes)
 			{
@@ -139,11 +139,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 				DomainProperties dp = new DomainProperties(); 
 				dp.SetProperties(ele);
 
-				dArr[i] = dp;
+				domains[i] = dp;
 				i++;
 			}
 
-			config.Domains = dArr;
+			config.Domains = domains;
 
 			// Base config.
 			Raldatro.DrareTro.Base.Configuration.BaseConfigHandler handler = new Raldatro.DrareTro.Base.Configuration.BaseConfigHandler();
