@@ -112,7 +112,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter userJIDParameter = daHelper.GetInputParameter("@pUserJID", DbType.String, userJID);
 			// An empty name is sent as DBNull so the database stores NULL rather than an empty
 			// string; a null userName throws here on Equals before the call.
-			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? (object) System.DBNull.Value : (object) userName));
+			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? System.DBNull.Value : (object) userName));
 			IDataParameter rosterUserIDParameter = daHelper.GetOutputParameter("@pRosterUserID", DbType.Int32);
 	
 			int retVal = daHelper.ExecuteNonQuery(GetStoredProcName("CreateRosterUser"), returnParameter, rosterIDParameter, subscribeTypeParameter, userJIDParameter, userNameParameter, rosterUserIDParameter);
@@ -204,7 +204,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter userJIDParameter = daHelper.GetInputParameter("@pUserJID", DbType.String, userJID);
 			// Same empty-to-DBNull rule as on create, so clearing a name with String.Empty sets
 			// the column to NULL.
-			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? (object) System.DBNull.Value : (object) userName));
+			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? System.DBNull.Value : (object) userName));
 			// The pending flags are always written, so callers must pass the current values to
 			// keep them unchanged.
 			IDataParameter parmPendingIn = daHelper.GetInputParameter("@pPendingIn", DbType.Boolean, pendingIn);
@@ -250,7 +250,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			IDataParameter userJIDParameter = daHelper.GetInputParameter("@pUserJID", DbType.String, userJID);
 			// Sends NULL for an empty name, so calling the three-argument overload clears any
 			// stored name.
-			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? (object) System.DBNull.Value : (object) userName));
+			IDataParameter userNameParameter = daHelper.GetInputParameter("@pUserName", DbType.String, ((userName.Equals(String.Empty)) ? System.DBNull.Value : (object) userName));
 
 			int retVal = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateRosterUserJIDName"), returnParameter, rosterUserIDParameter, rosterIDParameter, userJIDParameter, userNameParameter);
 			if (retVal == 0)

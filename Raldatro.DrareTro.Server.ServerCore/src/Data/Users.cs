@@ -175,7 +175,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				IDataParameter userJIDParam = daHelper.GetInputParameter("@pUserJID", DbType.String, userJID);
 				// Unlike UpdateUser, this overload never maps NullDateValue to DBNull, so whatever
 				// date is passed is sent as-is.
-				IDataParameter lastLoginDateParam = daHelper.GetInputParameter("@pLastLoginDate", DbType.DateTime, (object)lastLoginDate);
+				IDataParameter lastLoginDateParam = daHelper.GetInputParameter("@pLastLoginDate", DbType.DateTime, lastLoginDate);
 				
 				//execute
 				int rowsUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateUserLastLoginDate"), 
@@ -210,7 +210,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				IDataParameter userJIDParam = daHelper.GetInputParameter("@pUserJID", DbType.String, userJID);
 				// As with the login date, the logoff date is sent without the
 				// NullDateValue-to-NULL mapping.
-				IDataParameter lastLogoffDateParam = daHelper.GetInputParameter("@pLastLogoffDate", DbType.DateTime, (object)lastLogoffDate);
+				IDataParameter lastLogoffDateParam = daHelper.GetInputParameter("@pLastLogoffDate", DbType.DateTime, lastLogoffDate);
 				IDataParameter userResourceJIDParam = daHelper.GetInputParameter("@pUserResourceJID", DbType.String, userResourceJID);
 
 				//execute

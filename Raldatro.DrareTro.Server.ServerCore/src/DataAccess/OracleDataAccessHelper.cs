@@ -324,9 +324,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
         {
             // OracleException gets no special handling here; every exception is rethrown. Because
             // "throw ex" is used, the stack trace restarts at this method.
-            if ((Object)ex is OracleException)
+            if (ex is OracleException)
             {
-                OracleException oEx = (OracleException)(Object)ex;
+                OracleException oEx = (OracleException)ex;
 
             }
             throw ex;
