@@ -39,17 +39,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, 200);
 			
 
-			IDataParameter p1Param = daHelper.GetReturnValueParameter(); 
-			IDataParameter p2Param = daHelper.GetInputParameter ("@pPacketTypeID", DbType.Int32, packetTypeID);
-			IDataParameter p3Param = daHelper.GetInputParameter ("@pFromUserJID", DbType.String, fromUserJID);
-			IDataParameter p4Param = daHelper.GetInputParameter ("@pToUserJID", DbType.String, toUserJID);
-			IDataParameter p5Param = daHelper.GetInputParameter ("@pDatePacketQueued", DbType.DateTime, datePacketQueued);
-			IDataParameter p6Param = daHelper.GetInputParameter ("@pPacketSize", DbType.Int32, packetSize);
-			IDataParameter p7Param = daHelper.GetInputParameter ("@pPacketXML", DbType.String, packetXML, true);
-			IDataParameter p8Param = daHelper.GetOutputParameter ("@pQueuedPacketID", DbType.Int32);
+			IDataParameter returnValueParam = daHelper.GetReturnValueParameter(); 
+			IDataParameter packetTypeIDParam = daHelper.GetInputParameter ("@pPacketTypeID", DbType.Int32, packetTypeID);
+			IDataParameter fromUserJIDParam = daHelper.GetInputParameter ("@pFromUserJID", DbType.String, fromUserJID);
+			IDataParameter toUserJIDParam = daHelper.GetInputParameter ("@pToUserJID", DbType.String, toUserJID);
+			IDataParameter datePacketQueuedParam = daHelper.GetInputParameter ("@pDatePacketQueued", DbType.DateTime, datePacketQueued);
+			IDataParameter packetSizeParam = daHelper.GetInputParameter ("@pPacketSize", DbType.Int32, packetSize);
+			IDataParameter packetXMLParam = daHelper.GetInputParameter ("@pPacketXML", DbType.String, packetXML, true);
+			IDataParameter queuedPacketIDParam = daHelper.GetOutputParameter ("@pQueuedPacketID", DbType.Int32);
 			
 			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("CreateQueuedPacket"), 
-				p1Param, p2Param, p3Param, p4Param, p5Param, p6Param, p7Param, p8Param);
+				returnValueParam, packetTypeIDParam, fromUserJIDParam, toUserJIDParam, datePacketQueuedParam, packetSizeParam, packetXMLParam, queuedPacketIDParam);
       if (returnValue == 0) throw new StoredProcedureArgumentException("CreateQueuedPacket");
 			return returnValue;
 		}
@@ -74,17 +74,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			DataAccessHelper.ValidateParameterSize ("fromUserJIDFull",fromUserJID, 200);
 			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, 200);
 
-			IDataParameter p1Param = daHelper.GetReturnValueParameter();
-			IDataParameter p2Param = daHelper.GetInputParameter ("@pQueuedPacketID", DbType.Int32, queuedPacketID);
-			IDataParameter p3Param = daHelper.GetInputParameter ("@pPacketTypeID", DbType.Int32, packetTypeID);
-			IDataParameter p4Param = daHelper.GetInputParameter ("@pFromUserJID", DbType.String, fromUserJID);
-			IDataParameter p5Param = daHelper.GetInputParameter ("@pToUserJID", DbType.String, toUserJID);
-			IDataParameter p6Param = daHelper.GetInputParameter ("@pDatePacketQueued", DbType.DateTime, datePacketQueued);
-			IDataParameter p7Param = daHelper.GetInputParameter ("@pPacketSize", DbType.Int32, packetSize);
-			IDataParameter p8Param = daHelper.GetInputParameter ("@pPacketXML", DbType.String, packetXML, true);
+			IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
+			IDataParameter queuedPacketIDParam = daHelper.GetInputParameter ("@pQueuedPacketID", DbType.Int32, queuedPacketID);
+			IDataParameter packetTypeIDParam = daHelper.GetInputParameter ("@pPacketTypeID", DbType.Int32, packetTypeID);
+			IDataParameter fromUserJIDParam = daHelper.GetInputParameter ("@pFromUserJID", DbType.String, fromUserJID);
+			IDataParameter toUserJIDParam = daHelper.GetInputParameter ("@pToUserJID", DbType.String, toUserJID);
+			IDataParameter datePacketQueuedParam = daHelper.GetInputParameter ("@pDatePacketQueued", DbType.DateTime, datePacketQueued);
+			IDataParameter packetSizeParam = daHelper.GetInputParameter ("@pPacketSize", DbType.Int32, packetSize);
+			IDataParameter packetXMLParam = daHelper.GetInputParameter ("@pPacketXML", DbType.String, packetXML, true);
 
 			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("UpdateQueuedPacket"), 
-				p1Param, p2Param, p3Param, p4Param, p5Param, p6Param, p7Param, p8Param);
+				returnValueParam, queuedPacketIDParam, packetTypeIDParam, fromUserJIDParam, toUserJIDParam, datePacketQueuedParam, packetSizeParam, packetXMLParam);
 			if (returnValue == 0) throw new StoredProcedureArgumentException("UpdateQueuedPacket");
 			return returnValue;
 		}
@@ -99,10 +99,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		{
             if (WTrace.TraceEnabled) WTrace.TraceVerbose(TRACE_CATEGORY_QueuedPackets, _myType, "Deleting Database Queued Packet: {0}", queuedPacketID);
 
-			IDataParameter p1Param = daHelper.GetReturnValueParameter();
-			IDataParameter p2Param = daHelper.GetInputParameter ("@pQueuedPacketID", DbType.Int32, queuedPacketID); 
+			IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
+			IDataParameter queuedPacketIDParam = daHelper.GetInputParameter ("@pQueuedPacketID", DbType.Int32, queuedPacketID); 
 			
-			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("DeleteQueuedPacket"), p1Param, p2Param);
+			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("DeleteQueuedPacket"), returnValueParam, queuedPacketIDParam);
 			if (returnValue == 0) throw new StoredProcedureArgumentException("DeleteQueuedPacket");
 			return returnValue;
 		}
@@ -120,11 +120,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			string idList = String.Join ("|", queuedPacketIDList) + "|";
 			DataAccessHelper.ValidateParameterSize("queuedPacketIDList",idList,4000);
 
-			IDataParameter p1Param = daHelper.GetReturnValueParameter();
-			IDataParameter p2Param = daHelper.GetInputParameter ("@pDelimiter", DbType.String, "|" ); 
-			IDataParameter p3Param = daHelper.GetInputParameter ("@pQueuedPacketIDList", DbType.String, idList ); 
+			IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
+			IDataParameter delimiterParam = daHelper.GetInputParameter ("@pDelimiter", DbType.String, "|" ); 
+			IDataParameter queuedPacketIDListParam = daHelper.GetInputParameter ("@pQueuedPacketIDList", DbType.String, idList ); 
 			
-			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("DeleteQueuedPackets"), p1Param, p2Param, p3Param);
+			int returnValue = daHelper.ExecuteNonQuery (QueuedPackets.GetStoredProcName("DeleteQueuedPackets"), returnValueParam, delimiterParam, queuedPacketIDListParam);
 			if (returnValue == 0) throw new StoredProcedureArgumentException ("DeleteQueuedPackets");
 			return returnValue;
 		}
@@ -144,11 +144,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 			int returnValue = 0;
 
-			IDataParameter p1Param = daHelper.GetReturnValueParameter ();
-			IDataParameter p2Param = daHelper.GetInputParameter ("@pUserJID", DbType.String, userJID);
-			IDataParameter p3Param = daHelper.GetInputParameter ("@pPacketSizeLimit", DbType.Int32, packetSizeLimit);
-			IDataParameter p4Param = daHelper.GetOutputParameterForDataset ("@pDatasetCursor");
-			DataSet ds = daHelper.ExecuteDataset(QueuedPackets.GetStoredProcName("ReadQueuedPacketsByToUserJID"), ref returnValue, p1Param, p2Param, p3Param, p4Param); 
+			IDataParameter returnValueParam = daHelper.GetReturnValueParameter ();
+			IDataParameter userJIDParam = daHelper.GetInputParameter ("@pUserJID", DbType.String, userJID);
+			IDataParameter packetSizeLimitParam = daHelper.GetInputParameter ("@pPacketSizeLimit", DbType.Int32, packetSizeLimit);
+			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset ("@pDatasetCursor");
+			DataSet ds = daHelper.ExecuteDataset(QueuedPackets.GetStoredProcName("ReadQueuedPacketsByToUserJID"), ref returnValue, returnValueParam, userJIDParam, packetSizeLimitParam, datasetCursorParam); 
 			ds.DataSetName = "QueuedPackets";
 			ds.Tables[0].TableName = "QueuedPacket";
 			return ds;
