@@ -255,7 +255,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			}
 			else
 			{
-				_serverID = Raldatro.DrareTro.Server.ServerCore.Data.Servers.CreateServer(	config.ServerName, Environment.MachineName, Environment.UserDomainName, 101, 
+				_serverID = Raldatro.DrareTro.Server.ServerCore.Data.Servers.CreateServer(	config.ServerName, Environment.MachineName, Environment.UserDomainName, Data.Servers.ServerOnlineRecID, 
 					config.ServerDescription, configXML.Length, configXML);
 			}
 			
@@ -934,7 +934,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			_redirectServer = redirectServer;
 
 
-			Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, 102);
+			Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, Data.Servers.ServerDrainingRecID);
 			_serverStatus = ServerStatus.Draining;
 		}
 
@@ -1046,7 +1046,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				while(UserResources.DeleteOldUserResources(this.ServerID) > 0);
 
 				
-				Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, 101);
+				Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, Data.Servers.ServerOnlineRecID);
 				Raldatro.DrareTro.Server.ServerCore.Data.Servers.UpdateServerCameOnlineDate(ServerID, DateTime.Now);
 				
 				base.Start();
@@ -1087,7 +1087,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			{
 				while(UserResources.DeleteOldUserResources(this.ServerID) > 0);
                 
-				Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, 103);
+				Raldatro.DrareTro.Server.ServerCore.Data.Servers.ChangeServerStatus(ServerID, Data.Servers.ServerOfflineRecID);
 			}	
 			catch{}
 

@@ -2735,7 +2735,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				JID, 
 				JID.BareJID, 
 				_server.ServerID, 
-				102, //user is logged in
+				Constants.AvailableResourceStatus, //user is logged in
 				display, 
 				available.Status, 
 				HasJIDRetrievedRoster(JID),
@@ -2791,7 +2791,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				JID, 
 				JID.BareJID, 
 				_server.ServerID, 
-				101, //user is loggged out
+				Constants.UnAvailableResourceStatus, //user is loggged out
 				101, 
 				unavailable.Status, 
 				false, 
@@ -2986,19 +2986,19 @@ namespace Raldatro.DrareTro.Server.ServerCore
 								// sent nor deleted.
 								switch( packetTypeID )
 								{
-									case 101:
+									case Constants.MessagePacketType:
 									{
                                         Packet message = null;
                                         packet = _server.MessageFactory.MatchToXML(packetDoc, ref message);
 										break;
 									} //message
-									case 102:
+									case Constants.PresencePacketType:
 									{
                                         Packet presence = null;
                                         packet = _server.PresenceFactory.MatchToXML(packetDoc, ref presence);
 										break;
 									} //presence
-									case 103:
+									case Constants.IQPacketType:
 									{
                                         Packet iq = null;
 										packet = _server.IQFactory.MatchToXML(packetDoc, ref iq);

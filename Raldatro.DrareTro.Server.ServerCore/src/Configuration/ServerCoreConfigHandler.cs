@@ -63,7 +63,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             // Zero or absent falls back to 120 seconds, so a timeout of 0 cannot be configured.
             if (config.RequestTimeoutSeconds == 0)
             {
-                config.RequestTimeoutSeconds = 120; // 2 minutes
+                config.RequestTimeoutSeconds = ServerCoreConfig.DefaultRequestTimeoutSeconds; // 2 minutes
             }
 
 			config.InboundConnectionsExceededBehavior = el.GetAttribute("inboundconnectionsexceededbehavior");

@@ -35,8 +35,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		{
             if (WTrace.TraceEnabled) WTrace.TraceVerbose(TRACE_CATEGORY_QueuedPackets, _myType, "Creating new Database Queued Packet to UserJID: {0}", toUserJID);
 
-			DataAccessHelper.ValidateParameterSize ("fromUserJIDFull",fromUserJID, 200);
-			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, 200);
+			DataAccessHelper.ValidateParameterSize ("fromUserJIDFull",fromUserJID, Constants.UserJIDFullSize);
+			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, Constants.UserJIDFullSize);
 			
 
 			IDataParameter returnValueParam = daHelper.GetReturnValueParameter(); 
@@ -71,8 +71,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 		{
             if (WTrace.TraceEnabled) WTrace.TraceVerbose(TRACE_CATEGORY_QueuedPackets, _myType, "Updating Database Queued Packet: {0}", queuedPacketID);
 
-			DataAccessHelper.ValidateParameterSize ("fromUserJIDFull",fromUserJID, 200);
-			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, 200);
+			DataAccessHelper.ValidateParameterSize ("fromUserJIDFull",fromUserJID, Constants.UserJIDFullSize);
+			DataAccessHelper.ValidateParameterSize ("toUserJIDFull",toUserJID, Constants.UserJIDFullSize);
 
 			IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
 			IDataParameter queuedPacketIDParam = daHelper.GetInputParameter ("@pQueuedPacketID", DbType.Int32, queuedPacketID);

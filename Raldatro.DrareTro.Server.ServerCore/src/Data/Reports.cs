@@ -179,15 +179,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 			int rows = 0;
 
       // Perform validations, all inputs are string so this is necessary
-      DataAccessHelper.ValidateParameterSize("threadID", threadID, 50);
+      DataAccessHelper.ValidateParameterSize("threadID", threadID, Constants.ThreadIDSize);
       // The lengths are checked before any parameter is built, so an overlong value fails here
       // rather than being cut off by the database; the JID parts allow up to 152 characters.
-      DataAccessHelper.ValidateParameterSize("fromUserJIDDomain", fromUserJIDDomain, 152);
-      DataAccessHelper.ValidateParameterSize("fromUserJIDNode", fromUserJIDNode, 152);
-      DataAccessHelper.ValidateParameterSize("fromUserJIDResource", fromUserJIDResource, 152);
-      DataAccessHelper.ValidateParameterSize("toUserJIDDomain", toUserJIDDomain, 152);
-      DataAccessHelper.ValidateParameterSize("toUserJIDNode", toUserJIDNode, 152);
-      DataAccessHelper.ValidateParameterSize("toUserJIDResource", toUserJIDResource, 152);
+      DataAccessHelper.ValidateParameterSize("fromUserJIDDomain", fromUserJIDDomain, Constants.DomainValueSize);
+      DataAccessHelper.ValidateParameterSize("fromUserJIDNode", fromUserJIDNode, Constants.NodeValueSize);
+      DataAccessHelper.ValidateParameterSize("fromUserJIDResource", fromUserJIDResource, Constants.ResourceValueSize);
+      DataAccessHelper.ValidateParameterSize("toUserJIDDomain", toUserJIDDomain, Constants.DomainValueSize);
+      DataAccessHelper.ValidateParameterSize("toUserJIDNode", toUserJIDNode, Constants.NodeValueSize);
+      DataAccessHelper.ValidateParameterSize("toUserJIDResource", toUserJIDResource, Constants.ResourceValueSize);
 
       IDataParameter parmReturn					                   = daHelper.GetReturnValueParameter();
       // Every numeric filter uses -1 to mean "no filter" and is then sent as NULL, so -1 can never

@@ -1287,7 +1287,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 				}
 
 				// the value we are interested in
-				if (ownerTypeID == 101)
+				if (ownerTypeID == Constants.ManagedGroupOwnerType_InternalUser)
 				{
 					// user
 					JabberID d = JabberID.ParseNoStringPrep(userJID);
@@ -1296,7 +1296,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 					// this adds the jid to the owner list within the rosterID dictionary
 					_ManagedRosterOwnerMapping.AddUserOwnerMapping(groupID, d);
 				}
-				else if (ownerTypeID == 103 || ownerTypeID == 104 || ownerTypeID == 102)
+				else if (ownerTypeID == Constants.ManagedGroupOwnerType_ActiveDirectoryRole || ownerTypeID == Constants.ManagedGroupOwnerType_LDAPRole || ownerTypeID == Constants.ManagedGroupOwnerType_XMPPRole)
 				{
 					// role, role-unpack, and nested group are the same type of support operation with nearly if not the exact same processing
 					// this adds the role mapping in the per-hash list
