@@ -190,17 +190,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // The source type is read once here, and again by the first switch below.
             DataAccessLibraryBase.DataSourcesEnum daType = DataAccessLibraryBase.daHelperType;
-            string szProfix = String.Empty;
+            string schemaPrefix = String.Empty;
 
             switch (DataAccessLibraryBase.daHelperType)
             {
                 case DataAccessLibraryBase.DataSourcesEnum.MSSQLServer:
                     // Only SQL Server gets the "dbo." prefix; PostgreSQL and MySQL names are used
                     // without a prefix.
-                    szProfix = "dbo.";
+                    schemaPrefix = "dbo.";
                     break;
                 default:
-                    szProfix = String.Empty;
+                    schemaPrefix = String.Empty;
                     break;
             }
 
@@ -212,15 +212,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                     switch (methodName)
                     {
                         case "CreateServerLogging":
-                            return szProfix + "PRC_InsertServerLogging";
+                            return schemaPrefix + "PRC_InsertServerLogging";
                         case "UpdateServerLogging":
-                            return szProfix + "PRC_UpdateServerLogging";
+                            return schemaPrefix + "PRC_UpdateServerLogging";
                         case "DeleteServerLogging":
-                            return szProfix + "PRC_DeleteServerLogging";
+                            return schemaPrefix + "PRC_DeleteServerLogging";
                         case "ReadServerLoggingByID":
-                            return szProfix + "PRC_ReadServerLoggingByID";
+                            return schemaPrefix + "PRC_ReadServerLoggingByID";
                         case "ReadServerLoggingByServerID":
-                            return szProfix + "PRC_ReadServerLoggingByServerID";
+                            return schemaPrefix + "PRC_ReadServerLoggingByServerID";
                         default:
                             // An unmapped method name yields an empty procedure name instead of an
                             // exception.

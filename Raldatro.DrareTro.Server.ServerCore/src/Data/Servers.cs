@@ -380,7 +380,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // again. Both switches see the same value only while it does not change between the
             // two reads.
             DataAccessLibraryBase.DataSourcesEnum daType = DataAccessLibraryBase.daHelperType;
-            string szProfix = String.Empty;
+            string schemaPrefix = String.Empty;
 
             switch (DataAccessLibraryBase.daHelperType)
             {
@@ -388,10 +388,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                     // Only SQL Server names are schema-qualified. For example, CreateServer maps
                     // to "dbo.PRC_InsertServer" there, and to "PRC_InsertServer" on PostgreSQL and
                     // MySQL.
-                    szProfix = "dbo.";
+                    schemaPrefix = "dbo.";
                     break;
                 default:
-                    szProfix = String.Empty;
+                    schemaPrefix = String.Empty;
                     break;
             }
 
@@ -403,21 +403,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                     switch (methodName)
                     {
                         case "CreateServer":
-                            return szProfix + "PRC_InsertServer";
+                            return schemaPrefix + "PRC_InsertServer";
                         case "UpdateServer":
-                            return szProfix + "PRC_UpdateServer";
+                            return schemaPrefix + "PRC_UpdateServer";
                         case "ChangeServerStatus":
-                            return szProfix + "PRC_ChangeServerStatus";
+                            return schemaPrefix + "PRC_ChangeServerStatus";
                         case "UpdateServerCameOnlineDate":
-                            return szProfix + "PRC_UpdateServerCameOnlineDate";
+                            return schemaPrefix + "PRC_UpdateServerCameOnlineDate";
                         case "DeleteServer":
-                            return szProfix + "PRC_DeleteServer";
+                            return schemaPrefix + "PRC_DeleteServer";
                         case "ReadServerByID":
-                            return szProfix + "PRC_ReadServerByID";
+                            return schemaPrefix + "PRC_ReadServerByID";
                         case "ReadServerByName":
-                            return szProfix + "PRC_ReadServerByName";
+                            return schemaPrefix + "PRC_ReadServerByName";
                         case "ReadAllServers":
-                            return szProfix + "PRC_ReadServers";
+                            return schemaPrefix + "PRC_ReadServers";
                         // An unknown method name returns an empty string instead of throwing, so
                         // the failure only shows up when the call runs.
                         default:
