@@ -572,15 +572,15 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
             _rwLock.AcquireWriterLock(-1);
             try
             {
-                JabberID d = jid.BareJID;
-                if (ExternalUsers.ContainsKey(d))
+                JabberID bareJID = jid.BareJID;
+                if (ExternalUsers.ContainsKey(bareJID))
                 {
                     //overwrite the name.
-                    ExternalUsers[d] = displayName;
+                    ExternalUsers[bareJID] = displayName;
                 }
                 else
                 {
-                    ExternalUsers.Add(d, displayName);
+                    ExternalUsers.Add(bareJID, displayName);
                 }
             }
             finally
@@ -603,10 +603,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
             _rwLock.AcquireWriterLock(-1);
             try
             {
-                JabberID d = jid.BareJID;
-                if (ExternalUsers.ContainsKey(d))
+                JabberID bareJID = jid.BareJID;
+                if (ExternalUsers.ContainsKey(bareJID))
                 {
-                    ExternalUsers.Remove(d);
+                    ExternalUsers.Remove(bareJID);
                 }
             }
             finally
@@ -624,10 +624,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
             _rwLock.AcquireWriterLock(-1);
             try
             {
-                JabberID d = jid.BareJID;
-                if (InternalUsers.ContainsKey(d))
+                JabberID bareJID = jid.BareJID;
+                if (InternalUsers.ContainsKey(bareJID))
                 {
-                    InternalUsers.Remove(d);
+                    InternalUsers.Remove(bareJID);
                 }
             }
             finally

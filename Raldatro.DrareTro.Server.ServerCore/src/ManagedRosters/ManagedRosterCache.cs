@@ -1290,11 +1290,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 				if (ownerTypeID == Constants.ManagedGroupOwnerType_InternalUser)
 				{
 					// user
-					JabberID d = JabberID.ParseNoStringPrep(userJID);
+					JabberID ownerJID = JabberID.ParseNoStringPrep(userJID);
 					// this adds the jid mapping in the per-hash list
-					_JIDToRosterIDMapping.AddJIDMapping(d, groupID);
+					_JIDToRosterIDMapping.AddJIDMapping(ownerJID, groupID);
 					// this adds the jid to the owner list within the rosterID dictionary
-					_ManagedRosterOwnerMapping.AddUserOwnerMapping(groupID, d);
+					_ManagedRosterOwnerMapping.AddUserOwnerMapping(groupID, ownerJID);
 				}
 				else if (ownerTypeID == Constants.ManagedGroupOwnerType_ActiveDirectoryRole || ownerTypeID == Constants.ManagedGroupOwnerType_LDAPRole || ownerTypeID == Constants.ManagedGroupOwnerType_XMPPRole)
 				{
