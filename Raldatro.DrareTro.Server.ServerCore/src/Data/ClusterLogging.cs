@@ -55,7 +55,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmClusterAuditID = daHelper.GetOutputParameter("@pClusterAuditID", DbType.Int32);
 
             //Call the stored proc
-            int isInserted = daHelper.ExecuteNonQuery(GetStoredProcName("CreateClusterLogging"),
+            int rowsInserted = daHelper.ExecuteNonQuery(GetStoredProcName("CreateClusterLogging"),
                                                     prmReturnValue,
                                                     prmClusterID,
                                                     prmClusterPropertyName,
@@ -66,10 +66,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                                                     prmClusterAuditID);
 
             // Zero rows inserted throws; any other count is returned to the caller as is.
-            if (isInserted == 0)
+            if (rowsInserted == 0)
                 throw new StoredProcedureArgumentException("CreateClusterLogging");
 
-            return isInserted;
+            return rowsInserted;
 
         }
 
@@ -113,7 +113,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmAuthorizedUserJID = daHelper.GetInputParameter("@pAuthorizedUserJID", DbType.String, authorizedUserJID);
 
             //Call the stored proc
-            int isUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateClusterLogging"),
+            int rowsUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateClusterLogging"),
                                                     prmReturnValue,
                                                     prmClusterAuditID,
                                                     prmClusterID,
@@ -125,10 +125,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
             // Zero rows updated, as when the audit ID does not exist, throws instead of returning
             // zero.
-            if (isUpdated == 0)
+            if (rowsUpdated == 0)
                 throw new StoredProcedureArgumentException("UpdateClusterLogging");
 
-            return isUpdated;
+            return rowsUpdated;
         }
 
         #endregion
@@ -151,16 +151,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmClusterAuditID = daHelper.GetInputParameter("@pClusterAuditID", DbType.Int32, clusterAuditID);
 
             //Call the stored proc
-            int isDeleted = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteClusterLogging"),
+            int rowsDeleted = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteClusterLogging"),
                                                     prmReturnValue,
                                                     prmClusterAuditID);
 
             // Deleting a missing audit ID affects no rows and throws, so a repeated delete is an
             // error.
-            if (isDeleted == 0)
+            if (rowsDeleted == 0)
                 throw new StoredProcedureArgumentException("DeleteClusterLogging");
 
-            return isDeleted;
+            return rowsDeleted;
         }
 
         #endregion

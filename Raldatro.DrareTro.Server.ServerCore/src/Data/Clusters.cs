@@ -49,7 +49,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmClusterID = daHelper.GetOutputParameter("@pClusterID", DbType.Int32);
 
             //Call the stored proc
-            int isInserted = daHelper.ExecuteNonQuery(GetStoredProcName("CreateCluster"),
+            int rowsInserted = daHelper.ExecuteNonQuery(GetStoredProcName("CreateCluster"),
                                                     prmReturnValue,
                                                     prmClusterName,
                                                     prmClusterDescription,
@@ -60,10 +60,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // A count of zero means the procedure inserted nothing, which is reported as an
             // argument error; any nonzero count, including a negative one from a driver that does
             // not report rows, is returned as success.
-            if (isInserted == 0)
+            if (rowsInserted == 0)
                 throw new StoredProcedureArgumentException("CreateCluster");
 
-            return isInserted;
+            return rowsInserted;
 
         }
 
@@ -102,7 +102,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 
             //Call the stored proc
-            int isUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateCluster"),
+            int rowsUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateCluster"),
                                                     prmReturnValue,
                                                     prmClusterID,
                                                     prmClusterName,
@@ -113,10 +113,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
             // Zero rows updated, for example when clusterID does not exist, raises
             // StoredProcedureArgumentException instead of returning quietly.
-            if (isUpdated == 0)
+            if (rowsUpdated == 0)
                 throw new StoredProcedureArgumentException("UpdateCluster");
 
-            return isUpdated;
+            return rowsUpdated;
 
         }
 
@@ -144,17 +144,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 
 
             //Call the stored proc
-            int isUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateClusterCameOnlineDate"),
+            int rowsUpdated = daHelper.ExecuteNonQuery(GetStoredProcName("UpdateClusterCameOnlineDate"),
                                                     prmReturnValue,
                                                     prmClusterID,
                                                     prmClusterCameOnlineDate);
 
             // Zero affected rows, as for an unknown cluster ID, is treated as a failed update and
             // throws.
-            if (isUpdated == 0)
+            if (rowsUpdated == 0)
                 throw new StoredProcedureArgumentException("UpdateClusterCameOnlineDate");
 
-            return isUpdated;
+            return rowsUpdated;
         }
 
 
@@ -177,16 +177,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter prmClusterID = daHelper.GetInputParameter("@pClusterID", DbType.Int32, clusterID);
 
             //Call the stored proc
-            int isDeleted = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteCluster"),
+            int rowsDeleted = daHelper.ExecuteNonQuery(GetStoredProcName("DeleteCluster"),
                                                     prmReturnValue,
                                                     prmClusterID);
 
             // Deleting an ID that does not exist affects zero rows and throws, so callers cannot
             // treat a repeated delete as a no-op.
-            if (isDeleted == 0)
+            if (rowsDeleted == 0)
                 throw new StoredProcedureArgumentException("DeleteCluster");
 
-            return isDeleted;
+            return rowsDeleted;
         }
 
         #endregion
