@@ -19,12 +19,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration {
             GatewaysConfig config = (GatewaysConfig)value;
             XmlDocument doc = new XmlDocument();
             XmlElement e = doc.CreateElement("gateways");
-            GatewayConfigHandler cmbhandler = new GatewayConfigHandler();
+            GatewayConfigHandler gatewayHandler = new GatewayConfigHandler();
             
             foreach (GatewayConfig cfg in config.Values) {
                 // Appending to InnerXml re-parses the whole accumulated text on each pass, so cost
                 // grows with the number of gateways.
-                e.InnerXml += cmbhandler.Serialize(cfg).OuterXml;
+                e.InnerXml += gatewayHandler.Serialize(cfg).OuterXml;
             }
             return e;
         } //Serialize

@@ -360,12 +360,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
             // caches them.
             foreach (string roleName in localChildRoles)
             {
-                Raldatro.DrareTro.Server.ServerCore.Security.RoleUsers rr = um.GetRoleUsers(roleName, JID.Server);
+                Raldatro.DrareTro.Server.ServerCore.Security.RoleUsers roleUsers = um.GetRoleUsers(roleName, JID.Server);
                 //add them to the list.
                 ManagedRosterItemCollection nroster = new ManagedRosterItemCollection();
-                foreach (Raldatro.DrareTro.Server.ServerCore.Security.User arole in rr.Users.Values)
+                foreach (Raldatro.DrareTro.Server.ServerCore.Security.User roleUser in roleUsers.Users.Values)
                 {
-                    ManagedRosterItem ri = new ManagedRosterItem(arole.JID, arole.FriendlyName, RosterItem.SubscriptionTypes.both, DisplayName);
+                    ManagedRosterItem ri = new ManagedRosterItem(roleUser.JID, roleUser.FriendlyName, RosterItem.SubscriptionTypes.both, DisplayName);
                     nroster.Add(ri);
                 }
                 all.Merge(nroster);
