@@ -162,10 +162,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 		{
 			if (ex is MySqlException)
 			{
-				MySqlException mEx = (MySqlException)ex;
+				MySqlException mySqlException = (MySqlException)ex;
 				// Only error 2627 is mapped to DuplicateKeyException; every other MySqlException
 				// is rethrown unchanged.
-				switch (mEx.Number)
+				switch (mySqlException.Number)
 				{
 					// Throw Exception for Duplicate Key records.
 					case (2627):	// Duplicate Values for Unique Key or Primary Key

@@ -326,7 +326,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
             // "throw ex" is used, the stack trace restarts at this method.
             if (ex is OracleException)
             {
-                OracleException oEx = (OracleException)ex;
+                OracleException oracleException = (OracleException)ex;
 
             }
             throw ex;

@@ -184,9 +184,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
         {
             if (ex is PostgresException)
             {
-                PostgresException nex = (PostgresException)ex;
+                PostgresException postgresException = (PostgresException)ex;
                 // Any other code, and any other exception type, is rethrown as is.
-                switch (nex.Code)
+                switch (postgresException.Code)
                 {
                     case DUPLICATE_KEY_ERROR:
                         throw new DuplicateKeyException(ex.Message, ex);
