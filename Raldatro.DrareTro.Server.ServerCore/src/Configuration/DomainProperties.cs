@@ -473,7 +473,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             // component configurations
             //
             _componentDomainConfigs.Clear();
-            XmlElement ele3;
+            XmlElement componentElement;
             ComponentDomainConfigBase componentConfig;
             // Every remaining child element that CanCreateFromXML accepts becomes a component
             // config. The names skipped here must match the fixed children written by
@@ -487,12 +487,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
                     !node.Name.Equals("DiscoItems") &&
                     !node.Name.Equals("Agents"))
                 {
-                    ele3 = (XmlElement)node;
-                    if (ComponentDomainConfigBase.CanCreateFromXML(ele3))
+                    componentElement = (XmlElement)node;
+                    if (ComponentDomainConfigBase.CanCreateFromXML(componentElement))
                     {
                         componentConfig =
-                            ComponentDomainConfigBase.CreateFromXML(ele3);
-                        componentConfig.SetProperties(ele3);
+                            ComponentDomainConfigBase.CreateFromXML(componentElement);
+                        componentConfig.SetProperties(componentElement);
                         _componentDomainConfigs.Add(componentConfig);
                     }
                 }
