@@ -361,17 +361,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                 // Returns null for any extension other than delay, broadcast or emoticons; such a
                 // null is only added if a type row with the same class name exists.
                 archiveExtension = CreateExtension(extension);
-                var dbType2 = from d in context.PacketExtensionTypeSet
+                var matchingTypes = from d in context.PacketExtensionTypeSet
                                           where d.TypeName == extensionType
                                           select d;
 									 
                 // The type lookup matches the class name only, without the namespace, so two
                 // extension classes with the same name share the first row found.
-                if (dbType2.Count() > 0)
+                if (matchingTypes.Count() > 0)
                 {
-                    if (dbType2 != null && dbType2.First() != null)
+                    if (matchingTypes != null && matchingTypes.First() != null)
 					{
-						archiveExtension.PacketExtensionType = dbType2.First();
+						archiveExtension.PacketExtensionType = matchingTypes.First();
 					}
                     extensions.Add(archiveExtension);
                 }
