@@ -58,56 +58,56 @@ namespace Raldatro.DrareTro.Server.ServerCore
 		public object Clone()
 		{
 			// The clone gets a new SyncRoot, so locks taken on the copy do not block the original.
-			LocalUserState p	= new LocalUserState();
+			LocalUserState copy	= new LocalUserState();
 
-			p.isAvailable				= isAvailable;
+			copy.isAvailable				= isAvailable;
 			
 			//don't clone the sync root or get into trouble, just create a new one
 
-			p.InitialPresencePacketRecieved	= InitialPresencePacketRecieved;
+			copy.InitialPresencePacketRecieved	= InitialPresencePacketRecieved;
 			if (lastGenericPresencePacket == null)
-				p.lastGenericPresencePacket = null;
+				copy.lastGenericPresencePacket = null;
 			else
-                p.lastGenericPresencePacket = WConvert.ToPresencePacket(lastGenericPresencePacket.Clone());
+                copy.lastGenericPresencePacket = WConvert.ToPresencePacket(lastGenericPresencePacket.Clone());
 			
-			p.HasRequestedRoster		= HasRequestedRoster;
+			copy.HasRequestedRoster		= HasRequestedRoster;
 			
 			if (userRoster == null)
-				p.userRoster				= null;
+				copy.userRoster				= null;
 			else
-				p.userRoster				= userRoster.Copy();
+				copy.userRoster				= userRoster.Copy();
 
-			p.rosterIsValid				= rosterIsValid;
+			copy.rosterIsValid				= rosterIsValid;
 			
-			p.SocketID					= SocketID;
-			p.domainName				= domainName;
+			copy.SocketID					= SocketID;
+			copy.domainName				= domainName;
             // JID is null for the empty state
             // returned on a cache miss.
-            p.JID = JID == null ? null : WConvert.ToJabberID(JID.Clone());
+            copy.JID = JID == null ? null : WConvert.ToJabberID(JID.Clone());
 
-            p.IsAuthenticated = IsAuthenticated;
-            p.IsResourceBound = IsResourceBound;
-            p.IsSessionEstablished = IsSessionEstablished;
-            p.IsAnonymous = IsAnonymous;
-            p.IsExternallyAuthenticated = IsExternallyAuthenticated;
+            copy.IsAuthenticated = IsAuthenticated;
+            copy.IsResourceBound = IsResourceBound;
+            copy.IsSessionEstablished = IsSessionEstablished;
+            copy.IsAnonymous = IsAnonymous;
+            copy.IsExternallyAuthenticated = IsExternallyAuthenticated;
 
 			//strongly typed clones of directed presences so we cn safely cast on receipt
-			p.DirectedPresenceEntries = new List<JabberID>();
+			copy.DirectedPresenceEntries = new List<JabberID>();
 			// The lists are new, but the JabberID elements are the same instances as in the
 			// original.
 			foreach (JabberID j in this.DirectedPresenceEntries)
-				p.DirectedPresenceEntries.Add(j);
+				copy.DirectedPresenceEntries.Add(j);
 
-			p.PresenceErrorFromJID = new List<JabberID>();
+			copy.PresenceErrorFromJID = new List<JabberID>();
 			foreach (JabberID j in this.PresenceErrorFromJID)
-				p.PresenceErrorFromJID.Add(j);
+				copy.PresenceErrorFromJID.Add(j);
 
-            p.CustomState = new Dictionary<object, object>();
+            copy.CustomState = new Dictionary<object, object>();
             // This is a shallow copy; the keys and values are shared with the original.
             foreach (KeyValuePair<object, object> de in CustomState)
-                p.CustomState.Add(de.Key, de.Value);
+                copy.CustomState.Add(de.Key, de.Value);
 			
-			return p;
+			return copy;
 		}
 
 		#region IDisposable Members

@@ -1175,44 +1175,44 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				// with no comma, or with a comma first, leaves the current translator unchanged.
 				if(_configuration.Translator.IndexOf(",")> 0){
 					int pos = _configuration.Translator.IndexOf(",");
-					string asmClass = _configuration.Translator.Substring(0,pos);
-					string asm = _configuration.Translator.Substring(pos+1);
+					string typeName = _configuration.Translator.Substring(0,pos);
+					string assemblyPath = _configuration.Translator.Substring(pos+1);
 
-					Assembly _translatorAssembly = null;
+					Assembly translatorAssembly = null;
 					try{
-						_translatorAssembly = System.Reflection.Assembly.LoadFrom(asm);
+						translatorAssembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
 					}
 					catch(Exception){
 						try{
 							// If loading fails, the load is retried once with ".dll" added, unless
 							// the name already ends in ".dll" in any case. Example: "Tr" fails and
 							// then "Tr.dll" is tried.
-							if(!asm.ToUpper().EndsWith(".DLL")){
-								asm += ".dll";
-								_translatorAssembly = System.Reflection.Assembly.LoadFrom(asm);
+							if(!assemblyPath.ToUpper().EndsWith(".DLL")){
+								assemblyPath += ".dll";
+								translatorAssembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
 							}
 						}catch(Exception){ }
 					}
 
-					if(_translatorAssembly!=null){
+					if(translatorAssembly!=null){
 						try{
 							// The type lookup ignores case and throws when the type is missing.
 							// Any failure here is only traced, and the current translator stays as
 							// it was.
-							Type translatorType = _translatorAssembly.GetType(asmClass,true,true);
+							Type translatorType = translatorAssembly.GetType(typeName,true,true);
 							object translatorObject = Activator.CreateInstance(translatorType);
 							this._translator = (ITranslator) translatorObject;
 						}catch(Exception e){
 							if (WTrace.TraceEnabled)
 								WTrace.TraceError(TraceCategory, _myType,
 												"Unable to create translator. type '{0}', assembly '{1}'. Error: {2}",
-												asmClass,
-												asm,
+												typeName,
+												assemblyPath,
 												e);
 						}
 					}else{
 						if (WTrace.TraceEnabled)
-							WTrace.TraceError(TraceCategory, _myType, "Unable to load translator assembly assembly '{0}'.", asm);
+							WTrace.TraceError(TraceCategory, _myType, "Unable to load translator assembly assembly '{0}'.", assemblyPath);
 					}
 				}
 			}catch(Exception e){

@@ -1623,8 +1623,8 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
 		public ReadOnlyCollection<string> GetAppliedStreamFeatures( long socketID )
 		{
-			List<string> c = GetStreamFeaturesCollection(socketID);
-			return new ReadOnlyCollection<string>(c);
+			List<string> features = GetStreamFeaturesCollection(socketID);
+			return new ReadOnlyCollection<string>(features);
 		} //GetAppliedStreamFeatures
 
 		private List<string> GetStreamFeaturesCollection( long socketID )
@@ -1666,10 +1666,10 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
 		public void StreamFeatureApplied( long socketID, string featureName )
 		{
-			List<string> c = GetStreamFeaturesCollection(socketID);
+			List<string> features = GetStreamFeaturesCollection(socketID);
 			// The returned list is added to outside the feature lock. The lock guards only the
 			// dictionary, not the lists it holds.
-			c.Add(featureName);
+			features.Add(featureName);
 		} //StreamFeatureApplied
 
 		/// <summary>
