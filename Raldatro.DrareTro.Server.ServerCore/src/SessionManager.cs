@@ -2725,7 +2725,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 
  			string packetXML = available.GetXML();
 			int priority = available.PriorityInt;
-			int cacheTimeout = 10485760;
+			int packetSizeLimit = 10485760;
 			List<string> roles = BuildUserRoleList(JID);
 
             // The fifth argument is the display code computed above. The fourth, 102, marks the
@@ -2745,7 +2745,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				DateTime.Now, 
 				packetXML.Length, 
 				packetXML, 
-				Convert.ToInt32(cacheTimeout),
+				Convert.ToInt32(packetSizeLimit),
 				roles.ToArray()
 				);
 			
@@ -2784,7 +2784,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
             }
 
 
-            int cacheTimeout = 10485760;
+            int packetSizeLimit = 10485760;
 			List<string> roles = BuildUserRoleList(JID);
 
 			DataSet cachedInformation = UserResources.ReadUserDataOnStatusChange(
@@ -2801,7 +2801,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 				DateTime.Now, 
 				packetXML.Length, 
 				packetXML, 
-				Convert.ToInt32(cacheTimeout),
+				Convert.ToInt32(packetSizeLimit),
 				roles.ToArray() );
             return cachedInformation;
         } //UpdateJIDPresenceUnavailable (private)
