@@ -2939,15 +2939,15 @@ namespace Raldatro.DrareTro.Server.ServerCore
 		{
             JabberID.AssertNotEmpty(JIDResource, "JIDResource");
 
-            // The limit is 1024 × 10 × 1024 = 10,485,760 packets, used only when the queue is read
-            // from the database.
-            int maxPackets = 1024 * 10 * 1024;
+            // The limit is a total packet size of 1024 × 10 × 1024 = 10,485,760, used only when the
+            // queue is read from the database.
+            int packetSizeLimit = 1024 * 10 * 1024;
             long socketID = GetSocketID( JIDResource );
 			DataTable rows;
 			DataSet cachedData = null;
 			if( cachedUserInformation == null )
 			{
-				cachedData = QueuedPackets.ReadQueuedPacketsByToUserJID( JIDResource.JabberIDNoResource, maxPackets );				
+				cachedData = QueuedPackets.ReadQueuedPacketsByToUserJID( JIDResource.JabberIDNoResource, packetSizeLimit );				
 				rows = cachedData.Tables[0];
 			}
 			else //if we have cache Userinformation
