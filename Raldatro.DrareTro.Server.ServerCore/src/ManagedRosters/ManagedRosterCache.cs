@@ -300,14 +300,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 
 			JabberIDDictionary usersSentTo = new JabberIDDictionary();
 			JabberIDDictionary groupsTraversed = new JabberIDDictionary();
-			ManagedRoster userRoster = _managedRosters.LookupRoster(groupJID, sm);
-			if (!userRoster.BroadcastEnabled)
+			ManagedRoster groupRoster = _managedRosters.LookupRoster(groupJID, sm);
+			if (!groupRoster.BroadcastEnabled)
 			{
-				sm.Server.HandleException(new BadRequestPacketException(String.Format("The managed group {0} does not support message broadcasting", userRoster.JID), p));
+				sm.Server.HandleException(new BadRequestPacketException(String.Format("The managed group {0} does not support message broadcasting", groupRoster.JID), p));
 				return;
 			}
 
-			BroadcastMessageToManagedGroup(p, userRoster, toAllMemberResources, enableOfflineStorage, groupsTraversed, usersSentTo, sm);
+			BroadcastMessageToManagedGroup(p, groupRoster, toAllMemberResources, enableOfflineStorage, groupsTraversed, usersSentTo, sm);
 		}
 
 		/// <summary>
@@ -1708,13 +1708,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 		}
 
 		/// <summary>
-		/// This method takes a particular roster change object and sends the roster change to any online endpoints on behalf of bareOwnerName
+		/// This method takes a particular roster change object and sends the roster change to any online endpoints on behalf of ownerBareJID
 		/// </summary>
 		/// <param name="rc">The roster change to send</param>
-		/// <param name="bareOwnerName">The owner to whom the roster change should be delievered</param>
-		private static void SendRosterChangeToAvailableResources(RosterChange rc, JabberID bareOwnerName, SessionManager SM)
+		/// <param name="ownerBareJID">The owner to whom the roster change should be delievered</param>
+		private static void SendRosterChangeToAvailableResources(RosterChange rc, JabberID ownerBareJID, SessionManager SM)
 		{
-			UserResourcesCache.UserResourceLoginInformation[] loginInfo = UserResourcesCache.ReadUserResourcesByUserJID(bareOwnerName).UserResourceArray;
+			UserResourcesCache.UserResourceLoginInformation[] loginInfo = UserResourcesCache.ReadUserResourcesByUserJID(ownerBareJID).UserResourceArray;
 			JabberID resource;
 			foreach (UserResourcesCache.UserResourceLoginInformation resourceLoginInformation in loginInfo)
 			{
@@ -1733,11 +1733,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			{
 				if (ri.Subscription.Equals("remove"))
 				{
-					PresenceUtilities.SendOutboundUnAvailablePresenceToNode(ri.JID.BareJID, bareOwnerName, SM);
+					PresenceUtilities.SendOutboundUnAvailablePresenceToNode(ri.JID.BareJID, ownerBareJID, SM);
 				}
 				else
 				{
-					PresenceUtilities.SendOutboundAvailablePresenceToNode(ri.JID.BareJID, bareOwnerName, SM);
+					PresenceUtilities.SendOutboundAvailablePresenceToNode(ri.JID.BareJID, ownerBareJID, SM);
 				}
 			}
 		}
