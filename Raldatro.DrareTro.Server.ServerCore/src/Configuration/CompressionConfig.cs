@@ -71,12 +71,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 			{
 				try
 				{
-                    System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFrom(config.Path);
-					object newObj = ass.CreateInstance(config.Type);
+                    System.Reflection.Assembly compressorAssembly = System.Reflection.Assembly.LoadFrom(config.Path);
+					object compressor = compressorAssembly.CreateInstance(config.Type);
 
                     // Chcek teh object to see if it's a symmetric binary compressors
-                    if (newObj is Raldatro.Compression.ISymmetricBinaryCompressor)
-                        Raldatro.Compression.CompressionFactory.RegisterCompressor((Raldatro.Compression.ISymmetricBinaryCompressor)newObj);
+                    if (compressor is Raldatro.Compression.ISymmetricBinaryCompressor)
+                        Raldatro.Compression.CompressionFactory.RegisterCompressor((Raldatro.Compression.ISymmetricBinaryCompressor)compressor);
 				}
 				catch(Exception)
 				{
