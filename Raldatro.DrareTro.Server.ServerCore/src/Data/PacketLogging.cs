@@ -193,7 +193,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // Passes string.Empty, not null, as the thread ID. The full overload only turns null
             // into DBNull, so the stored thread ID is an empty string rather than a database null.
-            int result = PacketLogging.CreatePacketLogging(
+            return PacketLogging.CreatePacketLogging(
                 packetTypeID,
                 string.Empty,
                 fromUserJIDFull,
@@ -207,7 +207,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                 datePacketSent,
                 packetSize,
                 packetXML);
-            return result;
         }
 
         /// <summary>
@@ -312,7 +311,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             // As with the create overload, the thread ID is sent as string.Empty, so any existing
             // thread ID on the record is overwritten with an empty string rather than left
             // unchanged.
-            int result = PacketLogging.UpdatePacketLogging(
+            return PacketLogging.UpdatePacketLogging(
                 packetAuditID,
                 packetTypeID,
                 string.Empty,
@@ -327,7 +326,6 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                 datePacketSent,
                 packetSize,
                 packetXML);
-            return result;
         }
 
         public static int DeletePacketLogging(int packetAuditID)
