@@ -482,15 +482,13 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
                 else if (row["nestedgroupjid"] != System.DBNull.Value)
                 {
                     // A nested-group row fetches the full group from the factory.
-                    JabberID tmpJID = new JabberID(row.ItemArray[1].ToString());
+                    JabberID nestedGroupJID = new JabberID(row.ItemArray[1].ToString());
 
                     // If the fetch fails, the error goes only to debug output. The row still
                     // becomes an item, but no child group is added.
                     try
                     {
-                        ManagedRoster tmpG = this.ManagedRosterFactory.GetFullGroup(tmpJID);
-
-                        this._childGroups.Add(tmpG);
+                        this._childGroups.Add(this.ManagedRosterFactory.GetFullGroup(nestedGroupJID));
                     }
                     catch (Exception ex)
                     {

@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 
         public override int GetHashCode()
         {
-            int tmpHash;
+            int hash;
             // The hash is cached, and 0 means not yet computed, so a hash that works out to 0 is
             // recomputed on every call. The domains are only assigned in constructors, so the
             // cached value stays current.
@@ -99,15 +99,15 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
             else
             {
                 // Starts from 23 and mixes in only the domains that are present.
-                tmpHash = 23;
+                hash = 23;
 
                 if (this._localDomain != null)
-                    tmpHash = d.Hasher.Add(this._localDomain, tmpHash);
+                    hash = d.Hasher.Add(this._localDomain, hash);
 
                 if (this._remoteDomain != null)
-                    tmpHash = d.Hasher.Add(this._remoteDomain, tmpHash);
+                    hash = d.Hasher.Add(this._remoteDomain, hash);
 
-                return this._hashcode = tmpHash;
+                return this._hashcode = hash;
             }
         }
 
@@ -115,14 +115,14 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
         {
             if (obj is S2SDomainPair)
             {
-                S2SDomainPair tmpPair = (S2SDomainPair)obj;
+                S2SDomainPair other = (S2SDomainPair)obj;
 
                 return (this.LocalDomain == null ?
-                    (tmpPair.LocalDomain == null ? true : false) :
-                    (this.LocalDomain.Equals(tmpPair.LocalDomain) ? true : false)) &&
+                    (other.LocalDomain == null ? true : false) :
+                    (this.LocalDomain.Equals(other.LocalDomain) ? true : false)) &&
                     ((this.RemoteDomain == null) ?
-                    (tmpPair.RemoteDomain == null ? true : false) :
-                    (this.RemoteDomain.Equals(tmpPair.RemoteDomain)) ? true : false);
+                    (other.RemoteDomain == null ? true : false) :
+                    (this.RemoteDomain.Equals(other.RemoteDomain)) ? true : false);
             }
             // Non-pairs fall back to reference equality.
             return base.Equals(obj);
