@@ -55,17 +55,17 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         /// <param name="config">The DataSubmit instance containing the ResultForm from which the room is built</param>
         public static MultiUserChatRoom Create(JabberID jid, Session connection, DataSubmit config)
         {
-            MultiUserChatRoom retVal;
+            MultiUserChatRoom room;
 
-            retVal = new MultiUserChatRoom(jid, connection);
-            retVal._hasDetails = true;
-            retVal._name = FieldText(config, "muc#roomconfig_roomname");
-            retVal._description = FieldText(config, "muc#roomconfig_roomdesc");
-            retVal._lang = FieldText(config, "muc#roomconfig_lang");
+            room = new MultiUserChatRoom(jid, connection);
+            room._hasDetails = true;
+            room._name = FieldText(config, "muc#roomconfig_roomname");
+            room._description = FieldText(config, "muc#roomconfig_roomdesc");
+            room._lang = FieldText(config, "muc#roomconfig_lang");
             // A configuration form carries no occupant count (a room just made has none).
-            int.TryParse(FieldText(config, "muc#roominfo_occupants"), out retVal._occupants);
-            retVal._subject = FieldText(config, "muc#roominfo_subject");
-            return retVal;
+            int.TryParse(FieldText(config, "muc#roominfo_occupants"), out room._occupants);
+            room._subject = FieldText(config, "muc#roominfo_subject");
+            return room;
         }
         #endregion
 
@@ -224,7 +224,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         {
             AdminGetRequest adminRequest;
             AdminResultResponse adminResult;
-            IQErrorException retVal;
+            IQErrorException ex;
 
             adminRequest = new AdminGetRequest();
             adminRequest.To = _jid;
@@ -233,13 +233,13 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             adminRequest.Items.Add(new AdminItem(MUCRoleEnum.Participant));
             // The reply is accepted unless its type is error, so any non-error reply returns its
             // items.
-            if ((retVal = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
+            if ((ex = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
             {
                 return adminResult.Items;
             }
             else
             {
-                throw new ApplicationException(Localizer.GetString("UnableToGetOccupants"), retVal);
+                throw new ApplicationException(Localizer.GetString("UnableToGetOccupants"), ex);
             }
         }
 
@@ -251,19 +251,19 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         {
             AdminGetRequest adminRequest;
             AdminResultResponse adminResult;
-            IQErrorException retVal;
+            IQErrorException ex;
 
             adminRequest = new AdminGetRequest();
             adminRequest.To = _jid;
             // The owner affiliation in the query item selects which affiliates are listed.
             adminRequest.Items.Add(new AdminItem(MUCAffiliationEnum.Owner));
-            if ((retVal = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
+            if ((ex = IQGetSetSendReceive(adminRequest, out adminResult)) == null && adminResult.IQType != IQTypeEnum.error)
             {
                 return adminResult.Items;
             }
             else
             {
-                throw new ApplicationException(Localizer.GetString("UnableToGetAffiliates"), retVal);
+                throw new ApplicationException(Localizer.GetString("UnableToGetAffiliates"), ex);
             }
         }
 
@@ -275,11 +275,11 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             DataResult roomInfo;
             DiscoveryInfoRequest discoRequest;
             DiscoveryInfoResponse discoResult;
-            IQErrorException retVal;
+            IQErrorException ex;
 
             discoRequest = new DiscoveryInfoRequest(this._jid);
             discoRequest.From = this._connection.ClientJID;
-            if ((retVal = IQGetSetSendReceive(discoRequest, out discoResult)) == null)
+            if ((ex = IQGetSetSendReceive(discoRequest, out discoResult)) == null)
             {
                 // A reply that does not carry room information is treated as a failure even though
                 // the exchange itself succeeded.
@@ -305,7 +305,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             }
             else
             {
-                throw new ApplicationException(Localizer.GetString("UnableToGetMUCDetails"), retVal);
+                throw new ApplicationException(Localizer.GetString("UnableToGetMUCDetails"), ex);
             }
         }
 
@@ -350,11 +350,11 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         {
             RoomConfigurationRequest request;
             IQResultResponse result;
-            IQErrorException retVal;
+            IQErrorException ex;
 
             request = new RoomConfigurationRequest(this._jid, submitForm);
             request.From = this._connection.ClientJID;
-            if ((retVal = IQGetSetSendReceive(request, out result)) == null)
+            if ((ex = IQGetSetSendReceive(request, out result)) == null)
             {
                 // An explicit error reply and any other non-result type are reported with
                 // different messages.
@@ -370,7 +370,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             }
             else
             {
-                throw new ApplicationException(Localizer.GetString("UnableToGetSubmitConfig"), retVal);
+                throw new ApplicationException(Localizer.GetString("UnableToGetSubmitConfig"), ex);
             }
         }
 
