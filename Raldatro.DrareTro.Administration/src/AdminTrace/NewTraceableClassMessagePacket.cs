@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
                             // Each Name becomes a table whose columns are the argument names in
                             // document order; a Name with no arguments yields no table, and a
                             // repeated name adds its columns to the existing table.
-                            dt = _ds.Tables.Contains(arg.InnerText) ? _ds.Tables[arg.InnerText] : new DataTable((string)arg.InnerText);
+                            dt = _ds.Tables.Contains(arg.InnerText) ? _ds.Tables[arg.InnerText] : new DataTable(arg.InnerText);
                             foreach (XmlElement el in elements)
                             {
                                 DataColumn col;
@@ -158,21 +158,21 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 
         public override Packet CreateInstance()
         {
-            NewTraceableClassMessagePacket tmp;
+            NewTraceableClassMessagePacket copy;
 
-            tmp = new NewTraceableClassMessagePacket();
+            copy = new NewTraceableClassMessagePacket();
             if (_ds != null)
             {
                 // The copy goes into a dataset of the new instance; the current one is kept, and
                 // the new instance is given it below.
-                tmp._ds = new DataSet();
+                copy._ds = new DataSet();
                 foreach (DataTable table in _ds.Tables)
                 {
                     foreach (DataRow r in table.Rows)
                     {
-                        DataTable temp;
+                        DataTable rowTable;
 
-                        temp = new DataTable();
+                        rowTable = new DataTable();
                         foreach (DataColumn col in table.Columns)
                         {
                             if (r[col] == null)
@@ -194,15 +194,15 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
                                 {
                                     col.DefaultValue = Convert.ToString(r[col]);
                                 }
-                                temp.Columns.Add(col.ColumnName, col.DataType).DefaultValue = col.DefaultValue;
+                                rowTable.Columns.Add(col.ColumnName, col.DataType).DefaultValue = col.DefaultValue;
                             }
                         }
-                        tmp._ds.Tables.Add(temp);
+                        copy._ds.Tables.Add(rowTable);
                     }
                 }
-                tmp.Dataset = _ds;
+                copy.Dataset = _ds;
             }
-            return tmp;
+            return copy;
         }
         #endregion
     }
