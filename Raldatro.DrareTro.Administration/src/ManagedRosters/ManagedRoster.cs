@@ -379,13 +379,12 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
         // Asks the server for the owners and items of the group named by this group's JID.
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_getitems_and_owners_query"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_getitems_and_owners_query"));
 
         DataField groupJIDField = new JIDSingleField();
         groupJIDField.Var = "jid";
         groupJIDField.Value = this._name;
-        df.Fields.Add(groupJIDField);
+        ds.Fields.Add(groupJIDField);
 
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
 
@@ -525,40 +524,39 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     public ManagedRoster Save()
     {
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_addsetgroup_submit"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_addsetgroup_submit"));
 
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
 
         DataField groupJIDField = new JIDSingleField();
         groupJIDField.Var = "jid";
         groupJIDField.Value = _name;
-        df.Fields.Add(groupJIDField);
+        ds.Fields.Add(groupJIDField);
 
         DataField groupDisplayNameField = new TextSingleField();
         groupDisplayNameField.Var = "displayname";
         groupDisplayNameField.Value = _displayName;
-        df.Fields.Add(groupDisplayNameField);
+        ds.Fields.Add(groupDisplayNameField);
 
         DataField groupDescriptionField = new TextMultiField();
         groupDescriptionField.Var = "description";
         groupDescriptionField.Value = _description;
-        df.Fields.Add(groupDescriptionField);
+        ds.Fields.Add(groupDescriptionField);
 
         DataField groupBroadcastField = new BooleanField();
         groupBroadcastField.Var = "broadcast";
         groupBroadcastField.Value = this._broadcastEnabled ? "true" : "false";
-        df.Fields.Add(groupBroadcastField);
+        ds.Fields.Add(groupBroadcastField);
 
         DataField groupBroadcastOfflineField = new BooleanField();
         groupBroadcastOfflineField.Var = "broadcast-offline";
         groupBroadcastOfflineField.Value = this._broadcastOffline ? "true" : "false";
-        df.Fields.Add(groupBroadcastOfflineField);
+        ds.Fields.Add(groupBroadcastOfflineField);
 
         DataField groupPrioritizedField = new BooleanField();
         groupPrioritizedField.Var = "broadcast-prioritized";
         groupPrioritizedField.Value = this._prioritizedGroup ? "true" : "false";
-        df.Fields.Add(groupPrioritizedField);
+        ds.Fields.Add(groupPrioritizedField);
 
         // Only a saved group sends its ID, which tells the server to update that group instead of
         // creating a new one.
@@ -569,7 +567,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
             groupBroadcastOfflineField = new TextSingleField();
             groupBroadcastOfflineField.Var = "groupid";
             groupBroadcastOfflineField.Value = this._id.ToString();
-            df.Fields.Add(groupBroadcastOfflineField);
+            ds.Fields.Add(groupBroadcastOfflineField);
         }
 
 
@@ -624,8 +622,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Removes the owner on the server by its ID and type code.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_owner"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_owner"));
 
         DataField dfGroupOwnerType = new TextSingleField();
         dfGroupOwnerType.Var = "type";
@@ -645,8 +642,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
             dfGroupOwnerType.Value = ManagedRoster.ManagedGroupOwnerType_XMPPRole.ToString();
         }
 
-        df.Fields.Add(dfGroupOwnerType);
-        df.Fields.Add(dfGroupOwnerID);
+        ds.Fields.Add(dfGroupOwnerType);
+        ds.Fields.Add(dfGroupOwnerID);
 
         sbrm.removeGroupOwner(ds);
 
@@ -670,8 +667,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Links this group as parent to the given group as a nested item.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_add_item"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_add_item"));
 
         DataField dfParentGroupJID = new JIDSingleField();
         dfParentGroupJID.Var = "jid";
@@ -681,9 +677,9 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         dfChildGroupJID.Var = "nestedgroupjid";
         dfChildGroupJID.Value = mr.Name;
 
-        df.Fields.Add(dfParentGroupJID);
-        df.Fields.Add(dfChildGroupJID);
-        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupID, false, this._id.ToString(), string.Empty));
+        ds.Fields.Add(dfParentGroupJID);
+        ds.Fields.Add(dfChildGroupJID);
+        ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupID, false, this._id.ToString(), string.Empty));
 
         // Uses the field rather than the property, so no server fetch happens before the new
         // server item is recorded.
@@ -736,17 +732,16 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // The child group's own ID is sent as the group item ID.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
         DataField itemIDField = new TextSingleField();
         itemIDField.Var = "groupitemid";
         itemIDField.Value = mr.ID.ToString();
 
-        df.Fields.Add(itemIDField);
+        ds.Fields.Add(itemIDField);
         sbrm.removeGroupItem(ds);
 
-        ((ManagedRosterItem)this._rosterGroupItems.GetItemByID(mr.ID)).SetID(NewOrUpdatedPackets.NEW_ITEM);
+        this._rosterGroupItems.GetItemByID(mr.ID).SetID(NewOrUpdatedPackets.NEW_ITEM);
     }
 
     public void DeleteRosterItem(ManagedRosterItem mri)
@@ -754,21 +749,20 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         // Only the server entry and the ID change, and the item stays in the local collection.
         DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
-        DataSubmit df = ds;
-        df.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
+        ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
         DataField itemIDField = new TextSingleField();
         itemIDField.Var = "groupitemid";
         itemIDField.Value = mri.ID.ToString();
 
-        df.Fields.Add(itemIDField);
+        ds.Fields.Add(itemIDField);
 
         // The server finds the member in the group by its address, or a role member by its name.
         string itemName = mri is ManagedRosterRoleItem ? ((ManagedRosterRoleItem)mri).Role.Name : mri.JID.ToString();
-        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupJID, false, this._name.ToString(), string.Empty));
-        df.Fields.Add(new TextSingleField(string.Empty, RosterGroupItemPackageGroupItemJID, false, itemName, string.Empty));
+        ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageGroupJID, false, this._name.ToString(), string.Empty));
+        ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupItemPackageGroupItemJID, false, itemName, string.Empty));
         if (mri is ManagedRosterRoleItem)
-            df.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageRoleName, false, itemName, string.Empty));
+            ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageRoleName, false, itemName, string.Empty));
         sbrm.removeGroupItem(ds);
 
         mri.SetID(NewOrUpdatedPackets.NEW_ITEM);
