@@ -386,10 +386,10 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         groupJIDField.Value = this._name;
         ds.Fields.Add(groupJIDField);
 
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
 
-        DataResult dr = sbrm.getItemsAndOwners(ds);
-        DataSet ResultsReturned = sbrm.getManagedGroupResultsReturned(
+        DataResult dr = rosterMgmt.getItemsAndOwners(ds);
+        DataSet ResultsReturned = rosterMgmt.getManagedGroupResultsReturned(
             dr,
             ManagedRoster.RosterGroupOwnerPackageGroupOwnerID,
             ManagedRoster.RosterGroupOwnerPackageGroupOwnerName,
@@ -526,7 +526,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         DataSubmit ds = new DataSubmit();
         ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_addsetgroup_submit"));
 
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
 
         DataField groupJIDField = new JIDSingleField();
         groupJIDField.Var = "jid";
@@ -572,7 +572,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
 
         // The ID returned by the server replaces the local ID, including for newly created groups.
-        this._id = sbrm.addSetGroup(ds);
+        this._id = rosterMgmt.addSetGroup(ds);
 
         return this;
     }
@@ -620,7 +620,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     public void DeleteRosterOwner(ManagedRosterOwner mro)
     {
         // Removes the owner on the server by its ID and type code.
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
         ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_owner"));
 
@@ -645,7 +645,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         ds.Fields.Add(dfGroupOwnerType);
         ds.Fields.Add(dfGroupOwnerID);
 
-        sbrm.removeGroupOwner(ds);
+        rosterMgmt.removeGroupOwner(ds);
 
         // The owner stays in the local collection but now reads as unsaved.
         mro.SetID(NewOrUpdatedPackets.NEW_ITEM);
@@ -665,7 +665,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     private void CreateNewChildGroupItem(ManagedRoster mr)
     {
         // Links this group as parent to the given group as a nested item.
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
         ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_add_item"));
 
@@ -683,7 +683,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 
         // Uses the field rather than the property, so no server fetch happens before the new
         // server item is recorded.
-        _rosterGroupItems.CreateServerGroup(sbrm.addGroupItem(ds));
+        _rosterGroupItems.CreateServerGroup(rosterMgmt.addGroupItem(ds));
 
     }
 
@@ -730,7 +730,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     private void DeleteRosterChildGroupItem(ManagedRoster mr)
     {
         // The child group's own ID is sent as the group item ID.
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
         ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
@@ -739,7 +739,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         itemIDField.Value = mr.ID.ToString();
 
         ds.Fields.Add(itemIDField);
-        sbrm.removeGroupItem(ds);
+        rosterMgmt.removeGroupItem(ds);
 
         this._rosterGroupItems.GetItemByID(mr.ID).SetID(NewOrUpdatedPackets.NEW_ITEM);
     }
@@ -747,7 +747,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     public void DeleteRosterItem(ManagedRosterItem mri)
     {
         // Only the server entry and the ID change, and the item stays in the local collection.
-        DrareTroRosterMgmt sbrm = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
+        DrareTroRosterMgmt rosterMgmt = new DrareTroRosterMgmt(this._managedRosterFactory.SBConnection);
         DataSubmit ds = new DataSubmit();
         ds.Fields.Add(new HiddenField(string.Empty, StandardForms.FormTypeField, false, "http://www.raldatro.com/rostermgmt_basic_delete_item"));
 
@@ -763,7 +763,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
         ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupItemPackageGroupItemJID, false, itemName, string.Empty));
         if (mri is ManagedRosterRoleItem)
             ds.Fields.Add(new TextSingleField(string.Empty, RosterGroupPackageRoleName, false, itemName, string.Empty));
-        sbrm.removeGroupItem(ds);
+        rosterMgmt.removeGroupItem(ds);
 
         mri.SetID(NewOrUpdatedPackets.NEW_ITEM);
     }
