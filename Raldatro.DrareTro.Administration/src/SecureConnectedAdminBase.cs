@@ -121,9 +121,7 @@ namespace Raldatro.DrareTro.Administration
 		/// </summary>
 		protected virtual DiscoveryInfoResponse ReadComponentInfo()
 		{
-			DiscoveryInfoResponse infoResult = this.XMPPConnection.Send(new DiscoveryInfoRequest(FullComponentAddress)) as DiscoveryInfoResponse;
-
-			return infoResult;
+			return this.XMPPConnection.Send(new DiscoveryInfoRequest(FullComponentAddress)) as DiscoveryInfoResponse;
 		}
 
 		protected void SetComponentInfo()
