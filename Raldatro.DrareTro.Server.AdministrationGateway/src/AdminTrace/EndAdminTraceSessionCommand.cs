@@ -60,10 +60,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
             // The entry is already removed at this point, so this second removal finds nothing to
             // remove.
             AdminTraceSessions.Instance.Remove(session.SocketID);
-            ExecuteCommandResponse ecr = new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
-
-
-            return ecr;
+            return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
         }
 
         /// <summary>

@@ -40,9 +40,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
             if (WTrace.TraceEnabled) WTrace.TraceInfo("Admin Trace", MyType,
                 "New trace session started for user {0} on socket {1}", p.From, p.SocketID);
             //Get the response packet
-            DatasetEnabledCommandResponse dec = ts.Listener.GetCommandResponseWithTraceLevels(p);
-
-            return dec;
+            return ts.Listener.GetCommandResponseWithTraceLevels(p);
         }
 
         public override string PolicyName()

@@ -58,9 +58,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 
             // The listener bound to this connection builds the response, so each administrator
             // sees the levels of their own session.
-            DatasetEnabledCommandResponse ecr = session.Listener.GetCommandResponseWithTraceLevels(p);
-
-            return ecr;
+            return session.Listener.GetCommandResponseWithTraceLevels(p);
         }
 
         /// <summary>

@@ -82,9 +82,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Configuration
 
             // Each read of XMLSkeleton builds a new document, so the returned element belongs to a
             // fresh document and never to a shared one.
-            XmlElement xmlRootNode = XMLSkeleton.DocumentElement;
-
-            return xmlRootNode;
+            return XMLSkeleton.DocumentElement;
         }
 
         /// <summary>
@@ -99,10 +97,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Configuration
         {
             // The section XML is ignored, so every call yields an identical configuration built
             // only from the class constants.
-            AdminGatewayConfig o = new AdminGatewayConfig();
-      
-
-            return o;
+            return new AdminGatewayConfig();
         }
 
         /// <summary>

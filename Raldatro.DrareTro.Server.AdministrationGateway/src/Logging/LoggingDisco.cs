@@ -99,9 +99,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
 		/// <returns></returns>
 		public DiscoveryItems ItemsQuery( DiscoveryItemsRequest p, object state )
 		{
-			DiscoveryItems items = new DiscoveryItems();
-
-			return items;
+			return new DiscoveryItems();
 		}
 		#endregion
 		#region IAdminDiscoItem Implementation

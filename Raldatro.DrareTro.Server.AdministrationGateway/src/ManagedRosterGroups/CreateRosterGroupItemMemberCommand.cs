@@ -42,16 +42,12 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 
         public override DiscoveryInfoFeatures FeatureList(DiscoveryInfoRequest p, Object state)
         {
-            DiscoveryInfoFeatures response = new DiscoveryInfoFeatures();
-
-            return response;
+            return new DiscoveryInfoFeatures();
         }
 
         public override DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, Object state)
         {
-            DiscoveryItems response = new DiscoveryItems();
-
-            return response;
+            return new DiscoveryItems();
         }
 
         /// <summary>

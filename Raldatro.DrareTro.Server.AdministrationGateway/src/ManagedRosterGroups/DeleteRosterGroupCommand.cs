@@ -80,8 +80,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 return null;
             }
 
-            ExecuteCommandResponse response = new ExecuteCommandResponse(p, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed);
-            return response;
+            return new ExecuteCommandResponse(p, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed);
         }
 
         public override string PolicyName() { return "rostergroup_delete"; }

@@ -229,8 +229,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 return null;
             }
 
-            var ret = new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
-            return ret;
+            return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
         }
 
 

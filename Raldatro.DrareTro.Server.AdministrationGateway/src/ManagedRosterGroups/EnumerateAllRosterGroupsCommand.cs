@@ -36,9 +36,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
             try {
                 string domain = _sessionManager.GetDomain(p.SocketID);
                 System.Data.DataSet ds = ManagedGroups.ReadManagedGroupsByDomain(domain);
-                DatasetEnabledCommandResponse response = new DatasetEnabledCommandResponse(NodeName, p.From, p.To, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed, ds);
-
-                return response;
+                return new DatasetEnabledCommandResponse(NodeName, p.From, p.To, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed, ds);
             } catch (System.Exception e) {
                 _sessionManager.Server.HandleException(
                     new BadRequestPacketException("Managed Rosters were not enumerated: " + e.Message, p));

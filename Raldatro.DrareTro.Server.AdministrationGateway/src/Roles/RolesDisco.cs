@@ -81,8 +81,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
         /// </summary>
         public DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, object state)
         {
-            DiscoveryItems items = new DiscoveryItems();
-            return items;
+            return new DiscoveryItems();
         }
         #region IDiscoveryEntity Members
 

@@ -91,8 +91,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
 				}
 
 				// The response is addressed back by swapping the request's From and To.
-				DatasetEnabledCommandResponse ecr = new DatasetEnabledCommandResponse(this.NodeName,p.From,p.To, CommandStatusAttributeEnum.completed,roleset);
-				return ecr;
+				return new DatasetEnabledCommandResponse(this.NodeName,p.From,p.To, CommandStatusAttributeEnum.completed,roleset);
 			}
 			catch (Exception error)
 			{

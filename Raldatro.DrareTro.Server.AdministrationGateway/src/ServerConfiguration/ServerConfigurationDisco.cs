@@ -74,9 +74,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerConfiguration
                 return null;
             }
 
-            DiscoveryItems response = new DiscoveryItems();
-
-            return response;
+            return new DiscoveryItems();
         }
 
 

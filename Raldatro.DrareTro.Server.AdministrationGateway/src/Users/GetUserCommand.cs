@@ -75,8 +75,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users
 			// cannot read users of other domains.
 			DataSet ds = um.GetUserDataset( new JabberID( userName, domain, string.Empty ) );
 
-			DatasetEnabledCommandResponse response = new DatasetEnabledCommandResponse( p, CommandStatusAttributeEnum.Completed, ds );
-			return response;
+			return new DatasetEnabledCommandResponse( p, CommandStatusAttributeEnum.Completed, ds );
 		}
 		#endregion
 	}

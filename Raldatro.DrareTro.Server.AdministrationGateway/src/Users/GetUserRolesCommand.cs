@@ -49,8 +49,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users {
 
             try {
                 System.Data.DataSet ds = umg.UserManagerInstance.GetUserRolesDataset(JID_User);
-                DatasetEnabledCommandResponse response = new DatasetEnabledCommandResponse(NodeName, p.From, p.To, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed, ds);
-                return response;
+                return new DatasetEnabledCommandResponse(NodeName, p.From, p.To, Raldatro.DrareTro.Core.IQ.Commands.CommandStatusAttributeEnum.completed, ds);
             } catch (System.Exception e)
             {
                 _sessionManager.Server.HandleException(
