@@ -56,8 +56,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             get
             {
-                const int maxRecords = defaultMaxRecords;
-                return maxRecords;
+                return defaultMaxRecords;
             }
         }
 
@@ -68,8 +67,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             get
             {
-                int pageSize = defaultPageSize;
-                return pageSize;
+                return defaultPageSize;
             }
         }
 

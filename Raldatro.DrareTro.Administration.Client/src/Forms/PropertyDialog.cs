@@ -265,15 +265,11 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region Server
 
 		public static PropertyDialog GetServerProperties() {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new ServerPropertyPage(), "Server Properties");
-			return propertyDialog;
+			return new PropertyDialog(new ServerPropertyPage(), "Server Properties");
 		}
 
 		public static PropertyDialog GetServerProperties(RegisteredServersDataSet registeredServers) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new ServerPropertyPage(registeredServers), "Server Properties");
-			return propertyDialog;
+			return new PropertyDialog(new ServerPropertyPage(registeredServers), "Server Properties");
 		}
 
 		/// <summary>
@@ -282,9 +278,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		/// <param name="server">DataRow holding values from the basic dataset defining all servers used by administration.</param>
 		/// <returns>Dialog box configured to hold server properties specifically from the basic dataset.</returns>
 		public static PropertyDialog GetServerProperties(RegisteredServersDataSet registeredServers, RegisteredServersDataSet.ServersRow server) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new ServerPropertyPage(registeredServers, server), "Server Properties");
-			return propertyDialog;
+			return new PropertyDialog(new ServerPropertyPage(registeredServers, server), "Server Properties");
 		}
 
 		/// <summary>
@@ -343,15 +337,11 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region Roles
 
 		public static PropertyDialog GetRoleProperties(Session connection) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new RolePropertyPage(connection), "Role Properties");
-			return propertyDialog;
+			return new PropertyDialog(new RolePropertyPage(connection), "Role Properties");
 		}
 
 		public static PropertyDialog GetRoleProperties(RoleFactory roleFactory) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new RolePropertyPage(roleFactory), "Role Properties");
-			return propertyDialog;
+			return new PropertyDialog(new RolePropertyPage(roleFactory), "Role Properties");
 		}
 		
 		#endregion // Roles
@@ -359,15 +349,11 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region RoleSelect
 
 		public static PropertyDialog GetRoleSelectProperties(Session connection) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new RoleSelectPropertyPage(connection), "Role Properties");
-			return propertyDialog;
+			return new PropertyDialog(new RoleSelectPropertyPage(connection), "Role Properties");
 		}
 
 		public static PropertyDialog GetRoleSelectProperties(RoleFactory roleFactory) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new RoleSelectPropertyPage(roleFactory), "Role Properties");
-			return propertyDialog;
+			return new PropertyDialog(new RoleSelectPropertyPage(roleFactory), "Role Properties");
 		}
 
 		#endregion // RoleSelect
@@ -375,15 +361,11 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region ManagedRosters
 
 		public static PropertyDialog GetManagedRosterGlobalProperties(ManagedRosterFactory managedRosterFactory) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new ManagedRosterGlobalPropertyPage(managedRosterFactory), "Managed Roster Global Properties");
-			return propertyDialog;
+			return new PropertyDialog(new ManagedRosterGlobalPropertyPage(managedRosterFactory), "Managed Roster Global Properties");
 		}
 
 		public static PropertyDialog GetManagedRosterProperties(ManagedRosterFactory managedRosterFactory) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new ManagedRosterPropertyPage(managedRosterFactory), "Add Managed Roster");
-			return propertyDialog;
+			return new PropertyDialog(new ManagedRosterPropertyPage(managedRosterFactory), "Add Managed Roster");
 		}
 		
 		public static PropertyDialog GetManagedRosterProperties(ManagedRoster managedRoster) {
@@ -426,9 +408,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region Logging
 
 		public static PropertyDialog GetLoggingProperties(PacketLogManager logManager) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new LoggingPropertyPage(logManager), "Message Archiving and Auditing Properties");
-			return propertyDialog;
+			return new PropertyDialog(new LoggingPropertyPage(logManager), "Message Archiving and Auditing Properties");
 		}
 
 		#endregion // Logging
@@ -436,9 +416,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region Trace
 
 		public static PropertyDialog GetTraceLevelProperties(TraceSession traceSession) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new TraceLevelsPropertyPage(traceSession), "Trace Level Properties");
-			return propertyDialog;
+			return new PropertyDialog(new TraceLevelsPropertyPage(traceSession), "Trace Level Properties");
 		}
 
 		#endregion // Trace
@@ -446,9 +424,7 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region Filter
 
 		public static PropertyDialog GetFilterProperties(DynamicXDataEmitter filterSource, string title) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new FilterPropertyPage(filterSource), title);
-			return propertyDialog;
+			return new PropertyDialog(new FilterPropertyPage(filterSource), title);
 		}
 		
 		/// <summary>
@@ -481,18 +457,14 @@ namespace Raldatro.DrareTro.Administration.Client.Forms
 		#region ServerToServer
 
 		public static PropertyDialog GetServerToServerFilterProperties(S2SConfigurationManager configManager) {
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new S2SConnectionFilterList(configManager), "Cross Domain Connection Filter Properties");
-			return propertyDialog;
+			return new PropertyDialog(new S2SConnectionFilterList(configManager), "Cross Domain Connection Filter Properties");
 		}
 
 		public static PropertyDialog GetServerToServerSingleFilterProperties(S2SConfigurationManager manager, Raldatro.Net.Security.IFilter filter, bool newFilter) {
 			// newFilter changes only the title. The same page is built for both new and existing
 			// filters.
 			string title = newFilter ? "Create a New Filter" : "Filter Properties";
-			PropertyDialog propertyDialog;
-			propertyDialog = new PropertyDialog(new S2SFilterPropertyPage(manager, filter), title);
-			return propertyDialog;
+			return new PropertyDialog(new S2SFilterPropertyPage(manager, filter), title);
 		}
 
 		public static PropertyDialog GetServerToServerConnectionProperties(S2SDomainPairConnectionGroup connection) {
