@@ -88,9 +88,7 @@ namespace Raldatro.Windows.Forms
             if (isShowing)
                 next = AutoHideTweener = CreateTweener(AnimationSettings, false, 5000);
 
-            Tweener tween = new Tweener(this, pairs, settings.EasingFunction, settings.Duration, delay, next);
-
-            return tween;
+            return new Tweener(this, pairs, settings.EasingFunction, settings.Duration, delay, next);
         }
 
         public string RightText
