@@ -87,7 +87,7 @@ namespace Raldatro.DrareTro.Administration.AdminTrace
 			TraceMessage[] items = _messages.ToArray();
 			for(int i=0;i<items.Length;i++)
 			{
-				XmlElement msg = ser.Serialize(items[i]).DocumentElement as XmlElement;
+				XmlElement msg = ser.Serialize(items[i]).DocumentElement;
 				if(msg != null)
 					messages.AppendChild(message.OwnerDocument.ImportNode(msg,true));
 			}

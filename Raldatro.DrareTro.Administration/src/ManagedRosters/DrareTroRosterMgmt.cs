@@ -201,7 +201,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		private static object FieldValue(DataItem item, string var)
 		{
 			DataField field = item.Fields.Contains(var) ? item.Fields[var] : null;
-			return field == null || field.Value == null ? (object)DBNull.Value : field.Value;
+			return field == null || field.Value == null ? DBNull.Value : field.Value;
 		}
 
 		/// <summary>

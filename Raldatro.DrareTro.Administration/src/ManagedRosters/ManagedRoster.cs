@@ -250,7 +250,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     {
         get
         {
-            return (JabberID)_name;
+            return _name;
         }
         set
         {

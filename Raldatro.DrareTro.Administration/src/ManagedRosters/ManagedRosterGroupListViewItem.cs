@@ -10,7 +10,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		public ManagedRosterGroupListViewItem(ManagedRosterChildGroupItem item)
 		{
 			// Accepts only child-group items.
-			this.ManagedRosterItem = item as ManagedRosterItem;
+			this.ManagedRosterItem = item;
 		}
 		
 		#endregion

@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		public ManagedRosterOwnerRoleListViewItem(ManagedRosterRoleOwner owner)
 		{
-			this.ManagedRosterOwner = owner as ManagedRosterOwner;
+			this.ManagedRosterOwner = owner;
 		}
 		
 		#endregion

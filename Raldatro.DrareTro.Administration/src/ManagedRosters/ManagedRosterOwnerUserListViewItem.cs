@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		public ManagedRosterOwnerUserListViewItem(ManagedRosterUserOwner owner)
 		{
-			this.ManagedRosterOwner = owner as ManagedRosterOwner;
+			this.ManagedRosterOwner = owner;
 		}
 		
 		#endregion

@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// </summary>
 		public ManagedRosterUserListViewItem(ManagedRosterUserItem item)
 		{
-			this.ManagedRosterItem = item as ManagedRosterItem;
+			this.ManagedRosterItem = item;
 		}
 		
 		#endregion

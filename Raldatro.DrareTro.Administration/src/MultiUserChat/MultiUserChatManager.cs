@@ -13,7 +13,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
 	{
 		#region Constructors
 
-		public MultiUserChatManager(Session connection) : base(connection as Session)
+		public MultiUserChatManager(Session connection) : base(connection)
 		{
 		}
 
