@@ -83,7 +83,7 @@ namespace Raldatro.DrareTro.Administration
                 // the field.
                 if (this.SelectedIndex < 0)
                 {
-                    this.SelectedIndex = j = this.Items.Add("");
+                    this.SelectedIndex = this.Items.Add("");
                 }
                 this.Sorted = true;
             }

@@ -80,7 +80,6 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             AdminItem[] oldAffiliations;
             AdminSetRequest request;
             IQResultResponse result;
-            IQErrorException ex;
             int i;
 
             // The current affiliate list is fetched first so that users already listed are updated
@@ -119,7 +118,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             request.To = this._jid;
             // Both a transport-level error and a non-result reply are reported with the same
             // localized message, and the underlying exception is not passed on.
-            if ((ex = IQGetSetSendReceive(request, out result)) == null)
+            if (IQGetSetSendReceive(request, out result) == null)
             {
                 if (result.IQType != IQTypeEnum.result)
                 {
@@ -143,7 +142,6 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             AdminSetRequest adminRequest;
             IQResultResponse adminResult;
             AdminItem adminItem;
-            IQErrorException ex;
 
             adminRequest = new AdminSetRequest();
             adminRequest.To = _jid;
@@ -157,7 +155,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
                 adminItem.Role = newRole;
                 adminRequest.Items.Add(adminItem);
             }
-            if ((ex = IQGetSetSendReceive(adminRequest, out adminResult)) == null)
+            if (IQGetSetSendReceive(adminRequest, out adminResult) == null)
             {
                 if (adminResult.IQType != IQTypeEnum.result)
                 {
@@ -193,7 +191,6 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
         {
             DestroyRoomRequest request;
             IQResultResponse result;
-            IQErrorException ex;
 
             request = new DestroyRoomRequest(this._jid);
             request.From = this._connection.ClientJID;
@@ -203,7 +200,7 @@ namespace Raldatro.DrareTro.Administration.MultiUserChat
             {
                 request.DestroyReason = reason;
             }
-            if ((ex = IQGetSetSendReceive(request, out result)) == null)
+            if (IQGetSetSendReceive(request, out result) == null)
             {
                 if (result.IQType != IQTypeEnum.result)
                 {

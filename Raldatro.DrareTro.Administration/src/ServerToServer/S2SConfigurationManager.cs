@@ -152,7 +152,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 			// not depend on the machine's culture; for example Reject is sent as "reject".
 			setPacket.Package.Add("action", action.ToString().ToLower(CultureInfo.InvariantCulture));
 
-			Packet result = XMPPConnection.Send(setPacket);
+			XMPPConnection.Send(setPacket);
 		}
 
 		/// <summary>
@@ -163,7 +163,7 @@ namespace Raldatro.DrareTro.Administration.ServerToServer
 		{
 			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_ResetConnection, S2SAdminAddress);
 			request.Package.Add("connectionId", connectionToReset.LocalDomain + "/" + connectionToReset.RemoteDomain);
-			Packet cpacket = XMPPConnection.Send(request);
+			XMPPConnection.Send(request);
 		}
 
 
