@@ -165,7 +165,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         protected override void OnGetData( EventArgs e )
         {
             base.OnGetData( e );
-            ( (ManagedRosterMembersViewer)ManagedRosterMembersViewer ).GetData();
+            ManagedRosterMembersViewer.GetData();
         }
 
         protected override void OnDataBind( EventArgs e )

@@ -98,7 +98,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
       this._managedRoster.Refresh();
       // OnDataBind reads EnableManagedRosters from this cloned settings form. OnGetData must run
       // before OnDataBind, or _form is still null there.
-      this._form = (DataForm)((PacketExtension)this.ManagedRoster.ManagedRosterFactory.GlobalSettingsTemplate).Clone();
+      this._form = (DataForm)this.ManagedRoster.ManagedRosterFactory.GlobalSettingsTemplate.Clone();
     }
 
     /// <summary>
@@ -219,7 +219,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
     {
       try
       {
-        using (AddUserDialog form = new AddUserDialog(((ConnectedAdminBase)this.ManagedRoster.ManagedRosterFactory).XMPPConnection))
+        using (AddUserDialog form = new AddUserDialog(this.ManagedRoster.ManagedRosterFactory.XMPPConnection))
         {
           // The dialog calls validateUsersToAdd for each user before accepting it.
           form.CustomUserValidationMethod = validateUsersToAdd;
@@ -240,7 +240,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
     private bool validateUsersToAdd(JabberID user, out string message)
     {
-      string domain = ((ConnectedAdminBase)this.ManagedRoster.ManagedRosterFactory).XMPPConnection.Domain;
+      string domain = this.ManagedRoster.ManagedRosterFactory.XMPPConnection.Domain;
       if (user.Server != domain)
       {
         message = string.Format("You can only add users on this server's domain ({0}).", domain);

@@ -212,7 +212,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
         #region Code from here down to End Hide can be Hidden
         public S2SConnectionPropertyPage()
-            : this( null as S2SDomainPairConnectionGroup)
+            : this( null)
         {}
 
         /// <summary>

@@ -337,7 +337,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
                 // The new user is appended to the page on screen without fetching again, so this
                 // page can briefly hold more than pageSize rows.
-                ListViewItem newListViewItem = (ListViewItem)new UserListViewItem(user);
+                ListViewItem newListViewItem = new UserListViewItem(user);
                 UsersListView.Items.Add(newListViewItem);
 
                 // The earlier selection is cleared so that only the new user ends up selected and
