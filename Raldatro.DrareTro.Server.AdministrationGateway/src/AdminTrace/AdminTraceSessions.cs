@@ -162,7 +162,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
                 {
                     // The key is taken from the session's own SocketID, so the indexer argument in
                     // a set is ignored.
-                    Dictionary[value.SocketID] = (AdminTraceSession)value;
+                    Dictionary[value.SocketID] = value;
                 }
             }
         }

@@ -45,7 +45,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
             // connection being treated as failed.
             if (!AdminTraceSessions.Instance.Contains(p.SocketID))
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("You do not have a trace session open on this connection",p, PacketExceptionActionTypeEnum.persist ));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("You do not have a trace session open on this connection",p, PacketExceptionActionTypeEnum.persist ));
                 return null;
             }
 

@@ -30,7 +30,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
             }
             
             //Parse what we need
-            bool filter = Boolean.Parse(((ExecuteCommandRequest)p).Package.ItemByNameAsText("filter", Boolean.FalseString));
+            bool filter = Boolean.Parse(p.Package.ItemByNameAsText("filter", Boolean.FalseString));
             //Create the new trace session
             AdminTraceSession ts = new AdminTraceSession(p.SocketID, new AdminTraceListener(_sessionManager, p.To, p.SocketID, filter));
             // The session is registered before the listener starts so that a repeated request on

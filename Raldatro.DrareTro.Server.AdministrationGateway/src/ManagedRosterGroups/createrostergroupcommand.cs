@@ -100,14 +100,14 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 
             if (jid.IsEmpty)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Managed Roster Name is required",p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Managed Roster Name is required",p));
                 return null;
             }
 
             // A group address must be a bare jid; one with a resource is rejected.
             if (jid.HasResource)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Managed Roster Name may not have a resource", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Managed Roster Name may not have a resource", p));
                 return null;
 
             }
@@ -115,7 +115,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             // Without a node the jid would be just a domain, so a node is required.
             if (!jid.HasNode)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Managed Roster Name must have a node", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Managed Roster Name must have a node", p));
                 return null;
             }
 
@@ -124,7 +124,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             // from the package.
             if ((displayname == null) || displayname.Equals(string.Empty) )
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("The Managed Roster must have a valid display name", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("The Managed Roster must have a valid display name", p));
                 return null;
             }
 
@@ -133,7 +133,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             // than a bad request, and the persist action keeps the connection open.
             if (JabberIDs.DoesJIDExist(jid.ToString()))
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new ConflictPacketException("The roster name specified is already in use by a user or another group on this domain.", p, PacketExceptionActionTypeEnum.persist));
+                _sessionManager.Server.HandleException(new ConflictPacketException("The roster name specified is already in use by a user or another group on this domain.", p, PacketExceptionActionTypeEnum.persist));
                 return null;
             }
             // Stays zero unless the group is created.
@@ -153,7 +153,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             }
             catch (Exception ex)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Managed Roster was not created: " + ex.Message, p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Managed Roster was not created: " + ex.Message, p));
                 return null;
             }
 

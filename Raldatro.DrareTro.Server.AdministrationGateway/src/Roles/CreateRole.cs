@@ -67,7 +67,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             // roles rejects the request without touching its fields.
             if (!config.SupportsRoleManagement)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Roles may not be added to this server.  The current user manager does not allow it.", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Roles may not be added to this server.  The current user manager does not allow it.", p));
                 return null;
             }
 
@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             // explicitly empty one are rejected alike.
             if ((name.Equals(string.Empty)) || (description.Equals(string.Empty)))
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Role Name and Description are required", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Role Name and Description are required", p));
                 return null;
             }
 
@@ -96,7 +96,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             }
             catch (Exception ex)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Role was not added: " + ex.Message, p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Role was not added: " + ex.Message, p));
                 return null;
             }
 

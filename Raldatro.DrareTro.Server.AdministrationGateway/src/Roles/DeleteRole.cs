@@ -63,7 +63,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             // Deletion uses the same capability flag as creation.
             if (!config.SupportsRoleManagement)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Roles may not be deleted from this server.  The current user manager does not allow it.", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Roles may not be deleted from this server.  The current user manager does not allow it.", p));
                 return null;
             }
 
@@ -72,7 +72,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             // An absent name defaults to empty and is rejected here.
             if (name.Equals(string.Empty))
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Role Name is required", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Role Name is required", p));
                 return null;
             }
 
@@ -84,12 +84,12 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             }
             catch (MaintainRoleException trex)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException(trex.Message, p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException(trex.Message, p));
                 return null;
             }
             catch (Exception)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Error deleting role. It may not exist.", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Error deleting role. It may not exist.", p));
                 return null;
             }
 

@@ -65,7 +65,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             // manager may list roles without allowing them to be created or deleted.
             if (!config.SupportsRoleEnumeration)
             {
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Roles may not be enumerated on this server.  The current user manager does not allow it.", p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Roles may not be enumerated on this server.  The current user manager does not allow it.", p));
                 return null;
             }
 
@@ -95,7 +95,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
 			}
 			catch (Exception error)
 			{
-                ((ServerSession)_sessionManager.Server).HandleException(new BadRequestPacketException("Roles were not enumerated: " + error.Message, p));
+                _sessionManager.Server.HandleException(new BadRequestPacketException("Roles were not enumerated: " + error.Message, p));
 				return null;
 			}			
 		}
