@@ -81,15 +81,15 @@ namespace Raldatro.DrareTro.Administration.Client.Controls {
 		#endregion
 
 		#region Events
-		private event Action<MUCAffiliateEditor> al;
+		private event Action<MUCAffiliateEditor> _affiliationsChanged;
 
 		/// <summary>
 		/// Subscriptions are taken under a lock on this instance so that adding and removing
 		/// handlers do not interleave.
 		/// </summary>
 		public event Action<MUCAffiliateEditor> AffiliationsChanged {
-			add { lock (this) { al += value; } }
-			remove { lock (this) { al -= value; } }
+			add { lock (this) { _affiliationsChanged += value; } }
+			remove { lock (this) { _affiliationsChanged -= value; } }
 		}
 		#endregion
 
@@ -244,8 +244,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls {
 		}
 
 		protected virtual void OnAffiliationsChanged() {
-			if (al != null)
-				al(this);
+			if (_affiliationsChanged != null)
+				_affiliationsChanged(this);
 		}
 		#endregion
 		#region Event handlers

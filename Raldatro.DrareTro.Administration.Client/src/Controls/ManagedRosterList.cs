@@ -20,7 +20,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
     {
         private ManagedRosterFactory _factory;
         private ManagedRosters _rosters;
-        private ListViewColumnSorter _listViewColomnSorter;
+        private ListViewColumnSorter _listViewColumnSorter;
 
         private IContainer components;
         private ImageList _managedRostersImageList;
@@ -46,8 +46,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {               
             InitializeComponent();
             
-            _listViewColomnSorter = new ListViewColumnSorter();
-            _managedRostersList.ListViewItemSorter = _listViewColomnSorter;
+            _listViewColumnSorter = new ListViewColumnSorter();
+            _managedRostersList.ListViewItemSorter = _listViewColumnSorter;
 
             _addToolStripItem.Image = Resources.NewDocumentHS;
             _addToolStripItem.ImageTransparentColor = Color.Magenta;
@@ -97,8 +97,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
                 // Each rebind resets the sort to the name column, ascending, and drops any column
                 // the user clicked.
-                _listViewColomnSorter.SortColumn = 0;
-                _listViewColomnSorter.Order = SortOrder.Ascending;
+                _listViewColumnSorter.SortColumn = 0;
+                _listViewColumnSorter.Order = SortOrder.Ascending;
                 _managedRostersList.Sort();
 
                 // Runs after the list is rebuilt because Clear drops the selection and the toolbar
@@ -115,23 +115,23 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         private void _managedRostersList_ColumnClick(object sender, ColumnClickEventArgs e)
         {
             // Determine if clicked column is already the column that is being sorted.
-            if (e.Column == _listViewColomnSorter.SortColumn)
+            if (e.Column == _listViewColumnSorter.SortColumn)
             {
                 // Reverse the current sort direction for this column.
-                if (_listViewColomnSorter.Order == SortOrder.Ascending)
+                if (_listViewColumnSorter.Order == SortOrder.Ascending)
                 {
-                    _listViewColomnSorter.Order = SortOrder.Descending;
+                    _listViewColumnSorter.Order = SortOrder.Descending;
                 }
                 else
                 {
-                    _listViewColomnSorter.Order = SortOrder.Ascending;
+                    _listViewColumnSorter.Order = SortOrder.Ascending;
                 }
             }
             else
             {
                 // Set the column number that is to be sorted; default to ascending.
-                _listViewColomnSorter.SortColumn = e.Column;
-                _listViewColomnSorter.Order = SortOrder.Ascending;
+                _listViewColumnSorter.SortColumn = e.Column;
+                _listViewColumnSorter.Order = SortOrder.Ascending;
             }
 
             // Perform the sort with these new sort options.
