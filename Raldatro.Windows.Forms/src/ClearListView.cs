@@ -223,21 +223,21 @@ namespace Raldatro.Windows.Forms
                 if (g.CompositingQuality != CompositingQuality.HighQuality)
                     g.CompositingQuality = CompositingQuality.HighQuality;
 
-                SizeF size2 = g.MeasureString(item.Text, item.Font);
+                SizeF textSize = g.MeasureString(item.Text, item.Font);
                 // Text starts 2 pixels right of the image slot and is centered on the first
                 // subitem's height.
-                RectangleF rect2 = new RectangleF(
+                RectangleF textRect = new RectangleF(
                     imgRect.Right + 2,
-                    imgRect.Top + (item.SubItems[0].Bounds.Height / 2 - (size2.Height / 2)),
+                    imgRect.Top + (item.SubItems[0].Bounds.Height / 2 - (textSize.Height / 2)),
                     item.Bounds.Right - 2 - imgRect.Right,
-                    size2.Height);
+                    textSize.Height);
 
                 g.TextRenderingHint = TextRenderingHint.ClearTypeGridFit;
 
                 using (SolidBrush itemTextBrush = new SolidBrush(item.ForeColor))
                 using (var format = StringFormat.GenericDefault)
                 {
-                    g.DrawString(item.Text, item.Font, itemTextBrush, rect2, format);
+                    g.DrawString(item.Text, item.Font, itemTextBrush, textRect, format);
                 }
             }
         }
