@@ -140,9 +140,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 
             // The default is the code for "Today", since only the submitted value codes reach the
             // switch.
-            ListSingleField field2 = new ListSingleField("RelativeDateRange", relativeDateRange, false, "1", lo);
-            field2.Description = "Date ranges, relative to today, against which to run the report.";
-            reportParameters.Fields.Add(field2);
+            ListSingleField relativeDateRangeField = new ListSingleField("RelativeDateRange", relativeDateRange, false, "1", lo);
+            relativeDateRangeField.Description = "Date ranges, relative to today, against which to run the report.";
+            reportParameters.Fields.Add(relativeDateRangeField);
             // FIELD 5
             reportParameters.Fields.Add(new FixedField("Fixed Date Range"));
             // FIELD 6
