@@ -275,7 +275,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 					// Any failure of this insert is reported as "already exists", whatever its
 					// real cause.
 					newGroupOwnerID = Raldatro.DrareTro.Server.ServerCore.Data.ManagedGroups.CreateManagedGroupOwner(
-						101,
+						Constants.ManagedGroupOwnerType_InternalUser,
 						rosterGroupID,
 						ui.JID.BareJID.ToString(),
 						string.Empty);

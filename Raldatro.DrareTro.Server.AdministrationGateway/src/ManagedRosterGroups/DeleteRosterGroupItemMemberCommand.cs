@@ -162,19 +162,19 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 // The comparison is on the raw request string, not the parsed JID, so it is case-
                 // and form-sensitive.
                 if (!internalJID.Equals(string.Empty) && internalJID.Equals(childItemJID)) {
-                    memberType = 101;
+                    memberType = Constants.ManagedGroupMemberType_InternalUser;
                     memberID = rowMemberID;
                     memberRoleName = rowRoleName;
                     break;
                 }
                 if (!externalJID.Equals(string.Empty) && externalJID.Equals(childItemJID)) {
-                    memberType = 102;
+                    memberType = Constants.ManagedGroupMemberType_ExternalUser;
                     memberID = rowMemberID;
                     memberRoleName = rowRoleName;
                     break;
                 }
                 if (!nestedGroupJID.Equals(string.Empty) && nestedGroupJID.Equals(childItemJID)) {
-                    memberType = 103;
+                    memberType = Constants.ManagedGroupMemberType_ManagedGroup;
                     memberID = rowMemberID;
                     memberRoleName = rowRoleName;
                     break;
@@ -182,7 +182,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
                 // The role match uses the "rolename" item, not the child JID, so a role member is
                 // found even when the child JID names no one.
                 if (!rowRoleName.Equals(string.Empty) && rowRoleName.Equals(roleName)) {
-                    memberType = 104;
+                    memberType = Constants.ManagedGroupMemberType_XMPPRole;
                     memberID = rowMemberID;
                     memberRoleName = rowRoleName;
                     break;
@@ -205,16 +205,16 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups {
             try {
                 // The cache entry is removed before the database row is deleted. If the delete
                 // throws, the cache already lacks the member while the row remains.
-                if (memberType == 101) {
+                if (memberType == Constants.ManagedGroupMemberType_InternalUser) {
                     ManagedRosterCache.RemoveInternalUserFromCache(childJID, groupID, _sessionManager, domain);
                 }
-                else if (memberType == 102) {
+                else if (memberType == Constants.ManagedGroupMemberType_ExternalUser) {
                     ManagedRosterCache.RemoveExternalUserFromCache(childJID, groupID, _sessionManager, domain);
                 }
-                else if (memberType == 103) {
+                else if (memberType == Constants.ManagedGroupMemberType_ManagedGroup) {
                     ManagedRosterCache.RemoveNestedGroupFromCache(childJID, groupID, _sessionManager, domain);
                 }
-                else if (memberType >= 104 && memberType <= 106)
+                else if (memberType >= Constants.ManagedGroupMemberType_XMPPRole && memberType <= Constants.ManagedGroupMemberType_LDAPRole)
                 {
                     ManagedRosterCache.RemoveRoleItemFromCache(
                         memberRoleName, domain, groupID, _sessionManager);
