@@ -486,7 +486,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             public static StoredPacketListViewItem CreateItem(LoggingControl hostForm, DateTime sent, Session session, string xml)
             {
-                Packet p = null, temp = null;
+                Packet p = null, originalMatch = null;
                 XmlDocument xDoc = new XmlDocument();
                 // No external DTDs or entities are resolved while the logged XML is loaded.
                 xDoc.XmlResolver = null;
@@ -496,11 +496,11 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
                     // The message factory is tried first, then presence, then IQ, and the first
                     // match wins. If none match, the exception below is caught like a load
                     // failure, so the row becomes an UnknownListViewItem.
-                    if ((p = session.MessageFactory.MatchToXML(xDoc, ref temp)) == null)
+                    if ((p = session.MessageFactory.MatchToXML(xDoc, ref originalMatch)) == null)
                     {
-                        if ((p = session.PresenceFactory.MatchToXML(xDoc, ref temp)) == null)
+                        if ((p = session.PresenceFactory.MatchToXML(xDoc, ref originalMatch)) == null)
                         {
-                            if ((p = session.IQFactory.MatchToXML(xDoc, ref temp)) == null)
+                            if ((p = session.IQFactory.MatchToXML(xDoc, ref originalMatch)) == null)
                             {
                                 throw new ArgumentException("xml");
                             }

@@ -139,9 +139,9 @@ namespace Raldatro.DrareTro.Administration.Client.Tree
                 Controls.ServerPropertyPage(RegisteredServers,newServer), "New Server Registration");
             if (dlg.ShowDialog() == DialogResult.OK)
             {
-                ServerTreeNode t = new ServerTreeNode(newServer);
-                Nodes.Add(t);
-                t.DataBindAsync(true);
+                ServerTreeNode serverNode = new ServerTreeNode(newServer);
+                Nodes.Add(serverNode);
+                serverNode.DataBindAsync(true);
             }           
         }
         public void CloseAndRefreshGUI()
