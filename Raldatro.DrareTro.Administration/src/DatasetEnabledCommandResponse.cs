@@ -89,8 +89,8 @@ namespace Raldatro.DrareTro.Administration
                         // machine culture is.
                         _dataset.Locale = System.Globalization.CultureInfo.InvariantCulture;
 
-                        String decodedData = datasetNode.InnerText;
-                        Byte[] gzipData = System.Convert.FromBase64String(decodedData);
+                        String encodedData = datasetNode.InnerText;
+                        Byte[] gzipData = System.Convert.FromBase64String(encodedData);
 
                         Stream s = new GZipStream(new MemoryStream(gzipData), CompressionMode.Decompress);
 

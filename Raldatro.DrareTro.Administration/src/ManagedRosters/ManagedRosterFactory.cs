@@ -109,34 +109,34 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 			// run.
 			DiscoveryInfoRequest discoInfo = new DiscoveryInfoRequest(FullManagedRostersNodeAddress);
 
-			DiscoveryInfoResponse dicoResponse = (DiscoveryInfoResponse)this.XMPPConnection.Send(discoInfo);
+			DiscoveryInfoResponse discoResponse = (DiscoveryInfoResponse)this.XMPPConnection.Send(discoInfo);
 
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.EnumerateRosterGroups))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.EnumerateRosterGroups))
 			{
 				_canEnumerateManagedRosters = true;
 			}
 
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.CreateRosterGroups))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.CreateRosterGroups))
 			{
 				_canCreateManagedRosters = true;
 			}
 
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.DeleteRosterGroups))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.DeleteRosterGroups))
 			{
 				_canDeleteManagedRosters = true;
 			}
 
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyRosterGroups))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyRosterGroups))
 			{
 				_canModifyManagedRosters = true;
 			}
 			
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyManagedRosterOwnerGroupMembers))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyManagedRosterOwnerGroupMembers))
 			{
 				_canModifyManagedRosterOwners = true;
 			}
 
-			if (dicoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyManagedRosterItemGroupMembers))
+			if (discoResponse.Features.Contains(AdministrativeDrareTroNamespaces.ModifyManagedRosterItemGroupMembers))
 			{
 				_canModifyManagedRosterItems = true;
 			}
