@@ -176,10 +176,9 @@ namespace Raldatro.DrareTro.Administration
                         // would give truncated data. MemoryStream.ToArray still works after close.
                         s.Close();
 
-                        Object setData = System.Convert.ToBase64String(ms.ToArray());
                         // Base64 text holds no markup characters, so it can be assigned as
                         // InnerXml.
-                        _datasetNode.InnerXml = (String)setData;
+                        _datasetNode.InnerXml = System.Convert.ToBase64String(ms.ToArray());
 
                         _compressedNode.InnerText = "true";
                     }
