@@ -110,10 +110,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
       // The cast expects the template to hold a BooleanField named EnableManagedRosters. If the
       // field is missing or of another type, this throws before the list is rebuilt.
-      bool v = ((BooleanField)this._form.Fields["EnableManagedRosters"]).BoolValue;
+      bool enableManagedRosters = ((BooleanField)this._form.Fields["EnableManagedRosters"]).BoolValue;
       // When managed rosters are switched off, every add, delete and refresh command and the list
       // are disabled, but the members are still loaded and shown.
-      this.rosterGroupToolStripMenuItem.Enabled = this.roleToolStripMenuItem.Enabled = this.userToolStripMenuItem.Enabled = this.deleteToolStripMenuItem.Enabled = this.refreshToolStripMenuItem.Enabled = this.ManagedRosterMembersListView.Enabled = v;              
+      this.rosterGroupToolStripMenuItem.Enabled = this.roleToolStripMenuItem.Enabled = this.userToolStripMenuItem.Enabled = this.deleteToolStripMenuItem.Enabled = this.refreshToolStripMenuItem.Enabled = this.ManagedRosterMembersListView.Enabled = enableManagedRosters;              
 
       ManagedRosterMembersListView.BeginUpdate();
 
