@@ -381,7 +381,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway
 						// An empty JIDPrefix uses the domain itself. Otherwise the prefix becomes
 						// a subdomain: prefix "admin" and domain "example.com" give
 						// "admin.example.com".
-						string jid_domain = Convert.ToString((disco_entity.JIDPrefix.Equals(string.Empty) ? domain : disco_entity.JIDPrefix + "." + domain));
+						string jid_domain = disco_entity.JIDPrefix.Equals(string.Empty) ? domain : disco_entity.JIDPrefix + "." + domain;
 						DiscoveryItem item = null;
 						if (disco_entity is IAdminDiscoItem)
 						{
