@@ -113,13 +113,11 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
         {
             DataSet ds = this.TraceLevelSettings.GetAsDataSet();
 
-            DatasetEnabledCommandResponse m = new DatasetEnabledCommandResponse(
+            return new DatasetEnabledCommandResponse(
                 req,
                 CommandStatusAttributeEnum.Completed,
                 ds
                 );
-
-            return m;
         }
 
         #endregion

@@ -36,8 +36,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
         public override DiscoveryInfoFeatures FeatureList(DiscoveryInfoRequest p, Object state)
         {
             // Make the new features list to return
-            DiscoveryInfoFeatures f = new DiscoveryInfoFeatures();
-            return f;//No features
+            return new DiscoveryInfoFeatures();//No features
         }
 
         public override DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, Object state)
@@ -121,12 +120,10 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             }
 
             //Give the ok and go home
-            ExecuteCommandResponse m = new ExecuteCommandResponse(
+            return new ExecuteCommandResponse(
                 p,
                 CommandStatusAttributeEnum.Completed
                 );
-
-            return m;
         }
 
         public override string PolicyName()

@@ -71,9 +71,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users {
                 WTrace.TraceInfo("Users", _myType, "Deleted User '{0}'. User Performing Action '{1}'", JID_User, p.From);
             }
 
-            ExecuteCommandResponse response = 
-                new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
-            return response;
+            return new ExecuteCommandResponse(p, CommandStatusAttributeEnum.completed);
         }
 
         public override string PolicyName() { return "users_delete"; }
