@@ -173,7 +173,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 			_form.Fields["EnableManagedRosters"].Value = EnableManagedCheckBox.Checked;
 			_form.Fields["EnableUnmanagedRosters"].Value = EnableUnmanagedCheckBox.Checked;
 
-			_factory.SetGloablSettings(_form);
+			_factory.SetGlobalSettings(_form);
 		}
 
 		public override void OnCancel()

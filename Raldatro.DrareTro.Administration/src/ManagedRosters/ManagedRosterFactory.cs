@@ -277,7 +277,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		}
 		#endregion
 		
-		public void SetGloablSettings(DataForm frm)
+		public void SetGlobalSettings(DataForm frm)
 		{
 			ExecuteCommandRequest request = new ExecuteCommandRequest(Command_SetGlobalSettings, FullManagedRostersNodeAddress);
 			request.AddExtension(frm);
