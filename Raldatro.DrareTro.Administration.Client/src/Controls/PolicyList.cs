@@ -19,7 +19,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         #region Member Fields
         private PolicyFactory _policyFactory;
         private Raldatro.DrareTro.Administration.Policies.Policies _policies;
-        private ListViewColumnSorter _listViewColomnSorter;
+        private ListViewColumnSorter _listViewColumnSorter;
 
         #endregion
 
@@ -148,8 +148,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
             : base(policyNode)
         {
             this.InitializeComponent();
-            this._listViewColomnSorter = new ListViewColumnSorter();
-            this.PoliciesListView.ListViewItemSorter = this._listViewColomnSorter;
+            this._listViewColumnSorter = new ListViewColumnSorter();
+            this.PoliciesListView.ListViewItemSorter = this._listViewColumnSorter;
             this.MainImage = Raldatro.DrareTro.Administration.Client.Properties.Resources.Policies___48x53;
             this.refreshToolStripMenuItem.Image = Raldatro.DrareTro.Administration.Client.Properties.Resources.Refresh;
             this.propertiesToolStripMenuItem.Image = Raldatro.DrareTro.Administration.Client.Properties.Resources.PropertiesHS;
@@ -189,17 +189,17 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         {
             // Clicking the current sort column flips its order; clicking another column sorts by
             // it ascending.
-            if (e.Column == this._listViewColomnSorter.SortColumn)
+            if (e.Column == this._listViewColumnSorter.SortColumn)
             {
-                if (this._listViewColomnSorter.Order == SortOrder.Ascending)
-                    this._listViewColomnSorter.Order = SortOrder.Descending;
+                if (this._listViewColumnSorter.Order == SortOrder.Ascending)
+                    this._listViewColumnSorter.Order = SortOrder.Descending;
                 else
-                    this._listViewColomnSorter.Order = SortOrder.Ascending;
+                    this._listViewColumnSorter.Order = SortOrder.Ascending;
             }
             else
             {
-                this._listViewColomnSorter.SortColumn = e.Column;
-                this._listViewColomnSorter.Order = SortOrder.Ascending;
+                this._listViewColumnSorter.SortColumn = e.Column;
+                this._listViewColumnSorter.Order = SortOrder.Ascending;
             }
 
             this.PoliciesListView.Sort();
@@ -299,8 +299,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
                 }
                 // Rebinding always resets the sort to the first column ascending, discarding any
                 // column the user picked.
-                this._listViewColomnSorter.SortColumn = 0;
-                this._listViewColomnSorter.Order = SortOrder.Ascending;
+                this._listViewColumnSorter.SortColumn = 0;
+                this._listViewColumnSorter.Order = SortOrder.Ascending;
                 this.PoliciesListView.Sort();
             }
             finally

@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 		private System.Windows.Forms.ToolStripButton _filterButton;
 		private System.Windows.Forms.ToolStripButton _resetButton;
 
-		private ListViewColumnSorter _listViewColomnSorter;
+		private ListViewColumnSorter _listViewColumnSorter;
 		private S2SConnectionManager _s2sManager;
 		private S2SConnectionCollection _allConnections;
 		private S2SConfigurationManager _s2sConfigMgr;
@@ -59,8 +59,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 			//
 			//  Required for VS .NET Designer support.
 			InitializeComponent();
-			_listViewColomnSorter = new ListViewColumnSorter(); 
-			this.ConnectionListView.ListViewItemSorter = _listViewColomnSorter;
+			_listViewColumnSorter = new ListViewColumnSorter(); 
+			this.ConnectionListView.ListViewItemSorter = _listViewColumnSorter;
 			this.MainImage = global::Raldatro.DrareTro.Administration.Client.Properties.Resources.Server2Server___64x64;
 			_filterButton.Image = global::Raldatro.DrareTro.Administration.Client.Properties.Resources.Filter2HS;
 			_resetButton.Image = global::Raldatro.DrareTro.Administration.Client.Properties.Resources.delete_16x;
@@ -326,10 +326,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 					ConnectionListView.Enabled = false;
 				}
 				//Name column by default
-				_listViewColomnSorter.SortColumn = 1;
+				_listViewColumnSorter.SortColumn = 1;
 				// Index 1 is the Remote Domain column. Every rebind resets the sort to it,
 				// replacing any column the user chose.
-				_listViewColomnSorter.Order = SortOrder.Ascending;
+				_listViewColumnSorter.Order = SortOrder.Ascending;
 				this.ConnectionListView.Sort();
 			}
 			finally
@@ -494,19 +494,19 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 		private void ConnectionListView_ColumnClick(object sender, ColumnClickEventArgs e)
 		{
 			// Determine if clicked column is already the column that is being sorted.
-			if (e.Column == _listViewColomnSorter.SortColumn)
+			if (e.Column == _listViewColumnSorter.SortColumn)
 			{
 				// Reverse the current sort direction for this column.
-				if (_listViewColomnSorter.Order == SortOrder.Ascending)
+				if (_listViewColumnSorter.Order == SortOrder.Ascending)
 				{
-					_listViewColomnSorter.Order = SortOrder.Descending;
+					_listViewColumnSorter.Order = SortOrder.Descending;
 				}	else {
-					_listViewColomnSorter.Order = SortOrder.Ascending;
+					_listViewColumnSorter.Order = SortOrder.Ascending;
 				}
 			}	else {
 				// Set the column number that is to be sorted; default to ascending.
-				_listViewColomnSorter.SortColumn = e.Column;
-				_listViewColomnSorter.Order = SortOrder.Ascending;
+				_listViewColumnSorter.SortColumn = e.Column;
+				_listViewColumnSorter.Order = SortOrder.Ascending;
 			}
 			// Perform the sort with these new sort options.
 			this.ConnectionListView.Sort();

@@ -137,12 +137,12 @@ namespace Raldatro.DrareTro.Administration.Client.Tree {
             if(this.ContextMenuStrip.Items.Count == 1) {
                 // The separator keeps the inserted items apart from the properties item. It is
                 // added only once, when the properties item is the sole entry.
-                ToolStripSeparator tsSeperator = new ToolStripSeparator();
+                ToolStripSeparator tsSeparator = new ToolStripSeparator();
                 // The separator goes in first and the menu item second. Both are inserted at the
                 // front, so the item ends up above the separator.
-                base.InsertMenuItem(tsSeperator);
+                base.InsertMenuItem(tsSeparator);
                 // Only display the separator if the properties menu item is visible.
-                tsSeperator.Visible = this.PropertiesMenuItem.Enabled;
+                tsSeparator.Visible = this.PropertiesMenuItem.Enabled;
             }
             // This inserts at the front of the list, so the separator and the properties item stay
             // last.
@@ -160,10 +160,10 @@ namespace Raldatro.DrareTro.Administration.Client.Tree {
                 // Only the properties item is present, so the separator goes to the front through
                 // the base insert. The list is then [separator, properties], and the Count - 2
                 // index below lands on the separator's slot.
-                ToolStripSeparator tsSeperator = new ToolStripSeparator();
-                base.InsertMenuItem(tsSeperator);
+                ToolStripSeparator tsSeparator = new ToolStripSeparator();
+                base.InsertMenuItem(tsSeparator);
                 // Only display the separator if the properties menu item is visible.
-                tsSeperator.Visible = this.PropertiesMenuItem.Enabled;
+                tsSeparator.Visible = this.PropertiesMenuItem.Enabled;
             }
             // Insert menu items before the separator and properties menu item.
             this.ContextMenuStrip.Items.Insert(this.ContextMenuStrip.Items.Count - 2 , menuItem);
