@@ -85,7 +85,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     /// <summary>
     /// Constructs an empty managed roster without a name.
     /// </summary>
-    /// <param name="mrf">The MangagedRosterFactory to which this roster belongs.</param>
+    /// <param name="mrf">The ManagedRosterFactory to which this roster belongs.</param>
     public ManagedRoster(ManagedRosterFactory mrf)
     {
         // A new, unsaved group starts with broadcasting on and offline and prioritized
@@ -110,7 +110,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     /// <summary>
     /// Constructs a managed roster where the name member variable will equal the value passed in for the groupJID parameter.
     /// </summary>
-    /// <param name="mrf">The MangagedRosterFactory to which this roster belongs.</param>
+    /// <param name="mrf">The ManagedRosterFactory to which this roster belongs.</param>
     /// <param name="groupJID">The name or address for this managed group. This is different from the address that will be assigend by the server for this group when saving.</param>
     public ManagedRoster(ManagedRosterFactory mrf, JabberID groupJID)
     {
@@ -132,7 +132,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     /// Constructs a managed roster where the name member variable will equal the value passed in for the GroupName parameter.
     /// </summary>
     /// <param name="GroupId">The database id that will be associated with this managed roster.</param>
-    /// <param name="mrf">The MangagedRosterFactory to which this roster belongs.</param>
+    /// <param name="mrf">The ManagedRosterFactory to which this roster belongs.</param>
     /// <param name="GroupName">The Xmpp entity of the ManagedRoster</param>
     /// <param name="friendlyName">The name of the ManagedRoster</param>
     /// <param name="GroupDescription">The description of the ManagedRoster</param>
