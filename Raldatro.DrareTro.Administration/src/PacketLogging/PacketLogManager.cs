@@ -101,7 +101,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <summary>
 		/// variable name to set presence packet logging
 		/// </summary>
-		public const string PresenseLogging = "PresenceLogging";
+		public const string PresenceLogging = "PresenceLogging";
 
 		/// <summary>
 		/// variable name to set message packet logging
@@ -231,7 +231,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			ExecuteCommandResponse response = (ExecuteCommandResponse)SendAndReceive(new DatasetEnabledCommandRequest(EnumerateLogSettingsCommand, FullServerAdminNodeAddress));
 			_iqLoggingEnabled = response.Package.ItemByNameAsBoolean(IQLogging, false);
-			_presenceLoggingEnabled = response.Package.ItemByNameAsBoolean(PresenseLogging, false);
+			_presenceLoggingEnabled = response.Package.ItemByNameAsBoolean(PresenceLogging, false);
 			_messageLoggingEnabled = response.Package.ItemByNameAsBoolean(MessageLogging, false);
 			_componentLoggingEnabled = response.Package.ItemByNameAsBoolean(ComponentLogging, false);
 			_hasGottenSettings = true;
@@ -363,7 +363,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		{
 			DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(EditLogSettingsCommand, FullServerAdminNodeAddress);
 			request.Package.Add(IQLogging, iq);
-			request.Package.Add(PresenseLogging, presence);
+			request.Package.Add(PresenceLogging, presence);
 			request.Package.Add(MessageLogging, message);
 			request.Package.Add(ComponentLogging, component);
 			SendAndReceive(request);
