@@ -212,7 +212,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls {
 					// The argument order is IQ, presence, messages, components. It differs from
 					// the order of the boxes on screen, so keep it matching the method's
 					// parameters.
-					LogManager.SetPacketLoggingPermissions(LogIQCheckBox.Checked, LogPresenceCheckBox.Checked, LogMessagesCheckBox.Checked, LogComponentsCheckBox.Checked);
+					LogManager.SetPacketLoggingSettings(LogIQCheckBox.Checked, LogPresenceCheckBox.Checked, LogMessagesCheckBox.Checked, LogComponentsCheckBox.Checked);
 				}
 				_dirty = false;
 				// Called again after _dirty is cleared. Dirty() calls it too, so it is the shared

@@ -359,7 +359,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 		/// <param name="presence">True: turn presence packet logging on, False: turn presence packet logging off</param>
 		/// <param name="message">True: turn message packet logging on, False: turn message packet logging off</param>
 		/// <param name="component">True: turn component packet logging on, False: turn component packet logging off</param>
-		public void SetPacketLoggingPermissions(bool iq, bool presence, bool message, bool component)
+		public void SetPacketLoggingSettings(bool iq, bool presence, bool message, bool component)
 		{
 			DatasetEnabledCommandRequest request = new DatasetEnabledCommandRequest(EditLogSettingsCommand, FullServerAdminNodeAddress);
 			request.Package.Add(IQLogging, iq);
