@@ -78,7 +78,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		/// constructor requiring an ID and JID
 		/// </summary>
 		/// <param name="ID"></param>
-		/// <param name="tmpJID"></param>
+		/// <param name="ownerJID"></param>
 		public ManagedRosterUserOwner(string jid, bool isInternal) : this(jid, isInternal, false)
 		{
 		}
@@ -95,16 +95,16 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 		}
 
-		public ManagedRosterUserOwner(int ID, JabberID tmpJID) : base(ID, tmpJID)
+		public ManagedRosterUserOwner(int ID, JabberID ownerJID) : base(ID, ownerJID)
 		{
-			_jid = tmpJID;
+			_jid = ownerJID;
 		}
 		/// <summary>
 		/// Without a display name, DisplayName stays null.
 		/// </summary>
-		public ManagedRosterUserOwner(int ID, JabberID tmpJID, string dspName) : base(ID, tmpJID)
+		public ManagedRosterUserOwner(int ID, JabberID ownerJID, string dspName) : base(ID, ownerJID)
 		{
-			_jid = tmpJID;
+			_jid = ownerJID;
 			_displayName = dspName;
 		}
 		#endregion Constructor
