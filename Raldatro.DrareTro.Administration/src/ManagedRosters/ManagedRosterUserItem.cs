@@ -10,16 +10,16 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     private string _displayName;
     private bool _isInternalUser;
 
-    public ManagedRosterUserItem(JabberID tmpJID, bool isInternal)
-      : base(tmpJID)
+    public ManagedRosterUserItem(JabberID userJID, bool isInternal)
+      : base(userJID)
     {
       // The display name defaults to the user part of the JID.
-      this._displayName = tmpJID.UserName;
+      this._displayName = userJID.UserName;
       this._isInternalUser = isInternal;
     }
 
-    public ManagedRosterUserItem(JabberID tmpJID, string dspName, bool isInternal)
-      : base(tmpJID)
+    public ManagedRosterUserItem(JabberID userJID, string dspName, bool isInternal)
+      : base(userJID)
     {
       this._displayName = dspName;
       this._isInternalUser = isInternal;
@@ -29,7 +29,7 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
     {
       get
       {
-        return this._displayName; ;
+        return this._displayName;
       }
     }
 
