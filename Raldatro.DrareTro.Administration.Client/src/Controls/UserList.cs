@@ -527,7 +527,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
                     // Decimal division keeps the remainder so a partial last page still counts.
                     // For example, 101 users at 25 per page gives Ceiling(4.04) = 5, where integer
                     // division would give 4.
-                    _pageNumber = Convert.ToInt32(Math.Ceiling((decimal)_usersCountDatasetTotal / pageSize)); ;
+                    _pageNumber = Convert.ToInt32(Math.Ceiling((decimal)_usersCountDatasetTotal / pageSize));
                     DataBindAsync(true);
                 }
             }
