@@ -67,7 +67,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
             // Both flags are filled from the domain properties, so the form shows the current
             // values rather than defaults.
             BooleanField enablemanaged = new BooleanField("EnableManagedRosters","EnableManagedRosters",true,dp.AllowManagedRosters,"Enable managed rosters.  This will allow administrator managed roster groups.");
-            BooleanField enableunmanaged = new BooleanField("EnableUnmanagedRosters", "EnableUnmanagedRosters", true, dp.AllowUnManagedRosters, "Enable unmanaged rosters.  This will allow users to manage their own roster groups."); ;
+            BooleanField enableunmanaged = new BooleanField("EnableUnmanagedRosters", "EnableUnmanagedRosters", true, dp.AllowUnManagedRosters, "Enable unmanaged rosters.  This will allow users to manage their own roster groups.");
             rostersettings.Fields.Add(enablemanaged);
             rostersettings.Fields.Add(enableunmanaged);
             // The user manager may append its own fields after the two standard flags, so field
