@@ -1398,11 +1398,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
           }
           else
           {
-            object obj = propVal[0];
+            object firstValue = propVal[0];
 
-            if (obj != null)
+            if (firstValue != null)
             {
-              return obj.ToString();
+              return firstValue.ToString();
             }
           }
         }
@@ -1442,11 +1442,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
           }
           else
           {
-            object obj = propVal[0];
+            object firstValue = propVal[0];
 
-            if (obj != null)
+            if (firstValue != null)
             {
-              return obj.ToString();
+              return firstValue.ToString();
             }
           }
         }
@@ -1466,11 +1466,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         {
           PropertyValueCollection propVal = entry.Properties[propertyName];
 
-          object obj = propVal[index];
+          object value = propVal[index];
 
-          if (obj != null)
+          if (value != null)
           {
-            return obj.ToString();
+            return value.ToString();
           }
         }
       }

@@ -112,11 +112,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security {
         if (count == 0) {
           return new string[0];
         }
-        string[] array = new string[count];
+        string[] attributeNames = new string[count];
         for (int i = 0; i < count; i++) {
-          array[i] = this[i].AttributeName;
+          attributeNames[i] = this[i].AttributeName;
         }
-        return array;
+        return attributeNames;
       }
     }
 }

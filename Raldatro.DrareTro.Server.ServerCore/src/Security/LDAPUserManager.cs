@@ -570,10 +570,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 					{
 						if (prop.Count > 0)
 						{
-							object obj = prop[0];
-							if (obj != null)
+							object firstValue = prop[0];
+							if (firstValue != null)
 							{
-								return obj.ToString();
+								return firstValue.ToString();
 							}
 						}
 					}
@@ -617,10 +617,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 					{
 						if (prop.Count > 0)
 						{
-							object obj = prop[0];
-							if (obj != null)
+							object firstValue = prop[0];
+							if (firstValue != null)
 							{
-								return obj.ToString();
+								return firstValue.ToString();
 							}
 						}
 					}
@@ -641,10 +641,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 				if (entry.Properties.Contains(propertyName))
 				{
 					DirectoryServices.Property prop = entry.Properties[propertyName];
-					object obj = prop[index];
-					if (obj != null)
+					object value = prop[index];
+					if (value != null)
 					{
-						return obj.ToString();
+						return value.ToString();
 					}
 				}
 			}

@@ -144,11 +144,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         /// </summary>
         public static WindowsPrincipal GetWindowsPrincipal(string userName, string domain, string password, WindowsLogonProviderEnum logonProvider)
         {
-            IntPtr m_tokenHandle = IntPtr.Zero;
+            IntPtr tokenHandle = IntPtr.Zero;
             // Call LogonUser to attempt to authenticate the password with Windows Security.
             // If it fails, the user is declared un-authentic
         
-            if (LogonUser(userName, domain, password, 3, (int)logonProvider, ref m_tokenHandle) == 0)
+            if (LogonUser(userName, domain, password, 3, (int)logonProvider, ref tokenHandle) == 0)
             {
                 throw new System.ComponentModel.Win32Exception();
             }
@@ -158,11 +158,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             WindowsIdentity id;
             try
             {
-                id = new WindowsIdentity(m_tokenHandle, "xmpp", WindowsAccountType.Normal, true);
+                id = new WindowsIdentity(tokenHandle, "xmpp", WindowsAccountType.Normal, true);
             }
             finally
             {
-                CloseHandle(m_tokenHandle);
+                CloseHandle(tokenHandle);
             }
             WindowsPrincipal NewPrincipal = new WindowsPrincipal(id);
 
