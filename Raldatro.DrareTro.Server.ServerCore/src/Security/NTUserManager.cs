@@ -148,7 +148,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             // Call LogonUser to attempt to authenticate the password with Windows Security.
             // If it fails, the user is declared un-authentic
         
-            if (LogonUser(userName, domain, password, 3, (int)logonProvider, ref tokenHandle) == 0)
+            if (LogonUser(userName, domain, password, (int)WindowsLogonTypeEnum.LOGON32_LOGON_NETWORK, (int)logonProvider, ref tokenHandle) == 0)
             {
                 throw new System.ComponentModel.Win32Exception();
             }
