@@ -319,8 +319,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
                                 // Time and size limit errors do not fail the search. The loop goes
                                 // back to hasMore, so the caller gets whatever arrived before the
                                 // limit hit.
-                                case (int) LdapException.TIME_LIMIT_EXCEEDED:
-                                case (int) LdapException.SIZE_LIMIT_EXCEEDED:
+                                case LdapException.TIME_LIMIT_EXCEEDED:
+                                case LdapException.SIZE_LIMIT_EXCEEDED:
                                     continue;
                                 default:
                                     // Any other LDAP error propagates. The finally block still
