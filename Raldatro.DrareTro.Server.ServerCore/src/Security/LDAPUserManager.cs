@@ -213,8 +213,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                      * user. If you want to force role based access to a site section you need more error management on your own*/
 				}
 
-				var principal = new DrareTroPrincipal(identity, roles);
-				return principal;
+				return new DrareTroPrincipal(identity, roles);
 			}
 			catch (Exception ex)
 			{
@@ -1029,8 +1028,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 				// Only the user attributes listed in GetUserProperties are loaded into the entry
 				// before it is read.
 				user.RefreshCache(GetUserProperties());
-				User ret = BuildUserFromDirectoryEntry(user, userID.Server);
-				return ret;
+				return BuildUserFromDirectoryEntry(user, userID.Server);
 			}
 			finally
 			{
@@ -1070,8 +1068,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			string telephone =
 					GetPropertyValue(Configuration.UserTelephoneAttribute, result, true);
 			string email = GetPropertyValue(Configuration.UserEmailAttribute, result, true);
-			var ret = new User(userjid, displayName, telephone, email);
-			return ret;
+			return new User(userjid, displayName, telephone, email);
 		}
 
 		private User BuildUserFromDirectoryEntry(DirectoryServices.DirectoryEntry entry, string xmppDomain)
@@ -1082,8 +1079,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			string telephone =
 					GetPropertyValue(Configuration.UserTelephoneAttribute, entry, true);
 			string email = GetPropertyValue(Configuration.UserEmailAttribute, entry, true);
-			var ret = new User(userjid, displayName, telephone, email);
-			return ret;
+			return new User(userjid, displayName, telephone, email);
 		}
 
 		public override DataSet GetUserDataset(JabberID userID)

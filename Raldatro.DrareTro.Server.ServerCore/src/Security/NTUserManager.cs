@@ -133,10 +133,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         /// </summary>
         public override IPrincipal AuthUserPlain(JabberID userID, string password)
         {
-            IPrincipal principalContext = null;
-            principalContext = GetWindowsPrincipal(userID.UserName, Configuration.AuthDomain, password, WindowsLogonProviderEnum.LOGON32_PROVIDER_WINNT40);
-
-            return principalContext;
+            return GetWindowsPrincipal(userID.UserName, Configuration.AuthDomain, password, WindowsLogonProviderEnum.LOGON32_PROVIDER_WINNT40);
         }
 
         /// <summary>
@@ -164,9 +161,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             {
                 CloseHandle(tokenHandle);
             }
-            WindowsPrincipal NewPrincipal = new WindowsPrincipal(id);
-
-            return NewPrincipal;
+            return new WindowsPrincipal(id);
 
         }
         #endregion

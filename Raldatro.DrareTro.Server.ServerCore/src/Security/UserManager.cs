@@ -1085,8 +1085,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 			id.SetAuthenticated();
 			
 			UserRoles userRoles = this.GetUserRoles(jid);
-			DrareTroPrincipal principal = new DrareTroPrincipal(id, userRoles.Roles.FriendlyNames);
-			return principal;
+			return new DrareTroPrincipal(id, userRoles.Roles.FriendlyNames);
 		}
 		
 		/// <summary>
@@ -1175,9 +1174,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		
 		protected virtual User BuildUserData(JabberID userID)
 		{
-			User retVal = new User(userID);
-
-			return retVal;
+			return new User(userID);
 		}
 		
 		/// <summary>
@@ -1246,8 +1243,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		public virtual Extensions.Data.Forms.DataForm ManagedRosterItemRoleTemplate
 		{
 			get {
-				Extensions.Data.Forms.DataForm retVal = new Extensions.Data.Forms.DataForm();
-				return retVal;
+				return new Extensions.Data.Forms.DataForm();
 			}
 		}
 		
