@@ -139,8 +139,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 			}
             // The digest input is streamID, then initiator, then target, e.g. "s1" + "a@x/r" +
             // "b@x/r" gives "s1a@x/rb@x/r". Swapping the two JIDs gives a different hash.
-            string hashedHostHash = Raldatro.DrareTro.Core.IQ.Auth.Digest.CreateDigest(hostHash);
-			return hashedHostHash;
+			return Raldatro.DrareTro.Core.IQ.Auth.Digest.CreateDigest(hostHash);
 		}
 
 	}

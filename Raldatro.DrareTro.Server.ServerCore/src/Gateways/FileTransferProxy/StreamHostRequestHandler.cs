@@ -39,8 +39,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 				StreamHostRequest hostRequest = WConvert.ToStreamHostRequest(p);
 				// The reply is built from the request, so it lists every stream host configured
 				// for the domain.
-				StreamHostResponse response = new StreamHostResponse(hostRequest, hosts);
-				return response;
+				return new StreamHostResponse(hostRequest, hosts);
 			}
 			else
 			{

@@ -537,8 +537,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 // string "a.example/b.example/s1/k" before it is digested. Both peers must build
                 // the same string, so the order of the parts must not change.
                 string s = String.Format("{0}/{1}/{2}/{3}", new object[] { outgoingSocket.DomainPair.LocalDomain, outgoingSocket.DomainPair.RemoteDomain, outgoingSocket.StreamId, _gateway.Configuration.Dialback.Secret });
-                string key = Digest.CreateDigest(s);
-                return key;
+                return Digest.CreateDigest(s);
             }
             catch { }
             return null;
@@ -1072,8 +1071,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
             {
                 lock (_syncRoot)
                 {
-                    S2SXmppSocket socket = _allSocketsBySocketId[socketId];
-                    return socket;
+                    return _allSocketsBySocketId[socketId];
                 }
             }
             catch { }

@@ -143,8 +143,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 
 			if(p is Core.IQ.vCard.vCardRequest && !p.HasToAttribute())
 			{
-				Core.IQ.IQResultPacket resp = this.GetAUsersVCard(p as Core.IQ.vCard.vCardRequest);
-				return resp;
+				return this.GetAUsersVCard(p as Core.IQ.vCard.vCardRequest);
 			}
 
 			if(p is Core.IQ.vCard.vCardUpdateRequest)

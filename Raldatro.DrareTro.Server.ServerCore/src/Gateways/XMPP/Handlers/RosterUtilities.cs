@@ -30,8 +30,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 
         public static DataSet GetRoster(SessionManager SM, JabberID UserResource)
         {
-            DataSet FullRoster = Rosters.ReadUserRosterByUserJID(UserResource.ToBareString());
-            return FullRoster;
+            return Rosters.ReadUserRosterByUserJID(UserResource.ToBareString());
         }
 
         /// <summary>

@@ -54,15 +54,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
 		private string GetHash(string user, string realm)
 		{
 			UserManagerConfig r = SessionManager.GetUserManagerConfig(realm);
-			string res = r.UserManagerInstance.GetDigestMD5AuthHashAsHexString(user, realm);
-			return res;
+			return r.UserManagerInstance.GetDigestMD5AuthHashAsHexString(user, realm);
 		}
 
 		private IPrincipal GetPrincipal(JabberID authID, bool authenticated)
 		{
 			UserManagerConfig r = SessionManager.GetUserManagerConfig(authID.Server);
-			IPrincipal p = r.UserManagerInstance.GetPrincipal(authID, authenticated);
-			return p;
+			return r.UserManagerInstance.GetPrincipal(authID, authenticated);
 		}
 
 		[HandlesPacketOfType(typeof(SASLResponse), false, false, false, PacketMappingSocketCategoryEnum.Client)]

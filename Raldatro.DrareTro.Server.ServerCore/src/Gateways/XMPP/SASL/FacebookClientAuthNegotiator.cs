@@ -36,17 +36,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
             // The "as" cast yields null for any other mechanism type, and the next line would then
             // throw on UserId.
             FacebookAuthMechanism _mech = mech as FacebookAuthMechanism;
-            JabberID jid = GetJID(p.SocketID, _mech.UserId);
-
-            return jid;
+            return GetJID(p.SocketID, _mech.UserId);
         }
 
         private JabberID GetJID(long socketId, string userId)
         {
             string domain = this.SessionManager.GetDomain(socketId);
             // The JID is bare: user id plus the socket's domain, with an empty resource.
-            JabberID jid = new JabberID(userId, domain, string.Empty);
-            return jid;
+            return new JabberID(userId, domain, string.Empty);
         }
 
         [HandlesPacketOfType(typeof(SASLResponse))]
@@ -121,8 +118,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
             UserManagerConfig config = this.SessionManager.GetUserManagerConfig(socketID);
             // The session key and secret travel in FacebookUserState; the user manager decides
             // whether they prove the identity.
-            IPrincipal p = config.UserManagerInstance.AuthUserCustom(jid, this, new FacebookUserState(userid, sessionKey, secret, socketID));
-            return p;
+            return config.UserManagerInstance.AuthUserCustom(jid, this, new FacebookUserState(userid, sessionKey, secret, socketID));
         }
     }
 }

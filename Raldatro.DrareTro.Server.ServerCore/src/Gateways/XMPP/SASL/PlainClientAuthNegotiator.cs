@@ -28,8 +28,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
         private IPrincipal ValidateUserPlain(string secret, JabberID authID, long socketID)
         {
             UserManagerConfig config = this.SessionManager.GetUserManagerConfig(socketID);
-            IPrincipal p = config.UserManagerInstance.AuthUserPlain(authID, secret);
-            return p;
+            return config.UserManagerInstance.AuthUserPlain(authID, secret);
         }
 
         public override void AuthAsServer(SASLMechanismRequest mechReq)

@@ -29,8 +29,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
         {
             if (WTrace.TraceEnabled) WTrace.TraceVerbose("SSPI", MyType, "Looking up user principal for {0} on socket {1}", user, socketID);
             UserManager userManager = SessionManager.GetUserManager(socketID);
-            IPrincipal principal = userManager.GetAuthenticatedPrincipal(user);
-            return principal;
+            return userManager.GetAuthenticatedPrincipal(user);
         }
         #endregion
 
