@@ -23,7 +23,7 @@ namespace Obmezo.ActiveDirectory
             // 512 is FLAG_NORMALACCOUNT (0x200), so a new instance starts as a normal, enabled
             // account whose password can expire. Setting it also marks userAccountControl as
             // loaded, so SaveChanges will consider it.
-            AccountControl = 512;
+            AccountControl = Properties.FLAG_NORMALACCOUNT;
         }
 
         public User(ResultPropertyCollection Collection)
