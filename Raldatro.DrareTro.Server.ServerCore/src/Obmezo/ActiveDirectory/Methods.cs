@@ -30,7 +30,7 @@ namespace Obmezo.ActiveDirectory
                   domainName + "\\" + username, password))
                 {
                     //access native object - if error occurs then auth failed
-                    Object obj = entry.NativeObject;
+                    Object nativeObject = entry.NativeObject;
                 } 
                 // Any exception, including a directory that cannot be reached, counts as failed
                 // sign-in, so an outage looks the same as a wrong password.
