@@ -148,7 +148,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
             }
 
             // The length passed is the character count of the XML string.
-            UserStorages.SaveUserStorage(fromID.JabberIDNoResource, 102, StorageTypeName, doc.OuterXml.Length, doc.OuterXml);
+            UserStorages.SaveUserStorage(fromID.JabberIDNoResource, Constants.PublicStorageType, StorageTypeName, doc.OuterXml.Length, doc.OuterXml);
 
             return new IQResultResponse();
         }

@@ -261,7 +261,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 // Convert.ToInt32 throws if ResourceStatusID is DBNull, so every row is expected
                 // to carry a status value.
                 if (Convert.ToInt32 (userResourceRow ["ResourceStatusID"])
-                    == 101)
+                    == Constants.UnAvailableResourceStatus)
                     scrubbedUserResources.Add (userResourceRow);
             }
 

@@ -57,7 +57,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                                         // Only a ResourceStatusID of 102 counts as available; any
                                         // other status leaves IsAvailable false even though the
                                         // resource is logged in.
-                                        resourceInfo.IsAvailable = Convert.ToInt32(row["ResourceStatusID"]) == 102;
+                                        resourceInfo.IsAvailable = Convert.ToInt32(row["ResourceStatusID"]) == Constants.AvailableResourceStatus;
                                         // Only the first matching row is used; duplicate rows for
                                         // the same JID are ignored.
                                         break;
