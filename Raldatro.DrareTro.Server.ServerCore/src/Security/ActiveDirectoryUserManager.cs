@@ -519,11 +519,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
     /// </summary>
     public override int ManagedGroupItemRoleTypeId
     {
-      get { return 105; }
+      get { return Constants.ManagedGroupMemberType_ActiveDirectoryRole; }
     }
     public override int ManagedGroupOwnerRoleTypeId
     {
-      get { return 103; }
+      get { return Constants.ManagedGroupOwnerType_ActiveDirectoryRole; }
     }
 
     public override DataFields GetUserFieldDefinitions()

@@ -124,7 +124,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             // update storage with this user's newly built vCard
             UserStorages.SaveUserStorage(
                 user.JabberIDNoResource,
-                102, //StorageKey
+                Constants.PublicStorageType,
                 vCardStorageTypeName,
                 vCardElement.OuterXml.Length,
                 vCardElement.OuterXml);
@@ -709,7 +709,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         {
             get 
             {
-                return 104;
+                return Constants.ManagedGroupMemberType_XMPPRole;
             }
         }
 
@@ -717,7 +717,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         {
             get
             {
-                return 102;
+                return Constants.ManagedGroupOwnerType_XMPPRole;
             }
         }
         #endregion

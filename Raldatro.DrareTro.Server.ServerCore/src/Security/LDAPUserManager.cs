@@ -376,8 +376,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
 		}
 
-		public override int ManagedGroupItemRoleTypeId { get { return 106; } }
-		public override int ManagedGroupOwnerRoleTypeId { get { return 104; } }
+		public override int ManagedGroupItemRoleTypeId { get { return Constants.ManagedGroupMemberType_LDAPRole; } }
+		public override int ManagedGroupOwnerRoleTypeId { get { return Constants.ManagedGroupOwnerType_LDAPRole; } }
 
 		#endregion
 

@@ -230,12 +230,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
         /// </summary>
         public override int ManagedGroupItemRoleTypeId
         {
-            get { return 105; }
+            get { return Constants.ManagedGroupMemberType_ActiveDirectoryRole; }
         }
 
         public override int ManagedGroupOwnerRoleTypeId
         {
-            get { return 103; }
+            get { return Constants.ManagedGroupOwnerType_ActiveDirectoryRole; }
         }
 
         public override Raldatro.DrareTro.Core.Extensions.Data.DataFields GetUserFieldDefinitions()
