@@ -112,7 +112,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
           if (enableOfflineStorage) {
             if (WTrace.TraceEnabled) { WTrace.TraceVerbose("Server", MessageRouter._myType, "Storing Message Packet '{0}' for User '{1}'", messageString, to); }
             // The string form has no sender, so the queued packet stores an empty from.
-            Data.QueuedPackets.CreateQueuedPacket(101, String.Empty, to.JabberIDNoResource, DateTime.Now, messageString.Length, messageString);
+            Data.QueuedPackets.CreateQueuedPacket(Constants.MessagePacketType, String.Empty, to.JabberIDNoResource, DateTime.Now, messageString.Length, messageString);
           }
           else {
             if(WTrace.TraceEnabled){WTrace.TraceVerbose("Server", MessageRouter._myType, "Not storing Message Packet '{0}' for User '{1}' because offline message storage is disabled.", messageString, to);}
@@ -144,7 +144,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.MessageRouting {
           String messageString = p.GetXML();
           if (enableOfflineStorage) {
             if (WTrace.TraceEnabled) { WTrace.TraceVerbose("Server", MessageRouter._myType, "Storing Message Packet '{0}' for User '{1}'", messageString, p.To); }
-            Data.QueuedPackets.CreateQueuedPacket(101, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, messageString.Length, messageString);
+            Data.QueuedPackets.CreateQueuedPacket(Constants.MessagePacketType, p.From.ToString(), p.To.JabberIDNoResource, DateTime.Now, messageString.Length, messageString);
           }
           else {
             if(WTrace.TraceEnabled){WTrace.TraceVerbose("Server", MessageRouter._myType, "Not storing Message Packet '{0}' for User '{1}' because offline message storage is disabled.", messageString, p.To);}
