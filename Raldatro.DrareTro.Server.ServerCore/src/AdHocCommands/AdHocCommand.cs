@@ -29,7 +29,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.AdHocCommands
         /// Backing delegate for AfterResponseSent; only changed under lock (this) by the event
         /// accessors.
         /// </summary>
-        private AfterResponseSentEventHandler aw;
+        private AfterResponseSentEventHandler _afterResponseSent;
 
         public event AfterResponseSentEventHandler AfterResponseSent
         {
@@ -39,14 +39,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.AdHocCommands
                 // cannot lose one another's combine.
                 lock (this)
                 {
-                    aw += value;
+                    _afterResponseSent += value;
                 }
             }
             remove
             {
                 lock (this)
                 {
-                    aw -= value;
+                    _afterResponseSent -= value;
                 }
             }
             
@@ -171,7 +171,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.AdHocCommands
             //
             // Copy it to a temporary variable to be thread-safe. 
             //
-            AfterResponseSentEventHandler r = aw;
+            AfterResponseSentEventHandler r = _afterResponseSent;
             // With no subscribers the delegate is null, and raising is then a no-op.
             if (r != null)
                 r(req, resp);
