@@ -252,11 +252,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                         // The highest priority device is chosen from cached resources; a resource
                         // that is cached but offline is then silently skipped by
                         // SendPresencePacket, without queuing.
-                        JabberID HPJID = GetHighestPriorityJID(p.To);
-                        if (HPJID != null) {
+                        JabberID highestPriorityJID = GetHighestPriorityJID(p.To);
+                        if (highestPriorityJID != null) {
                                 if (WTrace.TraceEnabled)
-                                        WTrace.TraceVerbose("Presence", _myType, "Highest Priority JID is {0} which is on Socket ID {1}", HPJID, SM.GetSocketID(HPJID));
-                                SendPresencePacket(SM, HPJID, p);
+                                        WTrace.TraceVerbose("Presence", _myType, "Highest Priority JID is {0} which is on Socket ID {1}", highestPriorityJID, SM.GetSocketID(highestPriorityJID));
+                                SendPresencePacket(SM, highestPriorityJID, p);
                         } else {
                                 if (WTrace.TraceEnabled)
                                         WTrace.TraceVerbose("Presence", _myType, "No Valid Priority JId was found for user '{0}'. Saving packet in Offline Storage", p.To);
@@ -272,9 +272,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers {
                 /// nothing.
                 /// </summary>
                 public static void SendPresencePacketToHighestPriorityJIDWithoutOfflineStorage(SessionManager SM, PresencePacket p) {
-                        JabberID HPJID = GetHighestPriorityJID(p.To);
-                        if (HPJID != null) {
-                                SendPresencePacket(SM, HPJID, p);
+                        JabberID highestPriorityJID = GetHighestPriorityJID(p.To);
+                        if (highestPriorityJID != null) {
+                                SendPresencePacket(SM, highestPriorityJID, p);
                         }
                 }
 
