@@ -78,11 +78,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
 
         protected int ConnectRetries
         {
-            get { return ((S2SGateway)Gateway).Configuration.ConnectRetries; }
+            get { return Gateway.Configuration.ConnectRetries; }
         }
         protected int DnsRetries
         {
-            get { return ((S2SGateway)Gateway).Configuration.DnsRetries; }
+            get { return Gateway.Configuration.DnsRetries; }
         }
         protected IPAddress DnsServer
         {
@@ -91,23 +91,23 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 // The literal "default" selects the system's default name server. Any other value
                 // must parse as an IP address, or IPAddress.Parse throws FormatException inside
                 // the DNS lookup's try block, which fails the connect.
-                if (((S2SGateway)Gateway).Configuration.DnsServer == "default")
+                if (Gateway.Configuration.DnsServer == "default")
                     return IPAddress.Parse(DnsQuery.GetDefaultNS());
                 else
-                    return IPAddress.Parse(((S2SGateway)Gateway).Configuration.DnsServer);
+                    return IPAddress.Parse(Gateway.Configuration.DnsServer);
             }
         }
         protected int DnsTimeout
         {
-            get { return ((S2SGateway)Gateway).Configuration.DnsTimeout; }
+            get { return Gateway.Configuration.DnsTimeout; }
         }
         protected int S2SPort
         {
-            get { return ((S2SGateway)Gateway).Configuration.OutgoingPort; }
+            get { return Gateway.Configuration.OutgoingPort; }
         }
         protected int DnsSrvTimeout
         {
-            get { return ((S2SGateway)Gateway).Configuration.DnsSRVTimeout; }
+            get { return Gateway.Configuration.DnsSRVTimeout; }
         }
         #endregion Accessors
 
