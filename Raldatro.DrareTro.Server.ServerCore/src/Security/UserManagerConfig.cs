@@ -141,7 +141,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             //
             // Account Management Node
             //
-            XmlElement acctAuthNode = (XmlElement)xml["auth"];
+            XmlElement acctAuthNode = xml["auth"];
             // No auth element turns off both non-SASL modes and leaves no mechanisms.
             if (acctAuthNode == null)
             {
@@ -161,7 +161,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                 }
             }
 
-            XmlElement acctRegisterNode = (XmlElement)xml["register"];
+            XmlElement acctRegisterNode = xml["register"];
             // A missing register element means no auto-registration.
             _autoRegister = (acctRegisterNode == null) ? false : XMLNodeUtilities.GetBooleanAttribute(acctRegisterNode, "autoregister");
 
@@ -179,7 +179,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             //
             // Account Management Node
             // 
-            XmlElement acctAuthNode = (XmlElement)xml["auth"];
+            XmlElement acctAuthNode = xml["auth"];
             if (acctAuthNode == null)
             {
                 acctAuthNode = xml.OwnerDocument.CreateElement("auth");
@@ -199,7 +199,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                 acctAuthNode.AppendChild(saslMechNode);
             }
 
-            XmlElement acctRegisterNode = (XmlElement)xml["register"];
+            XmlElement acctRegisterNode = xml["register"];
             if (acctRegisterNode == null)
             {
                 acctRegisterNode = xml.OwnerDocument.CreateElement("register");
