@@ -60,7 +60,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Configuration
             if (element["translationgateway"] == null)
                 element.AppendChild(element.OwnerDocument.CreateElement("translationgateway"));
 
-            XmlElement automatedTranslationConfigElem = (XmlElement)element["translationgateway"]["service"];
+            XmlElement automatedTranslationConfigElem = element["translationgateway"]["service"];
             if (automatedTranslationConfigElem == null)
             {
                 automatedTranslationConfigElem = element["translationgateway"].OwnerDocument.CreateElement("service");
