@@ -441,7 +441,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 			{
 				if(isUnManagedRosterItem)
 				{
-					int unmanagedRosterUserID = GerRosterUserID(RosterSet, contactNode);
+					int unmanagedRosterUserID = GetRosterUserID(RosterSet, contactNode);
 					//fake out a subscribe||subscribed||unsubscribe||unscubscribed sequence
 					// to coax the server to behave particularly with respect to the sending
 					// of probes and notifications.
@@ -454,7 +454,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 			{
 				if(isUnManagedRosterItem)
 				{
-					int unmanagedRosterUserID = GerRosterUserID(RosterSet, contactNode);
+					int unmanagedRosterUserID = GetRosterUserID(RosterSet, contactNode);
 					Data.Rosters.DeleteRosterUser(unmanagedRosterUserID);
 					SessionManager.InvalidateCachedRoster(userResource);
 				}
@@ -507,20 +507,20 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 			PresenceUtilities.SendOutboundUnAvailablePresenceToNode(userNode, contactNode, SessionManager);
 		}
 
-		private int GerRosterUserID(DataSet rosterSet, JabberID contactNode)
+		private int GetRosterUserID(DataSet rosterSet, JabberID contactNode)
 		{
 			// figure out the user id that we are dealing with,
-			int val = -1;
+			int rosterUserID = -1;
 			string contactBareJID = contactNode.BareJID.ToString();
 			foreach(DataRow dr in rosterSet.Tables[0].Rows)
 			{
 				if(JabberID.Parse(Convert.ToString(dr["UserJID"])).ToString().Equals(contactBareJID))
 				{
-					val = Convert.ToInt32(dr["RosterUserID"]);
+					rosterUserID = Convert.ToInt32(dr["RosterUserID"]);
 					break;
 				}
 			}
-			return val;
+			return rosterUserID;
 		}
 
 
