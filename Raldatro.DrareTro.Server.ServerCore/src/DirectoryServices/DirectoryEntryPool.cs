@@ -235,9 +235,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
 		/// <summary>
 		///  See GetEntryByDN(string distinguishedName)
 		/// </summary>
-		/// <param name="distingushiedName">Distinguished name of the entry.</param>
+		/// <param name="distinguishedName">Distinguished name of the entry.</param>
 		/// <param name="recursed">True when called after a failover toggle.</param>
-		private DirectoryEntry GetEntryByDN(string distingushiedName, bool recursed)
+		private DirectoryEntry GetEntryByDN(string distinguishedName, bool recursed)
 		{
 			DirectoryEntry entry=null;
 			var failoverAtStart=this._failover;
@@ -254,7 +254,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
 					{
 						// ActiveConnectionOptions is read fresh on each attempt, so a toggle made
 						// by another thread takes effect during this loop.
-						entry=new DirectoryEntry(ActiveConnectionOptions,distingushiedName);
+						entry=new DirectoryEntry(ActiveConnectionOptions,distinguishedName);
 						if(!this.IsValidEntry(entry))
 						{
 							// A bind that yields an unconnected or unbound entry is turned into an
@@ -301,7 +301,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.DirectoryServices
 
 				// This is a single retry against the other server, made with recursed = true. If
 				// that also fails, the exception propagates and failover stays toggled.
-				entry=this.GetEntryByDN(distingushiedName, true);
+				entry=this.GetEntryByDN(distinguishedName, true);
 			}
 
 			return entry;
