@@ -37,9 +37,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Translation
 		{
 			PacketHandlers.Clear();
 
-			object o = SessionManager.Server.Configuration.GatewaysConfig["jabber"];
 			// The cast throws if the "jabber" entry is absent or has another type.
-			JabberGatewayConfig config = (JabberGatewayConfig)o;
+			JabberGatewayConfig config = (JabberGatewayConfig)SessionManager.Server.Configuration.GatewaysConfig["jabber"];
 			if (config.JEP171Enabled)
 			{
 				// The translator is loaded before the handlers are registered. Handlers may still
@@ -106,9 +105,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Translation
 					{
 						Type t = asm.GetType(type, true, true);
 
-						object sse = Activator.CreateInstance(t);
-
-						_translator = (ITranslator)sse;
+						_translator = (ITranslator)Activator.CreateInstance(t);
 					}
 					catch (Exception exc)
 					{
