@@ -958,8 +958,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
             Assembly gwAssembly = Assembly.LoadFrom(config.GatewayPath);
             Type gwType = gwAssembly.GetType(config.TypeName);
             object[] constructorParams = new object[] { this, _sessionManager };
-            object gatewayObj = Activator.CreateInstance(gwType, constructorParams);
-            unManagedGateway = (InProcessGatewayBase)gatewayObj;
+            unManagedGateway = (InProcessGatewayBase)Activator.CreateInstance(gwType, constructorParams);
 
             // A later load of the same gateway type replaces these shortcuts, but the earlier
             // instance stays in the collections.
