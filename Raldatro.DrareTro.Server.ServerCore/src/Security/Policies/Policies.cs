@@ -85,8 +85,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security.Policies
 			lock (_ht.SyncRoot) {
 				// Hashtable returns null for an unknown name, so GetPolicy returns null rather
 				// than throwing.
-				Policy p = (Policy)_ht[policyName];
-				ret = (p);
+				ret = (Policy)_ht[policyName];
 			}
 
 			return ret;

@@ -134,8 +134,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security.Policies
 				if(!_domainToPoliciesMapping.ContainsKey(domain))
 					throw new ArgumentException(string.Format("Unknown Domain '{0}'", domain));
 				
-				Policies domainPolicyList = (Policies)_domainToPoliciesMapping[domain];
-				output = domainPolicyList;
+				output = (Policies)_domainToPoliciesMapping[domain];
 			}
 			return output;
 		}
