@@ -236,7 +236,7 @@ namespace Obmezo.ActiveDirectory
 
             try
             {
-                // per bug #2224, allow userPrincipalName (if the name
+                // allow userPrincipalName (if the name
                 // doesn't already include a domain - we're ok if it does)
                 string escapedName = EscapeFilterValue(userName);
                 string searchFilter = String.Format(
@@ -280,7 +280,7 @@ namespace Obmezo.ActiveDirectory
             DirectoryEntry root = _connectionPool.CheckOut();
             try
             {
-                // per bug #2224, allow userPrincipalName (if the name
+                // allow userPrincipalName (if the name
                 // doesn't already include a domain - we're ok if it does)
                 string escapedValue = EscapeFilterValue(Value);
                 string searchFilter = String.Format(
