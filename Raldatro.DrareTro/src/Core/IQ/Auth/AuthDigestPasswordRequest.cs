@@ -34,8 +34,8 @@ namespace Raldatro.DrareTro.Core.IQ.Auth
 			base.GetProperties(properties);
 
 			// Get <query>
-			XmlElement IQ = (XmlElement) properties["iq"];
-			XmlElement query = (XmlElement) IQ["query"];
+			XmlElement IQ = properties["iq"];
+			XmlElement query = IQ["query"];
 
 			// With the parameterless constructor no digest is set, and the digest element is then
 			// left out.

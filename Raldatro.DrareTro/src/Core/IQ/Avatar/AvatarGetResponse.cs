@@ -42,7 +42,7 @@ namespace Raldatro.DrareTro.Core.IQ.Avatar
 			
 			XmlElement queryEl, childEl;
 			// Creates the query and data elements when they are missing.
-			queryEl = XMLNodeUtilities.GetCreateElement( (XmlElement)properties["iq"], "query", "jabber:iq:avatar", true, true);
+			queryEl = XMLNodeUtilities.GetCreateElement( properties["iq"], "query", "jabber:iq:avatar", true, true);
 			childEl = XMLNodeUtilities.GetCreateElement( queryEl, "data", "jabber:iq:avatar", true, true);
 			
 			childEl.SetAttribute("mimetype", MimeTypeHelpers.ToMimeType(_imageType));
@@ -60,9 +60,9 @@ namespace Raldatro.DrareTro.Core.IQ.Avatar
 		{
 			base.SetProperties (properties);
 			
-			XmlElement queryEl = (XmlElement)properties["iq"]["query", "jabber:iq:avatar"];
+			XmlElement queryEl = properties["iq"]["query", "jabber:iq:avatar"];
 			// If the query element is missing, queryEl is null and this line throws.
-			XmlElement childEl = (XmlElement)queryEl["data", "jabber:iq:avatar"];
+			XmlElement childEl = queryEl["data", "jabber:iq:avatar"];
 
 			if (childEl != null)
 			{

@@ -72,10 +72,10 @@ namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 			base.GetProperties(properties);
 
 			//Populate the <iq> element.
-			XmlElement iq = (XmlElement)properties["iq"];
+			XmlElement iq = properties["iq"];
 
 			//Populate the <si> element
-			XmlElement si = (XmlElement)iq["si"];
+			XmlElement si = iq["si"];
 
 			//Populate the <feature> element.
 			XmlElement feature = XMLNodeUtilities.GetCreateElement(si, "features", 
@@ -95,10 +95,10 @@ namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 			base.SetProperties(properties);
 
 			//Populate the <iq> element.
-			XmlElement iq = (XmlElement)properties["iq"];
+			XmlElement iq = properties["iq"];
 
 			//Populate the <si> element
-			XmlElement si = (XmlElement)iq["si"];
+			XmlElement si = iq["si"];
 
 			//Populate the <feature> element.
 			XmlElement feature = XMLNodeUtilities.GetCreateElement(si, "features", 

@@ -169,9 +169,9 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
       base.GetProperties (properties);
 
       // Expects base.GetProperties to leave an iq element with a command child in properties.
-      XmlElement nodeIQElement = (XmlElement)properties["iq"];
+      XmlElement nodeIQElement = properties["iq"];
 
-      XmlElement command = (XmlElement)nodeIQElement["command"];
+      XmlElement command = nodeIQElement["command"];
       XMLNodeUtilities.SetAttribute(command, "sessionid", this._sessionID);
       XMLNodeUtilities.SetAttribute(command, "node", this._node);
       XMLNodeUtilities.SetAttribute(command, "status", CommandUtilities.ConvertCommandStatusAttributeEnumToString(this._status));
@@ -225,19 +225,19 @@ namespace Raldatro.DrareTro.Core.IQ.Commands
       this._notes.Clear();
 
       base.SetProperties (properties);
-      XmlElement req_or_res = (XmlElement)properties["iq"];
+      XmlElement req_or_res = properties["iq"];
       // A missing to or from attribute reads as an empty string and is passed to JabberID as it
       // is.
       this.To = new JabberID(req_or_res.GetAttribute("to"));
       this.From = new JabberID(req_or_res.GetAttribute("from"));
       
-      XmlElement command = (XmlElement)req_or_res["command"];
+      XmlElement command = req_or_res["command"];
 
       this._sessionID = command.GetAttribute("sessionid");
       this._node = command.GetAttribute("node");
       this._status = CommandUtilities.ConvertCommandStatusAttributeStringToEnum(command.GetAttribute("status"));
 
-      XmlElement nodeAction = (XmlElement)command["actions"];
+      XmlElement nodeAction = command["actions"];
       if (nodeAction != null)
       {
         this._defaultAction = ConvertActionStringToEnum(nodeAction.GetAttribute("execute"));

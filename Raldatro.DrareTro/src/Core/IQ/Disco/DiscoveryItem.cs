@@ -118,8 +118,8 @@ namespace Raldatro.DrareTro.Core.IQ.Disco
 			XmlElement itemNode = (XmlElement)properties;
 			// Missing attributes come back as empty strings from GetAttribute, never null.
 			_JID = new JabberID (itemNode.GetAttribute("jid"));
-			_name = (string)itemNode.GetAttribute("name");
-			_node = (string)itemNode.GetAttribute("node");
+			_name = itemNode.GetAttribute("name");
+			_node = itemNode.GetAttribute("node");
 		}
 
 		/// <summary>

@@ -131,7 +131,7 @@ namespace Raldatro.DrareTro.Core.IQ.Disco
 			base.GetProperties(properties);
 						
 			// The indexer returns the first child element named "iq", or null if there is none.
-			XmlNode iq = properties["iq"] as XmlNode;
+			XmlNode iq = properties["iq"];
 						
 			XmlElement query = iq["query"];
 
@@ -148,7 +148,7 @@ namespace Raldatro.DrareTro.Core.IQ.Disco
 		{
 			base.SetProperties(properties);
 
-			XmlNode iq = properties["iq"] as XmlNode;
+			XmlNode iq = properties["iq"];
 
 			XmlElement query = iq["query"];
 

@@ -106,7 +106,7 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer
             base.GetProperties(properties);
             XmlElement iqNode = properties["iq"];
             XmlElement xmlSiElement = iqNode["si"];
-            var xmlFileElement = (XmlElement) XMLNodeUtilities.GetCreateElement(xmlSiElement, "file", "http://jabber.org/protocol/si/profile/file-transfer", false);
+            var xmlFileElement = XMLNodeUtilities.GetCreateElement(xmlSiElement, "file", "http://jabber.org/protocol/si/profile/file-transfer", false);
             XMLNodeUtilities.SetAttribute(xmlFileElement, "name", _fileName);
             XMLNodeUtilities.SetAttribute(xmlFileElement, "size", _fileSize.ToString());
             XMLNodeUtilities.SetAttribute(xmlFileElement, "hash", _hash);
@@ -275,14 +275,14 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer
             base.GetProperties(properties);
             XmlElement iqNode = properties["iq"];
             XmlElement xmlSiElement = iqNode["si"];
-            var xmlFileElement = (XmlElement) XMLNodeUtilities.GetCreateElement(xmlSiElement, "file", "http://jabber.org/protocol/si/profile/file-transfer", false);
+            var xmlFileElement = XMLNodeUtilities.GetCreateElement(xmlSiElement, "file", "http://jabber.org/protocol/si/profile/file-transfer", false);
             if (_offset >= 0 || _length >= 0)
             {
-                var xmlRangeElement = (XmlElement) XMLNodeUtilities.GetCreateElement(xmlFileElement, "range", "http://jabber.org/protocol/si/profile/file-transfer", false);
+                var xmlRangeElement = XMLNodeUtilities.GetCreateElement(xmlFileElement, "range", "http://jabber.org/protocol/si/profile/file-transfer", false);
                 XMLNodeUtilities.SetAttribute(xmlRangeElement, "offset", _offset, -1);
                 XMLNodeUtilities.SetAttribute(xmlRangeElement, "length", _length, -1);
             }
-            var xmlAddressElement = (XmlElement) XMLNodeUtilities.GetCreateElement(xmlFileElement, "address", "http://jabber.org/protocol/si/profile/file-transfer", false);
+            var xmlAddressElement = XMLNodeUtilities.GetCreateElement(xmlFileElement, "address", "http://jabber.org/protocol/si/profile/file-transfer", false);
             // IPAddress must not be null, since ToString is called on it.
             XMLNodeUtilities.SetAttribute(xmlAddressElement, "ip", _ipaddress.ToString());
             XMLNodeUtilities.SetAttribute(xmlAddressElement, "port", _portNumber.ToString());

@@ -71,7 +71,7 @@ namespace Raldatro.DrareTro.Core.IQ.Register
       base.GetProperties(properties);
       // Assumes base.GetProperties has already created the iq/query elements; if they are missing,
       // the cast yields null.
-      XmlElement qel = (properties["iq"]["query"]) as XmlElement;
+      XmlElement qel = properties["iq"]["query"];
 
       // Key uses SetElementText while instructions and username use the DontRemove variant, so
       // these fields are written differently when empty.

@@ -49,7 +49,7 @@ namespace Raldatro.DrareTro.Core.IQ.Roster
 			{
 				foreach (RosterItem itemFriend in this)
 				{
-					RosterItem item = (RosterItem)itemFriend.CloneAsRosterItem();
+					RosterItem item = itemFriend.CloneAsRosterItem();
 					subsystem.Add(item);
 				}
 			}

@@ -21,7 +21,7 @@ namespace Raldatro.DrareTro.Core.IQ.Search
 		/// <summary>
 		/// The cast picks the base constructor overload that takes an IQSetPacket request.
 		/// </summary>
-		public SearchResponse(SearchRequest request): base ("jabber:iq:search", (IQSetPacket)request)
+		public SearchResponse(SearchRequest request): base ("jabber:iq:search", request)
 		{
 
 		}

@@ -68,7 +68,7 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 			base.GetProperties(properties);
 
 			// then do the derived class properties
-			XmlElement queryElement = (XmlElement) properties["iq"]["query", "http://jabber.org/protocol/langtrans#items"];
+			XmlElement queryElement = properties["iq"]["query", "http://jabber.org/protocol/langtrans#items"];
 			// The query element is found by name and namespace, so this namespace must match the
 			// one passed to the base constructor.
 			_languageItems.GetProperties(queryElement);
@@ -87,7 +87,7 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 			// first let the base class set properties it's aware of
 			base.SetProperties(properties);
 			// then set the properties of this class
-			XmlElement queryElement = (XmlElement) properties["iq"]["query", "http://jabber.org/protocol/langtrans#items"];
+			XmlElement queryElement = properties["iq"]["query", "http://jabber.org/protocol/langtrans#items"];
 			// Uses the same namespace lookup as GetProperties.
 			_languageItems.SetProperties(queryElement);
 		}

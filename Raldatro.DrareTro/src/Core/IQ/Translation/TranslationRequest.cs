@@ -65,7 +65,7 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 			// The base call must run first, because it builds the iq and translation elements
 			// indexed here; if they are missing, the indexer returns null and the cast yields
 			// null.
-			XmlElement childEl = (XmlElement)properties["iq"]["translation", "http://raldatro/protocol/translateitems"];
+			XmlElement childEl = properties["iq"]["translation", "http://raldatro/protocol/translateitems"];
 			_translationItems.GetProperties(childEl);
 		}
 
@@ -77,7 +77,7 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 		{
 			base.SetProperties(properties);
 			// Expects a translation child in the translateitems namespace under iq.
-			XmlElement childEl = (XmlElement)properties["iq"]["translation", "http://raldatro/protocol/translateitems"];
+			XmlElement childEl = properties["iq"]["translation", "http://raldatro/protocol/translateitems"];
 			_translationItems.SetProperties(childEl);
 		}
 

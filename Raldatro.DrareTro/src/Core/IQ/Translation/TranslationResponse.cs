@@ -26,13 +26,13 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 		public override void GetProperties(XmlNode properties)
 		{
 			base.GetProperties(properties);
-			_translationItems.GetProperties((XmlElement)properties["iq"]["translation", MividorNamespaces.TranslateItems]);
+			_translationItems.GetProperties(properties["iq"]["translation", MividorNamespaces.TranslateItems]);
 		}
 
 		public override void SetProperties(XmlNode properties)
 		{
 			base.SetProperties(properties);
-			_translationItems.SetProperties((XmlElement)properties["iq"]["translation", MividorNamespaces.TranslateItems]);
+			_translationItems.SetProperties(properties["iq"]["translation", MividorNamespaces.TranslateItems]);
 		}
 
 		public TranslationItemCollection Items

@@ -24,7 +24,7 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
       base.GetProperties(properties);
       // The cast is redundant because the indexer already returns XmlElement; a missing iq element
       // gives null here.
-      XmlElement iq = (XmlElement) properties["iq"];
+      XmlElement iq = properties["iq"];
 
       // We must remove the old vCardNodes before adding in the new nodes.
       // Otherwise, we get infinite growth of a botched vCard
@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
     {
       base.SetProperties(properties);
 
-      XmlElement iq = (XmlElement)properties["iq"];
+      XmlElement iq = properties["iq"];
       // If the vCard element is missing, null is passed to VCard.SetProperties.
       XmlElement vCardServerNode = iq["vCard", "vcard-temp"];
 

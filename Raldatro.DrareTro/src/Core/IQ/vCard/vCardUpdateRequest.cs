@@ -41,8 +41,8 @@ namespace Raldatro.DrareTro.Core.IQ.vCard
         {
             base.SetProperties(properties);
 
-            XmlElement iq = (XmlElement)properties["iq"];
-            XmlElement vCard = (XmlElement)iq["vCard", "vcard-temp"];
+            XmlElement iq = properties["iq"];
+            XmlElement vCard = iq["vCard", "vcard-temp"];
 
             // A missing vCard element hands null to VCard.SetProperties.
             this.VCard.SetProperties(vCard);
