@@ -85,9 +85,9 @@ namespace Raldatro.DrareTro.Core.Extensions
                 name = "artist";
                 xTune.GetCreateAndSetElement(name, ns, Artist);
                 name = "length";
-                xTune.GetCreateAndSetElement(name, ns, (int) Length);
+                xTune.GetCreateAndSetElement(name, ns, Length);
                 name = "rating";
-                xTune.GetCreateAndSetElement(name, ns, (int) Rating);
+                xTune.GetCreateAndSetElement(name, ns, Rating);
                 name = "source";
                 xTune.GetCreateAndSetElement(name, ns, Source);
                 name = "title";

@@ -60,7 +60,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
                 {
                     newItems.Add((DataItem)this[J].Clone());
                 }
-                return (object)newItems;
+                return newItems;
             }
         }
 

@@ -81,7 +81,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
         public override void ReadFieldValue(XmlNode properties)
         {
             // Reads directly, skipping the Value setter's null check.
-            _value = XMLNodeUtilities.GetNodeText((XmlElement)properties["value"]);
+            _value = XMLNodeUtilities.GetNodeText(properties["value"]);
         }
         /// <summary>
         /// Constructs an XMLNode element representing the value of this field

@@ -97,7 +97,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
       // The separator is set before the value so that a later write splits the text on the same
       // separator.
       this.DefaultNewLine = untypedField.DefaultNewLine;
-      this.Value = (string) untypedField.StringValue;
+      this.Value = untypedField.StringValue;
     }
     /// <summary>
     /// Reads the field value from an XmlNode.  The XmlNode should contain the field's
@@ -177,7 +177,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
     {
       get{ return _value; }
       // This goes through Value, so null is rejected here as well.
-      set{ this.Value = (string) value; }
+      set{ this.Value = value; }
     }
 
     /// <summary>

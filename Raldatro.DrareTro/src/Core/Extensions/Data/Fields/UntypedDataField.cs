@@ -189,7 +189,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
 		public string StringValue
 		{
 			get { return this._value; }
-			set { Value =(string)  value; }
+			set { Value = value; }
 		}
 		/// <summary>
 		/// The type of field this represents.
