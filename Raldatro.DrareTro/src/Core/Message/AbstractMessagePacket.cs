@@ -158,7 +158,7 @@ namespace Raldatro.DrareTro.Core.Message {
 					return null;
 			}
 			else
-				return (XmlElement) properties["message"];
+				return properties["message"];
 		}
 		
 		/// <summary>

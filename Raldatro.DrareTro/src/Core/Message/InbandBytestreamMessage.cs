@@ -39,7 +39,7 @@ namespace Raldatro.DrareTro.Core.Message
 			base.GetProperties (properties);
 
 			// Assumes the properties node has a message child; the cast fails otherwise.
-			XmlElement root = (XmlElement)properties["message"];
+			XmlElement root = properties["message"];
 			// The final true asks for the ibb data element to be created if absent, so output
 			// always carries one.
 			XmlElement datael = XMLNodeUtilities.GetCreateElement( 
@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Core.Message
 		{
 			base.SetProperties (properties);
 
-			XmlElement root = (XmlElement)properties["message"];
+			XmlElement root = properties["message"];
 			// Called with false, so no element is created while reading; Convert.FromBase64String
 			// throws on text that is not valid Base64.
 			XmlElement datael = XMLNodeUtilities.GetCreateElement( root,"data", "http://jabber.org/protocol/ibb", false);

@@ -175,7 +175,7 @@ namespace Raldatro.DrareTro.Core.Presence
 		public override void GetProperties(XmlNode properties)
 		{
 			base.GetProperties(properties);
-			XmlElement root = (XmlElement)properties["presence"];
+			XmlElement root = properties["presence"];
 			// The exception writes its own error child elements first. The check below then makes
 			// sure an error element exists even if it added none.
 			_underlyingException.GetProperties(root);
@@ -214,7 +214,7 @@ namespace Raldatro.DrareTro.Core.Presence
 			{
 				// The culture is taken from the text element only when both error and text are
 				// present; otherwise the base value is kept.
-				XmlElement errorText = (XmlElement)root["error"]["text"];
+				XmlElement errorText = root["error"]["text"];
 				if(errorText != null)
 				{
 					SetCultureFromElement(errorText);

@@ -41,10 +41,10 @@ namespace Raldatro.DrareTro.Core.Presence
             this._PresencePacketsSentCounter = CorePerformanceMonitors.Instance.GetPerformanceCounter("Presence Packets Sent");
             this._PresenceErrorPacketsReceivedCounter = CorePerformanceMonitors.Instance.GetPerformanceCounter("Presence Error Packets Received");
             this._PresenceErrorPacketsSentCounter = CorePerformanceMonitors.Instance.GetPerformanceCounter("Presence Error Packets Sent");
-            this._PresencePacketsReceivedCounter.RawValue = (long)0;
-            this._PresencePacketsSentCounter.RawValue = (long)0;
-            this._PresenceErrorPacketsReceivedCounter.RawValue = (long)0;
-            this._PresenceErrorPacketsSentCounter.RawValue = (long)0;
+            this._PresencePacketsReceivedCounter.RawValue = 0;
+            this._PresencePacketsSentCounter.RawValue = 0;
+            this._PresenceErrorPacketsReceivedCounter.RawValue = 0;
+            this._PresenceErrorPacketsSentCounter.RawValue = 0;
         }
 
         /// <summary>

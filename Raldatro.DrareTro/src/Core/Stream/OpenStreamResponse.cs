@@ -122,7 +122,7 @@ namespace Raldatro.DrareTro.Core.Stream
 		/// <returns></returns>
 		public override Packet CreateInstance()
 		{
-			return (Packet)new OpenStreamResponse();
+			return new OpenStreamResponse();
 		}
 
 		public override void GetProperties(XmlNode properties)
