@@ -42,7 +42,7 @@ namespace Raldatro.DrareTro.Core.IQ
 			: base( new string[]{"iq"} )
 		{
             // initialize the "can handle packet type" checker variables
-            CanHandlePacketType_IQPacketType = typeof( IQPacket );
+            _iqPacketType = typeof( IQPacket );
 
 
             // Checking TraceEnabled first skips building the trace message when tracing is off.
@@ -170,7 +170,7 @@ namespace Raldatro.DrareTro.Core.IQ
         /// Set in the constructor to typeof(IQPacket); the type check below compares against this
         /// cached value.
         /// </summary>
-        Type CanHandlePacketType_IQPacketType;
+        Type _iqPacketType;
 		/// <summary>
 		/// Checks if the specified packet can be handled by this
 		/// packet factory
@@ -180,8 +180,8 @@ namespace Raldatro.DrareTro.Core.IQ
 		public override bool CanHandlePacketType(Type packetType )
 		{
             // if its an IQ packet
-            if( ( packetType.IsSubclassOf( CanHandlePacketType_IQPacketType) == false ) &&
-				( packetType != CanHandlePacketType_IQPacketType ) )
+            if( ( packetType.IsSubclassOf( _iqPacketType) == false ) &&
+				( packetType != _iqPacketType ) )
 			{
 				// Rejects any type that is neither IQPacket itself nor derived from it.
 				return false;

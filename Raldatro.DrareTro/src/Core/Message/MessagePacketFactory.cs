@@ -49,7 +49,7 @@ namespace Raldatro.DrareTro.Core.Message
 		/// <summary>
 		/// Cache the type of a null client state object to allow high performance processing of receiving packets.
 		/// </summary>
-		private Type CanHandlePacketType_abs;
+		private Type _abstractMessagePacketType;
 		#endregion
 
 		#region Constructor
@@ -61,7 +61,7 @@ namespace Raldatro.DrareTro.Core.Message
 		{
 			// The base type is cached so that CanHandlePacketType does not evaluate typeof on
 			// every received packet.
-			this.CanHandlePacketType_abs = typeof(AbstractMessagePacket);
+			this._abstractMessagePacketType = typeof(AbstractMessagePacket);
 			
 			this._myType = this.GetType();
 
@@ -149,7 +149,7 @@ namespace Raldatro.DrareTro.Core.Message
 		public override bool CanHandlePacketType(System.Type packetType)
 		{
 			// Only AbstractMessagePacket or a subclass of it is accepted.
-			if(!packetType.IsSubclassOf(CanHandlePacketType_abs) && packetType != CanHandlePacketType_abs)
+			if(!packetType.IsSubclassOf(_abstractMessagePacketType) && packetType != _abstractMessagePacketType)
 			{
 				return false;
 			}

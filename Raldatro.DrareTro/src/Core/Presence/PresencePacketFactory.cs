@@ -24,7 +24,7 @@ namespace Raldatro.DrareTro.Core.Presence
         private static object _prototypeLock = new object();
         private static PacketPriorityTree _prototypePackets;
         private OnIncomingPresencePacketDelegate _serverCallback;
-        private Type CanHandlePacketType_PresencePacketType;
+        private Type _presencePacketType;
 
         /// <summary>
         /// Counters are shared by name and reset to zero when each factory is built, so a second
@@ -32,7 +32,7 @@ namespace Raldatro.DrareTro.Core.Presence
         /// </summary>
         public PresencePacketFactory() : base(new string[] { "presence" })
         {
-            this.CanHandlePacketType_PresencePacketType = typeof(PresencePacket);
+            this._presencePacketType = typeof(PresencePacket);
             if (WTrace.TraceEnabled)
             {
                 WTrace.TraceVerbose("Initializing Presence Packet Factory", base.GetType());
@@ -98,7 +98,7 @@ namespace Raldatro.DrareTro.Core.Presence
         /// </summary>
         public override bool CanHandlePacketType(Type packetType)
         {
-            if (!packetType.IsSubclassOf(this.CanHandlePacketType_PresencePacketType) && (packetType != this.CanHandlePacketType_PresencePacketType))
+            if (!packetType.IsSubclassOf(this._presencePacketType) && (packetType != this._presencePacketType))
             {
                 return false;
             }

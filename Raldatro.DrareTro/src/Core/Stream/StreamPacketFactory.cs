@@ -19,14 +19,14 @@ namespace Raldatro.DrareTro.Core.Stream {
       private SafePerformanceCounter _StreamErrorPacketsSentCounter;
       private SafePerformanceCounter _StreamPacketsReceivedCounter;
       private SafePerformanceCounter _StreamPacketsSentCounter;
-      private Type CanHandlePacketType_StreamPacketType;
+      private Type _streamPacketType;
 
       /// <summary>
       /// These names are the stream-level elements this factory is registered for besides stream
       /// open and close.
       /// </summary>
       public StreamPacketFactory() : base(new[] { "stream:error", "stream:features" }) {
-         CanHandlePacketType_StreamPacketType = typeof(StreamPacket);
+         _streamPacketType = typeof(StreamPacket);
          _myType = GetType();
          Init();
       }
@@ -37,7 +37,7 @@ namespace Raldatro.DrareTro.Core.Stream {
       /// </summary>
       public StreamPacketFactory(bool RunInServerMode, OnIncomingStreamPacketDelegate callback)
          : base(new[] { "stream:error", "stream:features" }) {
-         CanHandlePacketType_StreamPacketType = typeof(StreamPacket);
+         _streamPacketType = typeof(StreamPacket);
          ServerMode = RunInServerMode;
          _myType = GetType();
          Init();
@@ -132,7 +132,7 @@ namespace Raldatro.DrareTro.Core.Stream {
       /// <param name="packetType">packet type to check</param>
       /// <returns>true if this type can handle the packet otherwise false</returns>
       public override bool CanHandlePacketType(Type packetType) {
-         if (!((packetType.IsSubclassOf(CanHandlePacketType_StreamPacketType)) || packetType == CanHandlePacketType_StreamPacketType)) {
+         if (!((packetType.IsSubclassOf(_streamPacketType)) || packetType == _streamPacketType)) {
             return (false);
          }
          return (true);
