@@ -113,15 +113,15 @@ namespace Raldatro.DrareTro.Core.IQ.MultimediaSession
 			}
 			if(_addresses != null && _addresses.Count > 0)
 			{
-				IPAddress _address;
+				IPAddress address;
 				foreach (int priority in _addresses.Keys)
 				{
-					_address	= _addresses[priority];
-					if(_address != null)
+					address	= _addresses[priority];
+					if(address != null)
 					{
 						temp			= result.OwnerDocument.CreateElement("address", XMPPNamespaces.Raldatro.RTCNamespace);
 						temp.SetAttribute("priority", priority.ToString());
-						temp.InnerText	= _address.ToString();
+						temp.InnerText	= address.ToString();
 						result.AppendChild(temp);
 					}
 				}

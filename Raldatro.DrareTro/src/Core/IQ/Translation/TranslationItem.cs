@@ -69,15 +69,15 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
             child.SetAttribute("id", this.Id);
             if (!string.IsNullOrEmpty(this.OriginalText))
             {
-                XmlElement element2 = properties.OwnerDocument.CreateElement("original", "http://raldatro/protocol/translateitems");
-                child.AppendChild(element2);
-                element2.InnerText = this.OriginalText;
+                XmlElement originalElement = properties.OwnerDocument.CreateElement("original", "http://raldatro/protocol/translateitems");
+                child.AppendChild(originalElement);
+                originalElement.InnerText = this.OriginalText;
             }
             if (!string.IsNullOrEmpty(this.TranslatedText))
             {
-                XmlElement element3 = properties.OwnerDocument.CreateElement("translated", "http://raldatro/protocol/translateitems");
-                child.AppendChild(element3);
-                element3.InnerText = this.TranslatedText;
+                XmlElement translatedElement = properties.OwnerDocument.CreateElement("translated", "http://raldatro/protocol/translateitems");
+                child.AppendChild(translatedElement);
+                translatedElement.InnerText = this.TranslatedText;
             }
         }
 
@@ -90,19 +90,19 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
             this._toLanguage = properties.GetAttribute("tolanguage");
             this._fromLanguage = properties.GetAttribute("fromlanguage");
             this._id = properties.GetAttribute("id");
-            XmlElement element = properties["original", "http://raldatro/protocol/translateitems"];
-            if (element != null)
+            XmlElement originalElement = properties["original", "http://raldatro/protocol/translateitems"];
+            if (originalElement != null)
             {
-                this.OriginalText = element.InnerText;
+                this.OriginalText = originalElement.InnerText;
             }
             else
             {
                 this.OriginalText = string.Empty;
             }
-            XmlElement element2 = properties["translated", "http://raldatro/protocol/translateitems"];
-            if (element2 != null)
+            XmlElement translatedElement = properties["translated", "http://raldatro/protocol/translateitems"];
+            if (translatedElement != null)
             {
-                this.TranslatedText = element2.InnerText;
+                this.TranslatedText = translatedElement.InnerText;
             }
             else
             {
