@@ -98,17 +98,17 @@ namespace Raldatro.DrareTro.Core.Extensions
 		/// <param name="properties"></param>
 		public override void PostGetProperties(XmlNode properties)
 		{
-			XmlElement _properties = (XmlElement)properties.FirstChild;
-			XmlElement _delay = XMLNodeUtilities.GetCreateElement(_properties, "delay", "urn:xmpp:delay", true);
-			if (_delay != null)
+			XmlElement packetElement = (XmlElement)properties.FirstChild;
+			XmlElement delayElement = XMLNodeUtilities.GetCreateElement(packetElement, "delay", "urn:xmpp:delay", true);
+			if (delayElement != null)
 			{
-				XMLNodeUtilities.SetAttribute(_delay, "from", _from);
-				_delay.InnerText = _reason;
+				XMLNodeUtilities.SetAttribute(delayElement, "from", _from);
+				delayElement.InnerText = _reason;
 				// A default DateTime means no stamp, and the attribute is then omitted. Otherwise
 				// it is written as UTC.
 				if (!System.DateTime.Equals(_stamp, new DateTime()))
 				{
-					XMLNodeUtilities.SetAttribute(_delay, "stamp", XmlConvert.ToString(_stamp, XmlDateTimeSerializationMode.Utc));
+					XMLNodeUtilities.SetAttribute(delayElement, "stamp", XmlConvert.ToString(_stamp, XmlDateTimeSerializationMode.Utc));
 				}
 			}
 		}
@@ -119,22 +119,22 @@ namespace Raldatro.DrareTro.Core.Extensions
 		/// <param name="properties"></param>
 		public override void PostSetProperties(XmlNode properties)
 		{
-			XmlElement _properties = (XmlElement)properties.FirstChild;
-			XmlElement _delay = XMLNodeUtilities.GetElement(_properties, "delay", "urn:xmpp:delay");
+			XmlElement packetElement = (XmlElement)properties.FirstChild;
+			XmlElement delayElement = XMLNodeUtilities.GetElement(packetElement, "delay", "urn:xmpp:delay");
 			// Fields are reset first, so a packet without a delay element leaves them empty rather
 			// than keeping earlier values.
 			_from.FullJabberID = string.Empty;
 			_reason = string.Empty;
 			_stamp = new DateTime();
-			if (_delay != null)
+			if (delayElement != null)
 			{
-				_from = JabberID.Parse(_delay.GetAttribute("from"));
-				_reason = _delay.InnerText;
-				if (!string.IsNullOrEmpty(_delay.GetAttribute("stamp")))
+				_from = JabberID.Parse(delayElement.GetAttribute("from"));
+				_reason = delayElement.InnerText;
+				if (!string.IsNullOrEmpty(delayElement.GetAttribute("stamp")))
 				{
 					// The stamp is read back as local time, so a value written as UTC returns as
 					// its local equivalent.
-					_stamp = XmlConvert.ToDateTime(_delay.GetAttribute("stamp"), XmlDateTimeSerializationMode.Local);
+					_stamp = XmlConvert.ToDateTime(delayElement.GetAttribute("stamp"), XmlDateTimeSerializationMode.Local);
 				}
 			}
 		}

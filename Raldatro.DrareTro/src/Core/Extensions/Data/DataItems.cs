@@ -52,13 +52,13 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
             lock (SyncRoot)
             {
                 DataItems newItems = new DataItems();
-                int I;
-                int J;
+                int count;
+                int index;
 
-                I = Count;
-                for (J = 0; J < I; J++)
+                count = Count;
+                for (index = 0; index < count; index++)
                 {
-                    newItems.Add((DataItem)this[J].Clone());
+                    newItems.Add((DataItem)this[index].Clone());
                 }
                 return newItems;
             }

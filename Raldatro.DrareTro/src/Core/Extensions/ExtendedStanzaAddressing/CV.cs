@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 		/// </summary>
 		public void Wait()
 		{
-			bool flag = false;
+			bool monitorReleased = false;
 			try
 			{
 				lock(syncLock)
@@ -45,14 +45,14 @@ namespace Raldatro.DrareTro.Core.Extensions.ExtendedStanzaAddressing
 					System.Threading.Monitor.Exit(m);
 					// Marks that m was released, so the finally block re-enters m only when it was
 					// actually exited.
-					flag = true;
+					monitorReleased = true;
 					
 					System.Threading.Monitor.Wait(syncLock);
 				}
 			}
 			finally
 			{
-				if (flag)
+				if (monitorReleased)
 				{
 					System.Threading.Monitor.Enter(m);
 				}
