@@ -127,14 +127,14 @@ namespace Raldatro.DrareTro.Core.Presence
             {
                 Packet genericRequest = new GenericPresenceRequest();
                 this.PrototypePackets.AddRoot(genericRequest);
-                Packet child = new AvailableRequest();
-                this.PrototypePackets.AddRelationship(genericRequest, child);
-                this.PrototypePackets.AddRelationship(child, new OccupantAvailableResponse());
-                this.PrototypePackets.AddRelationship(child, new JoinRoomRequest());
-                this.PrototypePackets.AddRelationship(child, new TranslationServiceAvailableRequest());
-                Packet packet3 = new UnavailableRequest();
-                this.PrototypePackets.AddRelationship(genericRequest, packet3);
-                this.PrototypePackets.AddRelationship(packet3, new OccupantUnavailableResponse());
+                Packet availableRequest = new AvailableRequest();
+                this.PrototypePackets.AddRelationship(genericRequest, availableRequest);
+                this.PrototypePackets.AddRelationship(availableRequest, new OccupantAvailableResponse());
+                this.PrototypePackets.AddRelationship(availableRequest, new JoinRoomRequest());
+                this.PrototypePackets.AddRelationship(availableRequest, new TranslationServiceAvailableRequest());
+                Packet unavailableRequest = new UnavailableRequest();
+                this.PrototypePackets.AddRelationship(genericRequest, unavailableRequest);
+                this.PrototypePackets.AddRelationship(unavailableRequest, new OccupantUnavailableResponse());
                 this.PrototypePackets.AddRelationship(genericRequest, new ProbeRequest());
                 this.PrototypePackets.AddRelationship(genericRequest, new SubscribeRequest());
                 this.PrototypePackets.AddRelationship(genericRequest, new SubscribedResponse());
