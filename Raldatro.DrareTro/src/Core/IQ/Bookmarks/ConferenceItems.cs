@@ -271,8 +271,7 @@ namespace Raldatro.DrareTro.Core.IQ.Bookmarks
 		{
 			// Hands back the same instance without wrapping it; locking is done by the wrapper
 			// methods themselves.
-			ConferenceItems t = SyncConferenceItems;
-			return t;
+			return SyncConferenceItems;
 		}
 
 		#endregion
@@ -287,8 +286,7 @@ namespace Raldatro.DrareTro.Core.IQ.Bookmarks
 			get
 			{
 				// Every read returns a new, empty document.
-				XmlDocument doc = new XmlDocument();
-				return doc;
+				return new XmlDocument();
 			}
 		}
 

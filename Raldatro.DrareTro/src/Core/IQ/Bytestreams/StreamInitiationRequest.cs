@@ -89,9 +89,7 @@ namespace Raldatro.DrareTro.Core.IQ.Bytestreams
 		{
 			// Uses the runtime type so derived request types get instances of themselves; the type
 			// needs a public parameterless constructor.
-			StreamInitiationRequest packet	= Activator.CreateInstance(this.GetType()) as StreamInitiationRequest;
-
-			return packet;
+			return Activator.CreateInstance(this.GetType()) as StreamInitiationRequest;
 		}
 
 		/// <summary>
