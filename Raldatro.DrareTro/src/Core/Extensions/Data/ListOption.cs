@@ -46,8 +46,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
 		
 		public object Clone()
 		{
-			ListOption retVal		= new ListOption(_label, _value);
-			return retVal;
+			return new ListOption(_label, _value);
 		}
 
 		public int CompareTo(object obj)

@@ -75,8 +75,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data.Fields
 		{
 			// The clone gets its own copy of the ticks; Kind is not carried over and becomes
 			// Unspecified.
-			DateTimeField dtf = new DateTimeField(Label, Var, Required, new DateTime(_value.Ticks), Description);
-			return dtf;
+			return new DateTimeField(Label, Var, Required, new DateTime(_value.Ticks), Description);
 		}
 
 		/// <summary>
