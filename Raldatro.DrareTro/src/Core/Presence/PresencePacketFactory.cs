@@ -60,12 +60,12 @@ namespace Raldatro.DrareTro.Core.Presence
         public override IAsyncResult BeginSend(Packet packet)
         {
             // The default timeout of 5000 is passed on to the overload with a timeout.
-            return this.BeginSend(packet, 0x1388, null);
+            return this.BeginSend(packet, 5000, null);
         }
 
         public override IAsyncResult BeginSend(Packet packet, AsyncCallback callback)
         {
-            return this.BeginSend(packet, 0x1388, callback);
+            return this.BeginSend(packet, 5000, callback);
         }
 
         public override IAsyncResult BeginSend(Packet packet, int Timeout, AsyncCallback callback)
