@@ -145,10 +145,10 @@ namespace Raldatro.DrareTro.Core.IQ
             {
                 // Activator.CreateInstance needs a public parameterless constructor on the
                 // response type. Without one it throws, and the fallback below is never reached.
-                object create = Activator.CreateInstance(_responsePacketType);
-                if(create is IQPacket)
+                object responsePacket = Activator.CreateInstance(_responsePacketType);
+                if(responsePacket is IQPacket)
                 {
-                    return CreateStandardResponse(responseXML, (IQPacket)create);
+                    return CreateStandardResponse(responseXML, (IQPacket)responsePacket);
                 }
             }
             return base.CreateResponsePacket (responseXML, ref isolate);
