@@ -311,10 +311,10 @@ namespace Raldatro.DrareTro.Core.Extensions
 				Text = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "text", "http://jabber.org/protocol/geoloc", string.Empty);
 				DateTime stamp;
 				TimeStamp = DateTime.TryParse(geoloc.GetAttribute("timestamp"), CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out stamp) ? stamp : XMLNodeUtilities.TryGetElementValueAsDateTime(geoloc, "timestamp", "http://jabber.org/protocol/geoloc", DateTime.MinValue);
-				string linky = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "uri", "http://jabber.org/protocol/geoloc", string.Empty);
+				string linkText = XMLNodeUtilities.TryGetElementValueAsString(geoloc, "uri", "http://jabber.org/protocol/geoloc", string.Empty);
 				// A malformed or relative uri value leaves Link unset.
 				Uri parsedLink;
-				if (!string.IsNullOrEmpty(linky) && Uri.TryCreate(linky, UriKind.Absolute, out parsedLink))
+				if (!string.IsNullOrEmpty(linkText) && Uri.TryCreate(linkText, UriKind.Absolute, out parsedLink))
 				{
 					Link = parsedLink;
 				}
