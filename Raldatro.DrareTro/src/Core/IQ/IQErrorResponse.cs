@@ -57,7 +57,7 @@ namespace Raldatro.DrareTro.Core.IQ
         /// <summary>
         /// This shared instance is used only as a template for MatchesXML in IsIQError.
         /// </summary>
-        private static IQErrorResponse IsIQError_iqErr =
+        private static IQErrorResponse _errorResponseTemplate =
             new IQErrorResponse();
         private PacketException _underlyingException;
 
@@ -95,7 +95,7 @@ namespace Raldatro.DrareTro.Core.IQ
 
         public static bool IsIQError(XmlDocument packetXML)
         {
-            return IQErrorResponse.IsIQError_iqErr.MatchesXML(packetXML);
+            return IQErrorResponse._errorResponseTemplate.MatchesXML(packetXML);
         }
 
         public override void SetProperties(XmlNode properties)
