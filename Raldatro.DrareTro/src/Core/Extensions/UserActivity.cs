@@ -48,13 +48,13 @@ namespace Raldatro.DrareTro.Core.Extensions
 		{
 			get
 			{
-				return _specificAcitivity;
+				return _specificActivity;
 			}
 			set
 			{
 				// Setting an enum value discards custom text, so the two never coexist.
 				_specificActivityText = string.Empty;
-				_specificAcitivity = value;
+				_specificActivity = value;
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace Raldatro.DrareTro.Core.Extensions
 					// Text that is not an enum name is kept as custom text, with spaces turned
 					// into underscores: "on a boat" becomes "on_a_boat". The specific activity
 					// becomes unused.
-					_specificAcitivity = SpecificActivityType.unused;
+					_specificActivity = SpecificActivityType.unused;
 					_specificActivityText = value.Replace(' ', '_');
 				}
 			}
@@ -222,7 +222,7 @@ namespace Raldatro.DrareTro.Core.Extensions
 		}
 
 		private GeneralActivityType _generalActivity = GeneralActivityType.unused;
-		private SpecificActivityType _specificAcitivity = SpecificActivityType.unused;
+		private SpecificActivityType _specificActivity = SpecificActivityType.unused;
 		private string _specificActivityText = string.Empty;
 
 		/// <summary>
