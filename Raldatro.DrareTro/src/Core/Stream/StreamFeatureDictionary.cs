@@ -36,9 +36,9 @@ namespace Raldatro.DrareTro.Core.Stream
 			{
 				// Every feature except the one whose own name equals featureName, ignoring case, gains the
 				// dependency, and it is added at most once.
-				foreach (StreamFeature x_stream_feature1 in _ht.Values)
-					if ((!x_stream_feature1.Name.Equals(featureName, StringComparison.InvariantCultureIgnoreCase)) && (!x_stream_feature1.Dependencies.Contains(featureName)))
-						x_stream_feature1.Dependencies.Add(featureName);
+				foreach (StreamFeature x_feature in _ht.Values)
+					if ((!x_feature.Name.Equals(featureName, StringComparison.InvariantCultureIgnoreCase)) && (!x_feature.Dependencies.Contains(featureName)))
+						x_feature.Dependencies.Add(featureName);
 			}
 			finally
 			{
