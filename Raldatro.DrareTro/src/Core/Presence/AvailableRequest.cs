@@ -304,10 +304,10 @@ namespace Raldatro.DrareTro.Core.Presence {
                 ComplianceFailureMessage = "A 'type=available' attribute on a presence node is not allowed";
             }
 
-            XmlElement xNode = XMLNodeUtilities.GetElement(properties["presence"], "x", "jabber:x:avatar");
+            XmlElement avatarElement = XMLNodeUtilities.GetElement(properties["presence"], "x", "jabber:x:avatar");
 
-            if (xNode != null) {
-                XmlElement hashElem = XMLNodeUtilities.GetElement(xNode, "hash", "jabber:x:avatar");
+            if (avatarElement != null) {
+                XmlElement hashElem = XMLNodeUtilities.GetElement(avatarElement, "hash", "jabber:x:avatar");
                 if (hashElem != null) {
                     // The avatar hash setters also set the Has* flags, so a missing element clears
                     // both the hash and its flag.
@@ -321,11 +321,11 @@ namespace Raldatro.DrareTro.Core.Presence {
                 JabberXAvatarHash = null;
             }
 
-             XmlElement xNode2 = XMLNodeUtilities.GetElement(properties["presence"], "x",
+             XmlElement vCardUpdateElement = XMLNodeUtilities.GetElement(properties["presence"], "x",
                 "vcard-temp:x:update");
 
-            if (xNode2 != null) {
-                XmlElement photoNode = XMLNodeUtilities.GetElement(xNode2, "photo",
+            if (vCardUpdateElement != null) {
+                XmlElement photoNode = XMLNodeUtilities.GetElement(vCardUpdateElement, "photo",
                     "vcard-temp:x:update");
                 if (photoNode != null) {
                     VCardAvatarUpdateHash = photoNode.InnerText;
