@@ -97,10 +97,7 @@ namespace Raldatro.DrareTro.Core.Stream
 			try
 			{
 				// Returns a copy, so callers can sort or iterate it without holding the lock.
-				List<StreamFeature> list1 =
-					new List<StreamFeature>(_ht.Values);
-
-				return list1;
+				return new List<StreamFeature>(_ht.Values);
 			}
 			finally
 			{
