@@ -181,8 +181,7 @@ namespace Raldatro.DrareTro.Core.Extensions.Data
 
 		public void LoadXML(XmlDocument XML)
 		{
-			XmlNode sourceNode = XML;
-			SetProperties(sourceNode);
+			SetProperties(XML);
 		}
 
 		public override void PostGetProperties(XmlNode properties)
