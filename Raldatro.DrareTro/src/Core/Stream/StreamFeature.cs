@@ -214,8 +214,7 @@ namespace Raldatro.DrareTro.Core.Stream
 			// Writes properties into the skeleton's own document. The property is expected to
 			// build a fresh document on each get.
 			XmlDocument doc = this.XMLSkeleton;
-			XmlNode node = doc;
-			this.GetProperties( node );
+			this.GetProperties( doc );
 
 			return doc;
 		}
@@ -296,8 +295,7 @@ namespace Raldatro.DrareTro.Core.Stream
 
         public void LoadXML(XmlDocument xmlDoc)
         {
-            XmlNode properties = xmlDoc;
-            SetProperties(properties);
+            SetProperties(xmlDoc);
         }
         #endregion
 
