@@ -29,15 +29,15 @@ namespace Raldatro.DrareTro.Core.Stream
 
         public override void LoadFromFeatures(StreamFeaturesResponse streamFeatures)
         {
-            XmlNodeList compressionNodes = streamFeatures.Features.DocumentElement.GetElementsByTagName(NODE_NAME);
+            XmlNodeList authNodes = streamFeatures.Features.DocumentElement.GetElementsByTagName(NODE_NAME);
 
-            if (compressionNodes.Count == 0)
+            if (authNodes.Count == 0)
             {
                 throw new FeatureNotFoundInXMLException(this, streamFeatures.Features.OuterXml);
             }
 
             XmlElement element = null;
-            element = (XmlElement)compressionNodes[0];
+            element = (XmlElement)authNodes[0];
             // Packet mode makes the base SetProperties read nothing. The parent node is passed
             // only for overrides that parse the offered element.
             _persistableMode = PersistableModeEnum.Packet;

@@ -64,13 +64,13 @@ namespace Raldatro.DrareTro.Core.Stream
             }
 
             //get the bind node
-            XmlElement saslElement = null;
-            saslElement = (XmlElement)nodeList[0];
+            XmlElement bindElement = null;
+            bindElement = (XmlElement)nodeList[0];
 
             _persistableMode = PersistableModeEnum.Packet;
             // Properties load from the parent of bind, meaning the features element, not the bind
             // element itself.
-            SetProperties(saslElement.ParentNode);
+            SetProperties(bindElement.ParentNode);
 		}
 
         /// <summary>

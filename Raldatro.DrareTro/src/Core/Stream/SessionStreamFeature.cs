@@ -30,20 +30,20 @@ namespace Raldatro.DrareTro.Core.Stream
 
 		public override void LoadFromFeatures(StreamFeaturesResponse streamFeatures)
 		{
-			XmlNodeList bindingNodes				= streamFeatures.Features.DocumentElement.GetElementsByTagName(NODE_NAME);
+			XmlNodeList sessionNodes				= streamFeatures.Features.DocumentElement.GetElementsByTagName(NODE_NAME);
 			
-			if(bindingNodes.Count == 0)
+			if(sessionNodes.Count == 0)
 			{
 				throw new FeatureNotFoundInXMLException(this, streamFeatures.Features.OuterXml);
 			}
-			XmlElement resource						= null;
+			XmlElement sessionElement				= null;
 
 			// Only the first session element is used, and properties are read from its parent
 			// node.
-			resource								= (XmlElement)bindingNodes[0];
+			sessionElement							= (XmlElement)sessionNodes[0];
 			this._persistableMode					= PersistableModeEnum.Packet;
 
-			this.SetProperties(resource.ParentNode);
+			this.SetProperties(sessionElement.ParentNode);
 		}
 
 		/// <summary>
