@@ -25,7 +25,7 @@ namespace Raldatro.DrareTro.Core.Compression
         public CompressionPacketFactory()
             : base(new string[] { "compress", "compressed" })
         {
-            CanHandlePacketType_CompressionPacketType = typeof(CompressionPacket);
+            _compressionPacketType = typeof(CompressionPacket);
             _myType = GetType();
 	    }
 
@@ -51,7 +51,7 @@ namespace Raldatro.DrareTro.Core.Compression
 
         public override bool CanHandlePacketType(Type packetType)
         {
-            if (! packetType.IsSubclassOf(CanHandlePacketType_CompressionPacketType) && packetType != CanHandlePacketType_CompressionPacketType)
+            if (! packetType.IsSubclassOf(_compressionPacketType) && packetType != _compressionPacketType)
                 return false;
 
             return true;
@@ -106,7 +106,7 @@ namespace Raldatro.DrareTro.Core.Compression
 		
         #region Private Fields
 
-        private Type CanHandlePacketType_CompressionPacketType;
+        private Type _compressionPacketType;
 
         private Type _myType;
 		private OnIncomingCompressionPacketDelegate _serverCallback;

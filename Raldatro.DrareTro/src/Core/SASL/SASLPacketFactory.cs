@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Core.SASL
 		private static PacketPriorityTree _prototypePackets;
 		
 		//packet type handled by this factory
-		private Type CanHandlePacketType_SASLPacketType = typeof (SASLPacket);
+		private Type _saslPacketType = typeof (SASLPacket);
 
 		#endregion
 		
@@ -158,8 +158,8 @@ namespace Raldatro.DrareTro.Core.SASL
 		{
 			// Accepts SASLPacket itself or any subclass; IsSubclassOf alone would reject the exact
 			// base type.
-			if (!packetType.IsSubclassOf(CanHandlePacketType_SASLPacketType) &&
-					packetType != CanHandlePacketType_SASLPacketType)
+			if (!packetType.IsSubclassOf(_saslPacketType) &&
+					packetType != _saslPacketType)
 				return false;
 			else 
 				return true;

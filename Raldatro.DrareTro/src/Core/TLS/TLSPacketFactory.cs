@@ -44,7 +44,7 @@ namespace Raldatro.DrareTro.Core.TLS
             this._serverCallback = callback;
         }
 
-        private System.Type CanHandlePacketType_TLSPacketType = typeof(TLSPacket);
+        private System.Type _tlsPacketType = typeof(TLSPacket);
 
         public override System.IAsyncResult BeginSend(Packet packet)
         {
@@ -93,8 +93,8 @@ namespace Raldatro.DrareTro.Core.TLS
         public override Boolean CanHandlePacketType(Type packetType)
         {
             // Accepts TLSPacket itself and any subclass of it.
-            if (!packetType.IsSubclassOf(CanHandlePacketType_TLSPacketType) &&
-                packetType != CanHandlePacketType_TLSPacketType)
+            if (!packetType.IsSubclassOf(_tlsPacketType) &&
+                packetType != _tlsPacketType)
             {
                 return false;
             }
