@@ -49,8 +49,8 @@ namespace Raldatro.DrareTro.Server.ServerCore
 		private DiscoveryEntityCollection                  _discoEntities     = new DiscoveryEntityCollection();
 		private                                            PoliciesByDomain _allPolicies = new PoliciesByDomain();
 		private TranslatorsByDomain _translatorsByDomain = new TranslatorsByDomain();
-		private Type SendQueuedPacketsToJID_expirationType = typeof(PacketExpirationProperties);
-		private Type SendQueuedPacketsToJID_delayType = typeof(PacketDelayProperties);
+		private Type _expirationType = typeof(PacketExpirationProperties);
+		private Type _delayType = typeof(PacketDelayProperties);
 		#endregion  //Private fields
 
 		#region Constructor & private methods
@@ -3016,12 +3016,12 @@ namespace Raldatro.DrareTro.Server.ServerCore
 									//the client.
 									bool expired = false;
 									if( packet.Extensions.Contains(
-										SendQueuedPacketsToJID_expirationType) )
+										_expirationType) )
 									{
 										PacketExpirationProperties expiration =
 											(PacketExpirationProperties)
 											packet.Extensions[
-											SendQueuedPacketsToJID_expirationType];
+											_expirationType];
 										// The stored time is taken from the database row, not from
 										// the packet. For example, a row stored at 10:00 with
 										// Seconds 300 expires at 10:05.
@@ -3042,12 +3042,12 @@ namespace Raldatro.DrareTro.Server.ServerCore
 									{
                                         PacketDelayProperties delayProps = null;
                                         if (packet.Extensions.Contains(
-                                            SendQueuedPacketsToJID_delayType))
+                                            _delayType))
                                         {
                                             delayProps =
                                                 (PacketDelayProperties)
                                                 packet.Extensions[
-                                                    SendQueuedPacketsToJID_delayType];
+                                                    _delayType];
                                         }
                                         else
                                         {

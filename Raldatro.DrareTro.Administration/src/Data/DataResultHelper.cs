@@ -41,10 +41,10 @@ namespace Raldatro.DrareTro.Administration.Data
       return dr;
     }
 
-      static Type AsDataSet_stringType = typeof(string);
-      static Type AsDataSet_boolType = typeof(bool);
-      static Type AsDataSet_intType = typeof(int);
-      static Type AsDataSet_dateType = typeof(DateTime);
+      static Type _stringType = typeof(string);
+      static Type _boolType = typeof(bool);
+      static Type _intType = typeof(int);
+      static Type _dateType = typeof(DateTime);
 
     /// <summary>
     /// Always returns a set with one table, which is empty for a null or empty result.
@@ -78,13 +78,13 @@ namespace Raldatro.DrareTro.Administration.Data
           // The column type comes from the first item that has the field: string, bool or
           // DateTime, and anything else is typed int.
           if (o is string)
-            t = AsDataSet_stringType;
+            t = _stringType;
           else if (o is bool)
-            t = AsDataSet_boolType;
+            t = _boolType;
           else if (o is DateTime)
-            t = AsDataSet_dateType;
+            t = _dateType;
           else
-            t = AsDataSet_intType;
+            t = _intType;
 
           // Columns are added only once, so later items cannot change a column's type.
           if (!dt.Columns.Contains(df.Var))

@@ -115,7 +115,7 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 			return GetPage();
 		}
 
-		System.Type GetPage_pagingtype = typeof(RecordLimitAndPagingExtension);
+		System.Type _pagingType = typeof(RecordLimitAndPagingExtension);
 		/// <summary>
 		/// GetPage()
 		/// </summary>
@@ -129,8 +129,8 @@ namespace Raldatro.DrareTro.Administration.PacketLogging
 			request.AddExtension(_paging);
 			DatasetEnabledCommandResponse response = (DatasetEnabledCommandResponse)XMPPSession.EndSend(XMPPSession.BeginSend(request));
 			_currentPage = response.Dataset;
-			if (response.Extensions.Contains(GetPage_pagingtype))
-				_paging = (RecordLimitAndPagingExtension)response.Extensions[GetPage_pagingtype];
+			if (response.Extensions.Contains(_pagingType))
+				_paging = (RecordLimitAndPagingExtension)response.Extensions[_pagingType];
 			if (!_firstSearchComplete)
 			{
 				// Each row carries the number of packets the search found in all (a page without

@@ -45,9 +45,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 		/// Callers without permission get these empty lists instead of an error, so the node
 		/// appears to have nothing to offer.
 		/// </summary>
-		DiscoveryInfoFeatures FeatureList_noFeatures = new DiscoveryInfoFeatures();
-		DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
-		DiscoveryItems ItemsQuery_noItems = new DiscoveryItems();
+		DiscoveryInfoFeatures _noFeatures = new DiscoveryInfoFeatures();
+		DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
+		DiscoveryItems _noItems = new DiscoveryItems();
 		#endregion
 		#endregion
 
@@ -85,7 +85,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 			if(ValidateSecurity(p))
 				return _features;
 
-			return FeatureList_noFeatures;
+			return _noFeatures;
 		}
 
 		public DiscoveryInfoIdentities IdentityList( DiscoveryInfoRequest p, object state)
@@ -93,7 +93,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 			if(ValidateSecurity(p))
 				return _identities;
 
-			return IdentityList_noIdentities;
+			return _noIdentities;
 		}
 
 		public DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, object state)
@@ -114,7 +114,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.AdminTrace
 				}
 				return ditems;
 			}
-			return ItemsQuery_noItems;
+			return _noItems;
 		}
 
 		public string JIDPrefix {get{return _adminGateway.Configuration.PrefixName;}}

@@ -29,7 +29,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
 		/// <summary>
 		/// Placeholder for NO identities.
 		/// </summary>
-		private DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+		private DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 		#endregion
 		/// <summary>
 		/// Standard Constructor
@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
 				return _identities;
 
 			// The same empty instance is returned on every denial, so callers must not add to it.
-			return this.IdentityList_noIdentities;
+			return this._noIdentities;
 		}
 		/// <summary>
 		/// returns a list of items that belong to this command

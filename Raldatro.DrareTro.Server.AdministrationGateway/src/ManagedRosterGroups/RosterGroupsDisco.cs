@@ -81,7 +81,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 			return _adminGateway.SessionManager.CanUserPerformPolicy(_adminGateway.SessionManager.GetDomain(p.SocketID), "rostergroup_enumerate", p.SocketID);
 		}
 
-		private DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+		private DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 		/// <summary>
 		/// Callers without "rostergroup_enumerate" get an empty identity list rather than an error.
 		/// </summary>
@@ -90,7 +90,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ManagedRosterGroups
 			if (ValidateSecurity(p))
 				return _identities;
 
-			return IdentityList_noIdentities;
+			return _noIdentities;
 		}
 
 		/// <summary>

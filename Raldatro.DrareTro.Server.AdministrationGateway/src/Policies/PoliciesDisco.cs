@@ -23,7 +23,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Policies
 		/// Static, so every construction replaces the identity list shared by all instances.
 		/// </summary>
 		private static DiscoveryInfoIdentities _identities;
-		private DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+		private DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 		public const string PoliciesNodeName = "http://admin-protocol.example/protocol/administration/policies";
 
 		public PoliciesDisco(SessionManager sm, AdminGateway owningGateway)
@@ -75,7 +75,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Policies
 			if (ValidateSecurity(p))
 				return _identities;
 
-			return (IdentityList_noIdentities);
+			return (_noIdentities);
 		}
 
 

@@ -25,7 +25,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 		/// Static, so every construction replaces the identity list shared by all instances.
 		/// </summary>
 		private static DiscoveryInfoIdentities _identities;
-		private DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+		private DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 
 		public ReportsDisco(SessionManager sm, AdminGateway owningGateway)
 		{
@@ -64,7 +64,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 			if (ValidateSecurity(p))
 				return _identities;
 
-			return (IdentityList_noIdentities);
+			return (_noIdentities);
 		}
 
 		public DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, object state)

@@ -146,9 +146,9 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
             // FIELD 5
             reportParameters.Fields.Add(new FixedField("Fixed Date Range"));
             // FIELD 6
-            reportParameters.Fields.Add(new DateTimeField("StartDate", startDateVarName, false, DateTime.Now.Subtract(new TimeSpan(7, 0, 0, 0)), SecureProcessInfoExtensions_startDateDescription));
+            reportParameters.Fields.Add(new DateTimeField("StartDate", startDateVarName, false, DateTime.Now.Subtract(new TimeSpan(7, 0, 0, 0)), _startDateDescription));
             // FIELD 7
-            reportParameters.Fields.Add(new DateTimeField("EndDate", endDateVarName, false, DateTime.Now, SecureProcessInfoExtensions_endDateDescription));
+            reportParameters.Fields.Add(new DateTimeField("EndDate", endDateVarName, false, DateTime.Now, _endDateDescription));
 
             //Return the extensions
             return new PacketExtensions()
@@ -157,8 +157,8 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Reports
 			};
         }
 
-        private String SecureProcessInfoExtensions_startDateDescription = "The Start Date of the report";
-        private String SecureProcessInfoExtensions_endDateDescription = "The End Date of the report";
+        private String _startDateDescription = "The Start Date of the report";
+        private String _endDateDescription = "The End Date of the report";
 
         public override string PolicyName()
         {

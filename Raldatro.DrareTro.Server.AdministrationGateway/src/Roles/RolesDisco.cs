@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
     [Traceable]
     public class RolesDisco:IAdminDiscoItem, IDiscoveryEntity
     {        
-        DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+        DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
         SessionManager _sm;
         AdminGateway _adminGateway;
         /// <summary>
@@ -72,7 +72,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Roles
             {
                 // Callers without permission get an empty identity list rather than an error, so
                 // the node stays hidden from them.
-                return IdentityList_noIdentities;
+                return _noIdentities;
             }
         }
 

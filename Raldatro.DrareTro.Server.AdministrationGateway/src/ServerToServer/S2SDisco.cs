@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.ServerToServer {
         AdminGateway _adminGateway;
         static DiscoveryInfoIdentities _identities;
 
-        DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+        DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 
         public S2SDisco(SessionManager sm, AdminGateway owningGateway) {
             _sm = sm;

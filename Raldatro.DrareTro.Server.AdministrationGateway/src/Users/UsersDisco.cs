@@ -26,7 +26,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users {
         /// <summary>
         /// Unauthorized callers get this empty list rather than null.
         /// </summary>
-        private DiscoveryInfoIdentities IdentityList_noIdentities = new DiscoveryInfoIdentities();
+        private DiscoveryInfoIdentities _noIdentities = new DiscoveryInfoIdentities();
 
         #endregion
 
@@ -116,7 +116,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Users {
             if (ValidateSecurity(p))
                 return _identities;
             else
-                return IdentityList_noIdentities;
+                return _noIdentities;
         }
 
         /// <summary>

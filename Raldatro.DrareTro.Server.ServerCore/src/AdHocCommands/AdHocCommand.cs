@@ -238,16 +238,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.AdHocCommands
         /// <summary>
         /// One shared empty instance is returned on every call, so callers must not add to it.
         /// </summary>
-        private DiscoveryInfoFeatures FeatureList_noFeatures = new DiscoveryInfoFeatures();
+        private DiscoveryInfoFeatures _noFeatures = new DiscoveryInfoFeatures();
         public override DiscoveryInfoFeatures FeatureList(DiscoveryInfoRequest p, object state)
         {
-            return FeatureList_noFeatures;
+            return _noFeatures;
         }
 
-        private DiscoveryItems ItemsQuery_noItems = new DiscoveryItems();
+        private DiscoveryItems _noItems = new DiscoveryItems();
         public override DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, object state)
         {
-            return ItemsQuery_noItems;
+            return _noItems;
         }
   
         /// <summary>

@@ -19,7 +19,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
         /// The skeleton text is read once per handler instance; XMLSkeleton parses a fresh
         /// XmlDocument from it on each call, so a Serialize never edits the stored template.
         /// </summary>
-        private String XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Server.ServerCore.Configuration.Configuration.xml", typeof(ServerCoreConfigHandler).Assembly);
+        private String _xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Server.ServerCore.Configuration.Configuration.xml", typeof(ServerCoreConfigHandler).Assembly);
 
         #region IConfigurationSectionHandler Members
 
@@ -313,7 +313,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
             get
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(this.XMLSkeleton_s);
+                doc.LoadXml(this._xmlSkeleton);
 
                 return doc;
             }

@@ -38,13 +38,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         private Dictionary<string, InProcessGatewayBase> _specializedGateways = new Dictionary<string, InProcessGatewayBase>();
         private object _canProcessSync = new object();
         private Dictionary<string, string> _allDomains = new Dictionary<string, string>();
-        private readonly Type AfterTransaction_availPresenceType = typeof (AvailableRequest);
-        private readonly Type AfterTransaction_unavailPresenceType = typeof (UnavailableRequest);
-        private readonly Type AfterTransaction_msgType = typeof (MessagePacket);
-        private readonly Type AfterTransaction_headlineMsgType = typeof (HeadlineMessagePacket);
-        private readonly Type AfterTransaction_iqSetType = typeof (GenericIQSetPacket);
-        private readonly Type AfterTransaction_iqGetType = typeof (GenericIQGetPacket);
-        private readonly Type AfterTransaction_iqResultType = typeof (IQResultResponse);
+        private readonly Type _availPresenceType = typeof (AvailableRequest);
+        private readonly Type _unavailPresenceType = typeof (UnavailableRequest);
+        private readonly Type _msgType = typeof (MessagePacket);
+        private readonly Type _headlineMsgType = typeof (HeadlineMessagePacket);
+        private readonly Type _iqSetType = typeof (GenericIQSetPacket);
+        private readonly Type _iqGetType = typeof (GenericIQGetPacket);
+        private readonly Type _iqResultType = typeof (IQResultResponse);
         private S2SGateway _s2sGateway;
         private XMPPGateway _xmppGateway;
         private bool _canProcess = false;
@@ -569,25 +569,25 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                 // first matching branch wins, so a HeadlineMessagePacket that is also a
                 // MessagePacket subtype would take the message branch.
                 if (pt.Packet is AvailableRequest &&
-                    !ptType.Equals(AfterTransaction_availPresenceType))
+                    !ptType.Equals(_availPresenceType))
                     retPacket = new AvailableRequest();
                 else if (pt.Packet is UnavailableRequest &&
-                         !ptType.Equals(AfterTransaction_unavailPresenceType))
+                         !ptType.Equals(_unavailPresenceType))
                     retPacket = new UnavailableRequest();
                 else if ((pt.Packet is MessagePacket || pt.Packet is AbstractMessagePacket) &&
-                        !ptType.Equals(AfterTransaction_msgType))
+                        !ptType.Equals(_msgType))
                     retPacket = new MessagePacket();
                 else if (pt.Packet is HeadlineMessagePacket &&
-                        !ptType.Equals(AfterTransaction_headlineMsgType))
+                        !ptType.Equals(_headlineMsgType))
                     retPacket = new HeadlineMessagePacket();
                 else if (pt.Packet is IQGetPacket &&
-                        !ptType.Equals(AfterTransaction_iqGetType))
+                        !ptType.Equals(_iqGetType))
                     retPacket = new GenericIQGetPacket();
                 else if (pt.Packet is IQSetPacket &&
-                        !ptType.Equals(AfterTransaction_iqSetType))
+                        !ptType.Equals(_iqSetType))
                     retPacket = new GenericIQSetPacket();
                 else if (pt.Packet is IQResultPacket &&
-                        !ptType.Equals(AfterTransaction_iqResultType))
+                        !ptType.Equals(_iqResultType))
                     retPacket = new IQResultResponse();
                 else if (WTrace.TraceEnabled)
                     WTrace.TraceVerbose("Post Processing", _myType,

@@ -19,7 +19,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory.Configuration
         /// Loaded once per handler from an embedded resource and parsed again on every XMLSkeleton
         /// read.
         /// </summary>
-        string XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Server.UserDirectory.UserDirectoryConfig.xml", typeof(UserDirectoryConfigHandler).Assembly);
+        string _xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Server.UserDirectory.UserDirectoryConfig.xml", typeof(UserDirectoryConfigHandler).Assembly);
 
         /// <summary>
         /// Returns an XML representation of the specified value.
@@ -79,7 +79,7 @@ namespace Raldatro.DrareTro.Server.UserDirectory.Configuration
             get
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(XMLSkeleton_s);
+                doc.LoadXml(_xmlSkeleton);
                 return doc;
             }
         }

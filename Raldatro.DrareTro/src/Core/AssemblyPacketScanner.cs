@@ -151,7 +151,7 @@ namespace Raldatro.DrareTro.Core
             BuildPriorityTrees(sourceAssembly, s.PacketFactories);
 		}
 
-		static Type FindPacketExtensions_extensionType = typeof(PacketExtension);
+		static Type _extensionType = typeof(PacketExtension);
 
 		/// <summary>
 		/// Scans an assembly, typically the one that the server is currently running from,
@@ -169,7 +169,7 @@ namespace Raldatro.DrareTro.Core
 			{
 				// IsSubclassOf excludes PacketExtension itself, and abstract types are skipped
 				// because they cannot be instantiated.
-				if(!t.IsAbstract && t.IsSubclassOf(FindPacketExtensions_extensionType))
+				if(!t.IsAbstract && t.IsSubclassOf(_extensionType))
 				{
 					try
 					{
@@ -186,7 +186,7 @@ namespace Raldatro.DrareTro.Core
 			return retList;
 		}
 
-		static Type FindPackets_packetType = typeof(Packet);
+		static Type _packetType = typeof(Packet);
 		/// <summary>
 		/// Scans an assembly, typically the one that the server is currently running from,
 		/// and finds any packet types. 
@@ -201,7 +201,7 @@ namespace Raldatro.DrareTro.Core
 			{
 				// Only concrete subclasses of Packet are instantiated, so each found type yields
 				// exactly one prototype.
-				if(!t.IsAbstract && t.IsSubclassOf(FindPackets_packetType))
+				if(!t.IsAbstract && t.IsSubclassOf(_packetType))
 				{
 					try
 					{

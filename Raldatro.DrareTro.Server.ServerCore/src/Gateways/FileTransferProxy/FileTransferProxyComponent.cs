@@ -176,12 +176,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
             if (p.To.IsServerJID() && p.Node.Equals(string.Empty) && domainConfig.FileTransferConfiguration.ProxyEnabled)
 				ret = _discoFeatures;
 			else
-				ret = FeatureList_emptyFeatures;
+				ret = _emptyFeatures;
             
 			return ret;
 		}
 
-		private Core.IQ.Disco.DiscoveryInfoFeatures FeatureList_emptyFeatures = new DiscoveryInfoFeatures();
+		private Core.IQ.Disco.DiscoveryInfoFeatures _emptyFeatures = new DiscoveryInfoFeatures();
 
         /// <summary>
         /// This applies the same gating as FeatureList, so identities and features are always
@@ -195,12 +195,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
             if (p.To.IsServerJID() && p.Node.Equals(string.Empty) && domainConfig.FileTransferConfiguration.ProxyEnabled)
 				ret = _discoIdentities;
 			else
-				ret = IdentityList_emptyIdentities;
+				ret = _emptyIdentities;
             
 			return ret;
 		}
 
-		private Core.IQ.Disco.DiscoveryInfoIdentities IdentityList_emptyIdentities = new DiscoveryInfoIdentities();
+		private Core.IQ.Disco.DiscoveryInfoIdentities _emptyIdentities = new DiscoveryInfoIdentities();
 
 		public Base.PacketExtensions InfoExtensions(Core.IQ.Disco.DiscoveryInfoRequest p, object o)
 		{
@@ -214,12 +214,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 
 		public DiscoveryItems ItemsQuery(DiscoveryItemsRequest p, object o)
 		{
-			return ItemsQuery_emptyItems;
+			return _emptyItems;
 		}
 
 		#region Old Serverless Code
 
-		private DiscoveryItems ItemsQuery_emptyItems = new DiscoveryItems();
+		private DiscoveryItems _emptyItems = new DiscoveryItems();
 
 		public string JIDPrefix
 		{

@@ -15,7 +15,7 @@ namespace Raldatro.DrareTro.Base.Dns
 		/// Each instance keeps its own comparer, and CompareTo passes the other object to it
 		/// unchanged, so type checks are left to the comparer.
 		/// </summary>
-		private CombinedDnsResultsComparer CompareTo_comp = new CombinedDnsResultsComparer();
+		private CombinedDnsResultsComparer _comparer = new CombinedDnsResultsComparer();
 
 		/// <summary>
 		/// The SRV record for this host.  If a host name for XMPP is defined by
@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Base.Dns
 		/// <returns></returns>
 		public int CompareTo(object obj)
 		{
-			return this.CompareTo_comp.Compare(this, obj);
+			return this._comparer.Compare(this, obj);
 		}
 	}
 }

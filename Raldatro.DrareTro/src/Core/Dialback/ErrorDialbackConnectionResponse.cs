@@ -13,7 +13,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 		/// <summary>
 		/// The XML skeleton of this packet in string form.
 		/// </summary>
-		private string XMLSkeleton_s = Tools.GetXMLSkeleton 
+		private string _xmlSkeleton = Tools.GetXMLSkeleton 
       ( "Raldatro.DrareTro.Core.Dialback.XMLSkeletons.DialbackErrorConnectionResponse.xml"
       , typeof(ErrorDialbackConnectionResponse).Assembly 
       );
@@ -59,7 +59,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 				// The skeleton text is parsed again on every access, so each caller gets its own
 				// document and can change it.
 				XmlDocument XMLDoc = new XmlDocument();
-				XMLDoc.LoadXml(XMLSkeleton_s);
+				XMLDoc.LoadXml(_xmlSkeleton);
 				return XMLDoc;
 			}
 		} // XMLSkeleton

@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 	public class InitiateDialbackRequest : DialbackPacket
 	{
 		private string _dialbackKey;
-		private string XMLSkeleton_s;
+		private string _xmlSkeleton;
 
 		/// <summary>
 		/// Every constructor loads the embedded XML skeleton and starts with an empty dialback key.
@@ -20,14 +20,14 @@ namespace Raldatro.DrareTro.Core.Dialback
 		public InitiateDialbackRequest()
 		{
 			this._dialbackKey = String.Empty;
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
 				typeof(InitiateDialbackRequest).Assembly);
 		}
 
 		public InitiateDialbackRequest(long socketID)
 		{
 			this._dialbackKey = String.Empty;
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
 				typeof(InitiateDialbackRequest).Assembly);
 			this.SocketID = socketID;
 		}
@@ -35,7 +35,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 		public InitiateDialbackRequest(long socketID, JabberID fromServer, JabberID toServer)
 		{
 			this._dialbackKey = String.Empty;
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
 				typeof(InitiateDialbackRequest).Assembly);
 			this.SocketID = socketID;
 			this.From = fromServer;
@@ -46,7 +46,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 		{
 			// The key is first set to empty, then replaced through the property below.
 			this._dialbackKey = String.Empty;
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InitiateDialbackRequest.xml", 
 				typeof(InitiateDialbackRequest).Assembly);
 			this.SocketID = socketID;
 			this.From = fromServer;
@@ -139,7 +139,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 				// A fresh document is parsed on every access, so callers may modify it without
 				// affecting later packets.
 				XmlDocument xml = new XmlDocument();
-				xml.LoadXml(XMLSkeleton_s);
+				xml.LoadXml(_xmlSkeleton);
 				return xml;
 			}
 		}

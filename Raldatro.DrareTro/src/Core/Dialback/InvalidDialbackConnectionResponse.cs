@@ -12,24 +12,24 @@ namespace Raldatro.DrareTro.Core.Dialback
 	[Traceable(TraceLevel.Info)]
 	public class InvalidDialbackConnectionResponse : DialbackPacket
 	{
-		private string XMLSkeleton_s;
+		private string _xmlSkeleton;
 
 		public InvalidDialbackConnectionResponse() : base()
 		{
 			// Each constructor loads the same embedded skeleton resource, so all instances share
 			// one packet template.
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
 		}
 
 		public InvalidDialbackConnectionResponse(long socketID) : base()
 		{
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
 			this.SocketID = socketID;
 		}
 
 		public InvalidDialbackConnectionResponse(long socketID, JabberID fromServer, JabberID toServer): base()
 		{
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackConnectionResponse.xml", typeof(InvalidDialbackConnectionResponse).Assembly);
 			
 			this.SocketID = socketID;
 			this.From = fromServer;
@@ -66,7 +66,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 				// A new document is parsed on every access, so callers can change the skeleton
 				// they receive without touching the stored template.
 				XmlDocument newSkeleton = new XmlDocument();
-				newSkeleton.LoadXml(this.XMLSkeleton_s);
+				newSkeleton.LoadXml(this._xmlSkeleton);
 				return newSkeleton;
 			}
 		}

@@ -19,13 +19,13 @@ namespace Raldatro.DrareTro.Core.Dialback
     public InvalidDialbackKeyResponse()
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
     }
 
     public InvalidDialbackKeyResponse(long socketID)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
       
       this.SocketID = socketID;
     }
@@ -33,7 +33,7 @@ namespace Raldatro.DrareTro.Core.Dialback
     public InvalidDialbackKeyResponse(long socketID, JabberID fromServer, JabberID toServer)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
 
       this.SocketID = socketID;
       this.From = fromServer;
@@ -43,7 +43,7 @@ namespace Raldatro.DrareTro.Core.Dialback
     public InvalidDialbackKeyResponse(long socketID, JabberID fromServer, JabberID toServer, string dialbackID)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.InvalidDialbackKeyResponse.xml", typeof(InvalidDialbackKeyResponse).Assembly);
 
       this.SocketID = socketID;
       this.From = fromServer;
@@ -63,7 +63,7 @@ namespace Raldatro.DrareTro.Core.Dialback
       set {this._dialbackID = value;}
     }
 
-    private string XMLSkeleton_s;
+    private string _xmlSkeleton;
 
     #endregion
 
@@ -135,7 +135,7 @@ namespace Raldatro.DrareTro.Core.Dialback
       get
       {
         XmlDocument result = new XmlDocument();
-        result.LoadXml(this.XMLSkeleton_s);
+        result.LoadXml(this._xmlSkeleton);
 
         return result;
       }

@@ -15,20 +15,20 @@ namespace Raldatro.DrareTro.Core.Dialback
 	[Traceable(TraceLevel.API)]
 	public class ValidDialbackConnectionResponse : DialbackPacket
 	{
-        string XMLSkeleton_s;
+        string _xmlSkeleton;
 
         #region Constructors
 		public ValidDialbackConnectionResponse() : base()
 		{
             // Each constructor loads the embedded skeleton XML by its resource name; the string is
             // held and parsed again on each use.
-            XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
+            _xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
                 typeof(ValidDialbackConnectionResponse).Assembly);
 		}
 
 		public ValidDialbackConnectionResponse(long socketID) : base()
 		{
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
                 typeof(ValidDialbackConnectionResponse).Assembly);
 			SocketID = socketID;
 		}
@@ -36,7 +36,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 		public ValidDialbackConnectionResponse(long socketID, JabberID fromServer, JabberID toServer)
 			: base()
 		{
-			XMLSkeleton_s = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
+			_xmlSkeleton = Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackConnectionResponse.xml",
                 typeof(ValidDialbackConnectionResponse).Assembly);
 			SocketID = socketID;
 			From = fromServer;
@@ -77,7 +77,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 			get 
 			{
 				XmlDocument doc = new XmlDocument();
-				doc.LoadXml(XMLSkeleton_s);
+				doc.LoadXml(_xmlSkeleton);
 				return doc;
 			}
 		}

@@ -26,13 +26,13 @@ namespace Raldatro.DrareTro.Core.Dialback
     public ValidDialbackKeyResponse()
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
     }
 
     public ValidDialbackKeyResponse(long socketID)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
       
       this.SocketID = socketID;
     }
@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Core.Dialback
     public ValidDialbackKeyResponse(long socketID, JabberID fromServer, JabberID toServer)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
 
       this.SocketID = socketID;
       this.From = fromServer;
@@ -50,7 +50,7 @@ namespace Raldatro.DrareTro.Core.Dialback
     public ValidDialbackKeyResponse(long socketID, JabberID fromServer, JabberID toServer, string dialbackID)
     {
       this._dialbackID = String.Empty;
-      this.XMLSkeleton_s = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
+      this._xmlSkeleton = Raldatro.DrareTro.Base.Tools.GetXMLSkeleton("Raldatro.DrareTro.Core.Dialback.XMLSkeletons.ValidDialbackKeyResponse.xml", typeof(ValidDialbackKeyResponse).Assembly);
 
       this.SocketID = socketID;
       this.From = fromServer;
@@ -70,7 +70,7 @@ namespace Raldatro.DrareTro.Core.Dialback
       set {this._dialbackID = value;}
     }
 
-    private string XMLSkeleton_s;
+    private string _xmlSkeleton;
 
     #endregion
 
@@ -171,7 +171,7 @@ namespace Raldatro.DrareTro.Core.Dialback
         // The skeleton is parsed anew on every read, so callers can change the returned document
         // without affecting later reads.
         XmlDocument result = new XmlDocument();
-        result.LoadXml(this.XMLSkeleton_s);
+        result.LoadXml(this._xmlSkeleton);
 
         return result;
       }

@@ -13,7 +13,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 	{
 		private string		_dialbackID;
 		private string		_dialbackKey;
-		private string		XMLSkeleton_s;
+		private string		_xmlSkeleton;
 
 		public VerifyDialbackKeyRequest()
 		{
@@ -22,7 +22,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 
 			// Each constructor loads the embedded skeleton; XMLSkeleton parses this string into a
 			// new document on every read.
-			XMLSkeleton_s = Tools.GetXMLSkeleton( 
+			_xmlSkeleton = Tools.GetXMLSkeleton( 
 				"Raldatro.DrareTro.Core.Dialback.XMLSkeletons.VerifyDialbackKeyRequest.xml", 
 				typeof ( VerifyDialbackKeyRequest ).Assembly );
 		}
@@ -32,7 +32,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 			_dialbackID = string.Empty;
 			_dialbackKey = string.Empty;
 
-			XMLSkeleton_s = Tools.GetXMLSkeleton( 
+			_xmlSkeleton = Tools.GetXMLSkeleton( 
 				"Raldatro.DrareTro.Core.Dialback.XMLSkeletons.VerifyDialbackKeyRequest.xml", 
 				typeof ( VerifyDialbackKeyRequest ).Assembly );
 
@@ -45,7 +45,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 			_dialbackID = string.Empty;
 			_dialbackKey = string.Empty;
 
-			XMLSkeleton_s = Tools.GetXMLSkeleton( 
+			_xmlSkeleton = Tools.GetXMLSkeleton( 
 				"Raldatro.DrareTro.Core.Dialback.XMLSkeletons.VerifyDialbackKeyRequest.xml", 
 				typeof ( VerifyDialbackKeyRequest ).Assembly );
 
@@ -60,7 +60,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 			_dialbackID = string.Empty;
 			_dialbackKey = string.Empty;
 
-			XMLSkeleton_s = Tools.GetXMLSkeleton( 
+			_xmlSkeleton = Tools.GetXMLSkeleton( 
 				"Raldatro.DrareTro.Core.Dialback.XMLSkeletons.VerifyDialbackKeyRequest.xml", 
 				typeof ( VerifyDialbackKeyRequest ).Assembly );
 
@@ -204,7 +204,7 @@ namespace Raldatro.DrareTro.Core.Dialback
 				// A new document each time, so callers may change the result without affecting
 				// other packets.
 				XmlDocument doc = new XmlDocument();
-				doc.LoadXml( XMLSkeleton_s);
+				doc.LoadXml( _xmlSkeleton);
 				return doc;
 			}
 		}

@@ -37,9 +37,9 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 		#endregion
 
 		#region Private Static Members
-		private static readonly byte[] ConcatUserRealmSecretAsBytes_colon = ASCIIEncoding.ASCII.GetBytes(":");
-		private static readonly byte[] GenerateResponseHash_authColon = ASCIIEncoding.ASCII.GetBytes("AUTHENTICATE:");
-		private static readonly byte[] GenerateResponseHash_colon = ASCIIEncoding.ASCII.GetBytes(":");
+		private static readonly byte[] _secretColon = ASCIIEncoding.ASCII.GetBytes(":");
+		private static readonly byte[] _authColon = ASCIIEncoding.ASCII.GetBytes("AUTHENTICATE:");
+		private static readonly byte[] _colon = ASCIIEncoding.ASCII.GetBytes(":");
 		#endregion
 
 		#region Private Members
@@ -120,13 +120,13 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 			byte[] u = ASCIIEncoding.UTF8.GetBytes(user.ToLower());
 			byte[] r = ASCIIEncoding.ASCII.GetBytes(realm.ToLower());
 			byte[] s = ASCIIEncoding.UTF8.GetBytes(secret);
-			int totalLength = u.Length + ConcatUserRealmSecretAsBytes_colon.Length + r.Length + ConcatUserRealmSecretAsBytes_colon.Length + s.Length;
+			int totalLength = u.Length + _secretColon.Length + r.Length + _secretColon.Length + s.Length;
 
 			MemoryStream ms = new MemoryStream(totalLength);
 			ms.Write(u, 0, u.Length);
-			ms.Write(ConcatUserRealmSecretAsBytes_colon, 0, ConcatUserRealmSecretAsBytes_colon.Length);
+			ms.Write(_secretColon, 0, _secretColon.Length);
 			ms.Write(r, 0, r.Length);
-			ms.Write(ConcatUserRealmSecretAsBytes_colon, 0, ConcatUserRealmSecretAsBytes_colon.Length);
+			ms.Write(_secretColon, 0, _secretColon.Length);
 			ms.Write(s, 0, s.Length);
 			ms.Flush();
 			return ms.ToArray();
@@ -393,25 +393,25 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 
 			if (authzidB.Length == 0)
 			{
-				a1Length = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
-						GenerateResponseHash_colon.Length + cnonceB.Length;
+				a1Length = userRealmSecretHash.Length + _colon.Length + nonceB.Length +
+						_colon.Length + cnonceB.Length;
 			}
 			else
 			{
-				a1Length = userRealmSecretHash.Length + GenerateResponseHash_colon.Length + nonceB.Length +
-						 GenerateResponseHash_colon.Length + cnonceB.Length + GenerateResponseHash_colon.Length + authzidB.Length;
+				a1Length = userRealmSecretHash.Length + _colon.Length + nonceB.Length +
+						 _colon.Length + cnonceB.Length + _colon.Length + authzidB.Length;
 			}
 
 			MemoryStream a1 = new MemoryStream(a1Length);
 
 			a1.Write(userRealmSecretHash, 0, userRealmSecretHash.Length);
-			a1.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			a1.Write(_colon, 0, _colon.Length);
 			a1.Write(nonceB, 0, nonceB.Length);
-			a1.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			a1.Write(_colon, 0, _colon.Length);
 			a1.Write(cnonceB, 0, cnonceB.Length);
 			if (authzidB.Length > 0)
 			{
-				a1.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+				a1.Write(_colon, 0, _colon.Length);
 				a1.Write(authzidB, 0, authzidB.Length);
 			}
 			a1.Flush();
@@ -424,16 +424,16 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 			MemoryStream a2 = null;
 			if (rspAuthMode)
 			{
-				a2Length = GenerateResponseHash_colon.Length + digestURIB.Length;
+				a2Length = _colon.Length + digestURIB.Length;
 				a2 = new MemoryStream(a2Length);
-				a2.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+				a2.Write(_colon, 0, _colon.Length);
 				a2.Write(digestURIB, 0, digestURIB.Length);
 			}
 			else //Otherwise, it is prefixed by an "AUTHENTICATE:" so that one can be certain it is the second challenge hash from the client (rather than the server).
 			{
-				a2Length = GenerateResponseHash_authColon.Length + digestURIB.Length;
+				a2Length = _authColon.Length + digestURIB.Length;
 				a2 = new MemoryStream(a2Length);
-				a2.Write(GenerateResponseHash_authColon, 0, GenerateResponseHash_authColon.Length);
+				a2.Write(_authColon, 0, _authColon.Length);
 				a2.Write(digestURIB, 0, digestURIB.Length);
 			}
 			a2.Flush();
@@ -445,23 +445,23 @@ namespace Raldatro.DrareTro.Core.SASL.DigestMD5
 			byte[] bha1 = ASCIIEncoding.ASCII.GetBytes(ha1);
 			byte[] bha2 = ASCIIEncoding.ASCII.GetBytes(ha2);
 
-			int responseInputLength = bha1.Length + GenerateResponseHash_colon.Length + nonceB.Length +
-			        GenerateResponseHash_colon.Length + ncB.Length +
-			        GenerateResponseHash_colon.Length + cnonceB.Length +
-			        GenerateResponseHash_colon.Length + qopB.Length +
-			        GenerateResponseHash_colon.Length + bha2.Length;
+			int responseInputLength = bha1.Length + _colon.Length + nonceB.Length +
+			        _colon.Length + ncB.Length +
+			        _colon.Length + cnonceB.Length +
+			        _colon.Length + qopB.Length +
+			        _colon.Length + bha2.Length;
 			MemoryStream ms = new MemoryStream(responseInputLength);
 
 			ms.Write(bha1, 0, bha1.Length);
-			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			ms.Write(_colon, 0, _colon.Length);
 			ms.Write(nonceB, 0, nonceB.Length);
-			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			ms.Write(_colon, 0, _colon.Length);
 			ms.Write(ncB, 0, ncB.Length);
-			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			ms.Write(_colon, 0, _colon.Length);
 			ms.Write(cnonceB, 0, cnonceB.Length);
-			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			ms.Write(_colon, 0, _colon.Length);
 			ms.Write(qopB, 0, qopB.Length);
-			ms.Write(GenerateResponseHash_colon, 0, GenerateResponseHash_colon.Length);
+			ms.Write(_colon, 0, _colon.Length);
 			ms.Write(bha2, 0, bha2.Length);
 
 			ms.Flush();
