@@ -22,7 +22,7 @@ namespace ChatApp
 {
 	public class LoginWindow : KryptonForm
 	{
-		private Thread bw;
+		private Thread loginThread;
 
 		private bool cancelLogin;
 
@@ -151,11 +151,11 @@ namespace ChatApp
 			try
 			{
 				log.Info("Worker thread started.");
-				string text = sender.ToString().Split(';')[0];
+				string userName = sender.ToString().Split(';')[0];
 				string pswd = sender.ToString().Split(new char[] { ';' }, 2)[1];
 
 				UserCredentialsDLL userCredentialsDLL = new UserCredentialsDLL();
-				string id = userCredentialsDLL.GetId(text);
+				string id = userCredentialsDLL.GetId(userName);
 
 				// system may not have been logged in previously. Hence pull records from web service only if nothing is found in local cache.
 				log.Info("Created canonical path.");
@@ -169,27 +169,27 @@ namespace ChatApp
 				else
 				{
 					// New login or new password. Verify password from Web Service.
-					log.Info(text);
-					string text3 = text + ";" + password;
-					text3 = Cryptography.EncryptDES(text3);
+					log.Info(userName);
+					string credentials = userName + ";" + password;
+					credentials = Cryptography.EncryptDES(credentials);
 					log.Info("Server Name " + Settings.Default.Server);
 					log.Info("Port " + Settings.Default.ServerWebPort);
-					string text4 = DateTime.Now.ToUniversalTime().ToString("dd-MM-yyyy HH:mm:ss");
-					string expr = Cryptography.Encrypt3DESString(text4);
+					string utcTimestamp = DateTime.Now.ToUniversalTime().ToString("dd-MM-yyyy HH:mm:ss");
+					string token = Cryptography.Encrypt3DESString(utcTimestamp);
 					log.Info("Trying to pull login data.");
 
 					try
 					{
 						log.Info("Getting User Info From Ralvirel");
 						WebServiceController webServiceController = new WebServiceController();
-						MemberInfo memberInfo = webServiceController.GetMemberInfo(text, pswd, expr);
+						MemberInfo memberInfo = webServiceController.GetMemberInfo(userName, pswd, token);
 						if (memberInfo != null)
 						{
-							string text5 = (memberInfo.member_id < 0) ? ("0" + (-1 * memberInfo.member_id).ToString()) : memberInfo.member_id.ToString();
-							jid = text5 + Controllers.Constants.SERVER_NAME;
-							string memberId = Cryptography.EncryptDES(text5);
-							log.Info("saving user info in the database. " + text5);
-							userCredentialsDLL.AddUserCredentials(text, memberId);
+							string memberIdText = (memberInfo.member_id < 0) ? ("0" + (-1 * memberInfo.member_id).ToString()) : memberInfo.member_id.ToString();
+							jid = memberIdText + Controllers.Constants.SERVER_NAME;
+							string encryptedMemberId = Cryptography.EncryptDES(memberIdText);
+							log.Info("saving user info in the database. " + memberIdText);
+							userCredentialsDLL.AddUserCredentials(userName, encryptedMemberId);
 						}
 						else if (!cancelLogin)
 						{
@@ -313,7 +313,7 @@ namespace ChatApp
 		private bool IsInputValid()
 		{
 			bool IsError = false;
-			MethodInvoker m1 = new MethodInvoker(delegate()
+			MethodInvoker validateInput = new MethodInvoker(delegate()
 			{
 				UserNameTextBox.Text = UserNameTextBox.Text.Trim();
 				PasswordTextBox.Text = PasswordTextBox.Text.Trim();
@@ -349,7 +349,7 @@ namespace ChatApp
 			});
 
 			if (UserNameTextBox.IsHandleCreated)
-				UserNameTextBox.Invoke(m1);
+				UserNameTextBox.Invoke(validateInput);
 
 			return !IsError;
 		}
@@ -481,8 +481,8 @@ namespace ChatApp
 						{ }
 					}
 
-					bw = new Thread(new ParameterizedThreadStart(DoLogin));
-					bw.Start(UserNameTextBox.Text + ";" + PasswordTextBox.Text);
+					loginThread = new Thread(new ParameterizedThreadStart(DoLogin));
+					loginThread.Start(UserNameTextBox.Text + ";" + PasswordTextBox.Text);
 
 					encryptedPassword = Cryptography.Encrypt3DESString(PasswordTextBox.Text);
 
