@@ -46,8 +46,8 @@ namespace Raldatro.DrareTro.Server.Utilities
             {
                 _toolkit = value;
 
-                var assm = Assembly.GetAssembly(_toolkit.GetType());
-                var types = assm.GetTypes();
+                var assembly = Assembly.GetAssembly(_toolkit.GetType());
+                var types = assembly.GetTypes();
                 foreach (Type type in types)
                 {
                     foreach (var it in type.GetInterfaces())
@@ -198,20 +198,20 @@ namespace Raldatro.DrareTro.Server.Utilities
             }
 
             // Set to see all utility tracing
-            var ret = new FileTraceListener(tracefile) { GlobalTraceLevel = FileTraceListener.FileTraceLevel.Verbose };
-            ret.Start();
-            return ret;
+            var listener = new FileTraceListener(tracefile) { GlobalTraceLevel = FileTraceListener.FileTraceLevel.Verbose };
+            listener.Start();
+            return listener;
         }
 
         private static void InitializeToolkit()
         {
             // The forms assembly is loaded by name at run time, so it must be found by normal
             // assembly probing.
-            var assm = Assembly.Load(new AssemblyName("Raldatro.DrareTro.Server.Utilities.Forms"));
-            var type = assm.GetType("Raldatro.DrareTro.Server.Utilities.Forms.WinformsToolkit", true, true);
-            var tkt  = type.InvokeMember("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.GetProperty, null, null, new Object[0]) as IInterfaceToolkit;
-            tkt.Initialize();
-            Program.Toolkit = tkt;
+            var assembly = Assembly.Load(new AssemblyName("Raldatro.DrareTro.Server.Utilities.Forms"));
+            var type = assembly.GetType("Raldatro.DrareTro.Server.Utilities.Forms.WinformsToolkit", true, true);
+            var toolkit = type.InvokeMember("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.GetProperty, null, null, new Object[0]) as IInterfaceToolkit;
+            toolkit.Initialize();
+            Program.Toolkit = toolkit;
         }
 
         /// <summary>
