@@ -323,7 +323,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				da.Fill(dataSet);
 				// Only the first row of the first table is read; an empty result throws and is
 				// caught below as version 0.
-				actualVersion = (string)Convert.ToString(dataSet.Tables[0].Rows[0]["MaxDatabaseVersion"]);
+				actualVersion = Convert.ToString(dataSet.Tables[0].Rows[0]["MaxDatabaseVersion"]);
 				isCurrent = actualVersion.Equals(expectedVersion);
 			} catch (Exception ex) {
 				WTrace.TraceWarning("db", typeof(DatabaseInstallerBase), "Error while checking database version. Assuming version 0: {0}", ex);

@@ -59,8 +59,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 			// Steps are ordered by their starting version only, so two steps sharing a FromVersion
 			// compare equal and their relative order after sorting is not fixed.
-			int comp = this._fromVersion.CompareTo(ver._fromVersion);
-			return comp;
+			return this._fromVersion.CompareTo(ver._fromVersion);
 		}
 	}
 
