@@ -36,7 +36,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps {
         private bool _nextWasEnabled;
         private bool _backWasEnabled;
         private int _waitingCount;
-        private FileTraceListener _ft;
+        private FileTraceListener _traceListener;
 
         /// <summary>
         /// Synchronized accessors lock on this instance, so concurrent subscribers don't lose each
@@ -62,7 +62,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps {
 
         public WizardForm() {
             InitializeComponent();
-            _ft = InitializeTraceListener();
+            _traceListener = InitializeTraceListener();
         }
 
         public static WizardForm Instance => _instance;
@@ -91,21 +91,21 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps {
         private static FileTraceListener InitializeTraceListener() {
             // The log sits beside the assembly and is appended to across sessions.
             string logFile = Path.Combine(Path.GetDirectoryName(typeof(WizardForm).Assembly.Location), "InstallWizard.log");
-            StreamWriter Writer = null;
+            StreamWriter writer = null;
             try {
                 if (File.Exists(logFile)) {
-                    Writer = File.AppendText(logFile);
+                    writer = File.AppendText(logFile);
                 }
                 else {
-                    Writer = File.CreateText(logFile);
+                    writer = File.CreateText(logFile);
                 }
 
                 // The session header is written and the writer disposed before the listener opens
                 // the same file. An I/O failure here propagates out of the constructor.
-                Writer.WriteLine(string.Format("{0}{0}----- Start {1} -----", Environment.NewLine, DateTime.Now));
+                writer.WriteLine(string.Format("{0}{0}----- Start {1} -----", Environment.NewLine, DateTime.Now));
             }
             finally {
-                if (Writer != null) ((IDisposable)Writer).Dispose();
+                if (writer != null) ((IDisposable)writer).Dispose();
             }
 
             FileTraceListener fileTraceListener = new FileTraceListener(logFile);
