@@ -131,8 +131,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
 		private static string CreateCertificatePath(string domain, string extractPath)
 		{
 			// For example, the domain example.org in C:\SB gives C:\SB\example.org.pfx.
-			string destFile = Path.Combine(extractPath, domain + ".pfx");
-			return destFile;
+			return Path.Combine(extractPath, domain + ".pfx");
 		}
 
 		public static string CreateCertificate(string domain, string password, string extractPath, bool overwrite)

@@ -124,8 +124,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration
 				throw new ArgumentException("The provided configuration xml document is not in a recognized format");
 			}
 
-			string connectString = configRoot.GetAttribute("connectionstring");
-			return connectString;
+			return configRoot.GetAttribute("connectionstring");
 		}
 
 		public static Version GetRequiredDatabaseVersion(XmlDocument config)
