@@ -105,7 +105,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps {
                 writer.WriteLine(string.Format("{0}{0}----- Start {1} -----", Environment.NewLine, DateTime.Now));
             }
             finally {
-                if (writer != null) ((IDisposable)writer).Dispose();
+                if (writer != null) writer.Dispose();
             }
 
             FileTraceListener fileTraceListener = new FileTraceListener(logFile);
