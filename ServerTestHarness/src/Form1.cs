@@ -868,8 +868,8 @@ namespace ServerTestHarness
 
 			IPAddresses.Items.Clear();
 			string hostname = Dns.GetHostName();
-			IPHostEntry hent = Dns.GetHostByName(hostname);
-			foreach(IPAddress ipaddress in hent.AddressList)
+			IPHostEntry hostEntry = Dns.GetHostByName(hostname);
+			foreach(IPAddress ipaddress in hostEntry.AddressList)
 			{
 				IPAddresses.Items.Add(new AddressListItems(ipaddress.ToString(), ipaddress));
 			}
@@ -962,18 +962,18 @@ namespace ServerTestHarness
 						return GetNTLMDomain();
 				    }
 
-				    string sName = Convert.ToString( rk.GetValue(
+				    string domainName = Convert.ToString( rk.GetValue(
 						"Domain",string.Empty) );
 
 				    // A missing Domain value defaults to empty here, so an absent value and a
 				    // blank one both fall back to the NTLM domain.
-				    if ( sName.Equals(string.Empty) )
+				    if ( domainName.Equals(string.Empty) )
 				    {
 						return GetNTLMDomain();
 				    }
 				    else
 				    {
-					    return sName;
+					    return domainName;
 				    }
 				}
 				finally

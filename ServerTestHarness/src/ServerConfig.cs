@@ -446,18 +446,18 @@ namespace ServerTestHarness
 
 			AddRoleToAllNonDefaultPolicies(srv, userMgr, authDomain);
 
-			ServerCoreConfigHandler h = new ServerCoreConfigHandler();
-			System.Xml.XmlNode myNode = h.Serialize(sc);
+			ServerCoreConfigHandler configHandler = new ServerCoreConfigHandler();
+			System.Xml.XmlNode myNode = configHandler.Serialize(sc);
 			try
 			{
 				if (System.IO.File.Exists(@"c:\myxml.xml"))
 					System.IO.File.Delete(@"c:\myxml.xml");
-				System.Xml.XmlTextWriter t = new System.Xml.XmlTextWriter(@"c:\myxml.xml", null);
-				t.Formatting = System.Xml.Formatting.Indented;
-				t.Indentation = 4;
-				myNode.OwnerDocument.Save(t);
-				t.Flush();
-				t.Close();
+				System.Xml.XmlTextWriter xmlWriter = new System.Xml.XmlTextWriter(@"c:\myxml.xml", null);
+				xmlWriter.Formatting = System.Xml.Formatting.Indented;
+				xmlWriter.Indentation = 4;
+				myNode.OwnerDocument.Save(xmlWriter);
+				xmlWriter.Flush();
+				xmlWriter.Close();
 
 			}
 			catch
@@ -518,15 +518,15 @@ namespace ServerTestHarness
 			int clientPort, int sslPort, int s2sPort, ArrayList domains)
 		{
 			ServerCoreConfig config = new ServerCoreConfig();
-			DomainProperties[] d = new DomainProperties[domains.Count];
+			DomainProperties[] domainProperties = new DomainProperties[domains.Count];
 			int i = 0;
 
 			foreach (string domain in domains)
 			{
-				d[i] = new DomainProperties(domain.ToLower());
+				domainProperties[i] = new DomainProperties(domain.ToLower());
 				i++;
 			}
-			config.Domains = d;
+			config.Domains = domainProperties;
 
 			//because we are setting multiple configuration things that should
 			//be available to all instances of the server is best to load server
@@ -629,8 +629,8 @@ namespace ServerTestHarness
 				if (!done.Contains(rootDomain))
 				{
 					done.Add(rootDomain);
-					var p = s.SessionManager.PoliciySet(rootDomain);
-					foreach (Policy policy in p.ActualPolicies().Values)
+					var policySet = s.SessionManager.PoliciySet(rootDomain);
+					foreach (Policy policy in policySet.ActualPolicies().Values)
 					{
 						if (!policy.ApplyByDefault && policy.PolicyType == Raldatro.DrareTro.Administration.Policies.PolicyTypes.JID)
 						{
