@@ -189,17 +189,17 @@ namespace DrareTroServer
                     // thread would catch them.
                     try
                     {
-                        var svcCntrl = new System.ServiceProcess.ServiceController(ServiceName);
+                        var serviceController = new System.ServiceProcess.ServiceController(ServiceName);
                         // While the SCM still shows the service as StartPending, it does not
                         // accept stop requests, so wait for Running first.
-                        if (!svcCntrl.CanStop)
+                        if (!serviceController.CanStop)
                         {
                             // If we can't even see if we can stop at this point we're probably not running yet.
                             // Wait for a running status first.
                             try
                             {
                                 // The limit is twice the start wait: 2 × 10000 ms = 20 seconds.
-                                svcCntrl.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 0, SERVICE_START_WAIT * 2));
+                                serviceController.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 0, SERVICE_START_WAIT * 2));
                             }
                             catch (System.ServiceProcess.TimeoutException)
                             {
@@ -211,11 +211,11 @@ namespace DrareTroServer
                         try
                         {
                             // Stop goes through the SCM, which then calls OnStop on this instance.
-                            svcCntrl.Stop();
+                            serviceController.Stop();
                         }
                         finally
                         {
-                            svcCntrl.Dispose();
+                            serviceController.Dispose();
                         }
                     }
                     catch
@@ -340,15 +340,15 @@ namespace DrareTroServer
             {
                 //Set the description of the service
                 Microsoft.Win32.RegistryKey regKey = null;
-                Microsoft.Win32.RegistryKey servicesRegKey = null;
+                Microsoft.Win32.RegistryKey controlSetRegKey = null;
                 Microsoft.Win32.RegistryKey serviceRegKey = null;
 
                 // The service's key is System\CurrentControlSet\Services\<ServiceName> under HKLM,
                 // and only the last key is opened writable. If any key is missing, the chain
                 // throws and the catch leaves the service without a description.
                 regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("System");
-                servicesRegKey = regKey.OpenSubKey("CurrentControlSet");
-                regKey = servicesRegKey.OpenSubKey("Services");
+                controlSetRegKey = regKey.OpenSubKey("CurrentControlSet");
+                regKey = controlSetRegKey.OpenSubKey("Services");
                 serviceRegKey = regKey.OpenSubKey(ServiceInstaller1.ServiceName, true);
                 serviceRegKey.SetValue("Description",
                     "DrareTro Server - Provides XMPP Instant Messaging and Collaboration.");
