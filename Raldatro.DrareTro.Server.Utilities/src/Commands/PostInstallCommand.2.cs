@@ -264,10 +264,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 					_startDone = false;
 					_startException = null;
 
-					Thread t = new Thread(new ThreadStart(StartServiceAsync));
-					t.IsBackground = true;
-					t.Name = "Restart DrareTro Service";
-					t.Start();
+					Thread workerThread = new Thread(new ThreadStart(StartServiceAsync));
+					workerThread.IsBackground = true;
+					workerThread.Name = "Restart DrareTro Service";
+					workerThread.Start();
 
 					// Polls every millisecond and pumps UI events so the please-wait window stays
 					// responsive while the service restarts on the worker thread; _startDone is
@@ -444,10 +444,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 				_initDBDone = false;
 				_initDBException = null;
 
-				Thread t = new Thread(new ThreadStart(InitializeDatabaseAsync));
-				t.IsBackground = true;
-				t.Name = "Initializing DrareTro Database";
-				t.Start();
+				Thread workerThread = new Thread(new ThreadStart(InitializeDatabaseAsync));
+				workerThread.IsBackground = true;
+				workerThread.Name = "Initializing DrareTro Database";
+				workerThread.Start();
 
 				while (!_initDBDone)
 				{
@@ -693,10 +693,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 				_updateConfigDone = false;
 				_updateConfigException = null;
 
-				Thread t = new Thread(new ThreadStart(UpdateConfigurationFileAsync));
-				t.IsBackground = true;
-				t.Name = "Updating DrareTro Configuration File";
-				t.Start();
+				Thread workerThread = new Thread(new ThreadStart(UpdateConfigurationFileAsync));
+				workerThread.IsBackground = true;
+				workerThread.Name = "Updating DrareTro Configuration File";
+				workerThread.Start();
 
 				while (!_updateConfigDone)
 				{
@@ -733,7 +733,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 
 				XmlElement domain = (XmlElement)server.SelectSingleNode(String.Format("domain[@name='{0}']", _options.Configuration.XMPPDomain));
 				
-				DomainProperties dp = new DomainProperties();
+				DomainProperties domainProperties = new DomainProperties();
 				// A missing domain reuses the first domain element or creates one, then starts
 				// from defaults; this mainly serves fresh installs.
 				if(domain == null)
@@ -748,56 +748,56 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 					}
 					
 					
-					dp.AllowManagedRosters = true;
-					dp.AllowUnManagedRosters =true;
-					dp.AllowCompression = false;
+					domainProperties.AllowManagedRosters = true;
+					domainProperties.AllowUnManagedRosters =true;
+					domainProperties.AllowCompression = false;
 				}
 				else
 				{
-					dp.SetProperties(domain); // we will now re-set the properties
+					domainProperties.SetProperties(domain); // we will now re-set the properties
 				}
 				
-				dp.ServerDomainName = _options.Configuration.XMPPDomain;
+				domainProperties.ServerDomainName = _options.Configuration.XMPPDomain;
 
 				// add the administration component to the administration domain
 				// configuration.. as an exclusion
 				string adminExclusion = String.Format("administration.{0}", 
 					_options.Configuration.XMPPDomain).ToLower();
 
-				if (!dp.PacketLogging.ContainsDomainExclusion(adminExclusion))
+				if (!domainProperties.PacketLogging.ContainsDomainExclusion(adminExclusion))
 				{
-					dp.PacketLogging.AddDomainExclusion(adminExclusion);
+					domainProperties.PacketLogging.AddDomainExclusion(adminExclusion);
 				}
 
 				// now find all policies... that are not default, and add the configured
 				// admin roll to them...
 
-				Assembly a1 = typeof(SessionManager).Assembly;
-				Assembly a2 = typeof(DrareTro.Server.AdministrationGateway.AdminGateway).Assembly;
-				Assembly a3 = typeof(DrareTro.Server.UserDirectory.UserDirectoryComponent).Assembly;
-				Assembly a4 = typeof(DrareTro.Server.ServerCore.Gateways.MultiUserChat.MultiUserChatGateway).Assembly;
-				Assembly a5 = typeof(DrareTro.Server.Gateways.PublishSubscribe.PubSubGateway).Assembly;
+				Assembly serverCoreAssembly = typeof(SessionManager).Assembly;
+				Assembly adminGatewayAssembly = typeof(DrareTro.Server.AdministrationGateway.AdminGateway).Assembly;
+				Assembly userDirectoryAssembly = typeof(DrareTro.Server.UserDirectory.UserDirectoryComponent).Assembly;
+				Assembly multiUserChatAssembly = typeof(DrareTro.Server.ServerCore.Gateways.MultiUserChat.MultiUserChatGateway).Assembly;
+				Assembly pubSubAssembly = typeof(DrareTro.Server.Gateways.PublishSubscribe.PubSubGateway).Assembly;
 
-				DrareTro.Server.ServerCore.Security.Policies.Policies p1 = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(a1);
-				DrareTro.Server.ServerCore.Security.Policies.Policies p2 = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(a2);
-				DrareTro.Server.ServerCore.Security.Policies.Policies p3 = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(a3);
-				DrareTro.Server.ServerCore.Security.Policies.Policies p4 = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(a4);
-				DrareTro.Server.ServerCore.Security.Policies.Policies p5 = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(a5);
+				DrareTro.Server.ServerCore.Security.Policies.Policies serverCorePolicies = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(serverCoreAssembly);
+				DrareTro.Server.ServerCore.Security.Policies.Policies adminGatewayPolicies = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(adminGatewayAssembly);
+				DrareTro.Server.ServerCore.Security.Policies.Policies userDirectoryPolicies = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(userDirectoryAssembly);
+				DrareTro.Server.ServerCore.Security.Policies.Policies multiUserChatPolicies = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(multiUserChatAssembly);
+				DrareTro.Server.ServerCore.Security.Policies.Policies pubSubPolicies = DrareTro.Server.ServerCore.Security.Policies.Policies.ScanAssembly(pubSubAssembly);
 
-				Policies p6 = new Policies();
-				p6.AddRange(p1);
-				p6.AddRange(p2);
-				p6.AddRange(p3);
-				p6.AddRange(p4);
-				p6.AddRange(p5);
+				Policies allPolicies = new Policies();
+				allPolicies.AddRange(serverCorePolicies);
+				allPolicies.AddRange(adminGatewayPolicies);
+				allPolicies.AddRange(userDirectoryPolicies);
+				allPolicies.AddRange(multiUserChatPolicies);
+				allPolicies.AddRange(pubSubPolicies);
 
-				foreach (Policy p in p6.ActualPolicies().Values)
+				foreach (Policy policy in allPolicies.ActualPolicies().Values)
 				{
 					// Only system policies that are not applied by default get the admin role
 					// added, so defaults stay open to everyone.
-					if (!p.ApplyByDefault && p.PolicyType == DrareTro.Administration.Policies.PolicyTypes.System)
+					if (!policy.ApplyByDefault && policy.PolicyType == DrareTro.Administration.Policies.PolicyTypes.System)
 					{
-						dp.PolicyToRoleMapping.AddRoleToPolicy(p.Name, _options.Configuration.AdminRole);
+						domainProperties.PolicyToRoleMapping.AddRoleToPolicy(policy.Name, _options.Configuration.AdminRole);
 					}
 				}
 
@@ -806,14 +806,14 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 					case UserManagerEnum.DrareTro:
 						
 						DrareTroUserManagerConfig config = new DrareTroUserManagerConfig();
-						dp.UserManagerConfig = config;
+						domainProperties.UserManagerConfig = config;
 						break;
 					case UserManagerEnum.ActiveDirectory:
 						
 						ActiveDirectoryUserManagerConfig adConfig = new ActiveDirectoryUserManagerConfig();
 						adConfig.AuthDomain = _options.Configuration.AuthDomain;
 
-						dp.UserManagerConfig = adConfig;
+						domainProperties.UserManagerConfig = adConfig;
 						break;
 					case UserManagerEnum.LDAP:
 
@@ -821,14 +821,14 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						// An existing LDAP config is edited in place so settings the wizard does
 						// not manage are kept; other user managers are always replaced with a new
 						// config.
-						if (dp.UserManagerConfig == null || !(dp.UserManagerConfig is LDAPUserManagerConfig))
+						if (domainProperties.UserManagerConfig == null || !(domainProperties.UserManagerConfig is LDAPUserManagerConfig))
 						{
 							ldapConfig = new LDAPUserManagerConfig();
-							dp.UserManagerConfig = ldapConfig;
+							domainProperties.UserManagerConfig = ldapConfig;
 						}
 						else
 						{
-							ldapConfig = (LDAPUserManagerConfig)dp.UserManagerConfig;
+							ldapConfig = (LDAPUserManagerConfig)domainProperties.UserManagerConfig;
 						}
 						_options.Configuration.LDAPOptions.ApplyToUserManagerConfig(ldapConfig);
 						
@@ -838,7 +838,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						NTUserManagerConfig ntConfig = new NTUserManagerConfig();
 						ntConfig.AuthDomain = _options.Configuration.AuthDomain;
 
-						dp.UserManagerConfig = ntConfig;
+						domainProperties.UserManagerConfig = ntConfig;
 						break;
 				}
 
@@ -847,36 +847,36 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 				if (_options.UpdateType == UpdateTypeEnum.FreshInstall)
 				{
 					// Add in Configuration for the Multi-User Chat Gateway for every domain
-					dp.ComponentDomainConfigurations.Add(MultiUserChatDomainConfig.GetDefaultConfig());
+					domainProperties.ComponentDomainConfigurations.Add(MultiUserChatDomainConfig.GetDefaultConfig());
 					// Add in Configuration for the Pubsub Gateway for every domain
-					dp.ComponentDomainConfigurations.Add(PublishSubscribeDomainConfig.GetDefaultConfig());
+					domainProperties.ComponentDomainConfigurations.Add(PublishSubscribeDomainConfig.GetDefaultConfig());
 						
-					dp.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
+					domainProperties.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
 						"Multi-User Chat",
 						"A DrareTro Multi-User Chat Server",
 						"public",
-						JabberID.Parse("conference." + dp.ServerDomainName),
+						JabberID.Parse("conference." + domainProperties.ServerDomainName),
 						false,
 						true));
-					dp.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
+					domainProperties.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
 						"User Directory",
 						"Contains a directory of all users on this domain",
 						"jud",
-						JabberID.Parse("users." + dp.ServerDomainName),
+						JabberID.Parse("users." + domainProperties.ServerDomainName),
 						true,
 						false));
-					dp.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
+					domainProperties.GlobalAgents.Add(new DrareTro.Core.IQ.Agent.Agent(
 						"Publish Subscribe",
 						"A publish Subscribe Server",
 						"jud",
-						JabberID.Parse("pubsub." + dp.ServerDomainName),
+						JabberID.Parse("pubsub." + domainProperties.ServerDomainName),
 						false,
 						false));
 				}
 
 				// Writes the collected domain properties back into the domain element; this must
-				// come after every dp change above.
-				dp.GetProperties(domain);
+				// come after every domainProperties change above.
+				domainProperties.GetProperties(domain);
 				//jabbergateway.jep77
 				XmlNode jep77 = doc.SelectSingleNode("/configuration/DrareTro_Server/server/gateway/jabbergateway/jep77");
 				XmlElement jep77Element = jep77 as XmlElement;

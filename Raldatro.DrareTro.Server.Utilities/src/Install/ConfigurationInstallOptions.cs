@@ -183,15 +183,15 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
 			XmlElement userMgr = (XmlElement)domain.SelectSingleNode( "UserManager" );
 			if( userMgr != null )
 			{
-				string tp = userMgr.GetAttribute("configurationtypename");
+				string typeName = userMgr.GetAttribute("configurationtypename");
 				// Type names are compared ignoring case. Any name matching none of the known
 				// configs maps to Other.
-				if( tp.ToLower() == typeof( DrareTroUserManagerConfig ).FullName.ToLower() )
+				if( typeName.ToLower() == typeof( DrareTroUserManagerConfig ).FullName.ToLower() )
 				{
 					this._userManager = UserManagerEnum.DrareTro;
 					this._authDomain = string.Empty;
 				}
-                else if (tp.ToLower() == typeof(LDAPUserManagerConfig).FullName.ToLower())
+                else if (typeName.ToLower() == typeof(LDAPUserManagerConfig).FullName.ToLower())
                 {
 	                this._userManager = UserManagerEnum.LDAP;
                     this._authDomain = string.Empty;
@@ -199,12 +199,12 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
                     // connection, groups and users children to be present.
                     this._ldapOptions = new LDAPConfigurationOptions(userMgr);
                 }
-				else if( tp.ToLower() == typeof( ActiveDirectoryUserManagerConfig ).FullName.ToLower() )
+				else if( typeName.ToLower() == typeof( ActiveDirectoryUserManagerConfig ).FullName.ToLower() )
 				{
 					this._userManager = UserManagerEnum.ActiveDirectory;
 					this._authDomain = userMgr.GetAttribute("authdomain");
 				}
-				else if( tp.ToLower() == typeof( NTUserManagerConfig ).FullName.ToLower() )
+				else if( typeName.ToLower() == typeof( NTUserManagerConfig ).FullName.ToLower() )
 				{
 					this._userManager = UserManagerEnum.NT;
 					this._authDomain = userMgr.GetAttribute("authdomain");					

@@ -80,20 +80,20 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 		protected bool GetIsLocalhost()
 		{
-			string label = this.DatabaseOptions.MachineName;
+			string machineName = this.DatabaseOptions.MachineName;
 			// A null or empty machine name counts as not local.
-			if( ! (label==null || label==String.Empty) ) {
+			if( ! (machineName==null || machineName==String.Empty) ) {
 				try {
-					System.Net.IPHostEntry ip = System.Net.Dns.Resolve( label );
+					System.Net.IPHostEntry hostEntry = System.Net.Dns.Resolve( machineName );
 			
-					foreach( System.Net.IPAddress a in ip.AddressList ) {
-						if( System.Net.IPAddress.IsLoopback(a) == true ) {
+					foreach( System.Net.IPAddress address in hostEntry.AddressList ) {
+						if( System.Net.IPAddress.IsLoopback(address) == true ) {
 							return true;
 						}
 					}
 				} catch {
 					//failover
-					switch (label.ToLower()) {
+					switch (machineName.ToLower()) {
 						case "localhost":
 						case "127.0.0.1":
 						case "127.0.0.2":
@@ -108,12 +108,12 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 		protected void ExhaustReader(System.IO.StreamReader reader, StringBuilder output)
 		{
-			char[] read = new char[512];
+			char[] buffer = new char[512];
 			int count = 0;
 			try {
 				do {
-					count = reader.Read(read, 0, read.Length);
-					if( count > 0) { output.Append(read,0,count); }
+					count = reader.Read(buffer, 0, buffer.Length);
+					if( count > 0) { output.Append(buffer,0,count); }
 				} while(count > 0);
 			} catch (System.IO.IOException) { }
 		}
