@@ -51,7 +51,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
         protected InstallPipelineResult Show(InstallOptions options)
         {
             // Initialize the state variables.
-            InstallPipelineResult r = InstallPipelineResult.InProgress;
+            InstallPipelineResult result = InstallPipelineResult.InProgress;
             _IsFinished = false;
             _IsCanceled = false;
             _CurrentStepIndex = 0;
@@ -95,7 +95,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
                             {
                                 case UserMessageResult.Cancel:
                                     _IsCanceled = true;
-                                    r = InstallPipelineResult.Canceled;
+                                    result = InstallPipelineResult.Canceled;
                                     break;
                                 case UserMessageResult.OK:
                                 default:
@@ -106,7 +106,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
                                     _CurrentStepIndex++;
                                     if (step.IsFinished)
                                     {
-                                        r = InstallPipelineResult.Finished;
+                                        result = InstallPipelineResult.Finished;
                                         _IsFinished = true;
                                     }
                                     break;
@@ -131,7 +131,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
                                 _CurrentStepIndex++;
                                 if (step.IsFinished)
                                 {
-                                    r = InstallPipelineResult.Finished;
+                                    result = InstallPipelineResult.Finished;
                                     _IsFinished = true;
                                 }
                             }
@@ -153,16 +153,16 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
                 }
                 catch (Exception ex)
                 {
-                    r = InstallPipelineResult.AnError;
+                    result = InstallPipelineResult.AnError;
                     ErrorHandler.HandleException(ex, "Unexpected error occurred.");
                 }
             }
             else
             {
-                r = InstallPipelineResult.Finished;
+                result = InstallPipelineResult.Finished;
             }
 
-            return r;
+            return result;
         }
 
         #endregion Protected Methods

@@ -154,8 +154,8 @@ namespace Raldatro.DrareTro.Server.Utilities.Install
 			string pathToExe = Path.Combine(extractPath, "makecert.exe");
 			ProcessStartInfo info = new ProcessStartInfo(pathToExe, makeCertExe);
 			info.WindowStyle = ProcessWindowStyle.Hidden;
-			Process pro = Process.Start(info);
-			pro.WaitForExit();
+			Process makeCertProcess = Process.Start(info);
+			makeCertProcess.WaitForExit();
 
 		    X509Store store = new X509Store("DrareTroTemp", StoreLocation.CurrentUser);
 			store.Open(OpenFlags.ReadWrite);

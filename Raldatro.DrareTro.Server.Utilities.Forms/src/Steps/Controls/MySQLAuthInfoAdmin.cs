@@ -257,13 +257,13 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 
                     var hostName = txtHostName.Text;
                     var userName = txtAdminUserName.Text;
-                    var pwd = txtAdminPassword.Text;
+                    var password = txtAdminPassword.Text;
                     var integratedAuth = this.chkIntegratedAuth.Checked;
                     var dbProvider = m_Options.Database.Provider;
 
                     // Control values are copied into an argument array here, because DoWork runs
                     // off the UI thread and must not read the controls.
-                    bgRunQuery.RunWorkerAsync(new object[] { hostName, userName, pwd, integratedAuth, dbProvider });
+                    bgRunQuery.RunWorkerAsync(new object[] { hostName, userName, password, integratedAuth, dbProvider });
 
                     // The buttons are turned off after the worker starts. If RunWorkerAsync
                     // throws, the catch block re-evaluates them instead.
@@ -615,17 +615,17 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     // host gets 6. This keeps the wait short when no local server answers.
                     int timeout = (hostname == "(local)") ? 3 : 6;
                     WTrace.TraceInfo("Using connection timeout of: " + timeout.ToString(), this.GetType());
-                    System.Text.StringBuilder cbldr = new System.Text.StringBuilder();
+                    System.Text.StringBuilder connectionStringBuilder = new System.Text.StringBuilder();
 
-                    cbldr.AppendFormat("server={0};Connection Timeout={1};", hostname, timeout);
+                    connectionStringBuilder.AppendFormat("server={0};Connection Timeout={1};", hostname, timeout);
                     // Integrated security leaves the user name and password out of the connection
                     // string, so both are ignored for SQL Server in this mode.
                     if (integrated)
-                        cbldr.AppendFormat("Integrated Security=SSPI;");
+                        connectionStringBuilder.AppendFormat("Integrated Security=SSPI;");
                     else
-                        cbldr.AppendFormat("user id={0};password={1};", username, password);
+                        connectionStringBuilder.AppendFormat("user id={0};password={1};", username, password);
 
-                    connectionString = cbldr.ToString();
+                    connectionString = connectionStringBuilder.ToString();
 
                     WTrace.TraceInfo("Completed construction of connection string for server: " + hostname, this.GetType());
                     try

@@ -40,33 +40,33 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         }
         
         private void lnkOracleDBObjectsReadme_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
-            Process p = new Process();
+            Process process = new Process();
             // The install directory is set in PreIntialize. Before that it is empty, and the path
             // becomes just the script directory.
-            p.StartInfo.WorkingDirectory = Path.Combine(_installDir, OracleDatabaseInstaller.BaseScriptDirectory);
-            p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;    
-            p.StartInfo.RedirectStandardOutput = false;
-            p.StartInfo.ErrorDialog = true;
-            p.StartInfo.Arguments = null;
+            process.StartInfo.WorkingDirectory = Path.Combine(_installDir, OracleDatabaseInstaller.BaseScriptDirectory);
+            process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;    
+            process.StartInfo.RedirectStandardOutput = false;
+            process.StartInfo.ErrorDialog = true;
+            process.StartInfo.Arguments = null;
             // The name is relative. With UseShellExecute the shell looks for it in
             // WorkingDirectory and opens it with the associated program. ErrorDialog shows a
             // dialog if it cannot be opened.
-            p.StartInfo.FileName = "Oracle DB Objects Readme.txt";
-            p.StartInfo.UseShellExecute = true;
-            p.Start();
+            process.StartInfo.FileName = "Oracle DB Objects Readme.txt";
+            process.StartInfo.UseShellExecute = true;
+            process.Start();
         }
 
         private void lnkCmd_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
-            Process p = new Process();
-            p.StartInfo.WorkingDirectory = Path.Combine(_installDir, OracleDatabaseInstaller.BaseScriptDirectory);
-            p.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            p.StartInfo.RedirectStandardOutput = false;
-            p.StartInfo.ErrorDialog = true;
+            Process process = new Process();
+            process.StartInfo.WorkingDirectory = Path.Combine(_installDir, OracleDatabaseInstaller.BaseScriptDirectory);
+            process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+            process.StartInfo.RedirectStandardOutput = false;
+            process.StartInfo.ErrorDialog = true;
             // A full path is used so that cmd.exe is not looked up in the scripts folder.
             // WorkingDirectory then opens the shell in that folder.
-            p.StartInfo.FileName = Path.Combine(Environment.SystemDirectory, "cmd.exe");
-            p.StartInfo.UseShellExecute = true;
-            p.Start();
+            process.StartInfo.FileName = Path.Combine(Environment.SystemDirectory, "cmd.exe");
+            process.StartInfo.UseShellExecute = true;
+            process.Start();
         }
 
         public override void PreIntialize(InstallOptions options) {
