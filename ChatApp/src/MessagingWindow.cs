@@ -367,8 +367,8 @@ namespace ChatApp
                     messagePacket.Subject = "";
                 }
 
-                string[] text = messagePacket.Subject.Split(new string[] { "-" }, StringSplitOptions.None);
-                if (showInviteText && text.Length >= 2 && text[0].ToLower() == "invite")
+                string[] subjectParts = messagePacket.Subject.Split(new string[] { "-" }, StringSplitOptions.None);
+                if (showInviteText && subjectParts.Length >= 2 && subjectParts[0].ToLower() == "invite")
                 {
                     #region inserting invitation
                     messagePacket.Body = "";
@@ -598,8 +598,8 @@ namespace ChatApp
                     }
 
 
-                    string[] text = messagePacket.Subject.Split(new string[] { "-" }, StringSplitOptions.None);
-                    if (text.Length >= 2 && text[0].ToLower() == "invite")
+                    string[] subjectParts = messagePacket.Subject.Split(new string[] { "-" }, StringSplitOptions.None);
+                    if (subjectParts.Length >= 2 && subjectParts[0].ToLower() == "invite")
                     {
                         userFormatting = string.Format("<font class='salutation-i'>{0}:&nbsp;</font>", "Anonymous");
                     }

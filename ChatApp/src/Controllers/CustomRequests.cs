@@ -19,14 +19,14 @@ namespace ChatApp.Controllers
         public static void SetDefaultPrivacyList()
         {
 
-            GenericIQPacket ib = new GenericIQPacket();
-            ib.LoadXML("<iq from ='" + AppController.Instance.CurrentUser.FullJabberID + "' type='set'><query xmlns='jabber:iq:privacy'><active name='default'/></query></iq>");
-            SendRequest(ib);
+            GenericIQPacket iq = new GenericIQPacket();
+            iq.LoadXML("<iq from ='" + AppController.Instance.CurrentUser.FullJabberID + "' type='set'><query xmlns='jabber:iq:privacy'><active name='default'/></query></iq>");
+            SendRequest(iq);
         }
 
-        private static object SendRequest(GenericIQPacket gc)
+        private static object SendRequest(GenericIQPacket iq)
         {
-            return AppController.Instance.SessionManager.Send(gc);
+            return AppController.Instance.SessionManager.Send(iq);
         }
  
     }

@@ -40,9 +40,9 @@ namespace ChatApp.DLL
                 }
                 if (!string.IsNullOrEmpty(retVal))
                 {
-                    var dec = Cryptography.DecryptDES(retVal);
+                    var decryptedId = Cryptography.DecryptDES(retVal);
                     if (!string.IsNullOrEmpty(retVal))
-                        return dec;
+                        return decryptedId;
                     else
                         return "-1";
                 }
