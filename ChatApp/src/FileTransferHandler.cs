@@ -95,7 +95,7 @@ namespace ChatApp
 
         public void ReceivePackets(FileTransferResponse fileTransferResponse, int port)
         {
-            IPEndPoint ip = new IPEndPoint(IPAddress.Parse(fileTransferResponse.IPAddress),
+            IPEndPoint remoteEndPoint = new IPEndPoint(IPAddress.Parse(fileTransferResponse.IPAddress),
                 fileTransferResponse.IPPort);
 
             UdpClient listener = new UdpClient(port);
@@ -108,11 +108,11 @@ namespace ChatApp
                 try
                 {
                     log.Info("Listening Started On IP : " + fileTransferResponse.IPAddress);
-                    Byte[] data = listener.Receive(ref ip);
+                    Byte[] data = listener.Receive(ref remoteEndPoint);
                     log.Info("Packet Received");
                     MessageProcessor messageProcessor = new MessageProcessor();
                     MessagePacketInfo messagePacketInfo = messageProcessor.Deserialize(data);
-                    log.Info("Parsing Received Packet From IP : " + ip.Address.ToString());
+                    log.Info("Parsing Received Packet From IP : " + remoteEndPoint.Address.ToString());
                     
                     //Prevent Parsing Packets from other sessions.
                     if (messagePacketInfo != null && messagePacketInfo.Id >= 0 && activeTransfers[messagePacketInfo.SessionId.ToString()] == null)
@@ -137,7 +137,7 @@ namespace ChatApp
                                 break;
 
                             case En_Message_Type.ACK:
-                                log.Info("ACK Received IP : " + ip.Address.ToString());
+                                log.Info("ACK Received IP : " + remoteEndPoint.Address.ToString());
                                 UpdateChunkTransferStatus(messagePacketInfo.SessionId);
 
                                 break;
@@ -407,14 +407,14 @@ namespace ChatApp
         {
             Hashtable packetsIdReceived = (Hashtable)packetsReceived[sessionId.ToString()];
             StringBuilder missingChunks = new StringBuilder();
-            int ctr = 0;
+            int listedCount = 0;
             if (packetsIdReceived != null)
             {
                 foreach (String packetsId in packetsIdReceived.Keys)
                 {
-                    if (ctr == 100)
+                    if (listedCount == 100)
                         break;
-                    ctr++;
+                    listedCount++;
                     missingChunks.Append(packetsId + ",");
                 }
 
@@ -521,13 +521,13 @@ namespace ChatApp
             {
                 String baseFileName = Path.GetFileName(fileTransferInfo.FileName);
                 String fileName = baseFileName;
-                int ctr = 2;
+                int copyNumber = 2;
                 while (true)
                 {
                     if (File.Exists(downloadFolderPath + fileName))
                     {
-                        fileName = "(" + ctr.ToString() + ") " + baseFileName;
-                        ctr++;
+                        fileName = "(" + copyNumber.ToString() + ") " + baseFileName;
+                        copyNumber++;
                     }
                     else
                     {
