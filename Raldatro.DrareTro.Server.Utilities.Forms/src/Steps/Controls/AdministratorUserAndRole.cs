@@ -392,20 +392,20 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     this.HideShowPanels(true, false, false, false);
                     // Roles are read only after InitializeConnectionPool has run on this same
                     // manager instance.
-                    string[] roles2 = activeDirectoryUserManagerConfig.UserManagerInstance.GetAllRoles();
+                    string[] adRoles = activeDirectoryUserManagerConfig.UserManagerInstance.GetAllRoles();
                     // The list is cleared first so that revisiting the step does not add the roles
                     // twice. The combo is Sorted, so the order returned does not matter.
                     this.cmbADRole.Items.Clear();
-                    this.cmbADRole.Items.AddRange(roles2);
+                    this.cmbADRole.Items.AddRange(adRoles);
                     break;
                 case UserManagerEnum.NT:
                     NTUserManagerConfig ntUserManagerConfig = new NTUserManagerConfig();
                     ntUserManagerConfig.AuthDomain = _domain;
                     _userManager = ntUserManagerConfig;
                     this.HideShowPanels(false, true, false, false);
-                    string[] roles = ntUserManagerConfig.UserManagerInstance.GetAllRoles();
+                    string[] ntRoles = ntUserManagerConfig.UserManagerInstance.GetAllRoles();
                     this.cmbNTRole.Items.Clear();
-                    this.cmbNTRole.Items.AddRange(roles);
+                    this.cmbNTRole.Items.AddRange(ntRoles);
                     break;
                 case UserManagerEnum.LDAP:
                     LDAPUserManagerConfig ldapUserManagerConfig = new LDAPUserManagerConfig();
@@ -418,9 +418,9 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     // whether or not the listing succeeds.
                     ldapUserManagerConfig.UserManagerInstance.Start();
                     try {
-                        string[] roles3 = ldapUserManagerConfig.UserManagerInstance.GetAllRoles();
+                        string[] ldapRoles = ldapUserManagerConfig.UserManagerInstance.GetAllRoles();
                         cmbLDAPRole.Items.Clear();
-                        cmbLDAPRole.Items.AddRange(roles3);
+                        cmbLDAPRole.Items.AddRange(ldapRoles);
                     }
                     catch (Exception ex) {
                         // After a failure the list is left empty. With no item to pick,
