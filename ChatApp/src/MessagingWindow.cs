@@ -1054,11 +1054,11 @@ namespace ChatApp
         {
             tbMessages.Focus();
 
-            int len = tbMessages.SelectionStart + ((Button)sender).Tag.ToString().Length;
+            int caretPosition = tbMessages.SelectionStart + ((Button)sender).Tag.ToString().Length;
 
             tbMessages.Text = tbMessages.Text.Insert(tbMessages.SelectionStart, ((Button)sender).Tag.ToString());
 
-            tbMessages.SelectionStart = len;
+            tbMessages.SelectionStart = caretPosition;
         }
       
         #region DragDrop + Token Adapter
