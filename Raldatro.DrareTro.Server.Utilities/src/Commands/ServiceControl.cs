@@ -37,18 +37,18 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 		{
 			// This array is not read; the lookup below queries the services again.
 			ServiceController[] controllers = ServiceController.GetServices();
-			ServiceController testController = GetDrareTroService();
-			if(testController == null)
+			ServiceController drareTroService = GetDrareTroService();
+			if(drareTroService == null)
 				throw new ApplicationException("Unable to find DrareTro Service. Is it installed?");
-			testController.Stop();
+			drareTroService.Stop();
 			int counter = 0;
 			// Waits in 10 second slices and gives up after the sixth timeout, about 60 seconds in
 			// all.
-			while (testController.Status != ServiceControllerStatus.Stopped) 
+			while (drareTroService.Status != ServiceControllerStatus.Stopped) 
 			{
 				try 
 				{
-					testController.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,10));
+					drareTroService.WaitForStatus(ServiceControllerStatus.Stopped, new TimeSpan(0,0,10));
 				}
 				catch (System.ServiceProcess.TimeoutException) 
 				{
@@ -63,25 +63,25 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 
 		private static void StartService()
 		{
-			ServiceController testController = GetDrareTroService();
-			if(testController == null)
+			ServiceController drareTroService = GetDrareTroService();
+			if(drareTroService == null)
 				throw new ApplicationException("Unable to find DrareTro Service. Is it installed?");
 			// Starting a service that is already running would throw, so that case returns early.
-			if(testController.Status == ServiceControllerStatus.Running)
+			if(drareTroService.Status == ServiceControllerStatus.Running)
 				return;
 
-			testController.Start();
+			drareTroService.Start();
 			//Status should change to some "start" mode, but if it doesn't after 5 seconds
 			//we'll check to see if the service is still stopped and then error out. We
 			//don't take one tick after running because the service could still be starting
 			//up.
 			try 
 			{
-				testController.WaitForStatus(ServiceControllerStatus.StartPending, new TimeSpan(0,0,5));
+				drareTroService.WaitForStatus(ServiceControllerStatus.StartPending, new TimeSpan(0,0,5));
 			}
 			catch (System.ServiceProcess.TimeoutException) 
 			{
-				if(testController.Status == ServiceControllerStatus.Running)
+				if(drareTroService.Status == ServiceControllerStatus.Running)
 					return;
 				else
 					throw new ApplicationException("Timeout waiting for service to start.  Check the Application Event Log for details.");
@@ -91,13 +91,13 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 			//to see if it will become running.  If it stops without it being 'running', error out.
 			try
 			{
-				testController.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
+				drareTroService.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
 			}
 			catch (System.ServiceProcess.TimeoutException)
 			{
 				// Only a service still starting earns more waiting; a stopping or stopped service
 				// is reported as failing to start.
-				switch(testController.Status)
+				switch(drareTroService.Status)
 				{
 					case ServiceControllerStatus.Running:
 						return;
@@ -110,11 +110,11 @@ namespace Raldatro.DrareTro.Server.Utilities.Commands
 						throw new ApplicationException("Unable to start the service.  Check the Application Event Log for details.");
 				}
 				// From here on any further 10 second timeout is fatal, with no retry count.
-				while(testController.Status != ServiceControllerStatus.Running)
+				while(drareTroService.Status != ServiceControllerStatus.Running)
 				{
 					try 
 					{
-						testController.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
+						drareTroService.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0,0,10));
 					}
 					catch (System.ServiceProcess.TimeoutException) 
 					{
