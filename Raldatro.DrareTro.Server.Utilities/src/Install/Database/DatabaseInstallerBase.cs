@@ -165,12 +165,12 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				this.VerifyMainDBVersion(out isCurrentVersion, out currentVerStr);
 			} catch {
 				isCurrentVersion = false;
-				currentVerStr = "0.0.0.0";
+				currentVerStr = CurrentVersion.VERSION_ZERO;
 			}
 			// The catalog is created only when a new database was requested and no version could
 			// be read; an upgrade against a missing catalog runs the scripts without creating it.
 			if( this.DatabaseOptions.InstallType == DBInstallTypeEnum.CreateNewDatabase  
-				&& currentVerStr.Equals("0.0.0.0") )
+				&& currentVerStr.Equals(CurrentVersion.VERSION_ZERO) )
 			{
 				this.CreateMainDatabase();
 			}
@@ -210,7 +210,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				this.VerifyMUCDBVersion(out isCurrentVersion, out currentVerStr);
 			} catch {
 				isCurrentVersion = false;
-				currentVerStr = "0.0.0.0";
+				currentVerStr = CurrentVersion.VERSION_ZERO;
 			}
 			if( ! isCurrentVersion ) {
 				this.ExecuteSQLScripts(this._mucUpdateSteps, new Version(currentVerStr));
@@ -225,7 +225,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				this.VerifyPubSubDBVersion(out isCurrentVersion, out currentVerStr);
 			} catch {
 				isCurrentVersion = false;
-				currentVerStr = "0.0.0.0";
+				currentVerStr = CurrentVersion.VERSION_ZERO;
 			}
 			if( ! isCurrentVersion ) {
 				this.ExecuteSQLScripts(this._pubsubUpdateSteps, new Version(currentVerStr));
@@ -243,7 +243,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 			catch
 			{
 				isCurrentVersion = false;
-				currentVerStr = "0.0.0.0";
+				currentVerStr = CurrentVersion.VERSION_ZERO;
 			}
 			if (!isCurrentVersion)
 			{
@@ -257,9 +257,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 			using( IDbConnection cxn = this.GetConnection(this.DatabaseOptions.AdminConnectionString) ) {
 				IDbDataAdapter da = this.GetCurrentVersionDataAdapter(cxn);
 				try {
-					// The expected version is hard-coded here, so a new release must change it in
-					// all four checks as well as in the step lists.
-					VerifyDBVersion(da, "24.0.0.0", out isCurrent, out actualVersion);
+					VerifyDBVersion(da, CurrentVersion.DATABASE_VERSION, out isCurrent, out actualVersion);
 				} finally {
 					if(da != null && da is IDisposable ) {
 						((IDisposable)da).Dispose();
@@ -273,7 +271,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 			using( IDbConnection cxn = this.GetConnection(this.DatabaseOptions.AdminConnectionString) ) {
 				IDbDataAdapter da = this.GetCurrentMUCVersionDataAdapter(cxn);
 				try {
-					VerifyDBVersion(da, "24.0.0.0", out isCurrent, out actualVersion);
+					VerifyDBVersion(da, CurrentVersion.MUC_DATABASE_VERSION, out isCurrent, out actualVersion);
 				} finally {
 					if(da != null && da is IDisposable ) {
 						((IDisposable)da).Dispose();
@@ -287,7 +285,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 			using( IDbConnection cxn = this.GetConnection(this.DatabaseOptions.AdminConnectionString) ) {
 				IDbDataAdapter da = this.GetCurrentPubSubVersionDataAdapter(cxn);
 				try {
-					VerifyDBVersion(da, "24.0.0.0", out isCurrent, out actualVersion);
+					VerifyDBVersion(da, CurrentVersion.PUBSUB_DATABASE_VERSION, out isCurrent, out actualVersion);
 				} finally {
 					if(da != null && da is IDisposable ) {
 						((IDisposable)da).Dispose();
@@ -303,7 +301,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				IDbDataAdapter da = this.GetCurrentArchiveVersionDataAdapter(cxn);
 				try
 				{
-					VerifyDBVersion(da, "24.0.0.0", out isCurrent, out actualVersion);
+					VerifyDBVersion(da, CurrentVersion.ARCHIVE_DATABASE_VERSION, out isCurrent, out actualVersion);
 				}
 				finally
 				{
@@ -327,7 +325,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 				isCurrent = actualVersion.Equals(expectedVersion);
 			} catch (Exception ex) {
 				WTrace.TraceWarning("db", typeof(DatabaseInstallerBase), "Error while checking database version. Assuming version 0: {0}", ex);
-				actualVersion = "0.0.0.0";
+				actualVersion = CurrentVersion.VERSION_ZERO;
 				isCurrent = false;
 			} finally {
 				if(dataSet != null) {
