@@ -66,9 +66,9 @@ namespace ChatApp.Utils
         /// </summary>
         public string ParseString(string message)
         {
-            foreach (string str in emoticonList.Keys)
+            foreach (string code in emoticonList.Keys)
             {
-                message = message.Replace(str, emoticonList[str].ToString());
+                message = message.Replace(code, emoticonList[code].ToString());
             }
             return message;
         }
