@@ -50,8 +50,8 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration
 		public int CompareTo(object obj)
 		{
 			// Throws if obj is not a ConfigurationUpdateStep.
-			ConfigurationUpdateStep n = (ConfigurationUpdateStep)obj;
-			return _fromVersion.CompareTo(n._fromVersion);
+			ConfigurationUpdateStep other = (ConfigurationUpdateStep)obj;
+			return _fromVersion.CompareTo(other._fromVersion);
 		}
 
 		public static bool IsValidConfig(XmlDocument config)

@@ -50,16 +50,16 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 		public int CompareTo(object obj)
 		{
-			DatabaseUpdateStep ver = obj as DatabaseUpdateStep;
+			DatabaseUpdateStep other = obj as DatabaseUpdateStep;
 
 			// A null or non-step argument compares as equal rather than throwing, so mixed
 			// contents sort without error.
-			if (ver == null)
+			if (other == null)
 				return 0;
 
 			// Steps are ordered by their starting version only, so two steps sharing a FromVersion
 			// compare equal and their relative order after sorting is not fixed.
-			return this._fromVersion.CompareTo(ver._fromVersion);
+			return this._fromVersion.CompareTo(other._fromVersion);
 		}
 	}
 
