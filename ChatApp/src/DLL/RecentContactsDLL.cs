@@ -70,7 +70,6 @@ namespace ChatApp.DLL
             SqlCeResultSet ds = null;
             try
             {
-                ContactList contactList = new ContactList();
                 SqlCeConnection cn = new SqlCeConnection(Constants.CONNECTION_STRING);
                 cn.Open();
                 SqlCeCommand cmd = new SqlCeCommand(SELECT_CONTACT_BY_USERNAME_CMD, cn);
@@ -103,7 +102,7 @@ namespace ChatApp.DLL
                         // The text has no placeholders, so Format returns it unchanged and the
                         // bound @username still applies.
                         cmd.CommandText = string.Format(DELETE_OLD_RECORD, count);
-                        int rows = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                     }
                     cmd.CommandText = INSERT_CMD;
                     // The insert binds all four of its own parameters.
@@ -112,7 +111,7 @@ namespace ChatApp.DLL
                     cmd.Parameters.AddWithValue("@username", AppController.Instance.CurrentUser.BareJID.ToString());
                     cmd.Parameters.AddWithValue("@fullname", vCard.FirstName ?? string.Empty);
                     cmd.Parameters.AddWithValue("@contacted_on", DateTime.Now);
-                    int rows_inserted = cmd.ExecuteNonQuery();
+                    cmd.ExecuteNonQuery();
                 }
                 cn.Close();
                 return true;
