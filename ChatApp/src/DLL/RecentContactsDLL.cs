@@ -67,7 +67,7 @@ namespace ChatApp.DLL
 
         public bool AddRecentContacts(VCard vCard)
         {
-            SqlCeResultSet ds = null;
+            SqlCeResultSet resultSet = null;
             try
             {
                 SqlCeConnection cn = new SqlCeConnection(Constants.CONNECTION_STRING);
@@ -76,10 +76,10 @@ namespace ChatApp.DLL
                 cmd.CommandType = CommandType.Text;
                 cmd.Parameters.AddWithValue("@username", currentUser);
                 cmd.Parameters.AddWithValue("@contact_id", vCard.JabberID.BareJID.ToString());
-                ds = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
-                if (ds.HasRows)
+                resultSet = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
+                if (resultSet.HasRows)
                 {
-                    ds.Close();
+                    resultSet.Close();
                     // Keeps the @username and @contact_id parameters from the lookup and only adds
                     // the new time.
                     cmd.CommandText = UPDATE_CMD;
@@ -88,7 +88,7 @@ namespace ChatApp.DLL
                 }
                 else
                 {
-                    ds.Close();
+                    resultSet.Close();
                     cmd.CommandText = SELECT_RECORD_COUNT_CMD;
                     // The count query takes only @username, so the lookup parameters are dropped
                     // and it is added again.
@@ -118,8 +118,8 @@ namespace ChatApp.DLL
             }
             catch (Exception)
             {
-                if (ds != null)
-                    ds.Close();
+                if (resultSet != null)
+                    resultSet.Close();
                 // False means the update or insert may not have been applied.
                 return false;
             }

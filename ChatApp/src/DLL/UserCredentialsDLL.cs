@@ -74,12 +74,12 @@ namespace ChatApp.DLL
                 using (SqlCeConnection cnx = new SqlCeConnection(Constants.CONNECTION_STRING))
                 {
                     cnx.Open();
-                    using (SqlCeCommand sda = new SqlCeCommand(INSERT_CMD, cnx))
+                    using (SqlCeCommand cmd = new SqlCeCommand(INSERT_CMD, cnx))
                     {
-                        sda.CommandType = System.Data.CommandType.Text;
-                        sda.Parameters.AddWithValue("@username", username ?? string.Empty);
-                        sda.Parameters.AddWithValue("@data", data ?? string.Empty);
-                        sda.ExecuteNonQuery();
+                        cmd.CommandType = System.Data.CommandType.Text;
+                        cmd.Parameters.AddWithValue("@username", username ?? string.Empty);
+                        cmd.Parameters.AddWithValue("@data", data ?? string.Empty);
+                        cmd.ExecuteNonQuery();
                     }
                     cnx.Close();
                 }
