@@ -191,8 +191,8 @@ namespace ChatApp
                         }
                     }
                 }
-                catch (IOException ex){ }
-                catch (SocketException ex){ }
+                catch (IOException){ }
+                catch (SocketException){ }
             }
             }
             finally
@@ -325,7 +325,7 @@ namespace ChatApp
                                         MessagePacketInfo chunkPacketInfo = new MessagePacketInfo(Convert.ToInt32(chunks[i]), data, messagePacketInfo.SessionId, En_Message_Type.ChunkTransfer);
                                         Send(chunkPacketInfo, fileTransferInfo.ReceiverIP);
                                     }
-                                    catch (Exception ex)
+                                    catch (Exception)
                                     { }
                                 }
                             }
@@ -337,7 +337,7 @@ namespace ChatApp
                         }
                     }
                 }
-            } catch (Exception ex) { }
+            } catch (Exception) { }
             finally
             {
                 if (fileStream != null)
