@@ -1153,7 +1153,7 @@ namespace ChatApp
 
                 if (tables != null)
                 {
-                    var tag = tables[0] as HtmlElement;
+                    var tag = tables[0];
 
                     tag.Style = string.Format("Height: {0}px; overflow:auto;", msgHistoryWindow.Height);
                 }
