@@ -92,7 +92,6 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Configuration
 			}
 
 			string providerName = configRoot.GetAttribute("datahelpertypename");
-			string providerVer = configRoot.GetAttribute("datahelpertypeversion");
 
 			// Provider type names are compared case-insensitively. An unknown or missing name
 			// falls back to MSSQL2000.
