@@ -1149,13 +1149,13 @@ namespace ChatApp
             {
                 HtmlElementCollection divs = msgHistoryWindow.Document.Body.GetElementsByTagName("div");
 
-                HtmlElementCollection tables = divs.GetElementsByName("divMain");
+                HtmlElementCollection mainDivs = divs.GetElementsByName("divMain");
 
-                if (tables != null)
+                if (mainDivs != null)
                 {
-                    var tag = tables[0];
+                    var mainDiv = mainDivs[0];
 
-                    tag.Style = string.Format("Height: {0}px; overflow:auto;", msgHistoryWindow.Height);
+                    mainDiv.Style = string.Format("Height: {0}px; overflow:auto;", msgHistoryWindow.Height);
                 }
 
                 lblTitle.Width = msgHistoryWindow.Width;
