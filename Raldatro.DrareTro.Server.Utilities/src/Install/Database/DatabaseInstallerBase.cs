@@ -315,7 +315,6 @@ namespace Raldatro.DrareTro.Server.Utilities.Install.Database
 
 		private void VerifyDBVersion(IDataAdapter da, string expectedVersion, out bool isCurrent, out string actualVersion)
 		{
-            string cxnStr = this.DatabaseOptions.AdminConnectionString;
             DataSet dataSet = new DataSet();
 			try {
 				da.Fill(dataSet);
