@@ -1,177 +1,245 @@
-#region Namespaces
-
 using System;
 using System.Diagnostics;
-
 using Raldatro.DrareTro.Base;
-using Raldatro.DrareTro.Core.IQ;
+using Raldatro.DrareTro.Base.Configuration;
+using Raldatro.DrareTro.Core.IQ.Disco;
+using Raldatro.DrareTro.Server.ServerCore.AdHocCommands;
 
-using Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer;
-using Raldatro.DrareTro.Server.ServerCore.SASL;
-using Raldatro.DrareTro.Server.ServerCore.Security;
-
-using Raldatro.DrareTro.Server.ServerCore.Security.Principal;
-#endregion
+using Packet = Raldatro.DrareTro.Base.Packet;
 
 namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 {
-    #region packet handler base
-
-	public abstract class PacketHandlerBase
-	{
-		// Represents an event handler called after packet was sent from Gateway
-		public delegate void AfterPacketSentEventHandler(PacketHandlerBase sender, Packet sentPacket);
-		public event AfterPacketSentEventHandler AfterPacketSent;
-
-		#region constructor
-
-		public PacketHandlerBase(InProcessGatewayBase g)
-		{
-			this._gateway = g;
-			this._myType = this.GetType();
-		}
-
-		#endregion constructor
-
-
-		#region public properties
-
-		public InProcessGatewayBase Gateway
-		{
-			[DebuggerStepThrough]
-			get { return _gateway; }
-		}
-		protected System.Type MyType
-		{
-			[DebuggerStepThrough]
-			get { return _myType; }
-		}
-
-		public SessionManager SessionManager
-		{
-			[DebuggerStepThrough]
-			get { return _gateway.SessionManager; }
-		}
-
-		#endregion public properties
-
-
-		public void SendAndForget(Packet PacketToSend)
-		{
-			_gateway.SendAndForget(PacketToSend);
-			if (AfterPacketSent != null) AfterPacketSent(this, PacketToSend);
-		}
-
-		public void SendAndForget(Packet PacketToSend, long socketID)
-		{
-			_gateway.SendAndForget(PacketToSend, socketID);
-			if (AfterPacketSent != null) AfterPacketSent(this, PacketToSend);
-		}
-
-		public void SendAndForget(byte[] dataToSend, long socketID)
-		{
-			_gateway.SendAndForget(dataToSend, socketID);
-		}
-
-		public void SendAndForget(string dataToSend, long socketID)
-		{
-			_gateway.SendAndForget(dataToSend, socketID);
-		}
-
-		#region private fields
-		private InProcessGatewayBase _gateway;
-		private System.Type _myType;
-
-		#endregion private fields
-	}
-    #endregion packet handler base
-    #region NonRoutableIQPacketHandlerBase
-    public abstract class NonRoutableIQPacketHandlerBase : PacketHandlerBase
+    /// <summary>
+    /// Shared base for in-process gateways: start/stop state, a processing gate, packet handler
+    /// dispatch and sending.
+    /// </summary>
+    public abstract class InProcessGatewayBase : IConfigurable, IManageable
     {
-#region virtual override
+        #region Protected/Private Memebers
+        private Gateways _gateways;
+        private SessionManager _sessionManager;
+        private XMPPSocketManager _xmppSocketManager;
+        private JabberIDCollection _normalizedDomainJabberIDs = new JabberIDCollection();
+        private System.Threading.ReaderWriterLock _domainRWLock = new System.Threading.ReaderWriterLock();
+        private PacketHandlerMappings _packetHandlers;
+        private ManageableState _currentState = ManageableState.Stopped;
+        private MasterCommand _adHocCommands;
+        /// <summary>
+        /// Volatile because Pause and Stop may flip this from another thread while packets are
+        /// being processed.
+        /// </summary>
+        private volatile bool _canProcess = true;
+        #endregion
+        #region Construction
+        /// <summary>
+        /// Base constructor.
+        /// </summary>
+        /// <param name="gatewaysCollection"></param>
+        /// <param name="sm"></param>
+        public InProcessGatewayBase(Gateways gatewaysCollection, SessionManager sm)
+        {
+            _gateways = gatewaysCollection;
+            _sessionManager = sm;
+            // Assumes the server is an IncomingDataConnector; otherwise the cast throws during
+            // construction.
+            _xmppSocketManager = ((IncomingDataConnector)sm.Server).PacketProcessor.SocketManager;
+            // The handler forwards to the protected NewSocketAccepted event. Nothing shown here
+            // unsubscribes it, so the socket manager keeps a reference to this gateway.
+            _xmppSocketManager.NewSocketAccepted += new XMPPSocketManager.NewSocketAcceptedEventHandler(_xmppSocketManager_NewSocketAccepted);
+
+            _packetHandlers = new PacketHandlerMappings(sm);
+            _adHocCommands = new MasterCommand(this);
+        }
+        #endregion
+        #region Public Properties
+        public MasterCommand AdHocCommandProcessor
+        {
+            get { return _adHocCommands; }
+        }
+        /// <summary>
+        /// .NET 2.0 "State Machine"
+        /// </summary>
+        public ManageableState CurrentState
+        {
+            get { return _currentState; }
+            set { _currentState = value; }
+        }
 
         /// <summary>
-        /// GenerateIQResponse - this function should not use a session manager
+        /// Can be overriden for features that can't be discovered by packet handler interrogation.
         /// </summary>
-        public abstract IQResultPacket GenerateIQResponse(IQPacket p, PacketTransaction pt);
-
-#endregion virtual override
-        #region constructor
-
-        public NonRoutableIQPacketHandlerBase(InProcessGatewayBase g)
-            :
-            base(g)
+        public virtual DiscoveryInfoFeatures DiscoveryFeatures
         {
-        }
-
-        #endregion constructor
-
-#region helper functions
-
-        protected void BasicNonRoutableHandlerAllowNodes(PacketTransaction pt)
-        {
-            InternalBasicNonRoutableHandler(pt, true);
-        }
-
-        protected void BasicNonRoutableHandler(PacketTransaction pt)
-        {
-            InternalBasicNonRoutableHandler(pt, false);
-        }
-
-        private void InternalBasicNonRoutableHandler(PacketTransaction pt, bool allowNodes)
-        {
-            IQPacket packet = (IQPacket)pt.Packet;
-
-            try
+            get
             {
-                if (!packet.IsValidIQPacket())
-                {
-                    SessionManager.Server.HandleException(new BadRequestPacketException("Invalid IQ Packet", packet));
-                    return;
-                }
-                else if (S2SGateway.IsPacketFromS2SConnection(packet,SessionManager))
-                {
-                    SessionManager.Server.HandleException(new NotAllowedPacketException("Not acceptable over S2S", packet));
-                    return;
-                }
-                JabberID requestingUserJID = SessionManager.GetJID(packet.SocketID);
-#region process our 'to' attribute
-                if (packet.HasToAttribute())
-                {
-                    // if they are sending an IQ request to the server e.g. 'to' == 'server' 
-                    // this indicates that they are requesting the server not another entity
-                    if (packet.To.HasNode)
-                    {
-                        if (!allowNodes && !packet.To.Equals(requestingUserJID, JabberID.JabberIDCompareEnum.JabberIDCompareNoResource))
-                        {
-                             SessionManager.Server.HandleException(new ServiceUnavailablePacketException("Stanza may only be sent directly to the server.", packet));
-                            return;
-                        }
-                    }
-                    else if (!SessionManager.IsDomainSupported(packet.To.Server))
-                    {
-                        SessionManager.Server.HandleException(new ServiceUnavailablePacketException("Stanza may only be sent directly to the server.", packet));
-                        return;
-                    }
-                }
-                else
-                {
-                    packet.To.Server = SessionManager.GetDomain(packet.SocketID);
-                }
-#endregion process out 'to' attribute
-
-                IQResultPacket iqResponse = GenerateIQResponse(packet, pt);
-                if (iqResponse != null)
-                {
-                    iqResponse.ID = packet.ID;
-                    iqResponse.SocketID = packet.SocketID;
-                    SendAndForget(iqResponse);
-                }
+                return PacketHandlers.DiscoveryFeatures;
             }
-            finally { pt.SetHandledTrueAllowFalse(); }
         }
 
-#endregion helper functions
+        protected PacketHandlerMappings PacketHandlers { get { return _packetHandlers; } } 
+
+        protected event NewSocketAcceptedEventHandler NewSocketAccepted;
+
+        /// <summary>
+        /// Returns an array of normalized JabberIDs (lowercase as per XMPP 5.2.3 (http://www.ietf.org/internet-drafts/draft-ietf-xmpp-core-20.txt)) that specify the configured domain names for this SERVER.
+        /// </summary>
+        public JabberIDCollection NormalizedRoutingDomains
+        {
+            [DebuggerStepThrough]
+            get
+            {
+                return _normalizedDomainJabberIDs;
+            }
+        }
+
+        public Gateways Gateways
+        {
+            [DebuggerStepThrough]
+            get { return _gateways; }
+        }
+
+        public SessionManager SessionManager
+        {
+            [DebuggerStepThrough]
+            get { return _sessionManager; }
+        }
+
+        /// <summary>
+        /// Will only process packet:
+        /// 1) Directed to one configured domain (AIM, MSN, etc...)
+        /// </summary>
+        /// <param name="pt"></param>
+        public virtual PacketTransaction ProcessTransaction(PacketTransaction pt)
+        {
+            // Once paused or stopped, packets are rejected with an exception instead of being
+            // quietly dropped.
+            if (!_canProcess) throw new ObjectNotStartedException();
+
+            if (PacketHandlers.CanHandlePacket(pt.Packet))
+                PacketHandlers.InvokePacketHandlersSerial(pt);
+            else
+                pt.SetHandledFalseAllowTrue();
+
+            return pt;
+        }
+
+        public virtual bool HandlesDirectlyAddressedFullyQualifiedJIDSWithoutRouting
+        {
+            get { return false; }
+        }
+
+        protected virtual bool OnTranslatePacketToFromAddress(Packet p)
+        {
+            return true;
+        }
+
+        public bool TranslatePacketToFromAddresses(Packet p)
+        {
+            return OnTranslatePacketToFromAddress(p);
+        }
+        #endregion
+        #region Private Methods
+        private void _xmppSocketManager_NewSocketAccepted(XMPPSocket sckt, XMPPSocketListener originatingListener)
+        {
+            if (NewSocketAccepted != null)
+                NewSocketAccepted(sckt, originatingListener);
+        }
+        #endregion
+
+        #region Abstract
+        public abstract string NamePrefix
+        {
+            get;
+        }
+        public abstract string FriendlyName
+        {
+            get;
+        }
+        public abstract string FriendlyDescription
+        {
+            get;
+        }
+        public abstract bool IsDefaultPacketHandler
+        {
+            get;
+        }
+        #endregion
+
+        #region IManageable Members
+        public ManageableState ManageableState
+        {
+            get { return _currentState; }
+        }
+
+        protected bool CanProcessPackets
+        {
+            get { return _canProcess; }
+            set { _canProcess = value; }
+        }
+
+        /// <summary>
+        /// Pause leaves the state at PausePending; nothing shown here moves it on to a paused
+        /// state.
+        /// </summary>
+        public virtual void Pause()
+        {
+            _canProcess = false;
+            _currentState = ManageableState.PausePending;
+        }
+
+        public virtual void Resume()
+        {
+            // ResumePending is overwritten at once, so outside code only ever sees it briefly.
+            _currentState = ManageableState.Resuming;
+            _canProcess = true;
+            _currentState = ManageableState.Started;
+        }
+
+        public virtual void Start()
+        {
+            _canProcess = true;
+            _currentState = ManageableState.Started;
+        }
+
+        public virtual void Stop()
+        {
+            _canProcess = false;
+            _currentState = ManageableState.Stopped;
+        }
+        #endregion
+
+        #region IConfigurable Members
+
+        public abstract void ReadConfiguration(object configuration);
+
+        #endregion
+
+        protected delegate void NewSocketAcceptedEventHandler(XMPPSocket sckt, XMPPSocketListener originatingListener);
+
+        public void SendAndForget(Packet PacketToSend)
+        {
+            // Packets addressed to a supported local domain are routed, unless this gateway is the
+            // default handler, where routing them would probably come back to it. Everything else
+            // goes through the plain send.
+            if (!IsDefaultPacketHandler && PacketToSend.HasToAttribute() && _sessionManager.IsDomainSupported(PacketToSend.To.Server.ToLower()))
+                SessionManager.RouteAndForget(PacketToSend);
+            else
+                SessionManager.SendAndForget(PacketToSend);
+        }
+
+        public void SendAndForget(Packet PacketToSend, long socketID)
+        {
+            SessionManager.SendAndForget(PacketToSend, socketID);
+        }
+
+        public void SendAndForget(byte[] dataToSend, long socketID)
+        {
+            SessionManager.SendAndForget(dataToSend, socketID);
+        }
+
+        public void SendAndForget(string dataToSend, long socketID)
+        {
+            SessionManager.SendAndForget(dataToSend, socketID);
+        }
     }
-    #endregion NonRoutableIQPacketHandlerBase
 }
