@@ -10,7 +10,7 @@ namespace ServerTestHarness
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Form1());
+            Application.Run(new TestHarnessForm());
         }
     }
 }

@@ -24,9 +24,9 @@ using Microsoft.Win32;
 namespace ServerTestHarness
 {
 	/// <summary>
-	/// Summary description for Form1.
+	/// Summary description for TestHarnessForm.
 	/// </summary>
-	public class Form1 : System.Windows.Forms.Form
+	public class TestHarnessForm : System.Windows.Forms.Form
 	{
 		private WTraceDisplay _traceDisplay = null;
 		private Raldatro.DrareTro.Server.ServerCore.Server _server = null;
@@ -79,13 +79,13 @@ namespace ServerTestHarness
         internal System.Windows.Forms.RadioButton Dialback;
         internal System.Windows.Forms.RadioButton S2SSASL;
 
-		public Form1()
+		public TestHarnessForm()
 		{
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-            Load +=new EventHandler(Form1_Load);
+            Load +=new EventHandler(TestHarnessForm_Load);
             AddDomain.Click += new EventHandler(AddDomain_Click);
 		}
 
@@ -106,7 +106,7 @@ namespace ServerTestHarness
 		[System.Diagnostics.DebuggerStepThrough]
 		private void InitializeComponent()
         {
-            System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Form1));
+            System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(TestHarnessForm));
             this.GroupBox1 = new System.Windows.Forms.GroupBox();
             this.ButtonStart = new System.Windows.Forms.Button();
             this.ButtonStop = new System.Windows.Forms.Button();
@@ -574,7 +574,7 @@ namespace ServerTestHarness
             this.S2SSASL.TabIndex = 17;
             this.S2SSASL.Text = "S2S SASL";
             // 
-            // Form1
+            // TestHarnessForm
             // 
             this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
             this.ClientSize = new System.Drawing.Size(610, 384);
@@ -583,9 +583,9 @@ namespace ServerTestHarness
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
-            this.Name = "Form1";
+            this.Name = "TestHarnessForm";
             this.Text = "DrareTro Server Test Harness";
-            this.Closed += new System.EventHandler(this.Form1_Closed);
+            this.Closed += new System.EventHandler(this.TestHarnessForm_Closed);
             this.GroupBox1.ResumeLayout(false);
             this.GroupBox2.ResumeLayout(false);
             this.pnlNetwork.ResumeLayout(false);
@@ -709,7 +709,7 @@ namespace ServerTestHarness
 				MessageBox.Show("Exception occurred while performing action: " + sException.ToString());
 			}
 		}
-		private void Form1_Closed(object sender, System.EventArgs e)
+		private void TestHarnessForm_Closed(object sender, System.EventArgs e)
 		{
 			// If the server session object was instantiated, make sure
 			// the object is disposed
@@ -782,7 +782,7 @@ namespace ServerTestHarness
 						string fileToUse = OpenFileDialog1.FileName;
 
 						// Hack to work around this bug:
-						// PST000026239055: SessionManager.readConfig method fails to read Configuration.xml
+						// SessionManager.readConfig method fails to read Configuration.xml
 						if ( ! fileToUse.ToLower().Equals(defaultConfigFilePath.ToLower()) )
 						{
 							// The read below goes by the section name "DrareTro_Server", not by a
@@ -862,7 +862,7 @@ namespace ServerTestHarness
 			txtAuthDomain.Enabled = ! radDrareTro.Checked;
 		}
 
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void TestHarnessForm_Load(object sender, System.EventArgs e)
 		{
 			txtAuthDomain.Text = GetActiveDirectoryDomain();
 

@@ -62,9 +62,9 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
         return shown;
     }
 
-    static Form1 OpenTypical()
+    static TestHarnessForm OpenTypical()
     {
-        var form = new Form1();
+        var form = new TestHarnessForm();
         form.Show();
         Find<RadioButton>(form, "radDrareTro").Checked = true;
         var addresses = Find<ComboBox>(form, "IPAddresses");
@@ -76,7 +76,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
         return form;
     }
 
-    static string Status(Form1 form) => Find<GroupBox>(form, "GroupBox1").Text;
+    static string Status(TestHarnessForm form) => Find<GroupBox>(form, "GroupBox1").Text;
 
     static Session Login(string resource = "test")
     {
@@ -84,10 +84,10 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
     }
 
     // Behind the checks: reads the typical configuration, starts the server, runs the test and closes the harness.
-    static void WithStartedServer(Action<Form1> test, string domain = null)
+    static void WithStartedServer(Action<TestHarnessForm> test, string domain = null)
     {
         using (BehindTheChecks.Pass())
-        using (Form1 form = OpenTypical())
+        using (TestHarnessForm form = OpenTypical())
         {
             try
             {
@@ -108,7 +108,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
     public void ReadTypicalConfigurationBehindTheChecksCreatesTheServerAndEnablesItsControls()
     {
         using (BehindTheChecks.Pass())
-        using (Form1 form = OpenTypical())
+        using (TestHarnessForm form = OpenTypical())
         {
             Assert.Empty(Click(form, "cmdStart"));
 
@@ -127,7 +127,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
         File.Copy(beside, chosen, true);
         File.Delete(beside);
         using (BehindTheChecks.Pass())
-        using (var form = new Form1())
+        using (var form = new TestHarnessForm())
         {
             form.Show();
             Find<RadioButton>(form, "rbUseConfigFile").Checked = true;
@@ -201,7 +201,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
     [Fact]
     public void ReadTypicalConfigurationIsRefusedByTheExpiryCheckSoTheServerCannotStart()
     {
-        using (Form1 form = OpenTypical())
+        using (TestHarnessForm form = OpenTypical())
         {
             Assert.Contains("localhost", Find<ListBox>(form, "ActiveDomains").SelectedItems.Cast<string>());
 
@@ -218,7 +218,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
     [Fact]
     public void AddDomainListsTheEnteredDomainAsTheOnlySelectedOne()
     {
-        using (Form1 form = OpenTypical())
+        using (TestHarnessForm form = OpenTypical())
         {
             Click(form, "AddDomain", "example.test");
 
@@ -230,7 +230,7 @@ public class HarnessTests : IClassFixture<HarnessTests.Setup>
     [Fact]
     public void ShowTraceOpensTheTraceWindowWithLiveMessages()
     {
-        using (Form1 form = OpenTypical())
+        using (TestHarnessForm form = OpenTypical())
         {
             Click(form, "btnShowTrace");
             WTraceDisplay display = Application.OpenForms.OfType<WTraceDisplay>().Single();
