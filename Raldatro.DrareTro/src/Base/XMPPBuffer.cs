@@ -39,7 +39,7 @@ namespace Raldatro.DrareTro.Base
 		public void Append(byte[] data, int offset, int count)
 		{
 			if (Length + (long)count > _maxSize)
-				throw new XMPPBufferTooMuchDataException((long)_maxSize, Length + (long)count);
+				throw new XMPPBufferTooMuchDataException(_maxSize, Length + (long)count);
 			try
 			{
 				if (_bufferType == XMPPBufferType.RawBytes)

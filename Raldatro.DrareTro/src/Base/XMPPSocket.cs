@@ -414,7 +414,7 @@ namespace Raldatro.DrareTro.Base {
                             DisableKeepAlives();
                             try {
                                 if (NetworkStream != null)
-                                    ((Stream)NetworkStream).Close();
+                                    NetworkStream.Close();
                                 else if (_socket != null)
                                     _socket.Close();
                             } catch (Exception e) {
