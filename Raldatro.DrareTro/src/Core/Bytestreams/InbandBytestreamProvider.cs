@@ -189,7 +189,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 						originalAsync.SendingFactory, originalAsync.StreamID, 
 						BytestreamStatus.Open, originalAsync.Profile.InitiatorDirection,response.From);
 					
-					originalAsync.SetComplete(null, (Bytestream) raw);
+					originalAsync.SetComplete(null, raw);
 				}
 				catch (Exception e)
 				{

@@ -33,7 +33,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
         {
             get
             {
-                return (((double)this._currentSizeBytes) / 1048576.0);
+                return (this._currentSizeBytes / 1048576.0);
             }
         }
 
@@ -53,7 +53,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams
         {
             get
             {
-                return (((double)this._expectedSizeBytes) / 1048576.0);
+                return (this._expectedSizeBytes / 1048576.0);
             }
         }
 
