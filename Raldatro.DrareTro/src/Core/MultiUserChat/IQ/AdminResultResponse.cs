@@ -21,11 +21,11 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		{
 			_items = new AdminItemCollection();
 		}
-		public AdminResultResponse(AdminGetRequest req) : base("http://jabber.org/protocol/muc#admin", (IQGetPacket)req)
+		public AdminResultResponse(AdminGetRequest req) : base("http://jabber.org/protocol/muc#admin", req)
 		{
 			_items = new AdminItemCollection();
 		}
-		public AdminResultResponse(AdminSetRequest req) : base("http://jabber.org/protocol/muc#admin", (IQSetPacket)req)
+		public AdminResultResponse(AdminSetRequest req) : base("http://jabber.org/protocol/muc#admin", req)
 		{
 			_items = new AdminItemCollection();
 		}
@@ -39,13 +39,13 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		/// caller instead of copying it.
 		/// </summary>
 		public AdminResultResponse(AdminGetRequest req, AdminItemCollection itms)
-			: base("http://jabber.org/protocol/muc#admin", (IQGetPacket)req)
+			: base("http://jabber.org/protocol/muc#admin", req)
 		{
 			_items = new AdminItemCollection();
 			_items = itms;
 		}
 		public AdminResultResponse(AdminSetRequest req, AdminItemCollection itms)
-			: base("http://jabber.org/protocol/muc#admin", (IQSetPacket)req)
+			: base("http://jabber.org/protocol/muc#admin", req)
 		{
 			_items = new AdminItemCollection();
 			_items = itms;
