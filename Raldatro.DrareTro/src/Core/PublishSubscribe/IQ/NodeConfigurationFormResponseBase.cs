@@ -28,7 +28,7 @@ namespace Raldatro.DrareTro.Core.PublishSubscribe.IQ
 			_configurationForm = new DataForm();
 		}
 
-		public NodeConfigurationFormResponseBase(NodeConfigurationFormRequestBase p, DataForm df): base("http://jabber.org/protocol/pubsub#owner", "pubsub", (IQGetPacket)p)
+		public NodeConfigurationFormResponseBase(NodeConfigurationFormRequestBase p, DataForm df): base("http://jabber.org/protocol/pubsub#owner", "pubsub", p)
 		{
 			_configurationForm = new DataForm();
 			// The supplied form replaces the freshly created one, so the response shares the
