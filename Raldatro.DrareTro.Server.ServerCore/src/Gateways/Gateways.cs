@@ -969,7 +969,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
 
             if (unManagedGateway != null)
             {
-                IConfigurable c = (IConfigurable)unManagedGateway;
+                IConfigurable c = unManagedGateway;
                 c.ReadConfiguration(config);
             }
 

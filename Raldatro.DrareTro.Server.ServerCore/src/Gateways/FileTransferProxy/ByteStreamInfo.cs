@@ -51,7 +51,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 		/// </summary>
 		public void Activate(Raldatro.DrareTro.Core.IQ.Bytestreams.ActivateBytestreamRequest req)
 		{
-			this.InitiatorStatus.EndpointJID = ((Raldatro.DrareTro.Base.Packet)req).From;
+			this.InitiatorStatus.EndpointJID = req.From;
 			this.TargetStatus.EndpointJID = req.TargetJID;
 
 			this.InitiatorStatus.StreamsClient.CompleteConnection(true, this.TargetStatus.StreamsClient);
@@ -74,7 +74,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 			{
 				if (_initiator != null && _initiator.StreamsClient != null)
 				{
-					((Raldatro.Proxy.Server.Client)_initiator.StreamsClient).Dispose();
+					_initiator.StreamsClient.Dispose();
 				}
 			}
 			catch {}
@@ -83,7 +83,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.FileTransferProxy
 			{
 				if (_target != null && _target.StreamsClient != null)
 				{
-					((Raldatro.Proxy.Server.Client)_target.StreamsClient).Dispose();
+					_target.StreamsClient.Dispose();
 				}
 			}
 			catch {}

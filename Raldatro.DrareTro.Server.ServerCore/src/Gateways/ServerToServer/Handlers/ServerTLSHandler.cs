@@ -149,7 +149,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.Handlers
 				
 						JabberID jid = new JabberID( _s2sGateway.GetRemoteDomain(response.SocketID).DomainName);
 						pt.Socket.NetworkStream.RemoteCertificateValidation = new RemoteCertificateValidationCallback(OnRemoteCertValidation);
-						pt.Socket.NetworkStream.ChangeSecurityAsClient(SupportedSecureProtocol.TLSv1, (X509Certificate)cfgByDomain.Certificate, jid.Server, true);
+						pt.Socket.NetworkStream.ChangeSecurityAsClient(SupportedSecureProtocol.TLSv1, cfgByDomain.Certificate, jid.Server, true);
 						
 						// restart the stream after negotiating TLS.  RFC 3920 page 55
 						OpenStreamRequest open = new OpenStreamRequest(response.SocketID, jid, StreamNamespaceEnum.Server, "1.0");
@@ -204,7 +204,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer.Handlers
 		private void Abort(XMPPSocket socket)
 		{
 			StartTLSAbortResponse abortPacket = new StartTLSAbortResponse(socket.SocketID);
-			((IncomingDataConnector) SessionManager.Server).PacketProcessor.StreamSender.SendPacket(abortPacket);
+			SessionManager.Server.PacketProcessor.StreamSender.SendPacket(abortPacket);
 			SessionManager.CloseClientStream(socket.SocketID);
 		}
 	}

@@ -119,7 +119,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                     // Next, make sure that we support the Mechanism requested
                     if (_xmppGW.Negotiators.Contains(smr.Mechanism))
                     {
-                        negotiator = (AuthNegotiator)_xmppGW.Negotiators[smr.Mechanism];
+                        negotiator = _xmppGW.Negotiators[smr.Mechanism];
                         // UpgradeToWriterLock can release the reader lock before granting the
                         // writer, so another thread may add the same socket in between; Add would
                         // then throw and the catch below treats it as a failed login.
@@ -286,7 +286,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 // stream is closed, so it is queued ahead of the close.
                 if (result.FinalPacketToSend != null)
                 {
-                    ((IncomingDataConnector)SessionManager.Server).PacketProcessor.StreamSender.SendPacket(result.FinalPacketToSend);
+                    SessionManager.Server.PacketProcessor.StreamSender.SendPacket(result.FinalPacketToSend);
                 }
                 SessionManager.AuthFailedCloseStreamIfNecessary(result.SocketID);
                 _loginFailedCounter.Increment();

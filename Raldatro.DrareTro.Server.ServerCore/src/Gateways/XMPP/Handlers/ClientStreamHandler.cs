@@ -48,7 +48,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                 WTrace.TraceVerbose("Stream Open", MyType, "Received a stream open request from Socket ID {0}", request.SocketID);
             }
 
-            XMPPSocket socket = ((IncomingDataConnector)SessionManager.Server).PacketProcessor.SocketManager.Sockets[request.SocketID];
+            XMPPSocket socket = SessionManager.Server.PacketProcessor.SocketManager.Sockets[request.SocketID];
             if (socket == null) {
                 pt.SetHandledTrueAllowFalse();
                 _xmppConnectionsRefusedPerSecond.Increment();
@@ -104,7 +104,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 
 			//now make sure that the domain is correct
             try {
-                string serverName = ((JabberID)request.To).ToString();
+                string serverName = request.To.ToString();
 
                 if ( !SessionManager.IsDomainSupported( serverName ) ) {
                     if (WTrace.TraceEnabled) {
@@ -130,7 +130,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
 
                 //generate a stream id
                 string streamId = Guid.NewGuid().ToString();
-                string domain = ((JabberID)request.To).ToString();
+                string domain = request.To.ToString();
                 bool requireTLS = false;
                 //get TLS to determine if it's required
                 if (SessionManager.Server.Configuration.TLSConfigsByDomain.ContainsKey(domain)) {
@@ -165,14 +165,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
                     //build and queue (to ensure this response is sent first) a response back to the client which holds the stream id
                     OpenStreamResponse wrapperResponse = new OpenStreamResponse(request.SocketID, request.To, streamId);
                     wrapperResponse.Culture = request.Culture;
-                    ((IncomingDataConnector)SessionManager.Server).PacketProcessor.OpenStream(wrapperResponse.GetXMLFragment(), request.SocketID);
+                    SessionManager.Server.PacketProcessor.OpenStream(wrapperResponse.GetXMLFragment(), request.SocketID);
                     SendAndForget(features, socket.SocketID);
                 } else {
                 //else if legacy stream, queue (to ensure this response is sent first) back the response and continue
                     OpenStreamResponse response = new OpenStreamResponse(request.SocketID, request.To, streamId);
                     response.Culture = request.Culture;
                     response.Version = string.Empty;
-                    ((IncomingDataConnector)SessionManager.Server).PacketProcessor.OpenStream(response.GetXMLFragment(), request.SocketID);
+                    SessionManager.Server.PacketProcessor.OpenStream(response.GetXMLFragment(), request.SocketID);
                 }
             } finally {
                 pt.SetHandledTrueAllowFalse();

@@ -49,11 +49,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.SASL
             {
                 if (processedResult is SASLSuccessResponse)
                 {
-                    this.NegotiationComplete(this, new AuthNegotiationResult(mechReq.SocketID, mech.AuthorizationID, mech.Principal, (Packet)processedResult, true));
+                    this.NegotiationComplete(this, new AuthNegotiationResult(mechReq.SocketID, mech.AuthorizationID, mech.Principal, processedResult, true));
                 }
                 else if (processedResult is SASLFailureResponse)
                 {
-                    this.NegotiationComplete(this, new AuthNegotiationResult(mechReq.SocketID, mech.AuthorizationID, mech.Principal, (Packet)processedResult, false));
+                    this.NegotiationComplete(this, new AuthNegotiationResult(mechReq.SocketID, mech.AuthorizationID, mech.Principal, processedResult, false));
                 }
                 else // it's a challenge - store the mechanism state in the packet
                 {
