@@ -1535,7 +1535,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 						else
 						{
 							if (WTrace.TraceEnabled)
-								WTrace.TraceError(TraceCategory, GetType(), "Unable to send error packet for exception type {0}.  A To and From address are required for S2S packets.  Original packet xml: {1}", ((Exception)ex).GetType(), packetException.OriginalPacket);
+								WTrace.TraceError(TraceCategory, GetType(), "Unable to send error packet for exception type {0}.  A To and From address are required for S2S packets.  Original packet xml: {1}", ex.GetType(), packetException.OriginalPacket);
 						}
 					}
 					else

@@ -95,7 +95,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Translation
 						// Cached keys are full culture names like "de-de", but they are passed as
 						// the source language as-is.
 						sourceLang = sourceCulture;
-						sourceText = (string)target[sourceCulture];
+						sourceText = target[sourceCulture];
 					}
 					if (!sourceText.Equals(string.Empty))
 					{
