@@ -43,11 +43,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers {
         protected override IQResultPacket InboundIQRequestToServer(IQPacket originalPacket) {
             // Only the server-addressed case is overridden, so time queries to users fall back to
             // the base errors or routing.
-            Core.IQ.Time.TimeResponse resp = new
+            return new
               Core.IQ.Time.TimeResponse(
                   Core.WConvert.ToTimeRequest(originalPacket)
                  );
-            return resp;
         }
     }
 }

@@ -45,13 +45,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
 
         protected override IQResultPacket InboundIQRequestToServer(IQPacket originalPacket) {
             VersionRequest request = originalPacket as VersionRequest;
-            VersionResponse response = new VersionResponse(
+            return new VersionResponse(
                 request,
                 SessionManager.Server.Configuration.ServerDescription,
                 _version,
                 Environment.OSVersion.ToString()
             );
-            return response;
         }
 
         #endregion

@@ -430,10 +430,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.XMPP.Handlers
         public static DataSet ResolveManagedRosterGroupShallow(int managedGroupId)
         {
 
-            DataSet managedGroup =
-                Raldatro.DrareTro.Server.ServerCore.Data.ManagedGroups.ReadManagedGroupTreeByID(managedGroupId);
-
-            return managedGroup;
+            return Raldatro.DrareTro.Server.ServerCore.Data.ManagedGroups.ReadManagedGroupTreeByID(managedGroupId);
         }
 
     }
