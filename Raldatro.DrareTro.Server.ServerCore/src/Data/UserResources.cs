@@ -158,12 +158,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                                              int lastPresencePacketSize, string lastPresencePacketXML)
         {
             // This overload has no resource type and passes -1, which is stored as NULL.
-            int returnValue = CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster, -1,
                                                  priority, lastActivityTime, lastPresencePacketDate,
                                                  lastPresencePacketSize, lastPresencePacketXML);
-
-            return returnValue;
         }
 
 
@@ -192,13 +190,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // This overload has no activity time, so it stamps the local DateTime.Now at the
             // moment of the call.
-            int returnValue = CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster,
                                                  resourceTypeID,
                                                  priority, DateTime.Now, lastPresencePacketDate, lastPresencePacketSize,
                                                  lastPresencePacketXML);
-
-            return returnValue;
         }
 
         /// <summary>
@@ -225,12 +221,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // This overload has neither a resource type nor an activity time, so it passes -1
             // (stored as NULL) and DateTime.Now.
-            int returnValue = CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return CreateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster, -1,
                                                  priority, DateTime.Now, lastPresencePacketDate, lastPresencePacketSize,
                                                  lastPresencePacketXML);
-
-            return returnValue;
         }
 
 
@@ -348,12 +342,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // This overload passes -1 for the resource type, so any stored type is overwritten
             // with NULL rather than kept.
-            int returnValue = UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster,
                                                  -1, priority, lastActivityTime, lastPresencePacketDate,
                                                  lastPresencePacketSize, lastPresencePacketXML);
-
-            return returnValue;
         }
 
 
@@ -381,12 +373,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                                              int lastPresencePacketSize, string lastPresencePacketXML)
         {
             // Local time at the moment of the call is written as the last activity time.
-            int returnValue = UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster,
                                                  resourceTypeID, priority, DateTime.Now, lastPresencePacketDate,
                                                  lastPresencePacketSize, lastPresencePacketXML);
-
-            return returnValue;
         }
 
 
@@ -414,12 +404,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // Both defaults apply here: the resource type becomes NULL and the activity time
             // becomes DateTime.Now.
-            int returnValue = UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
+            return UpdateUserResource(userResourceJID, userJID, serverID, resourceStatusID,
                                                  resourceSubStatusID, resourceStatusFreeText, retrievedRoster, -1,
                                                  priority, DateTime.Now, lastPresencePacketDate, lastPresencePacketSize,
                                                  lastPresencePacketXML);
-
-            return returnValue;
         }
 
 
@@ -487,10 +475,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
         {
             // When no priority is given, 0 is written, replacing whatever priority was stored
             // before.
-            int returnValue = UpdateUserResourceStatus(userResourceJID, resourceStatusID, resourceSubStatusID,
+            return UpdateUserResourceStatus(userResourceJID, resourceStatusID, resourceSubStatusID,
                                                        resourceStatusFreeText, 0);
-
-            return returnValue;
         }
 
         /// <summary>
@@ -625,10 +611,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter serverIDPameter = daHelper.GetInputParameter("@pServerID", DbType.Int32, serverID);
 
             // The parameter is named serverIDPameter but is the @pServerID input.
-            int returnValue =
-                daHelper.ExecuteNonQuery(GetStoredProcName("DeleteOldUserResources"), returnParameter, serverIDPameter);
-
-            return returnValue;
+            return daHelper.ExecuteNonQuery(GetStoredProcName("DeleteOldUserResources"), returnParameter, serverIDPameter);
         }
 
         /// <summary>
@@ -748,10 +731,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
             IDataParameter cursorParameter = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
             // The reader is returned open, and the caller owns it and must dispose it.
-            IDataReader dataReader =
-                daHelper.ExecuteReader(GetStoredProcName("ReadAllUserResources"), returnParameter, cursorParameter);
-
-            return dataReader;
+            return daHelper.ExecuteReader(GetStoredProcName("ReadAllUserResources"), returnParameter, cursorParameter);
         }
 
         /// <summary>

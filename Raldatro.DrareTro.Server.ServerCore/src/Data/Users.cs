@@ -505,10 +505,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 				IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
 				
 				//execute
-				int userCount = daHelper.ExecuteNonQuery(GetStoredProcName("ReadUsersCount"), 
+				return daHelper.ExecuteNonQuery(GetStoredProcName("ReadUsersCount"), 
 					returnValueParam);
-
-				return userCount;
 			}
 
 			/// <summary>
