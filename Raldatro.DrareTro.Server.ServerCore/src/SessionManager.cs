@@ -1866,9 +1866,7 @@ namespace Raldatro.DrareTro.Server.ServerCore
 			}
 
 			GenericIdentity identity = new GenericIdentity( jid.UserName );
-			GenericPrincipal principal = new GenericPrincipal( identity,  new string[]{} );
-
-			return principal;
+			return new GenericPrincipal( identity,  new string[]{} );
 		} //BuildAnonymousGenericUserPrincipal
 
 		/// <summary>

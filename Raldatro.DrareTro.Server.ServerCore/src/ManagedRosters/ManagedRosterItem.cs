@@ -50,13 +50,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 
             // Every string is copied, and the JID is cloned with CloneAsJID rather than shared;
             // string.Copy throws if Name, Subscription or Ask is null.
-            ManagedRosterItem mrosterItem = new ManagedRosterItem(
+            return new ManagedRosterItem(
                 base.JID.CloneAsJID(),
                 string.Copy(base.Name),
                 string.Copy(base.Subscription),
                 string.Copy(base.Ask),
                 strBuffer);
-            return mrosterItem;
         }
         #endregion
     }

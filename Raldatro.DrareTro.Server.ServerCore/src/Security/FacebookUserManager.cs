@@ -151,10 +151,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
                 ourHeight = targetSize.Height;
             }
 
-            Image final =
-                img.GetThumbnailImage(ourWidth, ourHeight, DummyAbortHandler, IntPtr.Zero);
-
-            return final;
+            return img.GetThumbnailImage(ourWidth, ourHeight, DummyAbortHandler, IntPtr.Zero);
         }
 
         static bool DummyAbortHandler()
