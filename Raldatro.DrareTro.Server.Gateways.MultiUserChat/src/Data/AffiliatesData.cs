@@ -183,10 +183,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter paramDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// The caller owns the returned reader and must close it.
-			IDataReader reader = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByID"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByID"),
 				paramRet, paramAffiliateID, paramDatasetCursor);
-
-			return reader;
 		}//ReadAffiliateByID
 
 		/// <summary>
@@ -214,10 +212,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 			IDataParameter paramDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByRoomJIDAndBareJID"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByRoomJIDAndBareJID"),
 				paramRet, paramRoomJID, paramBareJID, paramDatasetCursor);
-
-			return reader;
 		}//ReadAffiliateByRoomJIDAndBareJID
 
 
@@ -242,10 +238,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 			IDataParameter paramDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliatesByRoomJID"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAffiliatesByRoomJID"),
 				paramRet, paramRoomJID, paramDatasetCursor);
-
-			return reader;
 		}//ReadAffiliatesByRoomJID
 
 
@@ -261,10 +255,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 			IDataParameter paramDatasetCursor = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliates"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliates"),
 				paramRet, paramDatasetCursor);
-
-			return reader;
 		}//ReadAllAffiliates
 
 		#endregion

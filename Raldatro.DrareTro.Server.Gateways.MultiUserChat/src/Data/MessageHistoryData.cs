@@ -234,13 +234,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
       // This is the only write method with no zero-row check, so a room with nothing to trim
       // returns 0 and does not throw.
-      int affectedRows = daHelper.ExecuteNonQuery(
+      return daHelper.ExecuteNonQuery(
         GetStoredProcName("DeleteMessageHistoryByRoom"),
         returnValueParam,
         roomIDParam,
         maxMessagesParam);
-
-      return affectedRows;
     }
 
     /// <summary>

@@ -299,11 +299,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 
 			// No zero check is made here: clearing an already empty table returns 0 without
 			// raising an exception.
-			int outVal = daHelper.ExecuteNonQuery( GetStoredProcName( "DeleteAllOccupants" ),
+			return daHelper.ExecuteNonQuery( GetStoredProcName( "DeleteAllOccupants" ),
 				retVal
 				);
-
-			return outVal;
 		}
 
 		/// <summary>

@@ -238,15 +238,13 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
             // through a cursor.
             IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-            IDataReader reader = daHelper.ExecuteReader
+            return daHelper.ExecuteReader
             (
                 GetStoredProcName("ReadReservedNickNameByID"),
                 returnValueParam,
                 reservedNickNameIDParam,
                 datasetCursorParam
             );
-
-            return reader;
         }
         #region Documentation
         /// <summary>
@@ -264,14 +262,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
             IDataParameter returnValueParam = daHelper.GetReturnValueParameter();
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader
+			return daHelper.ExecuteReader
 			(
 				GetStoredProcName("ReadAllReservedNickNames"),
                 returnValueParam,
 				datasetCursorParam
 			);
-
-			return reader;
 		}
 
 		#endregion

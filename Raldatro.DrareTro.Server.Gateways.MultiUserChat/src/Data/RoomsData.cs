@@ -555,11 +555,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
 			// There is no zero-row check here. When no non-persistent rooms exist, 0 is returned
 			// normally, unlike the single-room deletes above.
-			int rows = daHelper.ExecuteNonQuery(
+			return daHelper.ExecuteNonQuery(
 				GetStoredProcName("DestroyNonPersistentRooms"),
 				retValueParam);
-
-			return rows;
 
 		}
 
@@ -583,11 +581,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// owns it and must close it.
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByID"),
 				retValueParam, roomIDParam, datasetCursorParam);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -612,11 +608,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// and is closed by the caller.
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJID"),
 				retValueParam, roomJIDParam, datasetCursorParam);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -642,11 +636,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithOccupants"),
 				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -673,11 +665,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
 			IDataParameter datasetCursor3Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor3");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithOccupantsAndAffiliates"),
 				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param, datasetCursor3Param);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -703,11 +693,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			IDataParameter datasetCursor2Param = daHelper.GetOutputParameterForDataset("@pDatasetCursor2");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomByRoomJIDWithAffiliates"),
 				retValueParam, roomJIDParam, datasetCursorParam, datasetCursor2Param);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -733,11 +721,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// caller to close.
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadRoomsByServiceJID"),
 				retValueParam, serviceJIDParam, datasetCursorParam);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -763,11 +749,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// the caller to close.
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadPublicRoomsByServiceJID"),
 				retValueParam, serviceJIDParam, datasetCursorParam);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -786,11 +770,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			// is left open for the caller to close.
 			IDataParameter datasetCursorParam = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader reader = daHelper.ExecuteReader(
+			return daHelper.ExecuteReader(
 				GetStoredProcName("ReadAllRooms"),
 				retValueParam, datasetCursorParam);
-
-			return reader;
 		}
 
 		/// <summary>
@@ -806,11 +788,9 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.MultiUserChat.Data
 			IDataParameter retValueParam = daHelper.GetReturnValueParameter();
 			// As with DestroyNonPersistentRooms, no rows to clean up yields 0, not an exception.
 			// Call this when nothing can have been left behind and it still succeeds.
-			int rows = daHelper.ExecuteNonQuery(
+			return daHelper.ExecuteNonQuery(
 				GetStoredProcName("CleanUpRoomsAtStart"),
 				retValueParam);
-
-			return rows;
 
 		}
 
