@@ -128,10 +128,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			IDataParameter affiliateIDParam		= daHelper.GetInputParameter("@pAffiliateID",	DbType.Int32,	affiliateID);
 			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByID"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByID"),
 				returnParameter, affiliateIDParam, datasetCursorParam);
-			
-			return dr;
 		}
 		
 		public static IDataReader ReadAffiliateByJID( string affiliateJID ) {
@@ -147,10 +145,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			IDataParameter affiliateJIDParam		= daHelper.GetInputParameter("@pAffiliateJID",	DbType.String,	affiliateJID);
 			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByJID"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAffiliateByJID"),
 				returnParameter, affiliateJIDParam, datasetCursorParam);
-			
-			return dr;
 		}
 
 		/// <summary>
@@ -165,10 +161,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data {
 			IDataParameter returnParameter		= daHelper.GetReturnValueParameter();
 			IDataParameter datasetCursorParam		= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliates"),
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliates"),
 				returnParameter, datasetCursorParam);
-			
-			return dr;
 		}
 		
 		#endregion

@@ -211,10 +211,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			
 			// The reader is returned still open; the caller owns it and must close it to release
 			// the connection.
-			IDataReader returnValueFromMethod = daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationByID") ,
+			return daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationByID") ,
 				returnValue, paramNodeAffiliationID, paramDatasetCursor);
-
-			return returnValueFromMethod;
 		}		// ReadNodeAffiliationByID()
 		
 		/// <summary>  
@@ -232,10 +230,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			#endregion
 			
 			// Returns an open reader that the caller must close; it may contain no rows.
-			IDataReader returnValueFromMethod = daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByAffiliateID") ,
+			return daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByAffiliateID") ,
 				returnValue, paramAffiliateID, paramDatasetCursor);
-
-			return returnValueFromMethod;
 		}		// ReadNodeAffiliationsByAffiliateID()
 
 
@@ -258,10 +254,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			IDataParameter paramDatasetCursor	= daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 			#endregion
 			
-			IDataReader returnValueFromMethod = daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByAffiliateJID") ,
+			return daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByAffiliateJID") ,
 				returnValue, paramAffiliateJID, paramDatasetCursor);
-
-			return returnValueFromMethod;
 		}		// ReadNodeAffiliationsByAffiliateJID()
 
 
@@ -281,10 +275,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			
 			// Returns an open reader of all affiliations on one base node; the caller must close
 			// it.
-			IDataReader returnValueFromMethod = daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByBaseNodeID") ,
+			return daHelper.ExecuteReader( GetStoredProcName( "ReadNodeAffiliationsByBaseNodeID") ,
 				returnValue, paramBaseNodeID, paramDatasetCursor);
-
-			return returnValueFromMethod;
 		}		// ReadNodeAffiliationsByBaseNodeID()
 
 
@@ -302,10 +294,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 			#endregion
 			
 			// Reads every affiliation with no filter; the caller must close the reader.
-			IDataReader returnValueFromMethod = daHelper.ExecuteReader( GetStoredProcName( "ReadAllNodeAffiliations") ,
+			return daHelper.ExecuteReader( GetStoredProcName( "ReadAllNodeAffiliations") ,
 				returnValue, paramDatasetCursor);
-
-			return returnValueFromMethod;
 		}		// ReadAllNodeAffiliations()
 
         #endregion

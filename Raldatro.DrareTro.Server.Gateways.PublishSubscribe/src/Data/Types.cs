@@ -254,9 +254,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 
 			// Only the return value and the cursor are passed, because this procedure takes no
 			// filter.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliationTypes"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllAffiliationTypes"), new IDataParameter[] {
 										returnValue, paramDatasetCursor});
-			return dr;
 
 		} // end ReadAllAffiliationTypes
 
@@ -410,9 +409,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// The caller must dispose of the returned reader.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionTypeByID"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionTypeByID"), new IDataParameter[] {
 										returnValue, paramSubscriptionTypeID, paramDatasetCursor});
-			return dr;
 
 		} // end ReadSubscriptionTypeByID
 
@@ -438,9 +436,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 										"@pSubscriptionTypeName", DbType.String, subscriptionTypeName);
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionTypeByName"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionTypeByName"), new IDataParameter[] {
 										returnValue, paramSubscriptionTypeName, paramDatasetCursor});
-			return dr;
 
 		} // end ReadSubscriptionTypeByName
 
@@ -462,9 +459,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllSubscriptionTypes"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllSubscriptionTypes"), new IDataParameter[] {
 										returnValue, paramDatasetCursor});
-			return dr;
 
 		} // end ReadAllSubscriptionTypes
 
@@ -617,9 +613,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// The caller owns the returned reader and must close it.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionModelByID"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionModelByID"), new IDataParameter[] {
 										returnValue, paramSubscriptionModelID, paramDatasetCursor});
-			return dr;
 
 		} // end ReadSubscriptionModelByID
 
@@ -646,9 +641,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// On Oracle this resolves to the "ReadSubscrptModlByName" spelling in the lookup.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionModelByName"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadSubscriptionModelByName"), new IDataParameter[] {
 										returnValue, paramSubscriptionModelName, paramDatasetCursor});
-			return dr;
 
 		} // end ReadSubscriptionModelByName
 
@@ -670,9 +664,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllSubscriptionModels"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllSubscriptionModels"), new IDataParameter[] {
 										returnValue, paramDatasetCursor});
-			return dr;
 
 		} // end ReadAllSubscriptionModels
 
@@ -825,9 +818,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// The caller must dispose of the returned reader.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadPublishModelByID"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadPublishModelByID"), new IDataParameter[] {
 										returnValue, paramPublishModelID, paramDatasetCursor});
-			return dr;
 
 		} // end ReadPublishModelByID
 
@@ -853,9 +845,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 										"@pPublishModelName", DbType.String, publishModelName);
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadPublishModelByName"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadPublishModelByName"), new IDataParameter[] {
 										returnValue, paramPublishModelName, paramDatasetCursor});
-			return dr;
 
 		} // end ReadPublishModelByName
 
@@ -878,9 +869,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.Data
 		    IDataParameter paramDatasetCursor        = daHelper.GetOutputParameterForDataset("@pDatasetCursor");
 
 			// Same cursor-only call shape as the other ReadAll methods.
-			IDataReader dr = daHelper.ExecuteReader(GetStoredProcName("ReadAllPublishModels"), new IDataParameter[] {
+			return daHelper.ExecuteReader(GetStoredProcName("ReadAllPublishModels"), new IDataParameter[] {
 										returnValue, paramDatasetCursor});
-			return dr;
 
 		} // end ReadAllPublishModels
 
