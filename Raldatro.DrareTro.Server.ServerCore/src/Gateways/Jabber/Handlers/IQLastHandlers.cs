@@ -80,9 +80,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
       }
       TimeSpan up = DateTime.Now.Subtract(startup);
       // Only whole seconds are sent, in invariant format, so 90.5 seconds goes out as "90".
-      LastResponse lrp = new LastResponse(originalPacket as LastRequest)
+      return new LastResponse(originalPacket as LastRequest)
                            {Seconds = ((long)up.TotalSeconds).ToString(CultureInfo.InvariantCulture)};
-      return lrp;
     }
 
     protected override IQResultPacket 
@@ -118,12 +117,10 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Jabber.Handlers
         // Logging off at 10:00:00 and asking at 10:02:30 gives 150 seconds.
         TimeSpan inactivity = DateTime.Now.Subtract(logout);
         // using the TotalSeconds, we report the entire time instead of a day/hr/min/sec breakdown!
-        LastResponse lrp = new LastResponse(p as LastRequest)
+        return new LastResponse(p as LastRequest)
                              {
                                Seconds = ((long)inactivity.TotalSeconds).ToString(CultureInfo.InvariantCulture)
                              };
-
-        return lrp;
       }
     }
   }
