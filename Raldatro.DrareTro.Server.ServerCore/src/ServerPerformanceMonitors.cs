@@ -218,7 +218,7 @@ namespace Raldatro.DrareTro.Server.ServerCore {
 
         // Collection order keeps every AverageTimer32 entry immediately followed by its
         // AverageBase entry. Entries added later must not be inserted between a pair.
-        CounterCreationDataCollection returnValue = new CounterCreationDataCollection {  
+        return new CounterCreationDataCollection {  
           connections, connectionsPerSecond, connectionsRefusedPerSecond, 
           registrations, registrationsPerSecond, registrationsFailures, registrationsFailuresPerSecond,
           logins, loginsPerSecond, loginFailed, loginFailedPerSecond,
@@ -235,8 +235,6 @@ namespace Raldatro.DrareTro.Server.ServerCore {
           dbQueryTime,
           dbQueryTimeBase
         };
-
-        return returnValue;
       } catch (Exception) {
         _UsePerformanceCounters = false;
       }

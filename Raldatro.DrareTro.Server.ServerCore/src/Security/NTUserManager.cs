@@ -240,13 +240,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 
         public override Raldatro.DrareTro.Core.Extensions.Data.DataFields GetUserFieldDefinitions()
         {
-            Raldatro.DrareTro.Core.Extensions.Data.DataFields newFields = new Raldatro.DrareTro.Core.Extensions.Data.DataFields() 
+            return new Raldatro.DrareTro.Core.Extensions.Data.DataFields() 
             { 
                 {Raldatro.DrareTro.Core.Extensions.Data.DataFieldTypeEnum.FieldType_JNI, "jid", false, "User ID"},
                 {Raldatro.DrareTro.Core.Extensions.Data.DataFieldTypeEnum.FieldType_Text_Single, "DisplayName", false, "Full Name"}
             };
-
-            return newFields;
         }
 
         /// <summary>
