@@ -40,9 +40,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
         {
             _gateways = gatewaysCollection;
             _sessionManager = sm;
-            // Assumes the server is an IncomingDataConnector; otherwise the cast throws during
-            // construction.
-            _xmppSocketManager = ((IncomingDataConnector)sm.Server).PacketProcessor.SocketManager;
+            _xmppSocketManager = sm.Server.PacketProcessor.SocketManager;
             // The handler forwards to the protected NewSocketAccepted event. Nothing shown here
             // unsubscribes it, so the socket manager keeps a reference to this gateway.
             _xmppSocketManager.NewSocketAccepted += new XMPPSocketManager.NewSocketAcceptedEventHandler(_xmppSocketManager_NewSocketAccepted);
