@@ -250,8 +250,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
             // small performance optimization, quicker to check is tab control visible than "IsRowVisable"
             if (!this.Visible) return false;
             var rowHandle = _gridView.GetRowHandle(dataSourceRowIndex);
-            var result = _gridView.IsValidRowHandle(rowHandle) && _gridView.IsRowVisible(rowHandle) != RowVisibleState.Hidden;
-            return result;
+            return _gridView.IsValidRowHandle(rowHandle) && _gridView.IsRowVisible(rowHandle) != RowVisibleState.Hidden;
         }
 
         /// <summary>
@@ -616,8 +615,7 @@ namespace QUAREVIA.Options.OptionWindow.UI
             // space, so the row stays null.
             var dataSourceRowIndex = _gridView.GetDataSourceRowIndex(hitInfo.RowHandle);
             var row = dataSourceRowIndex < 0 ? null : _dataSource.Rows.ElementAt(dataSourceRowIndex);
-            var actionContext = new OptionWindowActionContext(areaType, band, column, row);
-            return actionContext;
+            return new OptionWindowActionContext(areaType, band, column, row);
         }
 
         private static OptionWindowAreaType convertHitArea(BandedGridHitInfo hitInfo)
