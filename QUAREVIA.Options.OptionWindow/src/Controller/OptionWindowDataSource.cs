@@ -363,22 +363,22 @@ namespace QUAREVIA.Options.OptionWindow.Controller
             {
                 return optionWindowBand;
             }
-            var b = new OptionWindowBand(caption, band, optionWindowBand.BandType);
-            b.Subscribe();
-            return b;
+            var subscribedBand = new OptionWindowBand(caption, band, optionWindowBand.BandType);
+            subscribedBand.Subscribe();
+            return subscribedBand;
         }
 
         private static IOptionWindowBand unsubscribeOptionWindowBand(IOptionWindowBand optionWindowBand, string caption)
         {
-            var b = optionWindowBand as OptionWindowBand;
-            if (b == null)
+            var subscribedBand = optionWindowBand as OptionWindowBand;
+            if (subscribedBand == null)
             {
                 return optionWindowBand;
             }
-            b.Unsubscribe();
+            subscribedBand.Unsubscribe();
             // The returned constant band must replace the field. Release discards it, while
             // Synchronize stores it.
-            return new OptionWindowConstantBand(caption, b.BandType);
+            return new OptionWindowConstantBand(caption, subscribedBand.BandType);
         }
 
         private void removeMissingColumns()
