@@ -93,9 +93,9 @@ namespace NordeTia
                 MessageBox.Show("Incorrect output range", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            // If the commodity type matches no case, str stays empty after the message and the
+            // If the commodity type matches no case, formula stays empty after the message and the
             // fill still goes ahead with an empty string.
-            string str = string.Empty;
+            string formula = string.Empty;
             int fieldsCount = 1;
             int rowsCount = m_ribbon.OutRangeSize.Value;
             bool isHorizontal = resizeRange(ref range, fieldsCount, rowsCount);
@@ -104,7 +104,7 @@ namespace NordeTia
             switch (m_ribbon.DerivativeContractsDlg.GetCommodityType)
             {
                 case DerivativeContractsListDialog.CommodityType.eFuture:
-                    str = FormulaFormatter.GetFuturesFormula(m_ribbon.DerivativeContractsDlg.Commodity);
+                    formula = FormulaFormatter.GetFuturesFormula(m_ribbon.DerivativeContractsDlg.Commodity);
                     break;
                 case DerivativeContractsListDialog.CommodityType.eOption:
                     m_ribbon.SaveSelection();
@@ -120,14 +120,14 @@ namespace NordeTia
                     applicationObject.EnableEvents = true;
                     saveRange();
 
-                    str = FormulaFormatter.GetOptionListFormula(m_ribbon.DerivativeContractsDlg.Commodity,
+                    formula = FormulaFormatter.GetOptionListFormula(m_ribbon.DerivativeContractsDlg.Commodity,
                         m_ribbon.DerivativeContractsDlg.OptionsSeries,
                         m_ribbon.DerivativeContractsDlg.OptionLessAtTheMoney,
                         m_ribbon.DerivativeContractsDlg.OptionGreaterAtTheMoney,
                         m_ribbon.DerivativeContractsDlg.IsOptionCall);
                     break;
                 case DerivativeContractsListDialog.CommodityType.eFixedIncome:
-                    str = FormulaFormatter.GetIssuesFormula(m_ribbon.DerivativeContractsDlg.Commodity);
+                    formula = FormulaFormatter.GetIssuesFormula(m_ribbon.DerivativeContractsDlg.Commodity);
                     break;
                 default:
                     MessageBox.Show("Invalid commodity type");
@@ -137,7 +137,7 @@ namespace NordeTia
             if (!rewriteNotEmptyCells("Output range is not empty. Continue?", range))
                 return;
 
-            fillRange(range, str, true, isHorizontal);
+            fillRange(range, formula, true, isHorizontal);
             m_ribbon.WaitingDlg.Hide();
             registrateUndoAction();
         }
@@ -211,9 +211,9 @@ namespace NordeTia
                 MessageBox.Show("Incorrect output range", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            string str = string.Empty;
+            string formula = string.Empty;
 
-            str = FormulaFormatter.GetDomDataFormula(m_ribbon.DomDataDlg.Contract,
+            formula = FormulaFormatter.GetDomDataFormula(m_ribbon.DomDataDlg.Contract,
                 m_ribbon.DomDataDlg.Fields,
                 m_ribbon.DomDataDlg.CountBids.ToString(),
                 m_ribbon.DomDataDlg.CountAsks.ToString(),
@@ -229,7 +229,7 @@ namespace NordeTia
             if (!rewriteNotEmptyCells("Output range is not empty. Continue?", range))
                 return;
 
-            fillRange(range, str, true, isHorizontal);
+            fillRange(range, formula, true, isHorizontal);
             registrateUndoAction();
         }
         #endregion
@@ -455,10 +455,10 @@ namespace NordeTia
                         ? i_range.Cells[countRow + 1, 1]
                         : i_range.Cells[1, countRow + 1];
 
-                    string f = i_formatter(nameRange.Address[false, false, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing]
+                    string formula = i_formatter(nameRange.Address[false, false, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing]
                         , i_param1, i_param2, i_param3, true);
 
-                    valRange.Formula = f;
+                    valRange.Formula = formula;
                     nameRange.Value2 = i_fields[countRow];
                 }
                 else
@@ -592,10 +592,10 @@ namespace NordeTia
                         ? i_range.Cells[2, countRow + 1]
                         : i_range.Cells[countRow + 1, 2];
 
-                    string f = i_fnGetData(nameRange.Address[false, false, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing], true);
+                    string formula = i_fnGetData(nameRange.Address[false, false, Excel.XlReferenceStyle.xlA1, Type.Missing, Type.Missing], true);
 
                     nameRange.Value2 = i_fields[countRow];
-                    valRange.Formula = f;
+                    valRange.Formula = formula;
                 }
                 else
                 {
