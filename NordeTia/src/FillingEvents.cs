@@ -211,9 +211,7 @@ namespace NordeTia
                 MessageBox.Show("Incorrect output range", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            string formula = string.Empty;
-
-            formula = FormulaFormatter.GetDomDataFormula(m_ribbon.DomDataDlg.Contract,
+            string formula = FormulaFormatter.GetDomDataFormula(m_ribbon.DomDataDlg.Contract,
                 m_ribbon.DomDataDlg.Fields,
                 m_ribbon.DomDataDlg.CountBids.ToString(),
                 m_ribbon.DomDataDlg.CountAsks.ToString(),
@@ -463,8 +461,7 @@ namespace NordeTia
                 }
                 else
                 {
-                    string f = i_formatter(i_fields[countRow], i_param1, i_param2, i_param3, false);
-                    valRange.Formula = f;
+                    valRange.Formula = i_formatter(i_fields[countRow], i_param1, i_param2, i_param3, false);
                 }
 
                 increaseNumber(i_isHorizontal, ref j, ref i);
@@ -599,8 +596,7 @@ namespace NordeTia
                 }
                 else
                 {
-                    string f = i_fnGetData(i_fields[countRow], false);
-                    valRange.Formula = f;
+                    valRange.Formula = i_fnGetData(i_fields[countRow], false);
                 }
 
                 increaseNumber(i_isHorizontal, ref i, ref j);
