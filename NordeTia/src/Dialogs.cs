@@ -454,7 +454,7 @@ namespace NordeTia
         }
 	    public static System.Drawing.Image PictureDispToImage(IPictureDisp picture)
 	    {
-		    return (System.Drawing.Image)AxHost.GetPictureFromIPicture(picture);
+		    return AxHost.GetPictureFromIPicture(picture);
 	    }
     }
 }

@@ -107,7 +107,7 @@ namespace NordeTia
                 var array = valueList.Select((@field) => addQuotes ? "\"" + @field + "\"" : @field);
                 // When T is IEnumerable<string>, the lazy projection itself is returned, so the
                 // quoting is applied each time the caller enumerates it.
-                if ((object)array is T)
+                if (array is T)
                 {
                     yield return (T)(object)array;
                 }

@@ -60,7 +60,7 @@ namespace NordeTia
             {
                 if (m_savedValues.Length > 0 && m_applicationObject != null)
                 {
-                    Range dr = (Range)m_oldSheet.Range[m_sOldAddress];
+                    Range dr = m_oldSheet.Range[m_sOldAddress];
                     // Clear also drops formats, so restored cells come back unformatted.
                     dr.Clear();
                     for (int i = 0; i < dr.Rows.Count; i++)
