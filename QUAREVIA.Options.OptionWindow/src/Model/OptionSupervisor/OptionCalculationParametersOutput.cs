@@ -150,7 +150,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
         {
             if (_observer != null)
             {
-                ((IReleasable)_observer).Release();
+                _observer.Release();
                 _observer = null;
             }
         }

@@ -102,7 +102,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionSupervisor
             
             if (_observer != null)
             {
-                ((IReleasable)_observer).Release();
+                _observer.Release();
                 _observer = null;
                 // The cache is cleared so a later subscription does not serve a stale status.
                 _lastOptionPriceStatus = null;
