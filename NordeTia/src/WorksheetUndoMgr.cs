@@ -30,21 +30,21 @@ namespace NordeTia
         {
             m_activeCell = i_activeCell;
             m_activeCellValue = new KeyValuePair<object, bool>(i_value, i_isFormula);
-            Range dr = (Range)m_applicationObject.Selection;
-            m_sOldAddress = dr.AddressLocal[false, false, XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
-            m_oldSheet = dr.Worksheet;
+            Range selection = (Range)m_applicationObject.Selection;
+            m_sOldAddress = selection.AddressLocal[false, false, XlReferenceStyle.xlA1, Type.Missing, Type.Missing];
+            m_oldSheet = selection.Worksheet;
             // Array indices are zero-based; Excel cell indices start at 1, hence the +1 below.
-            m_savedValues = new KeyValuePair<object, bool>[dr.Rows.Count, dr.Columns.Count];
+            m_savedValues = new KeyValuePair<object, bool>[selection.Rows.Count, selection.Columns.Count];
 
-            for (int i = 0; i < dr.Rows.Count; i++)
+            for (int i = 0; i < selection.Rows.Count; i++)
             {
-                for (int j = 0; j < dr.Columns.Count; j++)
+                for (int j = 0; j < selection.Columns.Count; j++)
                 {
-                    Range c = (Range)dr.Cells[i + 1, j + 1];
-                    if (c.HasFormula)
-                        m_savedValues[i, j] = new KeyValuePair<object, bool>(c.Formula, true);
+                    Range cell = (Range)selection.Cells[i + 1, j + 1];
+                    if (cell.HasFormula)
+                        m_savedValues[i, j] = new KeyValuePair<object, bool>(cell.Formula, true);
                     else
-                        m_savedValues[i, j] = new KeyValuePair<object, bool>(c.Value2, false);
+                        m_savedValues[i, j] = new KeyValuePair<object, bool>(cell.Value2, false);
                 }
             }
 
@@ -60,27 +60,27 @@ namespace NordeTia
             {
                 if (m_savedValues.Length > 0 && m_applicationObject != null)
                 {
-                    Range dr = m_oldSheet.Range[m_sOldAddress];
+                    Range savedRange = m_oldSheet.Range[m_sOldAddress];
                     // Clear also drops formats, so restored cells come back unformatted.
-                    dr.Clear();
-                    for (int i = 0; i < dr.Rows.Count; i++)
+                    savedRange.Clear();
+                    for (int i = 0; i < savedRange.Rows.Count; i++)
                     {
-                        for (int j = 0; j < dr.Columns.Count; j++)
+                        for (int j = 0; j < savedRange.Columns.Count; j++)
                         {
-                            Range c = (Range)dr.Cells[i + 1, j + 1];
+                            Range cell = (Range)savedRange.Cells[i + 1, j + 1];
                             if (m_savedValues[i, j].Value)
-                                c.Formula = m_savedValues[i, j].Key;
+                                cell.Formula = m_savedValues[i, j].Key;
                             else
-                                c.Value2 = m_savedValues[i, j].Key;
+                                cell.Value2 = m_savedValues[i, j].Key;
                         }
                     }
                     // This must come after the loop, or the loop would overwrite the active cell
                     // value with the snapshot.
-                    Range c1 = m_activeCell;
+                    Range activeCell = m_activeCell;
                     if (m_activeCellValue.Value)
-                        c1.Formula = m_activeCellValue.Key;
+                        activeCell.Formula = m_activeCellValue.Key;
                     else
-                        c1.Value2 = m_activeCellValue.Key;
+                        activeCell.Value2 = m_activeCellValue.Key;
                 }
             }
             catch (Exception)
