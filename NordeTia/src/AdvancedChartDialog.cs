@@ -173,16 +173,16 @@ namespace NordeTia
         }
         private void m_fiveSession_ItemChecked(object sender, ItemCheckedEventArgs e)
         {
-            Double t = 0;
-            foreach (ListViewItem i in m_fiveSession.CheckedItems)
+            Double sessionMask = 0;
+            foreach (ListViewItem sessionItem in m_fiveSession.CheckedItems)
             {
                 // Each checked session n adds bit n-1, using the item Tag "1".."5". For example,
                 // sessions 1 and 3 give 1 + 4 = 5.
-                t += Math.Pow(2, Convert.ToDouble(i.Tag)-1);
+                sessionMask += Math.Pow(2, Convert.ToDouble(sessionItem.Tag)-1);
             }
             // The manual radio button's Tag holds this mask as text, and SessionFilter returns it.
             // It is rebuilt on every check change, so it stays in step with the list.
-            m_radioSessionManual.Tag = t.ToString();
+            m_radioSessionManual.Tag = sessionMask.ToString();
         }
         #endregion
         protected override void Dispose(bool disposing)
