@@ -287,9 +287,9 @@ namespace NordeTia
 
         private void onSheetCalculate(object Sh)
         {
-            var sh = Sh as Excel.Worksheet;
+            var worksheet = Sh as Excel.Worksheet;
             // Only recalculation of the service sheet, meaning new RTD data, raises Updated.
-            if (sh != null && sh.Name == HiddenSheetName)
+            if (worksheet != null && worksheet.Name == HiddenSheetName)
             {
                 if (Updated != null)
                 {
