@@ -479,15 +479,15 @@ namespace NordeTia
             {
                 for (int iCol = 0; iCol < fields.Length; iCol++)
                 {
-                    object m_range;
-                    m_range = ((i_bIsHorizontal == true))
+                    object cell;
+                    cell = ((i_bIsHorizontal == true))
                         ? (object)i_range.Cells[iCol + 1, iRow + 1]
                         : (object)i_range.Cells[iRow + 1, iCol + 1];
 
-                    string m_formula = FormulaFormatter.GetInstrumentsListFormula(i_dialog.ExchangeName, fields[iCol], i_dialog.InstrumentTypes, i_dialog.CountyCode, iRow);
+                    string formula = FormulaFormatter.GetInstrumentsListFormula(i_dialog.ExchangeName, fields[iCol], i_dialog.InstrumentTypes, i_dialog.CountyCode, iRow);
 
-                    dynamic realm = m_range;
-                    realm.Formula = m_formula;
+                    dynamic lateBoundCell = cell;
+                    lateBoundCell.Formula = formula;
                 }
             }
         }
@@ -497,18 +497,18 @@ namespace NordeTia
             {
                 for (int iCol = 0; iCol < i_columns; iCol++)
                 {
-                    Excel.Range m_range = (i_bIsHorizontal == false)
+                    Excel.Range cell = (i_bIsHorizontal == false)
                         ? i_range.Cells[iRow + 1, iCol + 1]
                         : i_range.Cells[iCol + 1, iRow + 1];
 
-                    string m_formula = FormulaFormatter.GetExchangeFormula(
+                    string formula = FormulaFormatter.GetExchangeFormula(
                         m_ribbon.ExchangesListDlg.Fields[iCol],
                         m_ribbon.ExchangesListDlg.InstrumentTypes,
                         m_ribbon.ExchangesListDlg.OnlyAvailable,
                         iRow,
                         i_rows);
 
-                    m_range.Formula = m_formula;
+                    cell.Formula = formula;
                 }
             }
         }
@@ -552,12 +552,12 @@ namespace NordeTia
             {
                 for (int iCol = 0; iCol < i_columns; iCol++)
                 {
-                    Excel.Range m_range = i_range.Cells[iRow + 1, iCol + 1];
+                    Excel.Range cell = i_range.Cells[iRow + 1, iCol + 1];
 
-                    string m_formula = FormulaFormatter.GetStudyDataFormula(
+                    string formula = FormulaFormatter.GetStudyDataFormula(
                         i_dlg.Contract, i_dlg.MainParameters, i_dlg.StudyParameters, iRow, iCol);
-                    i_dlg.StudyParameters.ApplyCellFormat(iCol, m_range);
-                    m_range.Formula = m_formula;
+                    i_dlg.StudyParameters.ApplyCellFormat(iCol, cell);
+                    cell.Formula = formula;
                 }
             }
         }
