@@ -309,7 +309,7 @@ namespace NordeTia
         StudySettings getParabolicParams()
         {
             // "1" when "At tick" is checked, else "0".
-            string c_atBar = m_parabolicAtTick.Checked ? "1" : "0";
+            string atTick = m_parabolicAtTick.Checked ? "1" : "0";
             KeyValuePair<string, string>[] parameters =
                 new KeyValuePair<string, string>[]
                 {
@@ -324,7 +324,7 @@ namespace NordeTia
                         getDouble(m_parabolicMaxValue)),
                     new KeyValuePair<string, string>(
                         "AtTick",
-                        c_atBar)
+                        atTick)
                 };
             return new StudySettings("Para", getSelectedOutputs(m_parabolicOutputs), parameters);
         }
