@@ -788,9 +788,9 @@ namespace QUAREVIA.Options.OptionWindow.Controller
 				OptionEntityId previousFocusedCellOptionEntityId = _dataSource.GetOptionEntityId(eventArgs.PreviousFocusedColumnIndex);
 				if ((previousFocusedCellOptionEntityId != null) && !_dataSource.IsStrikeOptionEntity(previousFocusedCellOptionEntityId))
 				{
-					var previouFocusedCellOptionType = getOptionType(previousFocusedCellOptionEntityId);
+					var previousFocusedCellOptionType = getOptionType(previousFocusedCellOptionEntityId);
 					// Focused cell has not changed as far as call/put.
-					if (getOptionType(focusedCellOptionEntityId) == previouFocusedCellOptionType)
+					if (getOptionType(focusedCellOptionEntityId) == previousFocusedCellOptionType)
 					{
 						return;
 					}
