@@ -501,14 +501,12 @@ namespace NordeTia
                         ? i_range.Cells[iRow + 1, iCol + 1]
                         : i_range.Cells[iCol + 1, iRow + 1];
 
-                    string formula = FormulaFormatter.GetExchangeFormula(
+                    cell.Formula = FormulaFormatter.GetExchangeFormula(
                         m_ribbon.ExchangesListDlg.Fields[iCol],
                         m_ribbon.ExchangesListDlg.InstrumentTypes,
                         m_ribbon.ExchangesListDlg.OnlyAvailable,
                         iRow,
                         i_rows);
-
-                    cell.Formula = formula;
                 }
             }
         }
