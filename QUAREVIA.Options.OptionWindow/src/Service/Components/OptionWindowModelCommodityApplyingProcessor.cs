@@ -45,13 +45,13 @@ namespace QUAREVIA.Options.OptionWindow.Service.Components
                 // The checkpoints are turned into a lookup keyed by checkpoint, so every read
                 // below throws KeyNotFoundException when a checkpoint was never reached.
                 var pairs = ProcessorUtil.ListOfUniquePairsToDictionary(dataflow.Checkpoints);
-                var commodityApplyingStartMs = pairs[DataflowCheckpoint.OptionPanelModelCommodityApplying];
+                var commodityApplyingStart = pairs[DataflowCheckpoint.OptionPanelModelCommodityApplying];
                 // Start and finish are shown in local time with milliseconds, for example
                 // 03-14-2024 09:05:07.123, to match against other local logs.
-                var commodityApplyingStartStr = commodityApplyingStartMs.ToLocalTime().ToString("MM-dd-yyyy HH:mm:ss.fff");
+                var commodityApplyingStartStr = commodityApplyingStart.ToLocalTime().ToString("MM-dd-yyyy HH:mm:ss.fff");
 
-                var stickToPanelFinishMs = pairs[DataflowCheckpoint.OptionPanelModelStickToPanelFinish];
-                var stickToPanelFinishStr = stickToPanelFinishMs.ToLocalTime().ToString("MM-dd-yyyy HH:mm:ss.fff");
+                var stickToPanelFinish = pairs[DataflowCheckpoint.OptionPanelModelStickToPanelFinish];
+                var stickToPanelFinishStr = stickToPanelFinish.ToLocalTime().ToString("MM-dd-yyyy HH:mm:ss.fff");
 
                 // The start and finish lines are written before any duration is computed, so a
                 // dataflow that lacks a later checkpoint still leaves these two lines in the file
