@@ -26,10 +26,10 @@ namespace QUAREVIA.Options.OptionWindow.OBVONIA.ApplicationWrapper {
         /// Read live from the source on every call, unlike ModelName, which is cached.
         /// </summary>
         public double? GetDaysToExpiration() {
-            double parsingResult = _contextHolder.GetDaysToExpiration();
+            double daysToExpiration = _contextHolder.GetDaysToExpiration();
             // The sentinel becomes null, so callers never see int.MinValue as a day count.
-            if (parsingResult != INVALID_DTE_VALUE)
-                return parsingResult;
+            if (daysToExpiration != INVALID_DTE_VALUE)
+                return daysToExpiration;
             return null;
         }
 
