@@ -30,7 +30,7 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 		private readonly IDataflowTracker _dataflowTracker;
 		private QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<IEnumerable<MonthData>> _optionMonthObserver;
 		private QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<IEnumerable<OptionInstrumentData>> _optionInstrumentObserver;
-		private QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<UnderlyingSymbolAndDescriptionData> _underlyingSymbolAndDecsriptionObserver;
+		private QUAREVIA.Framework.Domain.DataContract.Observers.IObserver<UnderlyingSymbolAndDescriptionData> _underlyingSymbolAndDescriptionObserver;
 
 		private IEnumerable<MonthData> _lastOptionMonthData;
 		private IEnumerable<OptionInstrumentData> _lastOptionInstrumentData;
@@ -788,11 +788,11 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 			// the result into UnderlyingSymbolAndDescriptionData.
 			var labels = new List<string>(2) { "optionundsymbol", "longdescription" };
 			var subscriptionParameters = new LabelSubscriptionParameters { DialectMode = DialectMode.English };
-			_underlyingSymbolAndDecsriptionObserver = _cdpAdapter.LabelProvider.Subscribe(
+			_underlyingSymbolAndDescriptionObserver = _cdpAdapter.LabelProvider.Subscribe(
 				symbol, labels, PriceScale.Raw, _underlyingSymbolAndDescriptionDataMapper, subscriptionParameters
 			);
 
-			if (_underlyingSymbolAndDecsriptionObserver.GetState().Status == ObserverStatus.Error)
+			if (_underlyingSymbolAndDescriptionObserver.GetState().Status == ObserverStatus.Error)
 			{
 				Log.Error(
 					"[OptionMetadataManager.requestUnderlyingSymbolAndDescription] Underlying data request failed. Symbol for request: {0}, full symbol: {1}.",
@@ -801,20 +801,20 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 				OptionDataRequestStatus = OptionDataRequestStatus.Unavailable;
 				releaseUnderlyingSymbolAndDescriptionObserver();
 			}
-			else if (_underlyingSymbolAndDecsriptionObserver.GetState().Status == ObserverStatus.NotSubscribed)
+			else if (_underlyingSymbolAndDescriptionObserver.GetState().Status == ObserverStatus.NotSubscribed)
 			{
-				_underlyingSymbolAndDecsriptionObserver.StateChanged += onUnderlyingSymbolAndDescriptionObserverStateChanged;
+				_underlyingSymbolAndDescriptionObserver.StateChanged += onUnderlyingSymbolAndDescriptionObserverStateChanged;
 			}
 			else
 			{
-				var underlyingSymbolAndDescriptionData = _underlyingSymbolAndDecsriptionObserver.GetLast();
+				var underlyingSymbolAndDescriptionData = _underlyingSymbolAndDescriptionObserver.GetLast();
 				if (underlyingSymbolAndDescriptionData != null && underlyingSymbolAndDescriptionData.IsCompleted)
 				{
 					processUnderlyingSymbolAndDescription(underlyingSymbolAndDescriptionData);
 				}
 				else
 				{
-					_underlyingSymbolAndDecsriptionObserver.LastChanged += onUnderlyingSymbolAndDescriptionObserverLastChanged;
+					_underlyingSymbolAndDescriptionObserver.LastChanged += onUnderlyingSymbolAndDescriptionObserverLastChanged;
 				}
 			}
 		}
@@ -823,10 +823,10 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 		{
 			// A state event can still arrive after release has set the field to null, so it is
 			// ignored.
-			if (_underlyingSymbolAndDecsriptionObserver == null)
+			if (_underlyingSymbolAndDescriptionObserver == null)
 				return;
 
-			if (_underlyingSymbolAndDecsriptionObserver.GetState().Status == ObserverStatus.Error)
+			if (_underlyingSymbolAndDescriptionObserver.GetState().Status == ObserverStatus.Error)
 			{
 				Log.Error(
 					"[OptionMetadataManager.onUnderlyingSymbolAndDescriptionObserverStateChanged] Underlying data request failed. Symbol for request: {0}, full symbol: {1}.",
@@ -835,26 +835,26 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 				OptionDataRequestStatus = OptionDataRequestStatus.Unavailable;
 				releaseUnderlyingSymbolAndDescriptionObserver();
 			}
-			else if (_underlyingSymbolAndDecsriptionObserver.GetState().Status == ObserverStatus.Subscribed)
+			else if (_underlyingSymbolAndDescriptionObserver.GetState().Status == ObserverStatus.Subscribed)
 			{
-				var underlyingSymbolAndDescriptionData = _underlyingSymbolAndDecsriptionObserver.GetLast();
+				var underlyingSymbolAndDescriptionData = _underlyingSymbolAndDescriptionObserver.GetLast();
 				if (underlyingSymbolAndDescriptionData != null && underlyingSymbolAndDescriptionData.IsCompleted)
 				{
 					processUnderlyingSymbolAndDescription(underlyingSymbolAndDescriptionData);
 				}
 				else
 				{
-					_underlyingSymbolAndDecsriptionObserver.LastChanged += onUnderlyingSymbolAndDescriptionObserverLastChanged;
+					_underlyingSymbolAndDescriptionObserver.LastChanged += onUnderlyingSymbolAndDescriptionObserverLastChanged;
 				}
 			}
 		}
 
 		private void onUnderlyingSymbolAndDescriptionObserverLastChanged(object sender, DataEventArgs<UnderlyingSymbolAndDescriptionData> e)
 		{
-			if (_underlyingSymbolAndDecsriptionObserver == null)
+			if (_underlyingSymbolAndDescriptionObserver == null)
 				return;
 
-			var data = _underlyingSymbolAndDecsriptionObserver.GetLast();
+			var data = _underlyingSymbolAndDescriptionObserver.GetLast();
 			if (data == null || !data.IsCompleted)
 			{
 				return;
@@ -929,12 +929,12 @@ namespace QUAREVIA.Options.OptionWindow.Model.OptionMetadataManager
 
 		private void releaseUnderlyingSymbolAndDescriptionObserver()
 		{
-			if (_underlyingSymbolAndDecsriptionObserver != null)
+			if (_underlyingSymbolAndDescriptionObserver != null)
 			{
-				_underlyingSymbolAndDecsriptionObserver.StateChanged -= onUnderlyingSymbolAndDescriptionObserverStateChanged;
-				_underlyingSymbolAndDecsriptionObserver.LastChanged -= onUnderlyingSymbolAndDescriptionObserverLastChanged;
-				_underlyingSymbolAndDecsriptionObserver.Release();
-				_underlyingSymbolAndDecsriptionObserver = null;
+				_underlyingSymbolAndDescriptionObserver.StateChanged -= onUnderlyingSymbolAndDescriptionObserverStateChanged;
+				_underlyingSymbolAndDescriptionObserver.LastChanged -= onUnderlyingSymbolAndDescriptionObserverLastChanged;
+				_underlyingSymbolAndDescriptionObserver.Release();
+				_underlyingSymbolAndDescriptionObserver = null;
 			}
 		}
 	}
