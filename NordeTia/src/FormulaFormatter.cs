@@ -348,12 +348,12 @@ namespace NordeTia
 				"=CQGFIIssue({0})",
 				i_instrument);
 		}
-		public static string FormulaCountOfExchanges(InstrumentType[] i_types,bool i_avaliable) 
+		public static string FormulaCountOfExchanges(InstrumentType[] i_types,bool i_available) 
 		{
 			// The empty argument after "Exchanges" keeps "status" in its slot, for example
 			// =QUAREVIACount(RTD("QUAREVIA.RTD",,"Exchanges",,"status","futures","enabled")).
 			return "=QUAREVIACount(RTD(\"QUAREVIA.RTD\"" + SEP + SEP + "\"Exchanges\"" + SEP + SEP + "\"status\"" + SEP + "\"" 
-				+ string.Join(",",GetInstrumentTypesArray(i_types)) + "\"" + SEP + "\"" + (i_avaliable ? "enabled" : "") + "\"))";
+				+ string.Join(",",GetInstrumentTypesArray(i_types)) + "\"" + SEP + "\"" + (i_available ? "enabled" : "") + "\"))";
 		}
 
 		public static string FormulaCountOfContracts(string i_exchange,InstrumentType[] i_types,string i_countryCode)
