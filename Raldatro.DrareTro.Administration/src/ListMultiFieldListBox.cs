@@ -68,8 +68,9 @@ namespace Raldatro.DrareTro.Administration
 
             if(_fld.Options != null )
             {
-                // Options are added in reverse, but Sorted at the end reorders them alphabetically
-                // anyway.
+                // Sorted is set before the options are added, so each lands in its alphabetical
+                // place and a selected entry stays selected as later ones are added.
+                this.Sorted = true;
                 for(int i = _fld.Options.Count-1; i >= 0; i--)
                 {
                     j = this.Items.Add(_fld.Options[i].ToString());
@@ -79,13 +80,11 @@ namespace Raldatro.DrareTro.Administration
                         this.SelectedIndex = j;
                     }
                 }
-                // If nothing matched, an empty entry is added, selected, and its index stored on
-                // the field.
+                // If nothing matched, an empty entry is added and selected.
                 if (this.SelectedIndex < 0)
                 {
                     this.SelectedIndex = this.Items.Add("");
                 }
-                this.Sorted = true;
             }
 
             _binding = false;
