@@ -81,6 +81,30 @@ namespace AdminClient.Tests
             Ui.Close(form);
         }
     
+        [Fact]
+        public void RosterTreeShowsAFailedRosterRequestAsAnError()
+        {
+            AdministrationForm form;
+            ServerTreeNode server = Ui.Connected(out form);
+            Rosters(server);
+            var factory = server.Nodes.OfType<ManagedRostersTreeNode>().Single().ManagedRosterFactory;
+            using (var window = new Form())
+            {
+                var tree = new RosterTreeView();
+                window.Controls.Add(tree);
+                window.Show();
+                var messages = new List<string>();
+                Ui.AnswerMessage(messages);
+
+                // The server answers a roster request to an address that is no managed roster with an error.
+                tree.DataBindAsync(new Raldatro.DrareTro.Administration.ManagedRosters.ManagedRoster(factory, new Raldatro.DrareTro.Base.JabberID("nosuchroster@localhost")));
+
+                Assert.True(Ui.Pump(() => messages.Count > 0));
+                Assert.Equal(new[] { "Unable to get the roster." }, messages);
+            }
+            Ui.Close(form);
+        }
+
         /// <summary>Answers the Add Users dialog with the user's name.</summary>
         static void AddUser(string name)
         {

@@ -48,7 +48,7 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         /// <summary>
         /// Runs on the session's callback thread, so the tree is filled by marshalling back to the
         /// control with BeginInvoke. On failure the busy flag is cleared so later binds can run,
-        /// and the exception is then thrown again.
+        /// and the error is shown on the control's thread; the bind ends there.
         /// </summary>
         private void sendCallback( IAsyncResult asyncResult )
         {
@@ -59,10 +59,10 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
 
                 this.BeginInvoke( new finishDataBindCaller( finishDataBind ), new object[]{ response.Items } );
             }
-            catch
+            catch ( Exception ex )
             {
                 _binding = false;
-                throw;
+                MessageHandler.ShowError( this, "Unable to get the roster.", ex );
             }
         }
 
