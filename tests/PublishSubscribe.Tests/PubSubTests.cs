@@ -308,6 +308,20 @@ public class PubSubTests : IClassFixture<PubSubServer>
         }
     }
 
+    [Fact]
+    public void SettingAnAffiliationToTheTypeItHasLeavesOneAffiliation()
+    {
+        using (Session alice = Login("alice"))
+        {
+            string node = NewNode(alice);
+            SetAffiliation(alice, node, "bob@localhost", PubSubNodeAffiliationsEnum.Publisher);
+            SetAffiliation(alice, node, "bob@localhost", PubSubNodeAffiliationsEnum.Publisher);
+
+            var r = Assert.IsType<GetAffiliationsForNodeResponse>(Send(alice, new GetAffiliationsForNodeRequest(Service, node)));
+            Assert.Single(r.AffiliatedEntities.Cast<AffiliatedEntity>(), e => e.JID.ToString() == "bob@localhost");
+        }
+    }
+
     void SetAffiliation(Session owner, string node, string jid, PubSubNodeAffiliationsEnum affiliation)
     {
         var set = new SetAffiliationsForNodeRequest(node, Service);

@@ -370,9 +370,8 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                 {
                     if (aEnt.HasAffiliation)
                     {
-                        // foundAff is set only when an existing affiliation's type actually
-                        // changes. If the type is unchanged, the lookup falls through to the
-                        // create branch below.
+                        // foundAff is set when the JID already has an affiliation on the node,
+                        // whether or not its type changes, so no second one is created below.
                         bool foundAff = false;
                         //Iterate through all the existing affiliations.
                         foreach (Affiliation existingAff in n.Affiliations)
@@ -401,9 +400,9 @@ namespace Raldatro.DrareTro.Server.Gateways.PublishSubscribe.PacketHandlers
                                     // The entity is updated in memory first and then saved through
                                     // the factory.
                                     AffiliationFactory.UpdateAffiliation(existingAff);
-                                    foundAff = true;
-                                    break;
                                 }
+                                foundAff = true;
+                                break;
                             }
                         }
                         if (!foundAff)//if The node doesn't have an affiliation, add it.
