@@ -74,8 +74,8 @@ namespace Raldatro.DrareTro.Administration
                 for(int i = _fld.Options.Count-1; i >= 0; i--)
                 {
                     j = this.Items.Add(_fld.Options[i].ToString());
-                    // The option whose value equals the field's value becomes the selection.
-                    if (_fld.Options[i].Value == _fld.Value)
+                    // An option whose value is among the field's values becomes the selection.
+                    if (_fld.Values.Contains(_fld.Options[i].Value))
                     {
                         this.SelectedIndex = j;
                     }

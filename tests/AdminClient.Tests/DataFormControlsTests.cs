@@ -25,6 +25,10 @@ namespace AdminClient.Tests
 
                 Assert.Equal(new[] { "", "alpha", "beta" }, box.Items.Cast<object>().Select(o => o.ToString()).ToArray());
                 Assert.Equal("", box.SelectedItem);
+
+                box.DataSource.Values.Add("beta");
+                box.DataBind();
+                Assert.Equal("beta", box.SelectedItem);
             }
         }
     }
