@@ -6,6 +6,8 @@ using System.Windows.Forms;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
+using Raldatro.DrareTro.Core.Message;
+using Raldatro.DrareTro.Server.ServerCore.ManagedRosters;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Xunit;
 
@@ -273,6 +275,35 @@ namespace AdminClient.Tests
                 var message = inbox.Next<Raldatro.DrareTro.Core.Message.MessagePacket>(m => m.Body == "The server restarts at noon.");
                 Assert.Equal("Notice", message.Subject);
                 Ui.Close(form);
+            }
+        }
+
+        [Fact]
+        public void BroadcastFromAUserWithoutTheBroadcastPolicyIsRefused()
+        {
+            var sm = Raldatro.DrareTro.Server.ServerCore.SessionManager.Instance;
+            var group = new Raldatro.DrareTro.Base.JabberID("notices@localhost");
+            // The group and its member, made as the admin gateway's create commands make them.
+            ManagedGroups.CreateManagedGroup(group.ToString(), "Notices", "localhost", "Notices", true, false, false);
+            int id = Convert.ToInt32(ManagedGroups.ReadManagedGroupByManagedGroupJID(group.ToString()).Tables[0].Rows[0]["ManagedGroupID"]);
+            ManagedRosterCache.AddNewEmptyRosterIDToCache(id, group, "Notices", true, false, false, sm);
+            ManagedGroups.CreateManagedGroupMember(101, id, "hearer", AdminServer.CreateUser("hearer", "pw").ToString(), "", "", "");
+            ManagedRosterCache.AddInteralUsertoCache(new Raldatro.DrareTro.Base.JabberID("hearer@localhost"), id, "hearer", sm, "localhost");
+            AdminServer.CreateUser("nobody", "pw");
+            using (var hearer = Server.Server.Login("hearer", "pw"))
+            using (var nobody = Server.Server.Login("nobody", "pw"))
+            using (var admin = Server.Server.Login(AdminServer.Admin, AdminServer.Password, "broadcaster"))
+            {
+                var heard = new Inbox(hearer, typeof(MessagePacket));
+                var online = new Inbox(hearer, typeof(Raldatro.DrareTro.Core.Presence.AvailableRequest));
+                hearer.SendAndForget(new Raldatro.DrareTro.Core.Presence.AvailableRequest());
+                online.Next<Raldatro.DrareTro.Core.Presence.AvailableRequest>(p => true);
+                admin.SendAndForget(new MessagePacket(group) { Body = "from the administrator" });
+                heard.Next<MessagePacket>(m => m.Body == "from the administrator");
+
+                // A message carries no error back: the refused broadcast just never arrives.
+                nobody.SendAndForget(new MessagePacket(group) { Body = "from a user" });
+                Assert.Throws<TimeoutException>(() => heard.Next<MessagePacket>(m => m.Body == "from a user"));
             }
         }
     }

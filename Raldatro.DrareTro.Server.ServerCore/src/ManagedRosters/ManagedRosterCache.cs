@@ -265,17 +265,27 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 		/// </summary>
 		/// <param name="fromJID">The JID that wishes to broadcast to managed group users</param>
 		/// <param name="groupJID">The target (managed group) JID</param>
-		/// <param name="allResources">indirect</param>
+		/// <param name="allResources">indirect; a broadcast to every member resource also needs the all-resources policy</param>
 		/// <param name="sm">A reference to the session manager, used for determing group info</param>
 		/// <returns></returns>
 		public static bool HasPermissionToBroadcastToGroup(JabberID fromJID, JabberID groupJID, bool allResources, SessionManager sm)
 		{
-			if (WTrace.TraceEnabled)
+			bool isAllowed = false;
+			try
+			{
+				isAllowed = sm.CanUserPerformPolicy(groupJID.Server, "broadcast_managed_groups", fromJID)
+					&& (!allResources || sm.CanUserPerformPolicy(groupJID.Server, "broadcast_all_group_resources", fromJID));
+			}
+			catch (Exception)
+			{ // a sender without a session here has no principal to check
+				isAllowed = false;
+			}
+			if (isAllowed && WTrace.TraceEnabled)
 			{
 				WTrace.TraceVerbose("Security Audit", _myType, "JID {0} was granted rights to broadcast to group {1}", fromJID, groupJID);
 			}
 
-			return true;
+			return isAllowed;
 		}
 
 		/// <summary>
