@@ -137,6 +137,28 @@ public class ArchiveTests : IClassFixture<LoggingServer>
     }
 
     [Fact]
+    public void AMessageWithAnExtensionTheArchiveHasNoTableForIsStillArchived()
+    {
+        string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s;
+        CreateUser(a);
+        CreateUser(b);
+        // A type row for the expiration extension, which has no table of its own.
+        Rows("INSERT INTO PacketExtensionTypes (Name, xmlns, TypeName, TypeNamespace)"
+            + " VALUES ('x', 'jabber:x:expire', 'PacketExpirationProperties', 'Raldatro.DrareTro.Core.Extensions')");
+        using (Session alice = _server.Login(a, "pw"))
+        using (Session bob = _server.Login(b, "pw"))
+        {
+            bob.SendAndForget(new AvailableRequest());
+            var expiring = new MessagePacket(bob.ClientJID) { Body = "expiring " + s };
+            expiring.Extensions.Add(new PacketExpirationProperties(300));
+            Send(alice, bob, expiring);
+        }
+
+        object[] packet = Assert.Single(Rows(PacketByBody, "expiring " + s));
+        Assert.Contains("jabber:x:expire", (string)packet[3]);
+    }
+
+    [Fact]
     public void AdminGatewayAnswersTheBroadcastHistoryAndAPacketsXml()
     {
         string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, auditor = "arcz" + s;

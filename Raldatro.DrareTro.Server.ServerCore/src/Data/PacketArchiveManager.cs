@@ -358,8 +358,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
                     continue;
                 }
 
-                // Returns null for any extension other than delay, broadcast or emoticons; such a
-                // null is only added if a type row with the same class name exists.
+                // Returns null for any extension other than delay, broadcast or emoticons; such an
+                // extension is not archived, even where a type row with its class name exists.
                 archiveExtension = CreateExtension(extension);
                 var matchingTypes = from d in context.PacketExtensionTypeSet
                                           where d.TypeName == extensionType
@@ -367,7 +367,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Data
 									 
                 // The type lookup matches the class name only, without the namespace, so two
                 // extension classes with the same name share the first row found.
-                if (matchingTypes.Count() > 0)
+                if (archiveExtension != null && matchingTypes.Count() > 0)
                 {
                     if (matchingTypes != null && matchingTypes.First() != null)
 					{
