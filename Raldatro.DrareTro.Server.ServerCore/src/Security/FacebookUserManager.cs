@@ -105,6 +105,11 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
             };
 
             var info = api.GetUserInfo();
+            // Only the session's own user is authenticated, under the JID its id maps to.
+            if (!new JabberID(info.UserId, userID.Server, string.Empty).Equals(userID))
+            {
+                return null;
+            }
 
             DrareTroIdentity id = new DrareTroIdentity(userID);
             DrareTroPrincipal principal = new DrareTroPrincipal(id);
