@@ -273,8 +273,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.ManagedRosters
 			bool isAllowed = false;
 			try
 			{
-				isAllowed = sm.CanUserPerformPolicy(groupJID.Server, "broadcast_managed_groups", fromJID)
-					&& (!allResources || sm.CanUserPerformPolicy(groupJID.Server, "broadcast_all_group_resources", fromJID));
+				isAllowed = sm.CanUserPerformPolicy(groupJID.Server, ServerCorePolicies.Policies_CanBroadcastToManagedGroups, fromJID)
+					&& (!allResources || sm.CanUserPerformPolicy(groupJID.Server, ServerCorePolicies.Policies_CanBroadcastToAllGroupResources, fromJID));
 			}
 			catch (Exception)
 			{ // a sender without a session here has no principal to check

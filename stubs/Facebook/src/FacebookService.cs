@@ -11,7 +11,7 @@ namespace Facebook.Components
         public string SessionKey { get; set; }
         public string UserId { get; set; }
 
-        public Facebook.Entity.User GetUserInfo()
+        public UserInfo GetUserInfo()
         {
             throw new InvalidOperationException("The user is not signed in to Facebook.");
         }
