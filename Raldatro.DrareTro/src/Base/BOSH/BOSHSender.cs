@@ -30,6 +30,11 @@ namespace Raldatro.DrareTro.Base.BOSH
 		/// length should match that session's QueuedResponses counter.
 		/// </summary>
 		private Dictionary<string, Queue<BOSHPacket>> _queuedResponses = null;
+		/// <summary>
+		/// Shared by every session of this sender, so each add, remove, lookup and queue change of
+		/// _queuedResponses is made under this one lock, taken inside any session lock.
+		/// </summary>
+		private readonly object _queuedResponsesLock = new object();
 
 		/// <summary>
 		/// Static, so timers are shared by every BOSHSender in the process, keyed by SID.
@@ -101,9 +106,12 @@ namespace Raldatro.DrareTro.Base.BOSH
 					_packetProcessor.BoshSessions.Remove( boshSessionInfo.SID );
 
 					// clear out the outgoing site responses lookup and throw away outstanding requests
-					if (this.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+					lock( _queuedResponsesLock )
 					{
-						this.QueuedResponses.Remove( boshSessionInfo.SID );
+						if (this.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+						{
+							this.QueuedResponses.Remove( boshSessionInfo.SID );
+						}
 					}
 
 					if( ResponseWaitTimer.Get( boshSessionInfo.SID ) != null ) 
@@ -153,12 +161,15 @@ namespace Raldatro.DrareTro.Base.BOSH
 
 				lock( boshSessionInfo.SessionLock )
 				{
-					if (!_packetProcessor.BoshSender.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+					lock( _queuedResponsesLock )
 					{
-						_packetProcessor.BoshSender.QueuedResponses.Add( boshSessionInfo.SID, new Queue<BOSHPacket>() );
-					}
+						if (!_packetProcessor.BoshSender.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+						{
+							_packetProcessor.BoshSender.QueuedResponses.Add( boshSessionInfo.SID, new Queue<BOSHPacket>() );
+						}
 
-					_packetProcessor.BoshSender.QueuedResponses[boshSessionInfo.SID].Enqueue( outgoingBoshPacket );
+						_packetProcessor.BoshSender.QueuedResponses[boshSessionInfo.SID].Enqueue( outgoingBoshPacket );
+					}
 					boshSessionInfo.QueuedResponses += 1;
 				}
 			}
@@ -389,16 +400,19 @@ namespace Raldatro.DrareTro.Base.BOSH
 							ResponseWaitTimer.Remove( boshSessionInfo.SID );
 						}
 
-						if (!_packetProcessor.BoshSender.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+						lock( _queuedResponsesLock )
 						{
-							_packetProcessor.BoshSender.QueuedResponses.Add( boshSessionInfo.SID, new Queue<BOSHPacket>() );
+							if (!_packetProcessor.BoshSender.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+							{
+								_packetProcessor.BoshSender.QueuedResponses.Add( boshSessionInfo.SID, new Queue<BOSHPacket>() );
+							}
+
+							Queue<BOSHPacket> queuedResponses = _packetProcessor.BoshSender.QueuedResponses[boshSessionInfo.SID];
+							// The counter and the queue are updated together under the session lock.
+							boshSessionInfo.QueuedResponses += 1;
+
+							queuedResponses.Enqueue( outgoingBoshPacket );
 						}
-
-						Queue<BOSHPacket> queuedResponses = _packetProcessor.BoshSender.QueuedResponses[boshSessionInfo.SID];
-						// The counter and the queue are updated together under the session lock.
-						boshSessionInfo.QueuedResponses += 1;
-
-						queuedResponses.Enqueue( outgoingBoshPacket );
 					}
 				}
 
@@ -439,9 +453,12 @@ namespace Raldatro.DrareTro.Base.BOSH
 				this._packetProcessor.BoshSessions.Remove( boshSessionInfo.SID );
 
 				// clear out the outgoing site responses lookup and throw away outstanding requests
-				if (this.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+				lock( _queuedResponsesLock )
 				{
-					this.QueuedResponses.Remove( boshSessionInfo.SID );
+					if (this.QueuedResponses.ContainsKey( boshSessionInfo.SID ))
+					{
+						this.QueuedResponses.Remove( boshSessionInfo.SID );
+					}
 				}
 
 				if( ResponseWaitTimer.Get( boshSessionInfo.SID ) != null ) 
@@ -467,13 +484,16 @@ namespace Raldatro.DrareTro.Base.BOSH
 		{
 			get
 			{
-				// Lazy creation; this is not synchronised outside the session lock.
-				if (this._queuedResponses == null) 
+				// Lazy creation, under the dictionary's lock, so every session sees the same one.
+				lock( _queuedResponsesLock )
 				{
-					this._queuedResponses = new Dictionary<string,Queue<BOSHPacket>>();
+					if (this._queuedResponses == null) 
+					{
+						this._queuedResponses = new Dictionary<string,Queue<BOSHPacket>>();
+					}
+				
+					return this._queuedResponses;
 				}
-			
-				return this._queuedResponses;
 			}
 		}
 
@@ -517,28 +537,38 @@ namespace Raldatro.DrareTro.Base.BOSH
 		public void SendQueued(BOSHSessionInformation boshSessionInfo)
 		{
 			// One call sends at most one packet. If the counter and the queue disagree, the
-			// counter is reset to 0.
+			// counter is reset to 0. The packet is taken under the dictionary's lock and sent
+			// after it is released, as Send takes the session lock.
 			if( boshSessionInfo.QueuedResponses > 0 )
 			{
-				if (QueuedResponses.ContainsKey(boshSessionInfo.SID))
+				BOSHPacket queuedPacket = null;
+				lock( _queuedResponsesLock )
 				{
-					Queue<BOSHPacket> queuedResponses = QueuedResponses[boshSessionInfo.SID];
-
-					if (queuedResponses == null || queuedResponses.Count == 0 )
+					if (QueuedResponses.ContainsKey(boshSessionInfo.SID))
 					{
-						boshSessionInfo.QueuedResponses = 0;
+						Queue<BOSHPacket> queuedResponses = QueuedResponses[boshSessionInfo.SID];
+
+						if (queuedResponses == null || queuedResponses.Count == 0 )
+						{
+							boshSessionInfo.QueuedResponses = 0;
+						}
+						else
+						{
+							boshSessionInfo.QueuedResponses -= 1;
+							queuedPacket = queuedResponses.Dequeue();
+						}
 					}
 					else
 					{
-						boshSessionInfo.QueuedResponses -= 1;
-						// checkQueuedResponses is false, so this does not recurse back into
-						// SendQueued.
-						this.Send(queuedResponses.Dequeue(), boshSessionInfo, false);
+						boshSessionInfo.QueuedResponses = 0;
 					}
 				}
-				else
+
+				if (queuedPacket != null)
 				{
-					boshSessionInfo.QueuedResponses = 0;
+					// checkQueuedResponses is false, so this does not recurse back into
+					// SendQueued.
+					this.Send(queuedPacket, boshSessionInfo, false);
 				}
 			}
 		}
