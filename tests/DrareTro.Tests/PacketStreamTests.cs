@@ -42,5 +42,19 @@ namespace DrareTro.Tests
             Assert.True(XMLNodeUtilities.ParseAsNode(outer + "<presence/>", 0, ref end, ref packet));
             Assert.Equal(outer, packet);
         }
+
+        [Fact]
+        public void ResponseMatchHandsBackTheMatchingPacket()
+        {
+            var tree = new PacketPriorityTree();
+            var root = new Raldatro.DrareTro.Core.SASL.SASLResponse();
+            tree.AddRoot(root);
+            var doc = new XmlDocument();
+            doc.LoadXml("<success xmlns='urn:ietf:params:xml:ns:xmpp-sasl'/>");
+
+            Packet match = null;
+            Assert.True(tree.MatchPacketToXMLResponse(doc, ref match));
+            Assert.Same(root, match);
+        }
     }
 }

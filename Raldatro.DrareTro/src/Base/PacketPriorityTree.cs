@@ -322,7 +322,7 @@ namespace Raldatro.DrareTro.Base
 		/// <summary>
 		/// Both branches of the loop break, so only the first root is tried.
 		/// </summary>
-		public bool MatchPacketToXMLResponse( XmlDocument responseXML, Packet matchingPacket )
+		public bool MatchPacketToXMLResponse( XmlDocument responseXML, ref Packet matchingPacket )
 		{
 			bool	foundMatchingPacket	= false;
 
