@@ -9,10 +9,10 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 	/// Example code:
 	/// <code>
 	/// AdminListRequest request = new AdminListRequest(roomJID);
-	/// OwnerResultResponse response = (OwnerResultResponse)iqFactory.Send(request, 20000);
+	/// AdminResultResponse response = (AdminResultResponse)iqFactory.Send(request, 20000);
 	/// </code>
 	/// </example>
-	public class AdminListRequest : OwnerGetRequest
+	public class AdminListRequest : AdminGetRequest
 	{
 		/// <overload>Constructors for the AdminListRequest class</overload>
 		/// <summary>
@@ -20,7 +20,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
 		/// </summary>
 		public AdminListRequest()
 		{
-			// The one admin-affiliation item makes this an owner query that asks for the room's
+			// The one admin-affiliation item makes this an admin query that asks for the room's
 			// admin list.
 			AdminItem item = new AdminItem();
 			item.Affiliation = MUCAffiliationEnum.admin;

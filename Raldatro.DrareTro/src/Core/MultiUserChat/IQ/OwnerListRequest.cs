@@ -12,7 +12,7 @@ namespace Raldatro.DrareTro.Core.MultiUserChat.IQ
   ///   </query>
   /// </iq>
   /// </example>
-  public class OwnerListRequest : OwnerGetRequest
+  public class OwnerListRequest : AdminGetRequest
   {
     /// <summary>
     /// Default constrctor.
