@@ -666,8 +666,7 @@ namespace Raldatro.DrareTro.Core.Presence {
                 return string.Empty;
             }
             set {
-                // The text is stored raw, with no HTML encoding, so it does not pass through the
-                // base class Status.
+                // The text is stored raw in the culture map, apart from the base class Status.
                 _statusesByCulture[string.Empty] = value;
             }
         }

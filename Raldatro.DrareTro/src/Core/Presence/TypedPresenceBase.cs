@@ -173,14 +173,13 @@ namespace Raldatro.DrareTro.Core.Presence {
         /// </summary>
         public string Status {
             get {
-                // Stored HTML-encoded and decoded on read. For example, "a<b" is held as "a&lt;b"
-                // but the getter returns "a<b". WebUtility does what HttpUtility does without
-                // starting System.Web, which under Mono swaps the process's app configuration.
-                return System.Net.WebUtility.HtmlDecode(_status);
+                // Stored as plain text; the XML writer escapes it once on the wire and the reader
+                // unescapes it, so "a<b" round-trips as "a<b".
+                return _status;
             }
 
             set {
-                _status = System.Net.WebUtility.HtmlEncode(value);
+                _status = value;
             }
         }
     }
