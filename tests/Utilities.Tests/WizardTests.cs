@@ -27,6 +27,7 @@ namespace Utilities.Tests
         private readonly string dir = Path.Combine(Path.GetTempPath(), "draretro-wizard-" + Guid.NewGuid().ToString("N"));
         private readonly List<string> messages = new List<string>();
         private Queue<KeyValuePair<Type, Action<Control>>> script;
+        private string hostError;
 
         public WizardTests()
         {
@@ -116,7 +117,7 @@ namespace Utilities.Tests
             script = new Queue<KeyValuePair<Type, Action<Control>>>();
             Page<DatabaseServerType>(script, step => Find<RadioButton>(step, "radMySQL").Checked = true);
             Page<MySQLAuthInfoAdmin>(script, step => DatabaseAdmin(step, "wrong-password"));
-            Page<MySQLAuthInfoAdmin>(script, step => DatabaseAdmin(step, AdminPassword));
+            Page<MySQLAuthInfoAdmin>(script, step => { hostError = ((ErrorProvider)typeof(WizardForm).GetField("InstallStepErrorProvider", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(WizardForm.Instance)).GetError(Find<TextBox>(step, "txtHostName")); DatabaseAdmin(step, AdminPassword); });
             Page<MySQLAuthInfoStandard>(script, ServiceAccount);
             Page<UserManagerChooser>(script, step => Find<RadioButton>(step, "radDrareTroDatabase").Checked = true);
             Page<AdministratorUserAndRole>(script, step => AdminUser(step, "adm-pw", "adm-pw-typo"));
@@ -153,6 +154,13 @@ namespace Utilities.Tests
             Assert.Equal("True", config.SelectSingleNode("//jep77/@enabled").Value);
             Assert.True(File.Exists(config.SelectSingleNode("//StartTLS[@domain='localhost']/@certificatefile").Value));
             Assert.StartsWith("The following erorr occurred: System.NotImplementedException", Assert.Single(messages));
+        }
+
+        [Fact]
+        public void DatabasePageShowsWhyTheWrongPasswordWasRefused()
+        {
+            PostInstall();
+            Assert.Contains("Access denied", hostError);
         }
 
         [Fact]

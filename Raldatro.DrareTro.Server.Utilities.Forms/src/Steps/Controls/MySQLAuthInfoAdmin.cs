@@ -423,10 +423,10 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 
         private void bgRunQuery_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Every failure in DoWork sets e.Cancel rather than throwing, so a bad host or wrong
-            // password arrives here as Cancelled and e.Error stays null. This branch clears the
-            // validated flag and shows no error text on the host box. It also runs EndUpdate
-            // without a matching BeginUpdate in this handler.
+            // A failure to connect, such as a bad host or wrong password, is thrown by DoWork and
+            // arrives in e.Error; a failure running the list query sets e.Cancel and arrives here
+            // as Cancelled. This branch clears the validated flag and shows no error text on the
+            // host box. It also runs EndUpdate without a matching BeginUpdate in this handler.
             if (e.Cancelled)
             {
                 try
@@ -603,7 +603,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                 catch (Exception ex)
                 {
                     WTrace.TraceError("Error while establishing connection to database. Exception thrown: " + ex.ToString(), this.GetType());
-                    e.Cancel = true;
+                    throw;
                 }
             }
             else if (provider == DBProviderEnum.MSSQL2000)
@@ -675,14 +675,13 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
                     catch (Exception ex)
                     {
                         WTrace.TraceError("Error while creating SqlConnection. Exception thrown: " + ex.ToString(), this.GetType());
-                        e.Cancel = true;
-                        return;
+                        throw;
                     }
                 }
                 catch (Exception ex)
                 {
                     WTrace.TraceError("Error while establishing connection to database. Exception thrown: " + ex.ToString(), this.GetType());
-                    e.Cancel = true;
+                    throw;
                 }
             }
         }
