@@ -98,6 +98,9 @@ namespace AdminClient.Tests
                 var messages = new List<string>();
                 Ui.AnswerMessage(messages);
 
+                // A bind with no roster fails at once; the bind after it still runs.
+                Assert.Throws<NullReferenceException>(() => tree.DataBindAsync(null));
+
                 // The server answers a roster request to an address that is no managed roster with an error.
                 tree.DataBindAsync(new Raldatro.DrareTro.Administration.ManagedRosters.ManagedRoster(factory, new Raldatro.DrareTro.Base.JabberID("nosuchroster@localhost")));
 

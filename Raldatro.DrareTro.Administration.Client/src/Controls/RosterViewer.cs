@@ -28,7 +28,8 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
         /// <summary>
         /// A request made while a previous one is still pending is dropped, not queued, even when
         /// it names a different roster. The roster is swapped in before the request is built,
-        /// because the request goes to that roster's name.
+        /// because the request goes to that roster's name. If building or sending the request
+        /// throws, the busy flag is cleared and the exception goes to the caller.
         /// </summary>
         public void DataBindAsync( ManagedRoster roster )
         {
@@ -38,11 +39,19 @@ namespace Raldatro.DrareTro.Administration.Client.Controls
             _binding = true;
             _roster = roster;
 
-            RosterRequest request = new RosterRequest();
-            request.To = ManagedRoster.Name;
+            try
+            {
+                RosterRequest request = new RosterRequest();
+                request.To = ManagedRoster.Name;
 
-            Session session = ManagedRoster.ManagedRosterFactory.XMPPConnection;
-            session.BeginSend( request, session.DefaultTimeoutMS, sendCallback, session );
+                Session session = ManagedRoster.ManagedRosterFactory.XMPPConnection;
+                session.BeginSend( request, session.DefaultTimeoutMS, sendCallback, session );
+            }
+            catch
+            {
+                _binding = false;
+                throw;
+            }
         }
 
         /// <summary>
