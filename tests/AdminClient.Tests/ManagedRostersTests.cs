@@ -110,6 +110,17 @@ namespace AdminClient.Tests
             Ui.Close(form);
         }
 
+        [Fact]
+        public void RosterPermissionsReadAfterAPermissionCheckAreTheServers()
+        {
+            using (var admin = Server.Server.Login(AdminServer.Admin, AdminServer.Password, "permissions"))
+            {
+                var factory = new Raldatro.DrareTro.Administration.ManagedRosters.ManagedRosterFactory(admin);
+                factory.CheckPermissions();
+                Assert.True(factory.CanCreateManagedRosters && factory.CanModifyManagedRosters && factory.CanDeleteManagedRosters);
+            }
+        }
+
         /// <summary>Answers the Add Users dialog with the user's name.</summary>
         static void AddUser(string name)
         {

@@ -35,8 +35,8 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		{
 			get
 			{
-				// Inside this class, the call resolves to the private CheckPermissions below,
-				// which also runs the base check.
+				// The call resolves to the CheckPermissions override below, which also runs the
+				// base check.
 				if(! HasCheckedPermissions)
 					CheckPermissions();
 				return _canEnumerateManagedRosters;
@@ -94,14 +94,14 @@ namespace Raldatro.DrareTro.Administration.ManagedRosters
 		}
 		#endregion
 
-		#region Private Methods
+		#region Protected/Public Methods
 
 		/// <summary>
 		/// Runs the base check, then asks the host's managed-rosters node which admin features it
 		/// advertises. Each flag here is only ever set to true; a missing feature leaves its flag
 		/// false.
 		/// </summary>
-		private void CheckPermissions()
+		public override void CheckPermissions()
 		{
 			base.CheckPermissions();
 
