@@ -203,7 +203,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
 		}
 
 		/// <summary>
-		/// Shown only when LDAP manages users and the LDAP configuration type is ManageBoth.
+		/// Shown only when LDAP manages users and the LDAP configuration type is Custom.
 		/// </summary>
 		public override bool GetIsDisplayable(InstallOptions options)
 		{
