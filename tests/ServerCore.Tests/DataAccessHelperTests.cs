@@ -22,6 +22,19 @@ public class DataAccessHelperTests
     }
 
     [Fact]
+    public void TextCommandBindsItsNamedParametersAndKeepsItsLiterals()
+    {
+        var helper = new MySQLDataAccessHelper();
+        int returnValue = 0;
+
+        DataSet ds = helper.ExecuteDataset("Server=localhost;Port=3306;Database=draretro;Uid=draretro;Pwd=draretro", CommandType.Text,
+            "SELECT @pUserJID AS UserJID, 'x@localhost' AS Literal", ref returnValue, helper.GetInputParameter("@pUserJID", DbType.String, "a@b"));
+
+        Assert.Equal("a@b", ds.Tables[0].Rows[0]["UserJID"]);
+        Assert.Equal("x@localhost", ds.Tables[0].Rows[0]["Literal"]);
+    }
+
+    [Fact]
     public void TooLongValueIsRefusedWithItsSizes()
     {
         DataAccessHelper.ValidateParameterSize("userJID", new string('a', 200), 200);

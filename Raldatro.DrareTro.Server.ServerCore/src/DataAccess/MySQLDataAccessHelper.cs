@@ -100,19 +100,14 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
 			// ** Entry Trace ***********
 			if (WTrace.TraceEnabled) WTrace.TraceVerbose(TraceCategory, _type, "Cleaning Parameter Syntax");
 			// **************************
-			if (cmd.CommandType == CommandType.Text)
-			{
-				// Stripping every "@" turns "@pId" markers into bare names, but it also removes
-				// any "@" inside string literals or user variables in the SQL text.
-				cmd.CommandText = cmd.CommandText.Replace("@", "");
-			}
-
+			// The text of a command is left as it is: MySql binds its "@pId" markers itself, and
+			// an "@" inside a string literal stays part of the literal.
 			if (cmd.Parameters.Count > 0)
 			{
 				foreach (MySqlParameter param in cmd.Parameters)
 				{
-					// Parameter names lose their "@" to match the text rewritten above, so "@pId"
-					// is bound as "pId".
+					// Parameter names lose their "@", so "@pId" is bound as "pId": the name of a
+					// procedure's argument, to which MySql also binds a "@pId" marker in the text.
 					param.ParameterName = param.ParameterName.Replace("@", "");
 				}
 			}

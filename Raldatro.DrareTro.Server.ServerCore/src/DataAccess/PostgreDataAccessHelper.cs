@@ -118,13 +118,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.DataAccess
                 WTrace.TraceVerbose(TraceCategory, this._type, "Cleaning Parameter Syntax");
             }
 
-            if (cmd.CommandType == CommandType.Text)
-            {
-                // Parameter markers are written as "@name" for other providers. Every '@' in text
-                // commands is removed, so "@id" becomes "id".
-                cmd.CommandText = cmd.CommandText.Replace("@", "");
-            }
-            
+            // The text of a command is left as it is: Npgsql binds its "@id" markers itself, and
+            // an '@' inside a string literal stays part of the literal.
             if (cmd.Parameters.Count > 0)
             {
                 foreach(NpgsqlParameter param in cmd.Parameters)
