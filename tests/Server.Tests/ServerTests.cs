@@ -6,6 +6,8 @@ using System.Net.Sockets;
 using System.Text;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
 using Raldatro.DrareTro.Base;
+using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ.Translation;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
 using Raldatro.DrareTro.Server.ServerCore.Security;
@@ -74,6 +76,26 @@ public class ServerTests
         Assert.False(TestServer.Accepts(Port));
         for (int i = 0; i < 50 && TestServer.PoolThreads() > 0; i++) System.Threading.Thread.Sleep(100);
         Assert.Equal(0, TestServer.PoolThreads());
+    }
+
+    [Fact]
+    public void TranslationRequestWithoutATranslatorIsRefusedAsUnexpected()
+    {
+        using (var server = new TestServer(Port, Database, edit: xml => xml
+            .Replace("<jep199 ", "<jep171 enabled=\"True\" description=\"translation\" /><jep199 ")
+            .Replace("<packetvalidation ", "<gateway prefix=\"translation\" path=\"Raldatro.DrareTro.Server.ServerCore.dll\" type=\"Raldatro.DrareTro.Server.ServerCore.Gateways.Translation.TranslationGateway\""
+                + " configurationtype=\"Raldatro.DrareTro.Server.ServerCore.Gateways.Configuration.TranslationGatewayConfig\" />\n<packetvalidation ")))
+        {
+            string name = "tr" + DateTime.Now.Ticks;
+            server.Register(name, "pw");
+            using (Session session = server.Login(name, "pw"))
+            {
+                var request = new TranslationRequest(new JabberID("translation.localhost"));
+                request.Items.Add(new TranslationItem("de", "en", "Hello"));
+
+                Assert.Throws<UnexpectedRequestPacketException>(() => session.EndSend(session.BeginSend(request)));
+            }
+        }
     }
 
     // Opens a client stream to localhost and reads until the text given is read or the server closes the connection.

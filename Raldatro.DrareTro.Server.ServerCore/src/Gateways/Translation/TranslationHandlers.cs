@@ -1,3 +1,4 @@
+using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core.IQ.Translation;
 using Raldatro.DrareTro.Server.ServerCore;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
@@ -27,13 +28,21 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Translation
         protected override Core.IQ.IQResultPacket InboundIQRequestToServer(Core.IQ.IQPacket originalPacket)
         {
             TranslationRequest tr = originalPacket as TranslationRequest;
+            // The jabber gateway registers these handlers too, and a translation gateway whose
+            // translator is not configured or failed to load has none; both are refused.
+            TranslationGateway g = Gateway as TranslationGateway;
+            if (g == null || g.TranslationService == null)
+            {
+                SessionManager.Server.HandleException(
+                    new UnexpectedRequestPacketException("No Automated Translation Service is Configured.", tr));
+                return null;
+            }
             
             TranslationResponse t = new TranslationResponse(tr);
 
             foreach (TranslationItem i in tr.Items)
             {
-                // The owning gateway must be a TranslationGateway for this cast to yield a
-                // service.
+                // The check above makes the owning gateway a TranslationGateway with a service.
                 i.TranslatedText = (Gateway as TranslationGateway).TranslationService.Translate(i.FromLanguage, i.ToLanguage, i.OriginalText);
                 t.Items.Add(i);
             }
