@@ -205,6 +205,19 @@ public class ServerTests
     }
 
     [Fact]
+    public void UpdatedUserReplacesTheCachedOne()
+    {
+        UserManager users = DatabaseUserManager();
+        var jid = new JabberID("upd" + DateTime.Now.Ticks + "@localhost");
+        users.AddUser(jid, "secret");
+        var changed = new User(jid) { Password = "changed" };
+
+        users.UpdateUser(changed);
+
+        Assert.Same(changed, users.GetUser(User.MakeKey(jid)));
+    }
+
+    [Fact]
     public void CreatedUsersIdComesBackFromItsProcedure()
     {
         DatabaseUserManager();

@@ -525,10 +525,8 @@ namespace Raldatro.DrareTro.Server.ServerCore.Security
 		/// <param name="user"></param>
 		public void UpdateUser(User user)
 		{
-			// The cache is written only when the user is not already cached, so an existing cached
-			// instance is left as it is; the store is saved either way.
-			if (!this.userCache.Contains(user.Key))
-				this.userCache[user.Key] = user;
+			// The given instance replaces any cached one, so later reads see what is saved.
+			this.userCache[user.Key] = user;
 			SaveUser(user);
 		}
 		
