@@ -44,9 +44,8 @@ namespace Raldatro.DrareTro.Base
 
 		public override void ParseData(XMPPBuffer dataToParse, long socketID)
 		{
-			// Uses an empty file name. File.OpenText throws for it, so the cached policy is an
-			// empty string.
-			this.ParseData(dataToParse, socketID, "");
+			// Uses the policy file set on the socket by its listener.
+			this.ParseData(dataToParse, socketID, this.PacketProcessor.SocketManager.Sockets[socketID].AdobePolicyFilename);
 		}
 
 		///<summary>
