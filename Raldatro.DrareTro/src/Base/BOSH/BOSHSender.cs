@@ -132,7 +132,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 			_boshProcessor.EncodePacket(outgoingBoshPacket, ref outgoingBytes);
 
 			// if has outstanding responses, send it to this method
-			if( checkQueuedResponses && boshSessionInfo.QueuedResponses > 0 )
+			if( checkQueuedResponses && boshSessionInfo.QueuedResponses > 0 && _packetProcessor.SocketManager.Sockets.IsSocketIDValidForWriting( boshSessionInfo.LastSocketId ) )
 			{
 				SendQueued( boshSessionInfo );
 			}
@@ -368,7 +368,7 @@ namespace Raldatro.DrareTro.Base.BOSH
 			lock( boshSessionInfo.SessionLock )
 			{
 				// if has outstanding responses, send it to this method
-				if( checkQueuedResponses && boshSessionInfo.QueuedResponses > 0 )
+				if( checkQueuedResponses && boshSessionInfo.QueuedResponses > 0 && _packetProcessor.SocketManager.Sockets.IsSocketIDValidForWriting( boshSessionInfo.LastSocketId ) )
 				{
 					// Only one queued packet is sent here, and the current packet is neither sent
 					// nor queued in this branch.
