@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Text;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.Bytestreams;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
 using Xunit;
@@ -96,6 +97,28 @@ public class ProxyTests : IClassFixture<ProxyServer>
                 initiator.GetStream().Write(data, 0, data.Length);
                 Assert.Equal(data, Read(target.GetStream(), data.Length));
             }
+        }
+    }
+
+    class DirectConnectOptions : StreamInitiationOptions
+    {
+        public DirectConnectOptions() : base("http://raldatro.net/protocol/directconnect") { AddMethod(1, "http://jabber.org/protocol/ibb"); }
+    }
+
+    [Fact]
+    public void StreamInitiationAnsweredWithAnErrorCompletesWithIt()
+    {
+        using (Session alice = NewUser("salice"))
+        {
+            var manager = new StreamInitiationManager(alice);
+            manager.AddProfile("http://raldatro.net/protocol/directconnect", new DirectConnectBytestreamProfile());
+            var done = new System.Threading.ManualResetEvent(false);
+            OpenBytestreamAsyncResult result = null;
+            manager.BeginInitiateAndOpenStream(new DirectConnectOptions(), new JabberID("nobody" + Guid.NewGuid().ToString("N").Substring(0, 6) + "@localhost/pc"),
+                r => { result = (OpenBytestreamAsyncResult)r; done.Set(); }, null);
+            Assert.True(done.WaitOne(30000));
+            Assert.NotNull(result.Error);
+            Assert.Null(manager.EndInitiateAndOpenStream(result));
         }
     }
 }

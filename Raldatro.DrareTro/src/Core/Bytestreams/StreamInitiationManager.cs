@@ -142,16 +142,27 @@ namespace Raldatro.DrareTro.Core.Bytestreams
 			// BeginInitiateAndOpenStream.
 			OpenBytestreamAsyncResult abr = result.AsyncState as OpenBytestreamAsyncResult;
 
-			StreamInitiationResponse siResult = _session.EndSend(result) as StreamInitiationResponse;
+			StreamInitiationResponse siResult;
+			try
+			{
+				siResult = _session.EndSend(result) as StreamInitiationResponse;
+			}
+			catch (Exception ex)
+			{
+				// An error reply or a timeout completes the open with that error.
+				abr.SetComplete(ex, null);
+				return;
+			}
 			if (siResult != null)
 			{
-				// If the reply is not a stream initiation response, or its chosen method has no
-				// provider, nothing more happens here.
 				if (_providers.TryGetValue(siResult.ChosenMethod, out BytestreamProvider provider))
 				{
 					provider.InitiateBytestreamAsync(siResult.From, abr);
+					return;
 				}
 			}
+			// The reply is not a stream initiation response, or its chosen method has no provider.
+			abr.SetComplete(new InvalidOperationException("The initiation reply names no stream method with a provider."), null);
 		}
 
 		/// <summary>
