@@ -354,18 +354,16 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 {
                     bool per_domain_allowed = false;
                     bool first = true;
-                    // The first domain's result is always kept; after that the loop stops at the
-                    // first disallowed domain. So with domains A and B, if B is refused the socket
-                    // is refused, whatever A's result.
+                    // The loop stops at the first disallowed domain. So with domains A and B, if
+                    // either is refused the socket is refused, whatever the other's result.
                     foreach (JabberIDDomain remote_domain in domains)
                     {
                         per_domain_allowed = dp.S2SFilters.IsAllowed<DomainNameFilter>(dp.S2SFilterAction, remote_domain);
 
                         if (first)
                             first = false;
-                        else
-                            if (!per_domain_allowed)
-                                break;
+                        if (!per_domain_allowed)
+                            break;
                     }
 
                     isAllowed = per_domain_allowed;
