@@ -35,5 +35,19 @@ namespace Raldatro.Tests
             Assert.Equal(CacheItemRemovedReason.Removed, reason);
             Assert.Equal(0, cache.Count);
         }
+
+        [Fact]
+        public void MaintenanceGoesOnAfterAPassWithNoCaches()
+        {
+            var cache = new Cache(TimeSpan.FromMilliseconds(50));
+            CacheManager.CacheMaintenanceOptions options = CacheManager.MaintainedCacheObjects[cache];
+            CacheManager.MaintainedCacheObjects.Clear();
+            Thread.Sleep(500);
+            CacheManager.MaintainedCacheObjects.Add(cache, options);
+            var fired = new ManualResetEvent(false);
+            cache.Add("k", new Entry(), DateTime.Now.AddMilliseconds(100), Cache.NoSlidingExpiration,
+                new CacheItemRemovedCallback<Entry>((key, value, r) => fired.Set()));
+            Assert.True(fired.WaitOne(5000));
+        }
     }
 }

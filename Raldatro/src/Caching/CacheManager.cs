@@ -178,7 +178,8 @@ namespace Raldatro.Caching
         {
             if (MaintainedCacheObjects.Count == 0)
             {
-                _maintenanceTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                if (_maintenanceTimer != null)
+                    _maintenanceTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 return;
             }
             // The writer lock is held for the whole pass, so registration blocks until maintenance

@@ -157,7 +157,8 @@ namespace Raldatro.Caching
             if (MaintainedCacheObjects.Count == 0)
             {
                 // stop the thread timer, there are no objects to maintain
-                _maintenanceTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                if (_maintenanceTimer != null)
+                    _maintenanceTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 return;
             }
 
