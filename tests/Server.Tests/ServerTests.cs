@@ -181,6 +181,16 @@ public class ServerTests
     }
 
     [Fact]
+    public void CertificateEntriesAreWrittenBack()
+    {
+        var handler = new ServerCoreConfigHandler();
+        ServerCoreConfig read = ShippedConfig();
+        read.Certificates.Add(new CertificateConfig());
+        var again = (ServerCoreConfig)handler.Create(null, null, handler.Serialize(read));
+        Assert.IsType<CertificateConfig>(Assert.Single(again.Certificates));
+    }
+
+    [Fact]
     public void LdapConnectionPoolingSwitchedOffReadsBack()
     {
         var saved = new LDAPUserManagerConfig { ConnectionPooling = false };

@@ -258,6 +258,17 @@ namespace Raldatro.DrareTro.Server.ServerCore.Configuration
 					root.AppendChild(domEle);
 				}
 
+				// Certificates, written in the form Create reads them.
+				XmlElement certsEle = root.OwnerDocument.CreateElement("certificates");
+				foreach(CertificateConfig certconfig in scfg.Certificates)
+				{
+					XmlElement certEle = root.OwnerDocument.CreateElement(CertificateConfig.ElementName);
+					certEle.SetAttribute("configurationtype", certconfig.GetType().AssemblyQualifiedName);
+					certEle.SetAttribute("assemblypath", String.Empty);
+					certsEle.AppendChild(certEle);
+				}
+				root.AppendChild(certsEle);
+
 				// Base config.
 				Raldatro.DrareTro.Base.Configuration.BaseConfigHandler handler = new Raldatro.DrareTro.Base.Configuration.BaseConfigHandler();
 				XmlNode basecfgnode = handler.Serialize(scfg.BaseConfig);
