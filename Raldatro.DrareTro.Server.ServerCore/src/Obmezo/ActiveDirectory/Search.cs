@@ -280,11 +280,11 @@ namespace Obmezo.ActiveDirectory
             DirectoryEntry root = _connectionPool.CheckOut();
             try
             {
-                // allow userPrincipalName (if the name
+                // match the key, or allow userPrincipalName (if the name
                 // doesn't already include a domain - we're ok if it does)
                 string escapedValue = EscapeFilterValue(Value);
                 string searchFilter = String.Format(
-                    "(&(objectCategory=person)(|(sAMAccountName={0})(userPrincipalName={1}@*)))", escapedValue, escapedValue);
+                    "(&(objectCategory=person)(|({0}={1})(userPrincipalName={1}@*)))", Key, escapedValue);
                 SearchResult result;
                 using (DirectorySearcher ds = new System.DirectoryServices.DirectorySearcher(root, searchFilter))
                 {
