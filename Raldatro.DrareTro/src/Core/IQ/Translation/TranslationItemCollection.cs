@@ -40,7 +40,7 @@ namespace Raldatro.DrareTro.Core.IQ.Translation
 					itemelement = node as XmlElement;
 					// Child elements with any other name or namespace are skipped without an
 					// error.
-					if (itemelement.Name == "item" && itemelement.NamespaceURI == "http://chatvendor.example/protocol/translateitems")
+					if (itemelement.Name == "item" && itemelement.NamespaceURI == "http://raldatro/protocol/translateitems")
 					{
 						item = new TranslationItem();
 						item.SetProperties(itemelement);
