@@ -353,15 +353,12 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.ServerToServer
                 if (domains.Count > 0)
                 {
                     bool per_domain_allowed = false;
-                    bool first = true;
                     // The loop stops at the first disallowed domain. So with domains A and B, if
                     // either is refused the socket is refused, whatever the other's result.
                     foreach (JabberIDDomain remote_domain in domains)
                     {
                         per_domain_allowed = dp.S2SFilters.IsAllowed<DomainNameFilter>(dp.S2SFilterAction, remote_domain);
 
-                        if (first)
-                            first = false;
                         if (!per_domain_allowed)
                             break;
                     }

@@ -42,8 +42,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways.Translation
 
             foreach (TranslationItem i in tr.Items)
             {
-                // The check above makes the owning gateway a TranslationGateway with a service.
-                i.TranslatedText = (Gateway as TranslationGateway).TranslationService.Translate(i.FromLanguage, i.ToLanguage, i.OriginalText);
+                i.TranslatedText = g.TranslationService.Translate(i.FromLanguage, i.ToLanguage, i.OriginalText);
                 t.Items.Add(i);
             }
 
