@@ -1011,9 +1011,9 @@ namespace Obmezo.ActiveDirectory
                         // filter on change password, and only modify the ACEs for Everyone and "NT AUTHORITY\SELF".
                         if (ace.ObjectType == ModifyPasswordGUID)
                         {
-                            // Identity names are matched by exact string, so a differently cased
-                            // or localized name does not match.
-                            if (ace.IdentityReference.Value == "EVERYONE" || ace.IdentityReference.Value == "NT AUTHORITY\\SELF")
+                            // Identity names are matched ignoring case (NTAccount gives
+                            // "Everyone"), so only a localized name does not match.
+                            if (String.Equals(ace.IdentityReference.Value, "EVERYONE", StringComparison.OrdinalIgnoreCase) || String.Equals(ace.IdentityReference.Value, "NT AUTHORITY\\SELF", StringComparison.OrdinalIgnoreCase))
                             {
                                 // A Deny copy of the matching ACE, with the same rights, object
                                 // type and inheritance. Value true adds the deny and false removes
