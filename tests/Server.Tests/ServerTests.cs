@@ -7,6 +7,7 @@ using System.Text;
 using Microsoft.ApplicationBlocks.ConfigurationManagement;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
+using Raldatro.DrareTro.Core.IQ.Disco;
 using Raldatro.DrareTro.Core.IQ.Translation;
 using Raldatro.DrareTro.Server.ServerCore.Configuration;
 using Raldatro.DrareTro.Server.ServerCore.Data;
@@ -94,6 +95,29 @@ public class ServerTests
                 request.Items.Add(new TranslationItem("de", "en", "Hello"));
 
                 Assert.Throws<UnexpectedRequestPacketException>(() => session.EndSend(session.BeginSend(request)));
+            }
+        }
+    }
+
+    // A configuration read while the server runs loads only the gateways it lacks: the default handlers (the
+    // prefix-less XMPP gateway, the Jabber gateway) stay one of each, so the server lists its Jabber gateway once.
+    [Fact]
+    public void ConfigurationReadAgainLoadsNoDefaultGatewayTwice()
+    {
+        using (var server = new TestServer(Port, Database))
+        {
+            var running = Raldatro.DrareTro.Server.ServerCore.SessionManager.Instance.Server;
+            var xmpp = running.Gateways.XMPPGateway;
+
+            running.ReadConfiguration(running.Configuration);
+
+            Assert.Same(xmpp, running.Gateways.XMPPGateway);
+            string name = "rr" + DateTime.Now.Ticks;
+            server.Register(name, "pw");
+            using (Session session = server.Login(name, "pw"))
+            {
+                var items = (DiscoveryItemsResponse)session.EndSend(session.BeginSend(new DiscoveryItemsRequest("localhost")));
+                Assert.Single(items.Items.Cast<DiscoveryItem>(), i => i.Name == "jabber - Default Jabber Gateway");
             }
         }
     }

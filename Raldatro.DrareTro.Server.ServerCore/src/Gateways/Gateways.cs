@@ -940,7 +940,7 @@ namespace Raldatro.DrareTro.Server.ServerCore.Gateways
                         _sessionManager.SupportedDomainLock.ReleaseReaderLock();
                     }
                 }
-                if (gatewayMissing)
+                if (gatewayMissing && !_defaultPacketHandlers.Exists(h => h.GetType().FullName == g.TypeName))
                     LoadGateway(g);
             }
         }
