@@ -717,6 +717,7 @@ namespace Raldatro.DrareTro.Server.Utilities.Forms.Steps.Controls
         private void chkIntegratedAuth_CheckedChanged(object sender, EventArgs e)
         {
             this.pnlUserPass.Enabled = !this.chkIntegratedAuth.Checked;
+            this.MaybeEnableButtons(true);
         }
 
         /// <summary>
