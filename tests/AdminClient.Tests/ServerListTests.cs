@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Raldatro.DrareTro.Administration;
+using Raldatro.DrareTro.Administration.Client;
 using Raldatro.DrareTro.Administration.Client.Controls;
 using Raldatro.DrareTro.Administration.Client.Forms;
 using Raldatro.DrareTro.Administration.Client.Tree;
@@ -146,6 +147,19 @@ namespace AdminClient.Tests
 
             Assert.Equal(new[] { "two.test" }, ReadFile().Servers.Rows.Cast<RegisteredServersDataSet.ServersRow>().Select(r => r.Domain));
             Assert.Equal(new[] { "two.test" }, ((ServersTreeNode)Find<AdministrationTreeView>(form).Nodes[0]).Nodes.OfType<ServerTreeNode>().Select(n => n.Title));
+            form.Close();
+        }
+
+        [Fact]
+        public void ATreeNodesFailurePassedToTheExceptionProcessorIsShown()
+        {
+            AdministrationForm form;
+            StartAndListServers(out form);
+            ServersTreeNode servers = (ServersTreeNode)Find<AdministrationTreeView>(form).Nodes[0];
+
+            var shown = MessageBoxes.During(() => ExceptionProcessor.ProcessException(new IOException("The list of servers could not be read."), servers));
+
+            Assert.Equal(new[] { "DrareTro Servers: The list of servers could not be read." }, shown);
             form.Close();
         }
     }
