@@ -195,4 +195,47 @@ public class ArchiveTests : IClassFixture<LoggingServer>
             Assert.Contains("<body>history " + s + "</body>", (string)packet["XML"]);
         }
     }
+
+    [Fact]
+    public void PacketLoggingSwapsTheExcludedExtensionsForACacheReferenceAndKeepsTheIncludedOnes()
+    {
+        string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, auditor = "arcz" + s;
+        CreateUser(a);
+        CreateUser(b);
+        CreateUser(auditor, "Auditor");
+        using (Session alice = _server.Login(a, "pw"))
+        using (Session bob = _server.Login(b, "pw"))
+        {
+            bob.SendAndForget(new AvailableRequest());
+            var delayed = new MessagePacket(bob.ClientJID) { Body = "filtered " + s };
+            delayed.Extensions.Add(new PacketDelayProperties { From = alice.ClientJID, Stamp = DateTime.Now, Reason = "composed offline" });
+            delayed.Extensions.Add(new PacketExpirationProperties(300));
+            Send(alice, bob, delayed);
+        }
+        object[] logged = Assert.Single(Rows("SELECT PacketAuditID, PacketXML FROM TBL_PACKET_LOGGING WHERE PacketXML LIKE CONCAT('%<body>', @p0, '</body>%')", "filtered " + s));
+
+        // The delay extension is excluded; the expiration extension is excluded and included, and inclusion wins.
+        Action<string> filtered = xml =>
+        {
+            Assert.DoesNotContain("composed offline", xml);
+            Assert.Contains("<cached ns=\"jabber:x:delay\" id=\"" + logged[0] + "\"", xml);
+            Assert.Contains("seconds=\"300\"", xml);
+            Assert.DoesNotContain("<cached ns=\"jabber:x:expire\"", xml);
+        };
+        using (Session admin = _server.Login(auditor, "pw"))
+        {
+            var request = new DatasetEnabledCommandRequest("administration.logging.history.getpacketlogging", new JabberID("logging", "administration.localhost", string.Empty));
+            request.Package.Add("PacketAuditID", Convert.ToInt32(logged[0]));
+            request.Package.Add("includeExtensionsFilter", "jabber:x:expire");
+            request.Package.Add("excludeExtensionsFilter", "jabber:x:delay|jabber:x:expire");
+            filtered((string)Assert.Single(((DatasetEnabledCommandResponse)admin.EndSend(admin.BeginSend(request))).Dataset.Tables[0].Rows.Cast<DataRow>())["PacketXML"]);
+        }
+
+        // The Ex command's filter, on the same row.
+        var set = new DataSet();
+        set.Tables.Add().Columns.AddRange(new[] { new DataColumn("PacketAuditID", typeof(int)), new DataColumn("PacketXML", typeof(string)) });
+        set.Tables[0].Rows.Add(logged);
+        Raldatro.DrareTro.Server.AdministrationGateway.Logging.PacketHistoryLoggingCommandEx.FilterExtensions(set, "jabber:x:expire", "jabber:x:delay|jabber:x:expire");
+        filtered((string)set.Tables[0].Rows[0]["PacketXML"]);
+    }
 }

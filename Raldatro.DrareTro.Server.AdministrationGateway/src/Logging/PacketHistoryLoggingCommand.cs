@@ -286,6 +286,7 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
                     if (!includeNodes.Contains(node))
                     {
                         CreateCacheExtension(node, newPacketDoc, node.NamespaceURI, packetAuditID);
+                        node.RemoveAll();
                     }
                 });
 
