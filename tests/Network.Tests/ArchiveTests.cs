@@ -197,6 +197,60 @@ public class ArchiveTests : IClassFixture<LoggingServer>
     }
 
     [Fact]
+    public void BroadcastHistoryIsNarrowedByThreadAndByEitherUserOfAConversation()
+    {
+        string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, c = "arcc" + s, auditor = "arcz" + s;
+        CreateUser(a);
+        CreateUser(b);
+        CreateUser(c);
+        CreateUser(auditor, "Auditor");
+        using (Session alice = _server.Login(a, "pw"))
+        using (Session bob = _server.Login(b, "pw"))
+        using (Session carol = _server.Login(c, "pw"))
+        {
+            alice.SendAndForget(new AvailableRequest());
+            bob.SendAndForget(new AvailableRequest());
+            // Three broadcasts of one template, one of them in a thread.
+            MessagePacket fromBob = Broadcast(alice, "shared " + s);
+            fromBob.Thread = "thread " + s;
+            Send(alice, bob, Broadcast(bob, "shared " + s));
+            Send(carol, bob, Broadcast(bob, "shared " + s));
+            Send(bob, alice, fromBob);
+        }
+
+        using (Session admin = _server.Login(auditor, "pw"))
+        {
+            var logging = new JabberID("logging", "administration.localhost", string.Empty);
+            const string history = "administration.logging.history.get.ex";
+            var info = (DiscoveryInfoResponse)admin.EndSend(admin.BeginSend(new DiscoveryInfoRequest(logging, history)));
+            // The senders and receivers of this template's broadcasts that the given fields pick.
+            Func<string[], string[]> found = fields =>
+            {
+                var form = (DataForm)info.Extensions[typeof(DataForm)];
+                form.Fields["broadcastTemplateNodeID"].Value = "template shared " + s;
+                foreach (string name in new[] { "conversationThreadID", "primaryUserDomain", "primaryUserName", "primaryUserResource", "secondaryUserDomain", "secondaryUserName", "secondaryUserResource" })
+                    form.Fields[name].Value = string.Empty;
+                for (int i = 0; i < fields.Length; i += 2) form.Fields[fields[i]].Value = fields[i + 1];
+                var request = new DatasetEnabledCommandRequest(history, logging);
+                request.AddExtension(form.CreateSubmitForm());
+                request.AddExtension(info.Extensions[typeof(RecordLimitAndPagingExtension)]);
+                // An empty result comes back without a table.
+                DataSet set = ((DatasetEnabledCommandResponse)admin.EndSend(admin.BeginSend(request))).Dataset;
+                return set.Tables.Cast<DataTable>().SelectMany(t => t.Rows.Cast<DataRow>()).Select(r => r["From"] + ">" + r["To"]).OrderBy(r => r).ToArray();
+            };
+
+            Assert.Equal(new[] { a + ">" + b, b + ">" + a, c + ">" + b }, found(new string[0]));
+            // A user matches as sender or as receiver.
+            Assert.Equal(new[] { a + ">" + b, b + ">" + a }, found(new[] { "primaryUserName", a }));
+            Assert.Equal(new[] { c + ">" + b }, found(new[] { "primaryUserName", b, "secondaryUserName", c }));
+            Assert.Equal(new[] { a + ">" + b, b + ">" + a }, found(new[] { "primaryUserDomain", "localhost", "primaryUserResource", "test", "secondaryUserName", a }));
+            Assert.Empty(found(new[] { "primaryUserName", c, "secondaryUserResource", "elsewhere" }));
+            Assert.Empty(found(new[] { "secondaryUserDomain", "peer.test" }));
+            Assert.Equal(new[] { b + ">" + a }, found(new[] { "conversationThreadID", "thread " + s }));
+        }
+    }
+
+    [Fact]
     public void PacketLoggingSwapsTheExcludedExtensionsForACacheReferenceAndKeepsTheIncludedOnes()
     {
         string s = Guid.NewGuid().ToString("N").Substring(0, 6), a = "arca" + s, b = "arcb" + s, auditor = "arcz" + s;

@@ -241,14 +241,28 @@ namespace Raldatro.DrareTro.Server.AdministrationGateway.Logging
 
 				// Each packet is paired with each of its extensions, and only broadcast extensions
 				// survive the filter, so a packet carrying two broadcast extensions yields two
-				// rows. An empty template, silent or confirmation value acts as a wildcard. Both
-				// date bounds are inclusive. Rows are ordered oldest first.
+				// rows. An empty template, silent, confirmation, thread or user value acts as a
+				// wildcard; the primary user may be the sender or the receiver, with the secondary
+				// user as the other. Both date bounds are inclusive. Rows are ordered oldest first.
 				var packets = ae.PacketSet
-					.SelectMany(pa => pa.PacketExtensions, (pa, pe) => new { pa, pe })
+					.SelectMany(pa => pa.PacketExtensions, (pa, pe) => new { pa, pe, from = pa.FromPresentities.PresentityBase, to = pa.ToPresentities.PresentityBase })
 					.Where(item => (item.pe is PacketBroadcast)
 						&& (string.IsNullOrEmpty(broadcastTemplateNodeId) || (item.pe as PacketBroadcast).TemplateNodeID == broadcastTemplateNodeId)
 						&& (string.IsNullOrEmpty(broadcastsilent) || (string.IsNullOrEmpty(broadcastsilent) == false && (item.pe as PacketBroadcast).Silent == isbroadcastsilent))
 						&& (string.IsNullOrEmpty(broadcastconfirmation) || (string.IsNullOrEmpty(broadcastconfirmation) == false && (item.pe as PacketBroadcast).Confirmation == isbroadcastconfirmation))
+						&& (string.IsNullOrEmpty(conversationThreadID) || item.pa.Thread == conversationThreadID)
+						&& (((string.IsNullOrEmpty(primaryUserDomain) || item.from.PresentityDomains.DomainName == primaryUserDomain)
+								&& (string.IsNullOrEmpty(primaryUserName) || item.from.PresentityName == primaryUserName)
+								&& (string.IsNullOrEmpty(primaryUserResource) || item.pa.FromPresentities.Resource == primaryUserResource)
+								&& (string.IsNullOrEmpty(secondaryUserDomain) || item.to.PresentityDomains.DomainName == secondaryUserDomain)
+								&& (string.IsNullOrEmpty(secondaryUserName) || item.to.PresentityName == secondaryUserName)
+								&& (string.IsNullOrEmpty(secondaryUserResource) || item.pa.ToPresentities.Resource == secondaryUserResource))
+							|| ((string.IsNullOrEmpty(secondaryUserDomain) || item.from.PresentityDomains.DomainName == secondaryUserDomain)
+								&& (string.IsNullOrEmpty(secondaryUserName) || item.from.PresentityName == secondaryUserName)
+								&& (string.IsNullOrEmpty(secondaryUserResource) || item.pa.FromPresentities.Resource == secondaryUserResource)
+								&& (string.IsNullOrEmpty(primaryUserDomain) || item.to.PresentityDomains.DomainName == primaryUserDomain)
+								&& (string.IsNullOrEmpty(primaryUserName) || item.to.PresentityName == primaryUserName)
+								&& (string.IsNullOrEmpty(primaryUserResource) || item.pa.ToPresentities.Resource == primaryUserResource)))
 						&& (item.pa.TimeStamp >= startDate && item.pa.TimeStamp <= endDate))
 					.OrderBy(item => item.pa.TimeStamp)
 					.Select(item => new 
