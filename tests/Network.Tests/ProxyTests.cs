@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using Raldatro.DrareTro.Base;
@@ -8,6 +9,9 @@ using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Bytestreams;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
+using Raldatro.DrareTro.Core.IQ.FileTransfer;
+using Raldatro.DrareTro.Core.IQ.Ping;
+using Raldatro.DrareTro.Core.Presence;
 using Xunit;
 
 /// <summary>The server with the file-transfer proxy gateway (XEP-0065) and its SOCKS5 listener, as its stream host.</summary>
@@ -41,6 +45,15 @@ public class ProxyTests : IClassFixture<ProxyServer>
         string name = prefix + Guid.NewGuid().ToString("N").Substring(0, 6);
         _server.Register(name, "pw");
         return _server.Login(name, "pw");
+    }
+
+    // A user whom others' requests reach: the server routes them only after the initial presence, handled before the ping's answer.
+    Session NewPeer(string prefix)
+    {
+        Session session = NewUser(prefix);
+        session.SendAndForget(new AvailableRequest());
+        session.EndSend(session.BeginSend(new PingRequest("localhost")));
+        return session;
     }
 
     static StreamHost AskStreamHost(Session session)
@@ -97,6 +110,24 @@ public class ProxyTests : IClassFixture<ProxyServer>
                 initiator.GetStream().Write(data, 0, data.Length);
                 Assert.Equal(data, Read(target.GetStream(), data.Length));
             }
+        }
+    }
+
+    [Fact]
+    public void LegacyFileOfferIsAnsweredWithTheListenersDynamicPort()
+    {
+        using (Session alice = NewUser("lalice"))
+        using (Session bob = NewPeer("lbob"))
+        using (var transfer = new LegacyFileTransfer(bob, Path.Combine(Path.GetTempPath(), "legacy" + Guid.NewGuid().ToString("N"))))
+        {
+            var offer = new LegacyFileTransferRequest(bob.ClientJID, alice.ClientJID) { FileName = "notes.txt", FileSize = 5 };
+            IAsyncResult answered = alice.BeginSend(offer);
+            // Bob takes the offer and publishes his listener, on a port of the dynamic range (49152-65535).
+            InboundFileTransfer inbound = transfer.ReceiveFile(offer, new IPEndPoint(IPAddress.Loopback, 49152));
+            inbound.FileStream.Close();
+            var answer = (LegacyFileTransferResponse)alice.EndSend(answered);
+            Assert.Equal("127.0.0.1", answer.IPAddress);
+            Assert.Equal("49152", answer.IPPort);
         }
     }
 

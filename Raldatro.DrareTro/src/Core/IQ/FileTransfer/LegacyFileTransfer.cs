@@ -246,8 +246,8 @@ namespace Raldatro.DrareTro.Core.IQ.FileTransfer
             set
             {
                 // As with FileDate, the parse only validates: non-numeric text or values outside
-                // -32768 to 32767 throw, and the text is stored unchanged.
-                Int16.Parse(value);
+                // the port range 0 to 65535 throw, and the text is stored unchanged.
+                UInt16.Parse(value);
                 _portNumber = value;
             }
         }
