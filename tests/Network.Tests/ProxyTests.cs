@@ -1,16 +1,20 @@
 using System;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Raldatro.DrareTro.Base;
 using Raldatro.DrareTro.Core;
 using Raldatro.DrareTro.Core.Bytestreams;
+using Raldatro.DrareTro.Core.IQ;
 using Raldatro.DrareTro.Core.IQ.Auth;
 using Raldatro.DrareTro.Core.IQ.Bytestreams;
 using Raldatro.DrareTro.Core.IQ.FileTransfer;
 using Raldatro.DrareTro.Core.IQ.Ping;
+using Raldatro.DrareTro.Core.Message;
 using Raldatro.DrareTro.Core.Presence;
 using Xunit;
 
@@ -150,6 +154,47 @@ public class ProxyTests : IClassFixture<ProxyServer>
             Assert.True(done.WaitOne(30000));
             Assert.NotNull(result.Error);
             Assert.Null(manager.EndInitiateAndOpenStream(result));
+        }
+    }
+
+    // Bob takes a direct-connect stream offer as its receiving side does, over an in-band bytestream (XEP-0047).
+    static Task<Bytestream> AcceptDirectConnect(Session bob)
+    {
+        var opened = new TaskCompletionSource<Bytestream>();
+        bob.AddHandler(typeof(DirectConnectStreamInitiationRequest), p => BytestreamFactory.Instance.BeginOpenBytestream((DirectConnectStreamInitiationRequest)p, 60000, bob,
+            r => opened.TrySetResult(BytestreamFactory.Instance.EndOpenBytestream(r)), null));
+        return opened.Task;
+    }
+
+    [Fact]
+    public void DirectConnectPacketIsStreamedToThePeerThatAcceptsIt()
+    {
+        using (Session alice = NewUser("dalice"))
+        using (Session bob = NewPeer("dbob"))
+        {
+            Task<Bytestream> opened = AcceptDirectConnect(bob);
+            bob.AddHandler(typeof(DirectConnectIncomingRequest), p => bob.SendAndForget(new IQResultResponse((IQSetPacket)p)));
+            var sent = new BlockingCollection<BytestreamPacketEventArgs>();
+            EventHandler<BytestreamPacketEventArgs> afterSend = (s, e) => { if (alice.ClientJID.Equals(e.Sender)) sent.Add(e); };
+            DirectConnectBytestreamManager.Instance.AfterPacketSend += afterSend;
+            try
+            {
+                var chat = new ChatMessagePacket(bob.ClientJID, alice.ClientJID) { Body = "over the direct connection" };
+                DirectConnectBytestreamManager.Instance.StreamPacketAsync(chat, alice);
+                BytestreamPacketEventArgs outcome;
+                Assert.True(sent.TryTake(out outcome, 30000));
+                Assert.Same(chat, outcome.Packet);
+                Assert.Equal(BytestreamPacketStatus.Completed, outcome.PacketStatus);
+                byte[] data = chat.GetXmlAsUTF8();
+                Task<byte[]> received = Task.Run(() => Read(opened.Result, data.Length));
+                Assert.True(received.Wait(10000));
+                Assert.Equal(data, received.Result);
+            }
+            finally
+            {
+                DirectConnectBytestreamManager.Instance.AfterPacketSend -= afterSend;
+                DirectConnectBytestreamManager.Instance.CloseAllStreams(bob.ClientJID);
+            }
         }
     }
 }

@@ -507,7 +507,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
 
                     StreamState state = new StreamState() { RemoteJID = outgoingPacket.To, LocalJID = outgoingPacket.From, Session = cnn };
                     string newStreamID;
-                    BytestreamFactory.Instance.BeginOpenBytestream("http://directconnect.example/protocol/directconnect",
+                    BytestreamFactory.Instance.BeginOpenBytestream(MividorNamespaces.DirectConnect,
                         60000, cnn, outgoingPacket.To, out newStreamID, StreamOpenCallback, state);
                     state.StreamID = newStreamID;
                     state.EnqueuePacket(outgoingPacket);
