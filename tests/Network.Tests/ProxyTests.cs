@@ -197,4 +197,43 @@ public class ProxyTests : IClassFixture<ProxyServer>
             }
         }
     }
+
+    [Fact]
+    public void DirectConnectPacketThePeerRefusesIsReportedNotSentAndTheNextOneGoesOut()
+    {
+        using (Session alice = NewUser("ralice"))
+        using (Session bob = NewPeer("rbob"))
+        {
+            AcceptDirectConnect(bob);
+            bool refuse = true;
+            // Bob is not ready for the first packet and answers its announcement with an error; he takes the next one.
+            bob.AddHandler(typeof(DirectConnectIncomingRequest), p => bob.SendAndForget(refuse
+                ? p.CreateErrorResponsePacket(new NotAcceptablePacketException()) : new IQResultResponse((IQSetPacket)p)));
+            var sent = new BlockingCollection<BytestreamPacketEventArgs>();
+            EventHandler<BytestreamPacketEventArgs> afterSend = (s, e) => { if (alice.ClientJID.Equals(e.Sender)) sent.Add(e); };
+            DirectConnectBytestreamManager.Instance.AfterPacketSend += afterSend;
+            try
+            {
+                var first = new ChatMessagePacket(bob.ClientJID, alice.ClientJID) { Body = "first" };
+                DirectConnectBytestreamManager.Instance.StreamPacketAsync(first, alice);
+                BytestreamPacketEventArgs outcome;
+                Assert.True(sent.TryTake(out outcome, 30000));
+                Assert.Same(first, outcome.Packet);
+                Assert.Equal(BytestreamPacketStatus.Cancelled, outcome.PacketStatus);
+                Assert.NotNull(outcome.Error);
+
+                refuse = false;
+                var second = new ChatMessagePacket(bob.ClientJID, alice.ClientJID) { Body = "second" };
+                DirectConnectBytestreamManager.Instance.StreamPacketAsync(second, alice);
+                Assert.True(sent.TryTake(out outcome, 30000));
+                Assert.Same(second, outcome.Packet);
+                Assert.Equal(BytestreamPacketStatus.Completed, outcome.PacketStatus);
+            }
+            finally
+            {
+                DirectConnectBytestreamManager.Instance.AfterPacketSend -= afterSend;
+                DirectConnectBytestreamManager.Instance.CloseAllStreams(bob.ClientJID);
+            }
+        }
+    }
 }

@@ -133,7 +133,7 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
 
        
         /// <summary>
-        /// Fired AFTER a packet is dispatched.
+        /// Fired AFTER a packet is dispatched, or its send has failed.
         /// </summary>
         public event EventHandler<BytestreamPacketEventArgs> AfterPacketSend;
         private void OnAfterPacketSend(BytestreamPacketEventArgs e) {
@@ -401,9 +401,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
 
             state.SendActive = true;
 
+            BytestreamPacketWrapper outgoingPacketWrapper = null;
             try {
                 OnNegotiate();
-                BytestreamPacketWrapper outgoingPacketWrapper = state.PacketQueue.Peek();
+                outgoingPacketWrapper = state.PacketQueue.Peek();
                 Packet outgoingPacket = outgoingPacketWrapper.Packet;
 
 
@@ -413,7 +414,10 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
 
                 DirectConnectIncomingRequest outgoing = new DirectConnectIncomingRequest(state.RemoteJID, data.Length, outgoingPacketMd5Hash, state.StreamID);
                 try {
-                    state.Session.Send(outgoing, 60000);
+                    // Session.Send answers null, not an exception, when the peer refuses the packet or lets it time out.
+                    if (state.Session.Send(outgoing, 60000) == null) {
+                        throw new InvalidOperationException("The peer did not accept the packet.");
+                    }
                 } catch (BadRequestPacketException) {
                     RetrySendPackets(state);
                     return;
@@ -459,7 +463,20 @@ namespace Raldatro.DrareTro.Core.Bytestreams {
                 }
                     
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                // The packet that failed leaves the queue, so the ones behind it are not held up, and
+                // its sender is told, as of a packet cut short.
+                bool failed;
+                lock (this) {
+                    failed = outgoingPacketWrapper != null && 0 < state.PacketQueue.Count && Object.ReferenceEquals(state.PacketQueue.Peek(), outgoingPacketWrapper);
+                    if (failed) {
+                        state.PacketQueue.Dequeue();
+                    }
+                }
+                if (failed) {
+                    outgoingPacketWrapper.State = BytestreamPacketStatus.Cancelled;
+                    OnAfterPacketSend(new BytestreamPacketEventArgs(state.LocalJID, state.RemoteJID, state.Stream, ex, BytestreamStatus.Open, outgoingPacketWrapper.Packet, BytestreamPacketStatus.Cancelled));
+                }
             } finally {
                 if (!released) {
                     state.SendActive = false;
