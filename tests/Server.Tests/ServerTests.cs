@@ -244,7 +244,8 @@ public class ServerTests
         UserManager users = DatabaseUserManager();
         var jid = new JabberID("upd" + DateTime.Now.Ticks + "@localhost");
         users.AddUser(jid, "secret");
-        var changed = new User(jid) { Password = "changed" };
+        // A fresh CreateTime, as a user read from the manager has, keeps a maintenance pass from expiring it at once.
+        var changed = new User(jid) { Password = "changed", CreateTime = DateTime.Now };
 
         users.UpdateUser(changed);
 
