@@ -167,44 +167,12 @@ public class ProxyTests : IClassFixture<ProxyServer>
     }
 
     [Fact]
-    public void DirectConnectPacketIsStreamedToThePeerThatAcceptsIt()
-    {
-        using (Session alice = NewUser("dalice"))
-        using (Session bob = NewPeer("dbob"))
-        {
-            Task<Bytestream> opened = AcceptDirectConnect(bob);
-            bob.AddHandler(typeof(DirectConnectIncomingRequest), p => bob.SendAndForget(new IQResultResponse((IQSetPacket)p)));
-            var sent = new BlockingCollection<BytestreamPacketEventArgs>();
-            EventHandler<BytestreamPacketEventArgs> afterSend = (s, e) => { if (alice.ClientJID.Equals(e.Sender)) sent.Add(e); };
-            DirectConnectBytestreamManager.Instance.AfterPacketSend += afterSend;
-            try
-            {
-                var chat = new ChatMessagePacket(bob.ClientJID, alice.ClientJID) { Body = "over the direct connection" };
-                DirectConnectBytestreamManager.Instance.StreamPacketAsync(chat, alice);
-                BytestreamPacketEventArgs outcome;
-                Assert.True(sent.TryTake(out outcome, 30000));
-                Assert.Same(chat, outcome.Packet);
-                Assert.Equal(BytestreamPacketStatus.Completed, outcome.PacketStatus);
-                byte[] data = chat.GetXmlAsUTF8();
-                Task<byte[]> received = Task.Run(() => Read(opened.Result, data.Length));
-                Assert.True(received.Wait(10000));
-                Assert.Equal(data, received.Result);
-            }
-            finally
-            {
-                DirectConnectBytestreamManager.Instance.AfterPacketSend -= afterSend;
-                DirectConnectBytestreamManager.Instance.CloseAllStreams(bob.ClientJID);
-            }
-        }
-    }
-
-    [Fact]
     public void DirectConnectPacketThePeerRefusesIsReportedNotSentAndTheNextOneGoesOut()
     {
         using (Session alice = NewUser("ralice"))
         using (Session bob = NewPeer("rbob"))
         {
-            AcceptDirectConnect(bob);
+            Task<Bytestream> opened = AcceptDirectConnect(bob);
             bool refuse = true;
             // Bob is not ready for the first packet and answers its announcement with an error; he takes the next one.
             bob.AddHandler(typeof(DirectConnectIncomingRequest), p => bob.SendAndForget(refuse
@@ -228,6 +196,10 @@ public class ProxyTests : IClassFixture<ProxyServer>
                 Assert.True(sent.TryTake(out outcome, 30000));
                 Assert.Same(second, outcome.Packet);
                 Assert.Equal(BytestreamPacketStatus.Completed, outcome.PacketStatus);
+                byte[] data = second.GetXmlAsUTF8();
+                Task<byte[]> received = Task.Run(() => Read(opened.Result, data.Length));
+                Assert.True(received.Wait(10000));
+                Assert.Equal(data, received.Result);
             }
             finally
             {
